@@ -669,6 +669,20 @@ namespace DXFLibrary
             strwtr.WriteLine("62");
             strwtr.WriteLine(LN.ACIColorIndex.ToString());
 
+            // The endpoints come before the XData, which readers expect last in the entity.
+            strwtr.WriteLine("10");
+            strwtr.WriteLine(LN.X1.ToString());
+            strwtr.WriteLine("20");
+            strwtr.WriteLine(LN.Y1.ToString());
+            strwtr.WriteLine("30");
+            strwtr.WriteLine(LN.Z1.ToString());
+            strwtr.WriteLine("11");
+            strwtr.WriteLine(LN.X2.ToString());
+            strwtr.WriteLine("21");
+            strwtr.WriteLine(LN.Y2.ToString());
+            strwtr.WriteLine("31");
+            strwtr.WriteLine(LN.Z2.ToString());
+
             //Writing XData if available
             if (LN.XData.Count > 0)
             {
@@ -723,21 +737,6 @@ namespace DXFLibrary
                 strwtr.WriteLine("1002");
                 strwtr.WriteLine("}");
             }
-
-            // The endpoints are written after the XData block. Readers that expect XData last in
-            // the entity may stop reading it at this point.
-            strwtr.WriteLine("10");
-            strwtr.WriteLine(LN.X1.ToString());
-            strwtr.WriteLine("20");
-            strwtr.WriteLine(LN.Y1.ToString());
-            strwtr.WriteLine("30");
-            strwtr.WriteLine(LN.Z1.ToString());
-            strwtr.WriteLine("11");
-            strwtr.WriteLine(LN.X2.ToString());
-            strwtr.WriteLine("21");
-            strwtr.WriteLine(LN.Y2.ToString());
-            strwtr.WriteLine("31");
-            strwtr.WriteLine(LN.Z2.ToString());
         }
 
         private static void WriteDXFSectionEnd(System.IO.StreamWriter strwtr)
@@ -756,9 +755,8 @@ namespace DXFLibrary
 
         public void RemoveEntity(int AtIndex)
         {
-            // Removes the first element equal to the entity at AtIndex. An index out of range
-            // throws from the array access.
-            this._dxfEntities.Remove(this.Entity[AtIndex]);
+            // Removes the entity at AtIndex. An index out of range throws.
+            this._dxfEntities.RemoveAt(AtIndex);
         }
     }
 

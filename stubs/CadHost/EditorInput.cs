@@ -1,0 +1,239 @@
+// Stand-in for the CAD host: the editor's prompts, answered from the host's input lines.
+using System;
+using System.Collections.Generic;
+using System.Globalization;
+using System.Linq;
+using Autodesk.AutoCAD.ApplicationServices;
+using Autodesk.AutoCAD.DatabaseServices;
+using Autodesk.AutoCAD.Geometry;
+
+namespace Autodesk.AutoCAD.EditorInput
+{
+    public enum PromptStatus
+    {
+        None = 5000,
+        Modeless = 5027,
+        Other = 5028,
+        OK = 5100,
+        Keyword = -5005,
+        Cancel = -5002,
+        Error = -5001
+    }
+
+    public partial class PromptResult
+    {
+        public PromptStatus Status { get; internal set; }
+        public string StringResult { get; internal set; }
+    }
+
+    public partial class PromptPointResult : PromptResult
+    {
+        public Point3d Value { get; internal set; }
+    }
+
+    public partial class PromptDoubleResult : PromptResult
+    {
+        public double Value { get; internal set; }
+    }
+
+    public partial class PromptIntegerResult : PromptResult
+    {
+        public int Value { get; internal set; }
+    }
+
+    public partial class PromptEntityResult : PromptResult
+    {
+        public ObjectId ObjectId { get; internal set; }
+        public Point3d PickedPoint { get; internal set; }
+    }
+
+    public partial class PromptSelectionResult : PromptResult
+    {
+        public SelectionSet Value { get; internal set; }
+    }
+
+    public partial class PromptOptions
+    {
+        public PromptOptions(string message)
+        {
+            Message = message;
+        }
+
+        public string Message { get; set; }
+        public bool AllowNone { get; set; }
+    }
+
+    public partial class PromptPointOptions : PromptOptions
+    {
+        public PromptPointOptions(string message) : base(message)
+        {
+        }
+
+        public bool UseBasePoint { get; set; }
+        public Point3d BasePoint { get; set; }
+    }
+
+    public partial class PromptEntityOptions : PromptOptions
+    {
+        public PromptEntityOptions(string message) : base(message)
+        {
+        }
+    }
+
+    public partial class PromptSelectionOptions
+    {
+        public string MessageForAdding { get; set; }
+    }
+
+    public partial class SelectedObject
+    {
+        internal SelectedObject(ObjectId id)
+        {
+            ObjectId = id;
+        }
+
+        public ObjectId ObjectId { get; private set; }
+    }
+
+    public partial class SelectionSet : IEnumerable<SelectedObject>
+    {
+        internal readonly List<ObjectId> Ids;
+
+        internal SelectionSet(IEnumerable<ObjectId> ids)
+        {
+            Ids = ids.ToList();
+        }
+
+        public int Count { get { return Ids.Count; } }
+        public SelectedObject this[int index] { get { return new SelectedObject(Ids[index]); } }
+        public ObjectId[] GetObjectIds() { return Ids.ToArray(); }
+        public IEnumerator<SelectedObject> GetEnumerator() { return Ids.Select(i => new SelectedObject(i)).GetEnumerator(); }
+        System.Collections.IEnumerator System.Collections.IEnumerable.GetEnumerator() { return GetEnumerator(); }
+    }
+
+    public partial class SelectionFilter
+    {
+        public SelectionFilter(TypedValue[] values)
+        {
+            Values = values;
+        }
+
+        internal TypedValue[] Values { get; private set; }
+    }
+
+    public partial class Editor
+    {
+        readonly Document document;
+
+        internal Editor(Document document)
+        {
+            this.document = document;
+        }
+
+        public Document Document { get { return document; } }
+
+        public void WriteMessage(string message, params object[] args)
+        {
+            Console.Write(args.Length == 0 ? message : string.Format(message, args));
+        }
+
+        public PromptPointResult GetPoint(string message)
+        {
+            return GetPoint(new PromptPointOptions(message));
+        }
+
+        public PromptPointResult GetPoint(PromptPointOptions options)
+        {
+            var r = new PromptPointResult();
+            string line = CadHost.Host.Ask(options.Message);
+            Point3d p;
+            r.Status = line == null ? PromptStatus.Cancel : line.Length == 0 ? PromptStatus.None : CadHost.Host.TryParsePoint(line, out p) ? PromptStatus.OK : PromptStatus.Keyword;
+            if (r.Status == PromptStatus.OK)
+                r.Value = CadHost.Host.ParsePoint(line);
+            r.StringResult = line;
+            return r;
+        }
+
+        public PromptResult GetString(string message)
+        {
+            string line = CadHost.Host.Ask(message);
+            return new PromptResult { Status = line == null ? PromptStatus.Cancel : PromptStatus.OK, StringResult = line };
+        }
+
+        public PromptDoubleResult GetDouble(string message)
+        {
+            string line = CadHost.Host.Ask(message);
+            double d;
+            var r = new PromptDoubleResult { StringResult = line };
+            r.Status = line == null ? PromptStatus.Cancel : line.Length == 0 ? PromptStatus.None : double.TryParse(line, NumberStyles.Float, CultureInfo.InvariantCulture, out d) ? PromptStatus.OK : PromptStatus.Error;
+            if (r.Status == PromptStatus.OK)
+                r.Value = double.Parse(line, CultureInfo.InvariantCulture);
+            return r;
+        }
+
+        public PromptEntityResult GetEntity(string message)
+        {
+            return GetEntity(new PromptEntityOptions(message));
+        }
+
+        /// <summary>Answered by "handle [x,y]".</summary>
+        public PromptEntityResult GetEntity(PromptEntityOptions options)
+        {
+            string line = CadHost.Host.Ask(options.Message);
+            var r = new PromptEntityResult { StringResult = line, Status = line == null ? PromptStatus.Cancel : line.Length == 0 ? PromptStatus.None : PromptStatus.Error };
+            if (r.Status != PromptStatus.Error)
+                return r;
+            var parts = line.Split(new[] { ' ' }, 2, StringSplitOptions.RemoveEmptyEntries);
+            var entity = CadHost.Host.FindEntity(document.Database, parts[0]);
+            if (entity == null)
+                return r;
+            r.Status = PromptStatus.OK;
+            r.ObjectId = entity.ObjectId;
+            r.PickedPoint = parts.Length > 1 ? CadHost.Host.ParsePoint(parts[1]) : entity.ListPoints().FirstOrDefault();
+            return r;
+        }
+
+        public PromptSelectionResult GetSelection()
+        {
+            return GetSelection(new PromptSelectionOptions(), null);
+        }
+
+        public PromptSelectionResult GetSelection(SelectionFilter filter)
+        {
+            return GetSelection(new PromptSelectionOptions(), filter);
+        }
+
+        public PromptSelectionResult GetSelection(PromptSelectionOptions options)
+        {
+            return GetSelection(options, null);
+        }
+
+        /// <summary>Answered by "all", "last", "previous" or handles separated by spaces.</summary>
+        public PromptSelectionResult GetSelection(PromptSelectionOptions options, SelectionFilter filter)
+        {
+            string line = CadHost.Host.Ask(options.MessageForAdding ?? "Select objects: ");
+            if (line == null || line.Length == 0)
+                return new PromptSelectionResult { Status = line == null ? PromptStatus.Cancel : PromptStatus.Error };
+            var ids = CadHost.Host.Select(document.Database, line, filter == null ? null : filter.Values);
+            return Result(ids);
+        }
+
+        public PromptSelectionResult SelectAll()
+        {
+            return SelectAll(null);
+        }
+
+        public PromptSelectionResult SelectAll(SelectionFilter filter)
+        {
+            return Result(CadHost.Host.Select(document.Database, "all", filter == null ? null : filter.Values));
+        }
+
+        static PromptSelectionResult Result(List<ObjectId> ids)
+        {
+            if (ids.Count == 0)
+                return new PromptSelectionResult { Status = PromptStatus.Error };
+            CadHost.Host.PreviousSelection = ids;
+            return new PromptSelectionResult { Status = PromptStatus.OK, Value = new SelectionSet(ids) };
+        }
+    }
+}
