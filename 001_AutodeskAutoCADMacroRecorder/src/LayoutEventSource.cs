@@ -1,7 +1,7 @@
 using System;
 using Autodesk.AutoCAD.EditorInput;
 using Autodesk.AutoCAD.Runtime;
-using Autodesk.AutoCAD.Interop;
+using AutoCAD;
 using Autodesk.AutoCAD.DatabaseServices;
 
 namespace Autodesk.AutoCAD.MacroRecorder

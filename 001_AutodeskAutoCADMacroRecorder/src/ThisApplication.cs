@@ -9,9 +9,9 @@ using Autodesk.AutoCAD.Windows;
 
 using Autodesk.AutoCAD.ApplicationServices;
 using Autodesk.AutoCAD.Internal;
-using Autodesk.AutoCAD.Interop;
+using AutoCAD;
 using Autodesk.AutoCAD.EditorInput;
-using Autodesk.AutoCAD.Interop.Common;
+using AutoCAD;
 
 using Autodesk.AutoCAD.Geometry;
 using GlobalDocumentObject = Autodesk.AutoCAD.ApplicationServices.Core.Application;

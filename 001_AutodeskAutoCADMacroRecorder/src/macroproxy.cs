@@ -9,7 +9,7 @@ using Autodesk.AutoCAD.EditorInput;
 using Autodesk.AutoCAD.Internal;
 using Autodesk.AutoCAD.Runtime;
 
-using InteropAcad = Autodesk.AutoCAD.Interop;
+using InteropAcad = AutoCAD;
 
 using Autodesk.AutoCAD.MacroRecorder;
 

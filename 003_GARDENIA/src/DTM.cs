@@ -1,6 +1,6 @@
 using System;
 using System.Collections.Generic;
-using GARDENIA.DelaunayTriangulator;
+using AEC.DelaunayTriangulator;
 using Autodesk.AutoCAD.EditorInput;
 using Autodesk.AutoCAD.Runtime;
 using Autodesk.AutoCAD.ApplicationServices;

@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using Aero_CAD_Lib_API;
 using AutoCAD;
 using Autodesk.AutoCAD.DatabaseServices;
 using Autodesk.AutoCAD.Geometry;
@@ -84,7 +83,7 @@ namespace GARDENIA
         /// </summary>
         public static void DXFCreateOutPutFile(string FileName, ref List<string> lines)
         {
-            using (StreamWriter outputFile = new StreamWriter(@"D:\" + FileName + ".dxf"))
+            using (StreamWriter outputFile = new StreamWriter(Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.MyDocuments), FileName + ".dxf")))
             {
                 foreach (string line in lines)
                 {

@@ -6,8 +6,6 @@ using Autodesk.AutoCAD.DatabaseServices;
 using Autodesk.AutoCAD.Geometry;
 using Autodesk.AutoCAD.Runtime;
 using Autodesk.AutoCAD.EditorInput;
-using Autodesk.AutoCAD.Internal;
-using Autodesk.AutoCAD.DatabaseServices.Filters;
 using System.Xml.Linq;
 using AutoCAD;
 using GARDENIA.BIM;
@@ -166,6 +164,11 @@ namespace GARDENIA
 
         // Inserting a Block example
         [CommandMethod("InsertingABlock")]
+        public void InsertingABlock()
+        {
+            InsertingABlock(Application.DocumentManager.MdiActiveDocument.Editor.GetString("\nBlock name: ").StringResult);
+        }
+
         public void InsertingABlock(string BlockName)
         {
             Document acDoc = Application.DocumentManager.MdiActiveDocument;
@@ -240,6 +243,13 @@ namespace GARDENIA
 
         // Filtering: selection sets and iterators
         [CommandMethod("FilterSelectionSet")]
+        public static void FilterSelectionSet()
+        {
+            Editor ed = Application.DocumentManager.MdiActiveDocument.Editor;
+            Point3d first = ed.GetPoint("\nFirst corner: ").Value, other = ed.GetPoint("\nOther corner: ").Value;
+            FilterSelectionSet(new Point3dCollection { first, first, other }, "*", ed.GetString("\nObject types (comma separated): ").StringResult.Split(','));
+        }
+
         public static SelectionSet FilterSelectionSet(Point3dCollection p3D, string LName, string[] OName  )
         {
             Editor acCurEd = Application.DocumentManager.MdiActiveDocument.Editor;
@@ -758,9 +768,9 @@ namespace GARDENIA
                                 
                             
                         }
-                        else if (obj is  Region )
+                        else if (obj is  Autodesk.AutoCAD.DatabaseServices.Region )
                         {
-                            Region p1 = (Region)obj;
+                            Autodesk.AutoCAD.DatabaseServices.Region p1 = (Autodesk.AutoCAD.DatabaseServices.Region)obj;
                             
                             acPoly = (AcadLWPolyline)obj.AcadObject;
 

@@ -4,8 +4,6 @@ using System.ComponentModel;
 using System.Data;
 using System.Linq;
 using System.Windows.Forms;
-using AECLogicAcad;
-using DXFObjectsClass;
 using TerrainLib;
 
 namespace CS
@@ -286,6 +284,7 @@ namespace CS
 
                 // Runs for every branch, including an unknown type, so the preview always reflects
                 // the current views.
+                SetNewRowKey();
                 InitailzeGraphics();
                 Graph();
             }
@@ -411,6 +410,7 @@ namespace CS
                     default:
                         break;
                 }
+                SetNewRowKey();
                 InitailzeGraphics();
                 Graph();
             }
@@ -684,7 +684,7 @@ namespace CS
             {
                 if (dsCSData.HasChanges())
                 {
-                    DialogResult drSave = MessageBox.Show("Do you wish to save the changes you have made?", AppName, MessageBoxButtons.YesNo, MessageBoxIcon.Question);
+                    DialogResult drSave = MessageBox.Show("Do you wish to save the changes you have made?", AppName, MessageBoxButtons.YesNoCancel, MessageBoxIcon.Question);
                     if (drSave == DialogResult.Yes) SaveProject();
                     else if(drSave == DialogResult.Cancel)
                     {

@@ -72,7 +72,7 @@ namespace CS
             InitializeComponent();
             //get the subgrade thickness from the CrustLayer table
             object total = frmCrossSec.dsCSData.CrustLayer.Compute("Sum(Thk)", "");
-            if (total != null)
+            if (total != null && total != DBNull.Value)
             {
                 CSData.ProjectRow row = (CSData.ProjectRow)frmCrossSec.dsCSData.Project.Rows[0];
                 row.SubgradeThickness = Convert.ToDouble(total);
@@ -121,6 +121,9 @@ namespace CS
             this.txtCrustThickness.Enabled = chkTopDefinition.Checked;
             frmCrossSec.dsCSData.RunOptions[0].ChainagesModeInKM = chkChainageMode.Checked;
             frmCrossSec.dsCSData.RunOptions[0].TDLFromCrust = frmCrossSec.TopDefSetToCrustTOP = chkTopDefinition.Checked;
+            frmCrossSec.dsCSData.RunOptions[0].VerticleThickness = frmCrossSec.haveVerticalThickness = chkverticalThickness.Checked;
+            frmCrossSec.dsCSData.RunOptions[0].AppendDrains = frmCrossSec.bAppendDrains = chkAppendDrains.Checked;
+            GenerateSubgrade = chkbxSGThnkness.Checked;
             
             // Cut, fill and fallback choices are saved by list position, not by SoilTypeID, so
             // reordering the SplSlope table changes which slope a saved run picks up.

@@ -1,4 +1,3 @@
-using AECLogicAcad;
 using System;
 using System.Collections.Generic;
 using System.Data;
@@ -106,7 +105,7 @@ namespace CS
         private void lnkView_LinkClicked(object sender, LinkLabelLinkClickedEventArgs e)
         {
             // Views of Cross Sections
-            frmCSGrpcs frmSection = new frmCSGrpcs(ddlDefinition.SelectedItem.ToString(), Convert.ToInt32(ddlTemplate.SelectedValue), chkAddBreakline.Checked, Convert.ToDouble(txtBLeftBreaklineOffset.Text), Convert.ToDouble(txtBRightBreaklineOffset.Text));
+            CrossSectionGraphForm frmSection = new CrossSectionGraphForm(ddlDefinition.SelectedItem.ToString(), Convert.ToInt32(ddlTemplate.SelectedValue), chkAddBreakline.Checked, Convert.ToDouble(txtBLeftBreaklineOffset.Text), Convert.ToDouble(txtBRightBreaklineOffset.Text));
             frmSection.ShowDialog(this);
         }
 

@@ -974,7 +974,7 @@ namespace CS
             this.stopProcessToolStripMenuItem.ShortcutKeys = ((System.Windows.Forms.Keys)((System.Windows.Forms.Keys.F5 | System.Windows.Forms.Keys.Shift)));
             this.stopProcessToolStripMenuItem.Size = new System.Drawing.Size(192, 22);
             this.stopProcessToolStripMenuItem.Text = "Stop Pro&cess";
-            this.stopProcessToolStripMenuItem.Click += new System.EventHandler(this.stopProcessToolStripMenuItem_Click_1);
+            this.stopProcessToolStripMenuItem.Click += new System.EventHandler(this.stopProcessToolStripMenuItem_Click);
             // 
             // helpToolStripMenuItem
             // 
@@ -1131,7 +1131,7 @@ namespace CS
             this.chinageDataGridView.RowHeadersVisible = false;
             this.chinageDataGridView.Size = new System.Drawing.Size(438, 498);
             this.chinageDataGridView.TabIndex = 34;
-            this.chinageDataGridView.DataError += new System.Windows.Forms.DataGridViewDataErrorEventHandler(this.chinageDataGridView_DataError_1);
+            this.chinageDataGridView.DataError += new System.Windows.Forms.DataGridViewDataErrorEventHandler(this.chinageDataGridView_DataError);
             this.chinageDataGridView.KeyPress += new System.Windows.Forms.KeyPressEventHandler(this.chinageDataGridView_KeyPress);
             // 
             // chainageDataGridViewTextBoxColumn

@@ -1,7 +1,5 @@
-using Microsoft.VisualBasic.PowerPacks;
 using System;
 using System.Windows.Forms;
-using ValraRen;
 
 namespace CS
 {
@@ -93,7 +91,7 @@ namespace CS
         /// separator and file names can be appended directly; for "C:\App\x.exe" this gives
         /// "C:\App\".
         /// </summary>
-        internal static string strApplicationPath = Application.ExecutablePath.Substring(0, Application.ExecutablePath.LastIndexOf("\\") + 1);
+        internal static string strApplicationPath = Application.StartupPath + "\\";
         public static string AppDataPath = Application.CommonAppDataPath;
         public static string SpecialSlopesFileName = "SlopeDef.xml";
         public static string AppName = "AEC CutFill";

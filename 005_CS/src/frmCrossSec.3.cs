@@ -4,10 +4,7 @@ using System.Linq;
 using System.Data;
 using System.Windows.Forms;
 using Microsoft.VisualBasic;
-using Microsoft.VisualBasic.PowerPacks;
-using DXFObjectsClass;
 using TerrainLib;
-using AECLogicAcad;
 
 namespace CS
 {

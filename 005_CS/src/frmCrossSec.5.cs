@@ -99,7 +99,7 @@ namespace CS
 
             T = dsCSData.Chinage.Count;
 
-            foreach (frmCrossSec.CSData.ChinageRow row in dsCSData.Chinage)
+            foreach (CSData.ChinageRow row in dsCSData.Chinage)
             {
                 // The extents are reset for each chainage so that every section gets its own datum
                 // scale and tables.

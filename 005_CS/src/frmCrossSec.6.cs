@@ -7,7 +7,6 @@ using System.Windows.Forms;
 using Microsoft.VisualBasic;
 using TerrainLib;
 using System.Collections;
-using CSData;
 
 namespace CS
 {
@@ -158,7 +157,7 @@ namespace CS
                 if (drProj.RightBreakineOffset != 0)
                 {
                     // The right breakline is at x = first right ground x plus the right offset.
-                    double[] SeperationLine = {(drProj.RightBreakineOffset)+GlineCoordsR[0],-10000+GlineCoordsL[1],
+                    double[] SeperationLine = {(drProj.RightBreakineOffset)+GlineCoordsR[0],-10000+GlineCoordsR[1],
                                             (drProj.RightBreakineOffset)+GlineCoordsR[0],10000+GlineCoordsR[1]};
                     for (int i = 0; i < RegionsArrayListCutR.Count; i++)
                     {
@@ -649,14 +648,12 @@ namespace CS
             slopeDataGridViewTextBoxColumnL.DataPropertyName = "Slope";
             slopeDataGridViewTextBoxColumnL.HeaderText = "Slope";
             slopeDataGridViewTextBoxColumnL.Name = "slopeDataGridViewTextBoxColumnL";
-            this.dgvLeft.Columns.AddRange(new System.Windows.Forms.DataGridViewColumn[] { this.lengthDataGridViewTextBoxColumnL, this.slopeDataGridViewTextBoxColumnL });
             lengthDataGridViewTextBoxColumnR.DataPropertyName = "Length";
             lengthDataGridViewTextBoxColumnR.HeaderText = "Length";
             lengthDataGridViewTextBoxColumnR.Name = "lengthDataGridViewTextBoxColumnR";
             slopeDataGridViewTextBoxColumnR.DataPropertyName = "Slope";
             slopeDataGridViewTextBoxColumnR.HeaderText = "Slope";
             slopeDataGridViewTextBoxColumnR.Name = "slopeDataGridViewTextBoxColumnR";
-            this.dgvRight.Columns.AddRange(new System.Windows.Forms.DataGridViewColumn[] { this.lengthDataGridViewTextBoxColumnR, this.slopeDataGridViewTextBoxColumnR });
             #endregion
             // Set last, after the grids are built.
             Instance = this;

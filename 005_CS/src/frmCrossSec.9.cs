@@ -12,11 +12,8 @@ using MathFunctions = TerrainLib.MathFunctions;
 using System.Diagnostics;
 
 using Microsoft.VisualBasic;
-using Microsoft.VisualBasic.PowerPacks;
 using System.Security.Cryptography;
 
-using DXFObjectsClass;
-using AECLogicAcad;
 
 
 
@@ -681,7 +678,7 @@ namespace CS
                     {
                         // Reading a typed column that holds DBNull throws, and the count is raised
                         // in the catch. The run is refused once more than one chainage has no SID.
-                        string SID = dr.SID;
+                        string SID = dr.SID.ToString();
                     }
                     catch
                     {
@@ -739,8 +736,7 @@ namespace CS
             {
                 if (dsCSData.HasChanges())
                 {
-                    DialogResult diaResult = MessageBox.Show("Do you wish to save the changes you have made?", AppName, MessageBoxButtons.YesNo, MessageBoxIcon.Question);
-                    // The dialog offers only Yes and No, so the Cancel branch is never reached.
+                    DialogResult diaResult = MessageBox.Show("Do you wish to save the changes you have made?", AppName, MessageBoxButtons.YesNoCancel, MessageBoxIcon.Question);
                     if (diaResult == DialogResult.Yes)
                     {
                         SaveProject();

@@ -5,10 +5,7 @@ using AutoCAD;
 using AEC.DelaunayTriangulator;
 using System.ComponentModel;
 using System.Windows.Forms;
-using DataApp;
 
-using LOGError;
-using PlineEditLib;
 
 
 namespace TerrainLib

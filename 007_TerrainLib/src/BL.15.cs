@@ -13,11 +13,6 @@ namespace TerrainLib
     {
 
         # region " Variables and Properties "
-        public static List<Point> PointsList;
-        public static List<Triangle> TriangleList;
-        public static double TextHeight = 0.1;
-        public static double ScanRadius = 50;
-        public static string App_Name = "SLDT3d";
         #endregion
 
         #region " Glines "
@@ -148,7 +143,7 @@ namespace TerrainLib
 
 
             }
-            else if (SideOption == MathFunctions.CutandFillSlopes.Right || SideOption == MathFunctions.CutandFillSlopes.Both)
+            if (SideOption == MathFunctions.CutandFillSlopes.Right || SideOption == MathFunctions.CutandFillSlopes.Both)
             {
 
                 CutPnt2[0] = Rpnt2[0] + System.Math.Cos(MathFunctions.GetAngleinRadiansOfLine2D(Rpnt1, Rpnt2));
@@ -199,7 +194,7 @@ namespace TerrainLib
                         }
 
                     }
-                    else if (SideOption == MathFunctions.CutandFillSlopes.Right || SideOption == MathFunctions.CutandFillSlopes.Both)
+                    if (SideOption == MathFunctions.CutandFillSlopes.Right || SideOption == MathFunctions.CutandFillSlopes.Both)
                     {
 
                         Inter_P = PointVerify_CutFill(p1, p2, p3, Rpnt2, CutPnt2);
@@ -225,11 +220,11 @@ namespace TerrainLib
             }
             //Set the splitting distance
             splitting_Dist = 0;
-            if (SideOption == MathFunctions.CutandFillSlopes.Left || SideOption == MathFunctions.CutandFillSlopes.Both)
+            if (SideOption == MathFunctions.CutandFillSlopes.Left)
             {
                 return toe_Pnts_Left.ToArray();
             }
-            else if (SideOption == MathFunctions.CutandFillSlopes.Right || SideOption == MathFunctions.CutandFillSlopes.Both)
+            else if (SideOption == MathFunctions.CutandFillSlopes.Right)
             {
                 return toe_Pnts_Right.ToArray();
             }
@@ -260,7 +255,7 @@ namespace TerrainLib
                         }
                     }
                 }
-                else if (SideOption == MathFunctions.CutandFillSlopes.Right || SideOption == MathFunctions.CutandFillSlopes.Both)
+                if (SideOption == MathFunctions.CutandFillSlopes.Right || SideOption == MathFunctions.CutandFillSlopes.Both)
                 {
                     try
                     {
@@ -383,7 +378,7 @@ namespace TerrainLib
 
             int PName = 3, X = 0, Y = 1, Z = 2, Next_N = 5;
             bool full_Path_Name = false;
-            List<GARDENIA.DelaunayTriangulator.Point> pt = new List<GARDENIA.DelaunayTriangulator.Point>();
+            List<AEC.DelaunayTriangulator.Point> pt = new List<AEC.DelaunayTriangulator.Point>();
 
             Min_Level = double.MaxValue;
             Max_Level = double.MinValue;
@@ -533,7 +528,7 @@ namespace TerrainLib
                         if (Max_Level < Convert.ToDouble(aline[Z]))
                             Max_Level = Convert.ToDouble(aline[Z]);
 
-                        pt.Add(new GARDENIA.DelaunayTriangulator.Point(Convert.ToDouble(aline[Y]), Convert.ToDouble(aline[X]), Convert.ToDouble(aline[Z])));
+                        pt.Add(new AEC.DelaunayTriangulator.Point(Convert.ToDouble(aline[Y]), Convert.ToDouble(aline[X]), Convert.ToDouble(aline[Z])));
 
                     }
                     catch { }

@@ -884,6 +884,10 @@ namespace TerrainLib
                             AutoCAD.AcadPoint objAcadPoint = objACAD.ActiveDocument.ModelSpace.AddPoint(TriPoint);
                             objAcadPoint.Layer = layerName;
 
+                            // The point joins its group and the terrain's points.
+                            AddAECPoint(ref plist, TriPoint[0], TriPoint[1], TriPoint[2], layerName);
+                            AddAECPoint(ref PointsList, TriPoint[0], TriPoint[1], TriPoint[2], layerName);
+
                             
                         }
                         catch (Exception ex)
@@ -905,7 +909,7 @@ namespace TerrainLib
 
             TriangleList = new List<Triangle>();
 
-            // Triangulates PointsList. This import adds no points to PointsList.
+            // Triangulates PointsList, which now holds the imported points.
             TriangleList = TriTriangulation.Triangulate(PointsList, "202019042007");
 
             Top_View();
@@ -921,6 +925,9 @@ namespace TerrainLib
 
         public static void AddAECPoint(ref List<Point> SourcePointsList, double x, double y, double z)
         {
+            Point tmpPoint = new Point(x, y, z);
+            if (!SourcePointsList.Contains(tmpPoint))
+                SourcePointsList.Add(tmpPoint);
         }
     }
 }

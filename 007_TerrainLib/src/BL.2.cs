@@ -14,20 +14,8 @@ using System.ComponentModel;
 
 namespace TerrainLib
 {
-    public static class BL
+    public static partial class BL
     {
-        public static Hashtable htLevelLinesArray;
-        public static double MaxLevel;
-        public static double MinLevel;
-        public static AcadApplication objACAD;
-        public static List<PELine> objLinesList;
-        public static List<PELine> objContourLineList;
-        public static AcadAcCmColor ExistingSuface;
-        public static AcadAcCmColor LevelPadSurface;
-        public static AcadAcCmColor FoundationsSurface;
-        public static List<Triangle> TriangleList;
-        public static double ScanRadius;
-        public static String App_Name;
         /// <summary>
         /// Apply color to the Terrain Surafce. With reference to Contours Lavels and Other Contours.
         /// </summary>
@@ -89,9 +77,10 @@ namespace TerrainLib
                         bool isfound = false;
                         double[] dividepoint = null;
                         double[] Temp = new double[2];
-                        // Levels start at MinLevel truncated to an integer and step by
-                        // ContourIntervel. A zero or negative interval never ends this loop.
-                        for (double i1 = (int)MinLevel; i1 <= MaxLevel; i1 += ContourIntervel)
+                        // Levels start at MaxLevel truncated to an integer and step down by
+                        // ContourIntervel, the same levels that the drawing loop below reads.
+                        // A zero or negative interval never ends this loop.
+                        for (double i1 = (int)MaxLevel; i1 >= MinLevel; i1 -= ContourIntervel)
                         {
 
                             PELine objline = getConturLine(Point1, Pioint2, Pioint3, i1, ScanRadius);
@@ -559,7 +548,8 @@ namespace TerrainLib
         public static Point getConturLine(Triangle AECTriangle, double[] Point1, double[] Point2, double Level, double ConvexRadius)
         {
             Point objline = new Point(0, 0, 0, Level.ToString());
-            MathFunctions.GetPointDividing_aLine_in_MN_Ratio2D(Point1, Point2);
+            double[] dividepoint = MathFunctions.GetPointDividing_TwoPoints_in_MN_Ratio3D(Point1, Point2, (Level - Point1[2]) / (Point2[2] - Point1[2]));
+            objline = new Point(dividepoint[0], dividepoint[1], dividepoint[2], Level.ToString());
             return objline;
         }
 

@@ -5,7 +5,6 @@ using System.Collections.Generic;
 using System.Drawing;
 using System.Reflection;
 using System.Windows.Forms;
-using WELLABEX;
 
 
 
@@ -21,7 +20,7 @@ namespace TerrainLib
         /// replaced by the triangulation of the incoming terrain.
         /// </summary>
         public static void LevelPad(ref List<Triangle> ListNewTriangles,
-                                    ref List<GARDENIA.DelaunayTriangulator.Point> NewTrPoints,
+                                    ref List<AEC.DelaunayTriangulator.Point> NewTrPoints,
                                     TerrainData.BoundaryRow drBoundary,
                                     ref AutoCAD.AcadLWPolyline plTerrainBoundary,
                                     double ExcavationLevel,
@@ -43,7 +42,7 @@ namespace TerrainLib
                 if (SlopeDef_Fill == 0)
                     SlopeDef_Fill = 0.1;
 
-                List<GARDENIA.DelaunayTriangulator.Point> terrainpointLIST = new List<GARDENIA.DelaunayTriangulator.Point>();
+                List<AEC.DelaunayTriangulator.Point> terrainpointLIST = new List<AEC.DelaunayTriangulator.Point>();
 
                 double[] tmpArray;
                 double[] Boundary3d;
@@ -93,8 +92,8 @@ namespace TerrainLib
                 List<ArrayList[]> allCrossSections = new List<ArrayList[]>();
                 ArrayList CrossSections = new ArrayList();
 
-                GARDENIA.DelaunayTriangulator.DelaunayTriangulation2d IDelaunayTriangulation = new GARDENIA.DelaunayTriangulator.DelaunayTriangulation2d();
-                ListNewTriangles = new List<GARDENIA.DelaunayTriangulator.Triangle>();
+                AEC.DelaunayTriangulator.DelaunayTriangulation2d IDelaunayTriangulation = new AEC.DelaunayTriangulator.DelaunayTriangulation2d();
+                ListNewTriangles = new List<AEC.DelaunayTriangulator.Triangle>();
                 // This triangulation of the unmodified terrain points is the surface that heights
                 // are sampled from below. It must be built before any pad points are added to
                 // PointsList.
@@ -273,10 +272,10 @@ namespace TerrainLib
                             // end points lie on the outline, which is added separately later.
                             if (currLength > 0 && currLength < Length)
                             {
-                                tmpDeluancyPoint = new GARDENIA.DelaunayTriangulator.Point(temppoint[0], temppoint[1], temppoint[2], drBoundary.Boundary);
+                                tmpDeluancyPoint = new AEC.DelaunayTriangulator.Point(temppoint[0], temppoint[1], temppoint[2], drBoundary.Boundary);
 
                                 if (!terrainpointLIST.Contains(tmpDeluancyPoint))
-                                    terrainpointLIST.Add(new GARDENIA.DelaunayTriangulator.Point(temppoint[0], temppoint[1], temppoint[2], drBoundary.Boundary));
+                                    terrainpointLIST.Add(new AEC.DelaunayTriangulator.Point(temppoint[0], temppoint[1], temppoint[2], drBoundary.Boundary));
 
                             }
 
@@ -752,15 +751,15 @@ namespace TerrainLib
                         // Toe points are tagged with the boundary name plus " Toe". This tag makes
                         // them distinct from pad points at the same location when Contains
                         // compares them.
-                        tmpDeluancyPoint = new GARDENIA.DelaunayTriangulator.Point(basepolypoints[i], basepolypoints[i + 1], basepolypoints[i + 2], drBoundary.Boundary + " Toe");
+                        tmpDeluancyPoint = new AEC.DelaunayTriangulator.Point(basepolypoints[i], basepolypoints[i + 1], basepolypoints[i + 2], drBoundary.Boundary + " Toe");
 
                         if (!PointsList.Contains(tmpDeluancyPoint))
-                            PointsList.Add(new GARDENIA.DelaunayTriangulator.Point(basepolypoints[i], basepolypoints[i + 1], basepolypoints[i + 2], drBoundary.Boundary + " Toe"));
+                            PointsList.Add(new AEC.DelaunayTriangulator.Point(basepolypoints[i], basepolypoints[i + 1], basepolypoints[i + 2], drBoundary.Boundary + " Toe"));
                     }
 
                     #endregion
                     
-                        foreach (GARDENIA.DelaunayTriangulator.Point e in terrainpointLIST.ToArray())
+                        foreach (AEC.DelaunayTriangulator.Point e in terrainpointLIST.ToArray())
                         {
                             if (!PointsList.Contains(e))
                                 PointsList.Add(e);
@@ -769,7 +768,7 @@ namespace TerrainLib
                     double[] tmpDeluancyPointslope = new double[3];
                     double tmpDeluancyPointzero = 0;
 
-                    GARDENIA.DelaunayTriangulator.Point slopePoint = null;
+                    AEC.DelaunayTriangulator.Point slopePoint = null;
 
                     ArrayList alteraionlConputation = new ArrayList();
 
@@ -789,7 +788,7 @@ namespace TerrainLib
                     for (int thj = 0; thj < tmpCoordinates.Length; thj = thj + 2)
                     {
 
-                        tmpDeluancyPoint = new GARDENIA.DelaunayTriangulator.Point(tmpCoordinates[thj], tmpCoordinates[thj + 1], drBoundary.Level,
+                        tmpDeluancyPoint = new AEC.DelaunayTriangulator.Point(tmpCoordinates[thj], tmpCoordinates[thj + 1], drBoundary.Level,
                                                                                                         drBoundary.Boundary);
 
                         if (!PointsList.Contains(tmpDeluancyPoint))
@@ -817,47 +816,47 @@ namespace TerrainLib
                     foreach (object[] slopearray in arSlopedLines)
                     {
                         slopepoint1 = (MathFunctions.GetPointDividing_TwoPoints_in_MN_Ratio3D(new double[3] { ((double[])slopearray[0])[0], ((double[])slopearray[0])[1], ((double[])slopearray[0])[2] }, new double[3] { ((double[])slopearray[1])[0], ((double[])slopearray[1])[1], ((double[])slopearray[1])[2] }, 0.02));
-                        slopePoint = new GARDENIA.DelaunayTriangulator.Point(slopepoint1[0], slopepoint1[1], slopepoint1[2], drBoundary.Boundary + " Slope");
+                        slopePoint = new AEC.DelaunayTriangulator.Point(slopepoint1[0], slopepoint1[1], slopepoint1[2], drBoundary.Boundary + " Slope");
                         if (!PointsList.Contains(slopePoint))
                             PointsList.Add(slopePoint);
 
                         slopepoint1 = (MathFunctions.GetPointDividing_TwoPoints_in_MN_Ratio3D(new double[3] { ((double[])slopearray[0])[0], ((double[])slopearray[0])[1], ((double[])slopearray[0])[2] }, new double[3] { ((double[])slopearray[1])[0], ((double[])slopearray[1])[1], ((double[])slopearray[1])[2] }, 0.05));
-                        slopePoint = new GARDENIA.DelaunayTriangulator.Point(slopepoint1[0], slopepoint1[1], slopepoint1[2], drBoundary.Boundary + " Slope");
+                        slopePoint = new AEC.DelaunayTriangulator.Point(slopepoint1[0], slopepoint1[1], slopepoint1[2], drBoundary.Boundary + " Slope");
                         if (!PointsList.Contains(slopePoint))
                             PointsList.Add(slopePoint);
 
                         slopepoint1 = (MathFunctions.GetPointDividing_TwoPoints_in_MN_Ratio3D(new double[3] { ((double[])slopearray[0])[0], ((double[])slopearray[0])[1], ((double[])slopearray[0])[2] }, new double[3] { ((double[])slopearray[1])[0], ((double[])slopearray[1])[1], ((double[])slopearray[1])[2] }, 0.1));
-                        slopePoint = new GARDENIA.DelaunayTriangulator.Point(slopepoint1[0], slopepoint1[1], slopepoint1[2], drBoundary.Boundary + " Slope");
+                        slopePoint = new AEC.DelaunayTriangulator.Point(slopepoint1[0], slopepoint1[1], slopepoint1[2], drBoundary.Boundary + " Slope");
                         if (!PointsList.Contains(slopePoint))
                             PointsList.Add(slopePoint);
 
                         slopepoint1 = (MathFunctions.GetPointDividing_TwoPoints_in_MN_Ratio3D(new double[3] { ((double[])slopearray[0])[0], ((double[])slopearray[0])[1], ((double[])slopearray[0])[2] }, new double[3] { ((double[])slopearray[1])[0], ((double[])slopearray[1])[1], ((double[])slopearray[1])[2] }, 0.2));
-                        slopePoint = new GARDENIA.DelaunayTriangulator.Point(slopepoint1[0], slopepoint1[1], slopepoint1[2], drBoundary.Boundary + " Slope");
+                        slopePoint = new AEC.DelaunayTriangulator.Point(slopepoint1[0], slopepoint1[1], slopepoint1[2], drBoundary.Boundary + " Slope");
                         if (!PointsList.Contains(slopePoint))
                             PointsList.Add(slopePoint);
 
                         slopepoint1 = (MathFunctions.GetPointDividing_TwoPoints_in_MN_Ratio3D(new double[3] { ((double[])slopearray[0])[0], ((double[])slopearray[0])[1], ((double[])slopearray[0])[2] }, new double[3] { ((double[])slopearray[1])[0], ((double[])slopearray[1])[1], ((double[])slopearray[1])[2] }, 0.3));
-                        slopePoint = new GARDENIA.DelaunayTriangulator.Point(slopepoint1[0], slopepoint1[1], slopepoint1[2], drBoundary.Boundary + " Slope");
+                        slopePoint = new AEC.DelaunayTriangulator.Point(slopepoint1[0], slopepoint1[1], slopepoint1[2], drBoundary.Boundary + " Slope");
                         if (!PointsList.Contains(slopePoint))
                             PointsList.Add(slopePoint);
 
                         slopepoint1 = (MathFunctions.GetPointDividing_TwoPoints_in_MN_Ratio3D(new double[3] { ((double[])slopearray[0])[0], ((double[])slopearray[0])[1], ((double[])slopearray[0])[2] }, new double[3] { ((double[])slopearray[1])[0], ((double[])slopearray[1])[1], ((double[])slopearray[1])[2] }, 0.6));
-                        slopePoint = new GARDENIA.DelaunayTriangulator.Point(slopepoint1[0], slopepoint1[1], slopepoint1[2], drBoundary.Boundary + " Slope");
+                        slopePoint = new AEC.DelaunayTriangulator.Point(slopepoint1[0], slopepoint1[1], slopepoint1[2], drBoundary.Boundary + " Slope");
                         if (!PointsList.Contains(slopePoint))
                             PointsList.Add(slopePoint);
 
                         slopepoint1 = (MathFunctions.GetPointDividing_TwoPoints_in_MN_Ratio3D(new double[3] { ((double[])slopearray[0])[0], ((double[])slopearray[0])[1], ((double[])slopearray[0])[2] }, new double[3] { ((double[])slopearray[1])[0], ((double[])slopearray[1])[1], ((double[])slopearray[1])[2] }, 0.8));
-                        slopePoint = new GARDENIA.DelaunayTriangulator.Point(slopepoint1[0], slopepoint1[1], slopepoint1[2], drBoundary.Boundary + " Slope");
+                        slopePoint = new AEC.DelaunayTriangulator.Point(slopepoint1[0], slopepoint1[1], slopepoint1[2], drBoundary.Boundary + " Slope");
                         if (!PointsList.Contains(slopePoint))
                             PointsList.Add(slopePoint);
 
                         slopepoint1 = (MathFunctions.GetPointDividing_TwoPoints_in_MN_Ratio3D(new double[3] { ((double[])slopearray[0])[0], ((double[])slopearray[0])[1], ((double[])slopearray[0])[2] }, new double[3] { ((double[])slopearray[1])[0], ((double[])slopearray[1])[1], ((double[])slopearray[1])[2] }, 0.9));
-                        slopePoint = new GARDENIA.DelaunayTriangulator.Point(slopepoint1[0], slopepoint1[1], slopepoint1[2], drBoundary.Boundary + " Slope");
+                        slopePoint = new AEC.DelaunayTriangulator.Point(slopepoint1[0], slopepoint1[1], slopepoint1[2], drBoundary.Boundary + " Slope");
                         if (!PointsList.Contains(slopePoint))
                             PointsList.Add(slopePoint);
 
                         slopepoint1 = (MathFunctions.GetPointDividing_TwoPoints_in_MN_Ratio3D(new double[3] { ((double[])slopearray[0])[0], ((double[])slopearray[0])[1], ((double[])slopearray[0])[2] }, new double[3] { ((double[])slopearray[1])[0], ((double[])slopearray[1])[1], ((double[])slopearray[1])[2] }, 0.95));
-                        slopePoint = new GARDENIA.DelaunayTriangulator.Point(slopepoint1[0], slopepoint1[1], slopepoint1[2], drBoundary.Boundary + " Slope");
+                        slopePoint = new AEC.DelaunayTriangulator.Point(slopepoint1[0], slopepoint1[1], slopepoint1[2], drBoundary.Boundary + " Slope");
                         if (!PointsList.Contains(slopePoint))
                             PointsList.Add(slopePoint);
 
@@ -870,8 +869,8 @@ namespace TerrainLib
                     // The surface is triangulated once with all new points. The outline and toe
                     // rings are then applied as break lines, which add points to PointsList, and
                     // the result is triangulated again at the end.
-                    IDelaunayTriangulation = new GARDENIA.DelaunayTriangulator.DelaunayTriangulation2d();
-                    TriangleList = new List<GARDENIA.DelaunayTriangulator.Triangle>();
+                    IDelaunayTriangulation = new AEC.DelaunayTriangulator.DelaunayTriangulation2d();
+                    TriangleList = new List<AEC.DelaunayTriangulator.Triangle>();
                     TriangleList = IDelaunayTriangulation.Triangulate(PointsList, "202019042007");
 
                     foreach (Object ojt in alteraionlConputation)

@@ -21,7 +21,7 @@ namespace TerrainLib
         /// </summary>
         /// <param name="Coordinates"></param>
         /// <param name="is3D"></param>
-        public static List<GARDENIA.DelaunayTriangulator.Triangle> PolyLineTriangulation(double[] Coordinates, bool is3D)
+        public static List<AEC.DelaunayTriangulator.Triangle> PolyLineTriangulation(double[] Coordinates, bool is3D)
         {
             int NoOfPointsInPolyline = 0;
             int StepSize = 2; // step size with only two coordinates
@@ -31,7 +31,7 @@ namespace TerrainLib
             Coordinates = MathFunctions.RemovingDuplicatePoints(Coordinates, is3D, 2);
 
 
-            List<GARDENIA.DelaunayTriangulator.Triangle> mTriangles = new List<GARDENIA.DelaunayTriangulator.Triangle>();
+            List<AEC.DelaunayTriangulator.Triangle> mTriangles = new List<AEC.DelaunayTriangulator.Triangle>();
 
             // StepSize is the number of doubles per vertex, 3 for X,Y,Z and 2 for X,Y. It drives
             // every index below.
@@ -96,10 +96,10 @@ namespace TerrainLib
             // become one Triangle.
             for (int index = 0; index < mPolygon.NumberOfPolygons; index++)
             {
-                mTriangles.Add(new GARDENIA.DelaunayTriangulator.Triangle(
-                                    new GARDENIA.DelaunayTriangulator.Point(mPolygon.Polygons(index)[0].X, mPolygon.Polygons(index)[0].Y, 0, ""),
-                                    new GARDENIA.DelaunayTriangulator.Point(mPolygon.Polygons(index)[1].X, mPolygon.Polygons(index)[1].Y, 0, ""),
-                                    new GARDENIA.DelaunayTriangulator.Point(mPolygon.Polygons(index)[2].X, mPolygon.Polygons(index)[2].Y, 0, "")));
+                mTriangles.Add(new AEC.DelaunayTriangulator.Triangle(
+                                    new AEC.DelaunayTriangulator.Point(mPolygon.Polygons(index)[0].X, mPolygon.Polygons(index)[0].Y, 0, ""),
+                                    new AEC.DelaunayTriangulator.Point(mPolygon.Polygons(index)[1].X, mPolygon.Polygons(index)[1].Y, 0, ""),
+                                    new AEC.DelaunayTriangulator.Point(mPolygon.Polygons(index)[2].X, mPolygon.Polygons(index)[2].Y, 0, "")));
             }
 
             return mTriangles;
@@ -120,23 +120,23 @@ namespace TerrainLib
         /// <param name="Coordinates"></param>
         /// <param name="InputIn3D"></param>
         /// <returns></returns>
-        public static List<GARDENIA.DelaunayTriangulator.Point> RemovePointsOnSelectedArea(ref List<GARDENIA.DelaunayTriangulator.Point> SourcePoints, double[] Coordinates, bool InputIn3D, bool RemoveInternalPoints)
+        public static List<AEC.DelaunayTriangulator.Point> RemovePointsOnSelectedArea(ref List<AEC.DelaunayTriangulator.Point> SourcePoints, double[] Coordinates, bool InputIn3D, bool RemoveInternalPoints)
         {
-            List<GARDENIA.DelaunayTriangulator.Point> PointsList = new List<GARDENIA.DelaunayTriangulator.Point>();
-            List<GARDENIA.DelaunayTriangulator.Triangle> CoveredArea;
+            List<AEC.DelaunayTriangulator.Point> PointsList = new List<AEC.DelaunayTriangulator.Point>();
+            List<AEC.DelaunayTriangulator.Triangle> CoveredArea;
 
             // The boundary is split into triangles, and a point counts as covered when it falls
             // inside any of them.
             CoveredArea = PolyLineTriangulation(Coordinates, InputIn3D);
 
-            List<GARDENIA.DelaunayTriangulator.Point> OuterTriangleVertices = new List<GARDENIA.DelaunayTriangulator.Point>();
+            List<AEC.DelaunayTriangulator.Point> OuterTriangleVertices = new List<AEC.DelaunayTriangulator.Point>();
 
             double[] SourcePoint = new double[3];
             double[] vertice1, vertice2, vertice3;
-            foreach (GARDENIA.DelaunayTriangulator.Point point in SourcePoints)
+            foreach (AEC.DelaunayTriangulator.Point point in SourcePoints)
             {
                 SourcePoint = new double[] { point.X, point.Y, point.Z };
-                foreach (GARDENIA.DelaunayTriangulator.Triangle Triangle1 in CoveredArea)
+                foreach (AEC.DelaunayTriangulator.Triangle Triangle1 in CoveredArea)
                 {
                     vertice1 = new double[] { Triangle1.Vertex1.X, Triangle1.Vertex1.Y, Triangle1.Vertex1.Z };
                     vertice2 = new double[] { Triangle1.Vertex2.X, Triangle1.Vertex2.Y, Triangle1.Vertex2.Z };
@@ -156,7 +156,7 @@ namespace TerrainLib
             if (RemoveInternalPoints)
             {
                 PointsList.AddRange(SourcePoints.ToArray());
-                foreach (GARDENIA.DelaunayTriangulator.Point point in OuterTriangleVertices)
+                foreach (AEC.DelaunayTriangulator.Point point in OuterTriangleVertices)
                 {
                     if (PointsList.Contains(point))
                         PointsList.Remove(point);
@@ -164,7 +164,7 @@ namespace TerrainLib
             }
             else
             {
-                foreach (GARDENIA.DelaunayTriangulator.Point point in OuterTriangleVertices)
+                foreach (AEC.DelaunayTriangulator.Point point in OuterTriangleVertices)
                 {
                     if (!PointsList.Contains(point))
                         PointsList.Add(point);
@@ -184,7 +184,7 @@ namespace TerrainLib
         /// <param name="IsInput3D"></param>
         /// <param name="RemoveInternalPoints"></param>
         /// <returns></returns>
-        public static List<GARDENIA.DelaunayTriangulator.Point> RemovePointsOnSelectedArea(List<GARDENIA.DelaunayTriangulator.Point> SourcePointsList, double[] Coordinates, bool IsInput3D, bool RemoveInternalPoints)
+        public static List<AEC.DelaunayTriangulator.Point> RemovePointsOnSelectedArea(List<AEC.DelaunayTriangulator.Point> SourcePointsList, double[] Coordinates, bool IsInput3D, bool RemoveInternalPoints)
         {
             double[] MaxValue = new double[3];
             double[] MinValue = new double[3];
@@ -196,8 +196,8 @@ namespace TerrainLib
 
             bool IsIndexPoint = false;
 
-            List<GARDENIA.DelaunayTriangulator.Point> PointsList = new List<GARDENIA.DelaunayTriangulator.Point>();
-            List<GARDENIA.DelaunayTriangulator.Point> OuterTriangleVertices = new List<GARDENIA.DelaunayTriangulator.Point>();
+            List<AEC.DelaunayTriangulator.Point> PointsList = new List<AEC.DelaunayTriangulator.Point>();
+            List<AEC.DelaunayTriangulator.Point> OuterTriangleVertices = new List<AEC.DelaunayTriangulator.Point>();
 
             // Only X and Y go into PolyCoordinates, so from here on the ring is always 2D. That is
             // why false is passed as the 3D flag below.
@@ -234,7 +234,7 @@ namespace TerrainLib
             // whole boundary.
             MathFunctions.GetBoundingBox(Coordinates, false, out MinValue, out MaxValue);
 
-            foreach (GARDENIA.DelaunayTriangulator.Point point in SourcePointsList)
+            foreach (AEC.DelaunayTriangulator.Point point in SourcePointsList)
             {
                 SourcePoint[0] = point.X;
                 SourcePoint[1] = point.Y;
@@ -267,7 +267,7 @@ namespace TerrainLib
             if (RemoveInternalPoints)
             {
                 PointsList.AddRange(SourcePointsList.ToArray());
-                foreach (GARDENIA.DelaunayTriangulator.Point point in OuterTriangleVertices)
+                foreach (AEC.DelaunayTriangulator.Point point in OuterTriangleVertices)
                 {
                     if (PointsList.Contains(point))
                         PointsList.Remove(point);
@@ -275,7 +275,7 @@ namespace TerrainLib
             }
             else
             {
-                foreach (GARDENIA.DelaunayTriangulator.Point point in OuterTriangleVertices)
+                foreach (AEC.DelaunayTriangulator.Point point in OuterTriangleVertices)
                 {
                     if (!PointsList.Contains(point))
                         PointsList.Add(point);
@@ -295,9 +295,9 @@ namespace TerrainLib
         /// holds copies of all the points, edited or not. EditedPoints refers to the same copied
         /// objects, and EditedPointsNo holds their 1-based positions in the source list.
         /// </summary>
-        public static List<GARDENIA.DelaunayTriangulator.Point> EditPointsElevationsOnSelectedArea(List<GARDENIA.DelaunayTriangulator.Point> SourcePointsList, double[] Coordinates, bool IsInput3D,
+        public static List<AEC.DelaunayTriangulator.Point> EditPointsElevationsOnSelectedArea(List<AEC.DelaunayTriangulator.Point> SourcePointsList, double[] Coordinates, bool IsInput3D,
                     double RangeFrom, double RangeTo, double LeastCount,
-                     double ConstantLevel, bool IsSetToConstantLevel, out List<GARDENIA.DelaunayTriangulator.Point> EditedPoints, out int[] EditedPointsNo)
+                     double ConstantLevel, bool IsSetToConstantLevel, out List<AEC.DelaunayTriangulator.Point> EditedPoints, out int[] EditedPointsNo)
         {
             List<int> mEditedPointsNo = new List<int>();
 
@@ -311,13 +311,13 @@ namespace TerrainLib
 
             bool IsIndexPoint = false;
 
-            List<GARDENIA.DelaunayTriangulator.Point> PointsList = new List<GARDENIA.DelaunayTriangulator.Point>();
+            List<AEC.DelaunayTriangulator.Point> PointsList = new List<AEC.DelaunayTriangulator.Point>();
 
             // coping to isolate the actual source points
-            foreach (GARDENIA.DelaunayTriangulator.Point p in SourcePointsList)
-                PointsList.Add(new GARDENIA.DelaunayTriangulator.Point(p.X, p.Y, p.Z, p.Desc));
+            foreach (AEC.DelaunayTriangulator.Point p in SourcePointsList)
+                PointsList.Add(new AEC.DelaunayTriangulator.Point(p.X, p.Y, p.Z, p.Desc));
 
-            EditedPoints = new List<GARDENIA.DelaunayTriangulator.Point>();
+            EditedPoints = new List<AEC.DelaunayTriangulator.Point>();
             Random Rnd = new Random();
 
             // This is a 1-based position and is advanced for every point, edited or not.
@@ -353,7 +353,7 @@ namespace TerrainLib
 
             MathFunctions.GetBoundingBox(Coordinates, false, out MinValue, out MaxValue);
 
-            foreach (GARDENIA.DelaunayTriangulator.Point point in PointsList)
+            foreach (AEC.DelaunayTriangulator.Point point in PointsList)
             {
                 SourcePoint[0] = point.X;
                 SourcePoint[1] = point.Y;
@@ -422,18 +422,18 @@ namespace TerrainLib
 
 
 
-        public static List<GARDENIA.DelaunayTriangulator.Point> SetConstantElevationsToPointsOnSelectedArea(List<GARDENIA.DelaunayTriangulator.Point> SourcePointsList, double[] Coordinates,
-            bool IsInput3D, double ConstantLevel,out List<GARDENIA.DelaunayTriangulator.Point> EditedPoints, out int[] EditedPointsNo)
+        public static List<AEC.DelaunayTriangulator.Point> SetConstantElevationsToPointsOnSelectedArea(List<AEC.DelaunayTriangulator.Point> SourcePointsList, double[] Coordinates,
+            bool IsInput3D, double ConstantLevel,out List<AEC.DelaunayTriangulator.Point> EditedPoints, out int[] EditedPointsNo)
         {
-            EditedPoints = new List<GARDENIA.DelaunayTriangulator.Point>();
+            EditedPoints = new List<AEC.DelaunayTriangulator.Point>();
             // Range arguments are zero because the constant branch never reads them.
             return EditPointsElevationsOnSelectedArea(SourcePointsList, Coordinates, IsInput3D, 0, 0, 0, ConstantLevel, true, out EditedPoints, out EditedPointsNo);
         }
 
-        public static List<GARDENIA.DelaunayTriangulator.Point> SetRandomElevationsToPointsOnSelectedArea(List<GARDENIA.DelaunayTriangulator.Point> SourcePointsList, double[] Coordinates,
-            bool IsInput3D, double RangeFrom, double RangeTo, double LeastCount, out List<GARDENIA.DelaunayTriangulator.Point> EditedPoints, out int[] EditedPointsNo)
+        public static List<AEC.DelaunayTriangulator.Point> SetRandomElevationsToPointsOnSelectedArea(List<AEC.DelaunayTriangulator.Point> SourcePointsList, double[] Coordinates,
+            bool IsInput3D, double RangeFrom, double RangeTo, double LeastCount, out List<AEC.DelaunayTriangulator.Point> EditedPoints, out int[] EditedPointsNo)
         {
-            EditedPoints = new List<GARDENIA.DelaunayTriangulator.Point>();
+            EditedPoints = new List<AEC.DelaunayTriangulator.Point>();
             // The constant level is unused when IsSetToConstantLevel is false.
             return EditPointsElevationsOnSelectedArea(SourcePointsList, Coordinates, IsInput3D, RangeFrom, RangeTo, LeastCount, 0, false, out EditedPoints, out EditedPointsNo);
         }
@@ -637,7 +637,7 @@ namespace TerrainLib
         {
             try
             {
-                List<GARDENIA.DelaunayTriangulator.Point> Points = new List<GARDENIA.DelaunayTriangulator.Point>();
+                List<AEC.DelaunayTriangulator.Point> Points = new List<AEC.DelaunayTriangulator.Point>();
 
                 double x1 = 0, y1 = 0, x2 = 0, y2 = 0; // end points
 
@@ -677,7 +677,7 @@ namespace TerrainLib
                         // grid points for which it returns true are kept.
                         if (MathFunctions.GetPlaneInnerPoint(ref SelectedPoint, BL.TriangleList, BL.ScanRadius))
                         {
-                            Points.Add(new GARDENIA.DelaunayTriangulator.Point(XVal, YVal, SelectedPoint[2], "Points"));
+                            Points.Add(new AEC.DelaunayTriangulator.Point(XVal, YVal, SelectedPoint[2], "Points"));
                         }
                     }
                 }
@@ -703,7 +703,7 @@ namespace TerrainLib
 
         public static void GetPointsFromContours(string FilePath)
         {
-            List<GARDENIA.DelaunayTriangulator.Point> Points = new List<GARDENIA.DelaunayTriangulator.Point>();
+            List<AEC.DelaunayTriangulator.Point> Points = new List<AEC.DelaunayTriangulator.Point>();
             AcadApp.AcadSelectionSet SS1 = CreateSelectionSet("PointsSelection");
             // Group code -4 with "<Or" and "Or>" brackets the entity-type filters, and code 0
             // filters by entity type name.
@@ -727,7 +727,7 @@ namespace TerrainLib
             AcadApp.AcadLWPolyline _PolyLine = null;
 
 
-            GARDENIA.DelaunayTriangulator.Point newPoint = null;
+            AEC.DelaunayTriangulator.Point newPoint = null;
 
             foreach (AcadApp.AcadEntity contourT in SS1)
             {
@@ -737,7 +737,7 @@ namespace TerrainLib
                         _Contour3DPoly = (AcadApp.Acad3DPolyline)contourT;
                         mPoint = (double[])_Contour3DPoly.Coordinates;
                         // The first vertex is added with its elevation as text in the description.
-                        Points.Add(new GARDENIA.DelaunayTriangulator.Point(mPoint[0], mPoint[1], mPoint[2], mPoint[2].ToString()));
+                        Points.Add(new AEC.DelaunayTriangulator.Point(mPoint[0], mPoint[1], mPoint[2], mPoint[2].ToString()));
                         for (int k = 0; k < mPoint.Length - 5; k += 3)
                         {
                             #region long 3D polyline segment is divided into five points
@@ -751,38 +751,38 @@ namespace TerrainLib
                                 double[] pt2 = new double[] { mPoint[k + 3], mPoint[k + 4], mPoint[k + 5] };
 
                                 mPvtPointM = MathFunctions.GetPointDividing_TwoPoints_in_MN_Ratio3D(pt1, pt2, 0.2);
-                                newPoint = new GARDENIA.DelaunayTriangulator.Point(mPvtPointM[0], mPvtPointM[1], mPvtPointM[2], "");
+                                newPoint = new AEC.DelaunayTriangulator.Point(mPvtPointM[0], mPvtPointM[1], mPvtPointM[2], "");
 
                                 if (!Points.Contains(newPoint))
                                     Points.Add(newPoint);
 
                                 mPvtPointM = MathFunctions.GetPointDividing_TwoPoints_in_MN_Ratio3D(new double[] { mPoint[k], mPoint[k + 1], mPoint[k + 2] },
                                     new double[] { mPoint[k + 3], mPoint[k + 4], mPoint[k + 5] }, 0.4);
-                                newPoint = new GARDENIA.DelaunayTriangulator.Point(mPvtPointM[0], mPvtPointM[1], mPvtPointM[2], "");
+                                newPoint = new AEC.DelaunayTriangulator.Point(mPvtPointM[0], mPvtPointM[1], mPvtPointM[2], "");
                                 if (!Points.Contains(newPoint))
                                     Points.Add(newPoint);
 
                                 mPvtPointM = MathFunctions.GetPointDividing_TwoPoints_in_MN_Ratio3D(new double[] { mPoint[k], mPoint[k + 1], mPoint[k + 2] },
                                     new double[] { mPoint[k + 3], mPoint[k + 4], mPoint[k + 5] }, 0.6);
-                                newPoint = new GARDENIA.DelaunayTriangulator.Point(mPvtPointM[0], mPvtPointM[1], mPvtPointM[2], "");
+                                newPoint = new AEC.DelaunayTriangulator.Point(mPvtPointM[0], mPvtPointM[1], mPvtPointM[2], "");
                                 if (!Points.Contains(newPoint))
                                     Points.Add(newPoint);
 
                                 mPvtPointM = MathFunctions.GetPointDividing_TwoPoints_in_MN_Ratio3D(new double[] { mPoint[k], mPoint[k + 1], mPoint[k + 2] },
                                     new double[] { mPoint[k + 3], mPoint[k + 4], mPoint[k + 5] }, 0.8);
-                                newPoint = new GARDENIA.DelaunayTriangulator.Point(mPvtPointM[0], mPvtPointM[1], mPvtPointM[2], "");
+                                newPoint = new AEC.DelaunayTriangulator.Point(mPvtPointM[0], mPvtPointM[1], mPvtPointM[2], "");
                                 if (!Points.Contains(newPoint))
                                     Points.Add(newPoint);
 
                                 mPvtPointM = MathFunctions.GetPointDividing_TwoPoints_in_MN_Ratio3D(new double[] { mPoint[k], mPoint[k + 1], mPoint[k + 2] },
                                     new double[] { mPoint[k + 3], mPoint[k + 4], mPoint[k + 5] }, 1);
-                                newPoint = new GARDENIA.DelaunayTriangulator.Point(mPvtPointM[0], mPvtPointM[1], mPvtPointM[2], "");
+                                newPoint = new AEC.DelaunayTriangulator.Point(mPvtPointM[0], mPvtPointM[1], mPvtPointM[2], "");
                                 if (!Points.Contains(newPoint))
                                     Points.Add(newPoint);
                             }
                             #endregion
                             else
-                                Points.Add(new GARDENIA.DelaunayTriangulator.Point(mPoint[k], mPoint[k + 1], mPoint[k + 2], mPoint[k + 2].ToString()));
+                                Points.Add(new AEC.DelaunayTriangulator.Point(mPoint[k], mPoint[k + 1], mPoint[k + 2], mPoint[k + 2].ToString()));
                         }
 
                         break;
@@ -792,9 +792,9 @@ namespace TerrainLib
                     case "AcDbLine":
                         _Contour2DLine = (AcadApp.AcadLine)contourT;
                         mPoint = (double[])_Contour2DLine.StartPoint;
-                        Points.Add(new GARDENIA.DelaunayTriangulator.Point(mPoint[0], mPoint[1], mPoint[2], mPoint[2].ToString()));
+                        Points.Add(new AEC.DelaunayTriangulator.Point(mPoint[0], mPoint[1], mPoint[2], mPoint[2].ToString()));
                         mPoint = (double[])_Contour2DLine.EndPoint;
-                        Points.Add(new GARDENIA.DelaunayTriangulator.Point(mPoint[0], mPoint[1], mPoint[2], mPoint[2].ToString()));
+                        Points.Add(new AEC.DelaunayTriangulator.Point(mPoint[0], mPoint[1], mPoint[2], mPoint[2].ToString()));
 
                         break;
                     case "AcDbArc":
@@ -806,7 +806,7 @@ namespace TerrainLib
                         for (int k = 0; k < mPoint.Length - 1; k += 2)
                         {
                             // LW polyline vertices take the polyline's Elevation as Z.
-                            Points.Add(new GARDENIA.DelaunayTriangulator.Point(mPoint[k], mPoint[k + 1], _PolyLine.Elevation, _PolyLine.Elevation.ToString()));
+                            Points.Add(new AEC.DelaunayTriangulator.Point(mPoint[k], mPoint[k + 1], _PolyLine.Elevation, _PolyLine.Elevation.ToString()));
                         }
 
                         break;

@@ -1,6 +1,5 @@
 using System;
 using System.Drawing;
-using GARDENIA;
 using System.Collections.Generic;
 using System.ComponentModel;
 

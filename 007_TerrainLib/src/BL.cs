@@ -534,7 +534,7 @@ namespace TerrainLib
                 catch { }
             }
             bw.ReportProgress(40, "reading the points from each point group");
-            var triangulator = new GARDENIA.DelaunayTriangulator.DelaunayTriangulation2d();
+            var triangulator = new AEC.DelaunayTriangulator.DelaunayTriangulation2d();
             bw.ReportProgress(40, "Processing the breaklines");
             // This first triangulation is superseded at the second triangulation below, after the
             // breaklines are densified.

@@ -14,6 +14,9 @@ namespace Autodesk.AutoCAD.ApplicationServices
 
         public static DocumentCollection DocumentManager { get { return documents; } }
 
+        /// <summary>The COM view of the application (the same one that new AcadApplicationClass() reaches).</summary>
+        public static object AcadApplication { get { return global::AutoCAD.AcadApplication.Instance; } }
+
         public static object GetSystemVariable(string name)
         {
             object value;

@@ -164,6 +164,7 @@ namespace Autodesk.AutoCAD.DatabaseServices
             if (entity.Layer == null)
                 entity.Layer = ((LayerTableRecord)Database.Clayer.Target).Name;
             Entities.Add(entity);
+            Database.OnObjectAppended(entity);
             return entity.ObjectId;
         }
 

@@ -152,6 +152,11 @@ namespace Autodesk.AutoCAD.DatabaseServices
         public ObjectId OwnerId { get; internal set; }
         public bool IsWriteEnabled { get { return true; } }
 
+        internal object acadObject;
+
+        /// <summary>The COM view of this object: one wrapper, made once and kept.</summary>
+        public object AcadObject { get { return acadObject ?? (acadObject = global::AutoCAD.AcadObject.Wrap(this)); } }
+
         public void UpgradeOpen() { }
         public void DowngradeOpen() { }
         public void Dispose() { }

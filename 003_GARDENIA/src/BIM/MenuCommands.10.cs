@@ -15,7 +15,6 @@ using Autodesk.AutoCAD.ApplicationServices;
 using Autodesk.AutoCAD.EditorInput;
 using Autodesk.AutoCAD.Colors;
 using Autodesk.AutoCAD.PlottingServices;
-using Autodesk.AutoCAD.Publishing;
 using AutoCAD;
 
 namespace GARDENIA.BIM

@@ -11,7 +11,6 @@ using Autodesk.AutoCAD.Runtime;
 using Autodesk.AutoCAD.Colors;
 using System.Collections.Generic;
 using System.Linq;
-using Autodesk.AutoCAD.Windows;
 using Autodesk.AutoCAD.EditorInput;
 using System.Data;
 using Exception = System.Exception;

@@ -222,7 +222,7 @@ namespace GARDENIA.BIM
                         string strFlg = "";
                         double dwgScaleFact = 0.0;
                         double[] jdSelectedPt;
-                        GetXDataAEC(item, out strFlg, out dwgScaleFact, out jdSelectedPt);
+                        GetXDataGARDENIA(item, out strFlg, out dwgScaleFact, out jdSelectedPt);
                         if (strFlg == "CP")
                         {
                             sP = jdSelectedPt;

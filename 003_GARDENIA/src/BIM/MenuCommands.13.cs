@@ -217,7 +217,7 @@ namespace GARDENIA.BIM
 
                 MessageBox.Show("There are " + boundary.Count + " Blocks / Objects to proceed, program reads all of them!");
 
-                var path = "D:\\SBPPoints.csv";
+                var path = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.MyDocuments), "SBPPoints.csv");
                 var file = FileSaveLocationCSV(ref path);
                 CreateLayer("SBP", Color.FromRgb(255, 0, 0), "CONTINUOUS");
                 var db = Autodesk.AutoCAD.ApplicationServices.Core.Application.DocumentManager.MdiActiveDocument.Database;
@@ -364,7 +364,7 @@ namespace GARDENIA.BIM
                 ThisDrawing.Utility.GetEntity(out var TopPtpdata, out var TopPt3d, Type.Missing);
                 var TopPt2d = (double[])((AcadLWPolyline)TopPtpdata).Coordinates;
 
-                var TopDefinitionFile = "D:\\TopDefinition.csv";
+                var TopDefinitionFile = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.MyDocuments), "TopDefinition.csv");
 
                 using (var saveFileDialog1 = new SaveFileDialog())
                 {
@@ -504,6 +504,11 @@ namespace GARDENIA.BIM
         #region GENERAL_QUICK_SELECTIONS
 
         [CommandMethod("FilterEntitiesFromXData")]
+        public void FilterEntitiesFromXData()
+        {
+            FilterXDataEntities(ThisDrawing.Utility.GetString(0, "\nApplication name: "), ThisDrawing.Utility.GetString(0, "\nXData name: "));
+        }
+
         public AcadSelectionSet FilterXDataEntities(string appName, string entiName)
         {
             AcadSelectionSet acSelSet = null;
@@ -564,7 +569,7 @@ namespace GARDENIA.BIM
             return acSelSet;
         }
 
-        public void GetXDataAEC(AcadEntity ae, out string sName, out double dReal,
+        public void GetXDataGARDENIA(AcadEntity ae, out string sName, out double dReal,
             out double[] dRealArr)
         {
             dReal = 0;
@@ -768,7 +773,7 @@ namespace GARDENIA.BIM
                 // The message assumes the output file is written to the root of drive D under this
                 // name.
                 DXF.DXFCreateOutPutFile(TempDxfFileName, ref lstDXFLines);
-                MessageBox.Show("Crust profile writeen to DXF File at : D:\\" + TempDxfFileName + ".dxf");
+                MessageBox.Show("Crust profile writeen to DXF File at : " + Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.MyDocuments), TempDxfFileName + ".dxf"));
             }
             catch (Exception ex)
             {

@@ -115,7 +115,7 @@ namespace GARDENIA.BIM
                             ThisDrawing.Application.ZoomAll();
                         if (frm.ShowDialog() == DialogResult.OK)
                         {
-                            string saveFileLocation = @"D:\PavementAssemblyComponents.csv";
+                            string saveFileLocation = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.MyDocuments), "PavementAssemblyComponents.csv");
                             saveFileLocation = FileSaveLocationCSV(ref saveFileLocation);
                             // The file is opened in append mode, so each run and each boundary
                             // adds blocks after the existing ones.
@@ -348,9 +348,9 @@ namespace GARDENIA.BIM
                 // centre-line directions, so sections meet evenly at bends.
                 if (clPrevPnt != null && clNextPnt != null)
                 {
-                    angle1 = clPrevPnt.GetSlopeOfLine2D(clCrntPnt);
+                    angle1 = MathFunctions.GetSlopeOfLine2D(clPrevPnt, clCrntPnt);
 
-                    angle2 = clCrntPnt.GetSlopeOfLine2D(clNextPnt);
+                    angle2 = MathFunctions.GetSlopeOfLine2D(clCrntPnt, clNextPnt);
 
                     bisector = MathFunctions.GetBisectionAngleofTwoLines(angle1 * Math.PI / 180, angle2 * Math.PI / 180);
 
@@ -361,13 +361,13 @@ namespace GARDENIA.BIM
                 {
                     // The last station has no next point, so it is offset perpendicular to the
                     // segment from the previous station.
-                    xAngle = clPrevPnt.GetAngleinRadiansOfLine2D(clCrntPnt) - Math.PI / 2;
+                    xAngle = MathFunctions.GetAngleinRadiansOfLine2D(clPrevPnt, clCrntPnt) - Math.PI / 2;
                 }
                 else
                 {
                     // The first station, or one alone in the list, is offset perpendicular to the
                     // segment to the next station.
-                    xAngle = clCrntPnt.GetAngleinRadiansOfLine2D(clNextPnt) - -Math.PI / 2;
+                    xAngle = MathFunctions.GetAngleinRadiansOfLine2D(clCrntPnt, clNextPnt) - -Math.PI / 2;
                 }
 
                 double[] pnt1 = new double[3];
@@ -618,7 +618,7 @@ namespace GARDENIA.BIM
 
             foreach (AcadLWPolyline lw in ss)
             {
-                GetXDataAEC((AcadEntity)lw, out uxml_str, out dReal, out dRealArr);
+                GetXDataGARDENIA((AcadEntity)lw, out uxml_str, out dReal, out dRealArr);
 
                 double[] coords = (double[])lw.Coordinates;
                 int vertex = i;
@@ -672,20 +672,20 @@ namespace GARDENIA.BIM
 
                 if (prevCoordinates != null && nextCoordinates != null)
                 {
-                    angle1 = prevCoordinates.GetSlopeOfLine2D(currCoordinates);
+                    angle1 = MathFunctions.GetSlopeOfLine2D(prevCoordinates, currCoordinates);
 
-                    angle2 = currCoordinates.GetSlopeOfLine2D(nextCoordinates);
+                    angle2 = MathFunctions.GetSlopeOfLine2D(currCoordinates, nextCoordinates);
 
                     bisector = MathFunctions.GetBisectionAngleofTwoLines(angle1 * Math.PI / 180, angle2 * Math.PI / 180);
 
                 }
                 else if (prevCoordinates != null && nextCoordinates == null)
                 {
-                    bisector = prevCoordinates.GetAngleinRadiansOfLine2D(currCoordinates) - Math.PI / 2;
+                    bisector = MathFunctions.GetAngleinRadiansOfLine2D(prevCoordinates, currCoordinates) - Math.PI / 2;
                 }
                 else
                 {
-                    bisector = currCoordinates.GetAngleinRadiansOfLine2D(nextCoordinates) - -Math.PI / 2;
+                    bisector = MathFunctions.GetAngleinRadiansOfLine2D(currCoordinates, nextCoordinates) - -Math.PI / 2;
                 }
 
                 double[] pnt1 = new double[3];
@@ -807,7 +807,7 @@ namespace GARDENIA.BIM
 
                         double[] aMin = null, aMax = null;
 
-                        GetXDataAEC(ent, out uxml_String, out dReal, out dRealXYZ);
+                        GetXDataGARDENIA(ent, out uxml_String, out dReal, out dRealXYZ);
 
                         AcadPoint gridCP = null, CP = null;
 

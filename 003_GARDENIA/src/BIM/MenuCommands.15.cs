@@ -7,14 +7,12 @@ using AcadApp = Autodesk.AutoCAD.ApplicationServices.Application;
 using Autodesk.AutoCAD.EditorInput;
 using Autodesk.AutoCAD.Runtime;
 using Autodesk.AutoCAD.Colors;
-using Autodesk.AutoCAD.GraphicsInterface;
 using Autodesk.AutoCAD.ApplicationServices;
 using AutoCAD;
 using System.Data;
 using System.Windows.Forms;
 using System.Reflection;
 using Microsoft.VisualBasic;
-using ClsLib;
 using System.IO;
 using TerrainLib;
 using System.Runtime.CompilerServices;
@@ -256,7 +254,7 @@ namespace GARDENIA.BIM
                 var fixedPosition = true;
                 var sp = new double[3];
                 var ep = new double[3];
-                var vrtPoint = this.PointfromEditor("Pick Point for vertical HEIGHT to place DIMENSION ");
+                var vrtPoint = PointfromEditor("Pick Point for vertical HEIGHT to place DIMENSION ");
                 AutoCAD.AcadEntity entOrd = default(AutoCAD.AcadEntity);
                 double yDiff = 0; AutoCAD.AcadBlockReference blkreff = null;
                 // Converts 1-based node numbers into X indices of the flat coordinate array, the
@@ -269,7 +267,7 @@ namespace GARDENIA.BIM
                     msgR = "Select TITLE BLOCK for REFERENCE !";
                     blkreff = this.GetValidatedEditorInput_GetEntity_AcadBlockRef(msgR);
                     entOrd = (AutoCAD.AcadEntity)blkreff;
-                    this.GetBoundingBox_AcadEntity(entOrd, out sp, out ep);
+                    GetBoundingBox_AcadEntity(entOrd, out sp, out ep);
 
                     // In title block mode the vertical offset is measured from the top of the
                     // picked block's bounding box, so each station's dimension keeps the same
@@ -289,7 +287,7 @@ namespace GARDENIA.BIM
                 var layr = "";
                 foreach (AutoCAD.AcadLWPolyline pl2 in sf)
                 {
-                    this.GetXDataAEC((AutoCAD.AcadEntity)pl2, out layr, out x, out y);
+                    this.GetXDataGARDENIA((AutoCAD.AcadEntity)pl2, out layr, out x, out y);
 
                     var polyLn = (double[])pl2.Coordinates;
                     AutoCAD.AcadDimRotated dim = null;
@@ -321,7 +319,7 @@ namespace GARDENIA.BIM
                         }
                         else
                             continue;
-                        this.GetBoundingBox_AcadEntity(entOrd, out sp, out ep);
+                        GetBoundingBox_AcadEntity(entOrd, out sp, out ep);
                         Ordinate = new[] { (startPt[0] + endPt[0]) / 2, ep[1] - yDiff, 0 };
                     }
                     else
@@ -497,7 +495,7 @@ namespace GARDENIA.BIM
                     // is returned. Null is returned when none are found.
                     foreach (SelectedObject selObj in polyline)
                     {
-                        var dbObj = tr.GetObject(selObj.ObjectId, OpenMode.ForWrite);
+                        var dbObj = tr.GetObject(selObj.ObjectId, Autodesk.AutoCAD.DatabaseServices.OpenMode.ForWrite);
                         ocrPoly = (AutoCAD.AcadLWPolyline)dbObj.AcadObject;
                     }
                     tr.Commit();

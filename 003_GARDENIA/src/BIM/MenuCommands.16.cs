@@ -274,7 +274,7 @@ namespace GARDENIA.BIM
                       AddOrUpdateDataLabels("Measure SGTop", 1, "Standard", 0, 0, 5, 0);
 
                 DataRow[] rsX = xmlDataSet.DataLabels.Select("TextString ='Measure SGTop'");
-                GARDENIA.BIM.DimSettings.DataLabelsRow drSubTop = (GARDENIA.BIM.DimSettings.DataLabelsRow)rsX[0];
+                DimSettings.DataLabelsRow drSubTop = (DimSettings.DataLabelsRow)rsX[0];
 
 
                 AcadSelectionSet selSetL = null, selSetR = null;
@@ -401,7 +401,7 @@ namespace GARDENIA.BIM
 
 
                 DataRow[] rsX = xmlDataSet.DataLabels.Select("TextString ='Measure Toe-Toe'");
-                GARDENIA.BIM.DimSettings.DataLabelsRow drToe = (GARDENIA.BIM.DimSettings.DataLabelsRow)rsX[0];
+                DimSettings.DataLabelsRow drToe = (DimSettings.DataLabelsRow)rsX[0];
 
 
                 double AddedValue = drToe.AddedValue;
@@ -648,7 +648,7 @@ namespace GARDENIA.BIM
                 xmlDataSet.DimLeaders_New.AddDimLeaders_NewRow(1, 0, 5, 45, 0.5, 90, 0, "2", "Standard", 1);
             }
 
-            GARDENIA.BIM.DimSettings.DimLeaders_NewRow drDimLead = (GARDENIA.BIM.DimSettings.DimLeaders_NewRow)xmlDataSet.DimLeaders_New.Rows[0];
+            DimSettings.DimLeaders_NewRow drDimLead = (DimSettings.DimLeaders_NewRow)xmlDataSet.DimLeaders_New.Rows[0];
 
             string LorR = "";
 

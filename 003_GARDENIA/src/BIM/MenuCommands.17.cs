@@ -5,7 +5,6 @@ using Autodesk.AutoCAD.Geometry;
 using Xaec = Autodesk.AutoCAD.EditorInput;
 using Autodesk.AutoCAD.Runtime;
 using CadSelectors = Autodesk.AutoCAD.EditorInput;
-using Autodesk.AutoCAD.Windows;
 
 using AutoCAD;
 using Autodesk.AutoCAD.ApplicationServices;
@@ -14,7 +13,6 @@ using CadWindows = System.Windows;
 using System.IO;
 using System.Windows.Forms;
 using Microsoft.VisualBasic;
-using Autodesk.AutoCAD.GraphicsInterface;
 using myMenu = GARDENIA.BIM.MenuCommands;
 
 namespace GARDENIA.BIM

@@ -6,17 +6,13 @@ using System.Collections.Generic;
 using System.IO;
 using Autodesk.AutoCAD.ApplicationServices;
 using Autodesk.AutoCAD.Runtime;
-using Utilities = AEC.Utilities.Utilities;
-using AutoCAD = Autodesk.AutoCAD.Interop;
+using AutoCAD;
 using System.Linq;
 
 namespace GARDENIA.BIM
 {
-    public class MenuCommands
+    public partial class MenuCommands
     {
-        public static AutoCAD.AcadDocument ThisDrawing;
-        public static string ErrorLogPath;
-        public static double[] Origin;
 
         #region Systems
 
@@ -605,7 +601,7 @@ namespace GARDENIA.BIM
                 // or CG point, the matching out value stays null for the caller to deal with.
                 foreach (AutoCAD.AcadEntity Ent in ss)
                 {
-                    GetXDataAEC(Ent, out type, out rAngle, out dir);
+                    GetXDataGARDENIA(Ent, out type, out rAngle, out dir);
 
                     if (type == "CP")
                     {

@@ -319,15 +319,15 @@ namespace GARDENIA.BIM
                     
                     // Item(0) throws when the layer has no entity with this tag. One missing
                     // shoulder or median polyline stops the whole run at that station.
-                    sset = MenuCommands.FilterXDataEntities("AECCUTFILL", "ShldrFillL", LayerName);
+                    sset = FilterXDataEntities("AECCUTFILL", "ShldrFillL", LayerName);
                     AutoCAD.AcadLWPolyline plyLeftFillShldr = (AutoCAD.AcadLWPolyline)sset.Item(0);
-                    sset = MenuCommands.FilterXDataEntities("AECCUTFILL", "MedianFillRegL", LayerName);
+                    sset = FilterXDataEntities("AECCUTFILL", "MedianFillRegL", LayerName);
                     AutoCAD.AcadLWPolyline plyLeftFillMedian = (AutoCAD.AcadLWPolyline)sset.Item(0);
-                    sset = MenuCommands.FilterXDataEntities("AECCUTFILL", "ShldrFillR", LayerName);
+                    sset = FilterXDataEntities("AECCUTFILL", "ShldrFillR", LayerName);
                     AutoCAD.AcadLWPolyline plyRightFillShldr = (AutoCAD.AcadLWPolyline)sset.Item(0);
-                    sset = MenuCommands.FilterXDataEntities("AECCUTFILL", "MedianFillRegR", LayerName);
+                    sset = FilterXDataEntities("AECCUTFILL", "MedianFillRegR", LayerName);
                     AutoCAD.AcadLWPolyline plyRightFillMedian = (AutoCAD.AcadLWPolyline)sset.Item(0);
-                    sset = MenuCommands.FilterXDataEntities("AECCUTFILL", "MedianFillRegL", LayerName);
+                    sset = FilterXDataEntities("AECCUTFILL", "MedianFillRegL", LayerName);
                     AutoCAD.AcadLWPolyline plyLeftSSF = (AutoCAD.AcadLWPolyline)sset.Item(0);
                     //Include Median and Shoulders in total
 
@@ -524,7 +524,7 @@ namespace GARDENIA.BIM
             string selItem = "OGLL";
             // The left areas come from the entity tagged OGLL. Item(0) throws when none exists on
             // the layer.
-            AutoCAD.AcadSelectionSet sset = MenuCommands.FilterXDataEntities("AECCUTFILL", selItem, ly);
+            AutoCAD.AcadSelectionSet sset = FilterXDataEntities("AECCUTFILL", selItem, ly);
             AutoCAD.AcadEntity subItem = sset.Item(0);
             subItem.GetXData("AECCUTFILL", out XDataType, out varXDataVar);
             object[] Item = (object[])varXDataVar;
@@ -546,7 +546,7 @@ namespace GARDENIA.BIM
             }
             // The right areas come from the OGLR entity and are read the same way.
             selItem = "OGLR";
-            sset = MenuCommands.FilterXDataEntities("AECCUTFILL", selItem, ly);
+            sset = FilterXDataEntities("AECCUTFILL", selItem, ly);
             subItem = sset.Item(0);
             subItem.GetXData("AECCUTFILL", out XDataType, out varXDataVar);
             Item = (object[])varXDataVar;
@@ -578,7 +578,7 @@ namespace GARDENIA.BIM
             object varXDataVar;
             object[] Item;
             // The "*" pattern selects every entity tagged with the layered application name.
-            AutoCAD.AcadSelectionSet cutFillSet = MenuCommands.FilterXDataEntities("AECCUTFILL_Layered", "*");
+            AutoCAD.AcadSelectionSet cutFillSet = FilterXDataEntities("AECCUTFILL_Layered", "*");
             foreach (AutoCAD.AcadEntity enty in cutFillSet)
             {
                 enty.GetXData("AECCUTFILL_Layered", out XDataType, out varXDataVar);

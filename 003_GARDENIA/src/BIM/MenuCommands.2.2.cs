@@ -74,7 +74,7 @@ namespace GARDENIA.BIM
                 System.Windows.Forms.MessageBox.Show("There are " + filter2.Count + " Blocks / Objects to proceed, program reads all of them!");
                 // This is only the default location offered in the save dialog. The returned path
                 // is the one used.
-                string filepath = @"D:\TopDefinition.csv";
+                string filepath = System.IO.Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.MyDocuments), "TopDefinition.csv");
                 filepath = FileSaveLocationCSV(ref filepath);
                 Database Db = Autodesk.AutoCAD.ApplicationServices.Core.Application.DocumentManager.MdiActiveDocument.Database;
                 SBP = new Dictionary<string, double[]>();
@@ -111,9 +111,9 @@ namespace GARDENIA.BIM
                             {
                                 try
                                 {
-                                    if (Math.Abs(MathFunctions.GetDistTwoPts2D(sectionCenterpt, ((AcadLine)ent1).StartPoint)) < MathFunctions.GetDistTwoPts2D(sectionCenterpt, ((AcadLine)ent1).EndPoint))
-                                        sectionCenterpt = ((AcadLine)ent1).StartPoint;
-                                    else sectionCenterpt = ((AcadLine)ent1).EndPoint;
+                                    if (Math.Abs(MathFunctions.GetDistTwoPts2D(sectionCenterpt, (double[])((AcadLine)ent1).StartPoint)) < MathFunctions.GetDistTwoPts2D(sectionCenterpt, (double[])((AcadLine)ent1).EndPoint))
+                                        sectionCenterpt = (double[])((AcadLine)ent1).StartPoint;
+                                    else sectionCenterpt = (double[])((AcadLine)ent1).EndPoint;
                                 }
                                 catch { }
                                 break;
@@ -130,7 +130,7 @@ namespace GARDENIA.BIM
                             {
                                 if (sgl.ObjectName == "AcDbBlockReference" && ((AcadBlockReference)sgl).Name == block)
                                 {
-                                    double[] blkpos = ((AcadBlockReference)sgl).InsertionPoint;
+                                    double[] blkpos = (double[])((AcadBlockReference)sgl).InsertionPoint;
                                     // A block exactly on the centre x marks neither side.
                                     if (blkpos[0] < sectionCenterpt[0]) Ld = true;
                                     else if (blkpos[0] > sectionCenterpt[0]) Rd = true;

@@ -14,7 +14,7 @@ namespace GARDENIA.BIM
         public string AECCUTFILL()
         {
             string installedPath = "";
-            System.IO.DirectoryInfo programDataDir = new System.IO.DirectoryInfo("C:\\ProgramData\\CS ");
+            System.IO.DirectoryInfo programDataDir = new System.IO.DirectoryInfo(System.Environment.GetFolderPath(System.Environment.SpecialFolder.CommonApplicationData) + "\\CS ");
 
             if (programDataDir.Exists)
             {

@@ -1,6 +1,6 @@
 using System.Collections.Generic;
 using System.Xml.Serialization;
-using AutoCAD = Autodesk.AutoCAD.Interop;
+using AutoCAD;
 
 namespace GARDENIA.BIM
 {

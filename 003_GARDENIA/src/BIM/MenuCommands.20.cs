@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 using Autodesk.AutoCAD.Runtime;
 using Autodesk.AutoCAD.Colors;
-using AutoCAD = Autodesk.AutoCAD.Interop;
+using AutoCAD;
 
 
 namespace GARDENIA.BIM
@@ -418,7 +418,7 @@ namespace GARDENIA.BIM
             }
         }
 
-        private Autodesk.AutoCAD.Interop.AcadSelectionSet GetFilterCodesForLineTypeScaleColor(ref Autodesk.AutoCAD.Interop.AcadSelectionSet ss, out short[] gpCode, out object[] dataValue, string ObjName)
+        private AutoCAD.AcadSelectionSet GetFilterCodesForLineTypeScaleColor(ref AutoCAD.AcadSelectionSet ss, out short[] gpCode, out object[] dataValue, string ObjName)
         {
             object PromtPt = "Select Open Polyline to be Dimensioned";
 

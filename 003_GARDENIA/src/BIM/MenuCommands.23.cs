@@ -14,8 +14,6 @@ using Autodesk.AutoCAD.Colors;
 using Autodesk.AutoCAD.DatabaseServices;
 using Autodesk.AutoCAD.Geometry;
 using Autodesk.AutoCAD.EditorInput;
-using static GARDENIA.BIM.Utilities;
-using static GARDENIA.BIM.Generic;
 
 namespace GARDENIA.BIM
 {
@@ -92,12 +90,12 @@ namespace GARDENIA.BIM
                     // The named selection set "SSP" may remain from an earlier run, and Add fails
                     // on a duplicate name, so any old set is deleted first; the catch covers the
                     // case where none exists yet.
-                    this.ThisDrawing.SelectionSets.Item("SSP").Delete();
+                    ThisDrawing.SelectionSets.Item("SSP").Delete();
                 }
                 catch
                 {
                 }
-                AcadSelectionSet asPoint = this.ThisDrawing.SelectionSets.Add("SSP");
+                AcadSelectionSet asPoint = ThisDrawing.SelectionSets.Add("SSP");
                 // Selects every entity in the drawing whose layer is CL_Layer; the second filter
                 // value is not matched against any code.
                 asPoint.Select(AcSelect.acSelectionSetAll, Type.Missing, Type.Missing, codes, info);
@@ -897,18 +895,18 @@ namespace GARDENIA.BIM
             // end menu
 
             // to check for settings xml file
-            FileInfo fi = new FileInfo(System.Windows.Forms.Application.UserAppDataPath + "\\GARDENIA_CutFill_DimSettings.xml");
+            FileInfo fi = new FileInfo(System.Windows.Forms.Application.UserAppDataPath + "\\AEC_CutFill_DimSettings.xml");
             // The settings file is created empty on first run so that the ReadXml below always
             // finds a file; without it ReadXml would throw on a fresh user profile.
             if (!fi.Exists)
             {
                 xmlDataSet = new DimSettings();
-                xmlDataSet.WriteXml((System.Windows.Forms.Application.UserAppDataPath + "\\GARDENIA_CutFill_DimSettings.xml"));
+                xmlDataSet.WriteXml((System.Windows.Forms.Application.UserAppDataPath + "\\AEC_CutFill_DimSettings.xml"));
             }
             // A fresh DimSettings is built before reading so that the data comes only from the
             // file on disk and not from anything left from the write above.
             xmlDataSet = new DimSettings();
-            xmlDataSet.ReadXml((System.Windows.Forms.Application.UserAppDataPath + "\\GARDENIA_CutFill_DimSettings.xml"));
+            xmlDataSet.ReadXml((System.Windows.Forms.Application.UserAppDataPath + "\\AEC_CutFill_DimSettings.xml"));
 
             //to create corridor plan data file if not existing
             fi = new FileInfo(System.Windows.Forms.Application.UserAppDataPath + "\\GARDENIA_CutFill_xmlCorridorPlanData.xml");

@@ -23,10 +23,10 @@ namespace GARDENIA.BIM
             var dm = Application.DocumentManager;
             dm.DocumentActivated += acDocMgr_DocumentActivated_BIM;
             dm.DocumentDestroyed += acDocMgr_DocumentDestroyed_BIM;
-            AEC_BIM();
+            GARDENIA_BIM();
         }
 
-        public void AEC_BIM()
+        public void GARDENIA_BIM()
         {
             // This is the COM application object behind the managed host. Everything below, from
             // menus to linetypes, goes through it.
@@ -165,10 +165,10 @@ namespace GARDENIA.BIM
 
             AcadPopupMenu newMenu13 = newMenu.AddSubMenu(newMenu.Count + 1, "&Rebar Objects");
 
-            newMenu13.AddMenuItem(newMenu.Count + 1, "&Single Mat", "RabarOverRange_SingleSet ").HelpString =
+            newMenu13.AddMenuItem(newMenu.Count + 1, "&Single Mat", "RebarOverRange_SingleSet ").HelpString =
             "Draws Rebars from input Bar Polylines, Range as AlignedDimensions and an MText Objects for Dia & Spacing. Condition is that - ONE Rebar Polyline should intersect to ONE Dimension line";
 
-            newMenu13.AddMenuItem(newMenu.Count + 1, "&Multiple Mats", "RabarOverRange_Multiple ").HelpString =
+            newMenu13.AddMenuItem(newMenu.Count + 1, "&Multiple Mats", "RebarOverRange_Multiple ").HelpString =
             "Draws Rebars from input Bar Polyline, Range as AlignedDimension and an MText Object for Dia & Spacing. Condition is that - ONE Rebar Polyline should intersect to ONE Dimension line";
 
             newMenu.InsertInMenuBar(ThisDrawing.Application.MenuBar.Count + 1);

@@ -511,9 +511,9 @@ namespace GARDENIA.BIM
             using (Transaction trans = db.TransactionManager.StartTransaction())
             {
                 // Open the Block table for read
-                BlockTable bt = trans.GetObject(db.BlockTableId, OpenMode.ForRead) as BlockTable;
+                BlockTable bt = trans.GetObject(db.BlockTableId, Autodesk.AutoCAD.DatabaseServices.OpenMode.ForRead) as BlockTable;
                 // Open the Block table record Model Space for write
-                BlockTableRecord btr = trans.GetObject(bt[BlockTableRecord.ModelSpace], OpenMode.ForWrite) as BlockTableRecord;
+                BlockTableRecord btr = trans.GetObject(bt[BlockTableRecord.ModelSpace], Autodesk.AutoCAD.DatabaseServices.OpenMode.ForWrite) as BlockTableRecord;
 
                 //Loop through to add points
                 for (int x = 0; x < 100; x += 3)

@@ -427,7 +427,7 @@ namespace GARDENIA.BIM
                                         pe.BeginPlot(ppd, null);
                                         // The plot is sent to a file at this fixed path rather
                                         // than to the device.
-                                        pe.BeginDocument(pInfo, doc.Name, null, 1, true, "c:\\myplot"); ;
+                                        pe.BeginDocument(pInfo, doc.Name, null, 1, true, System.IO.Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.MyDocuments), "myplot")); ;
                                         ppd.set_PlotMsgString(Autodesk.AutoCAD.PlottingServices.PlotMessageIndex.Status, "Plotting: " + doc.Name + " - " + layout.LayoutName);
                                         ppd.OnBeginSheet();
                                         ppd.LowerSheetProgressRange = 0;
@@ -573,7 +573,7 @@ namespace GARDENIA.BIM
         {
             // These are the XData tags written on the section entities; each one is restyled from
             // the settings row mapped to it below.
-            string[] lHelpinsty5 = { "CrustTopL", "CrustTopR", "SGBTopL", "SGBTopR", "OGLL", "OGLR", "CL", "FILLREGL", "FILLREGR", "CUTREGR", "CUTREGL", "LEFT", "RIGHT" };
+            string[] lHelpinsty5 = { "CrustTopL", "CrustTopR", "SGTopL", "SGTopR", "OGLL", "OGLR", "CL", "FILLREGL", "FILLREGR", "CUTREGR", "CUTREGL", "LEFT", "RIGHT" };
 
             foreach (string lyrs in lHelpinsty5)
             {
@@ -582,7 +582,7 @@ namespace GARDENIA.BIM
                 {
                     rw = xmlDataSet.EntitySettings.FindByEntity("FRL");
                 }
-                else if (lyrs == "SGBTopL" || lyrs == "SGBTopR")
+                else if (lyrs == "SGTopL" || lyrs == "SGTopR")
                 {
                     rw = xmlDataSet.EntitySettings.FindByEntity("SGT");
                 }

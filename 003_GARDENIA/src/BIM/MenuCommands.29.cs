@@ -7,12 +7,10 @@ using Autodesk.AutoCAD.DatabaseServices;
 using Autodesk.AutoCAD.EditorInput;
 using System.Windows;
 using Autodesk.AutoCAD.Geometry;
-using Autodesk.AutoCAD.GraphicsInterface;
 using System.IO;
 using System.Windows.Forms;
 using Autodesk.AutoCAD.Colors;
 using Autodesk.AutoCAD.PlottingServices;
-using Autodesk.AutoCAD.Windows;
 using AutoCAD;
 
 namespace GARDENIA.BIM

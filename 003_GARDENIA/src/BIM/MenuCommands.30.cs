@@ -3,7 +3,7 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Windows.Forms;
-using AutoCAD = Autodesk.AutoCAD.Interop;
+using AutoCAD;
 
 namespace GARDENIA.BIM
 {

@@ -476,7 +476,7 @@ namespace GARDENIA.BIM
             }
 
             // Save the collected data to a string array and output to file named PGL_Text.CSV
-            string pckvalPairEXPORT = "D:\\PGL_Text.csv";
+            string pckvalPairEXPORT = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.MyDocuments), "PGL_Text.csv");
             pckvalPairEXPORT = FileSaveLocationCSV(ref pckvalPairEXPORT);
             // The writer opens in append mode. Running the command again adds rows after any
             // already in the file.

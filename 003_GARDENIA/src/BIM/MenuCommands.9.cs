@@ -50,8 +50,8 @@ namespace GARDENIA.BIM
 
             AcadBlockReference block1 = (AcadBlockReference)filter.Item(0);
             string BLOCKNAME = block1.Name;
-            double[] INSERTPOINT = block1.InsertionPoint;
-            double[] BLOCKORIGIN = ((AcadBlock)ThisDrawing.Blocks.Item(block1.Name)).Origin;
+            double[] INSERTPOINT = (double[])block1.InsertionPoint;
+            double[] BLOCKORIGIN = (double[])((AcadBlock)ThisDrawing.Blocks.Item(block1.Name)).Origin;
             double[] TESSERACTORIGIN = new double[3] { (UR[0] - LL[0]) / 2, (UR[1] - LL[1]) / 2, 0 };
             // List All layers
             string availablelayers = ""; string ConcreteLayer = "EnterLayerName";

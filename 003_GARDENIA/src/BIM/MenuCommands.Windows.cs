@@ -1,4 +1,4 @@
-using AutoCAD = Autodesk.AutoCAD.Interop;
+using AutoCAD;
 using System.Windows.Forms;
 
 namespace GARDENIA.BIM

@@ -19,6 +19,9 @@ namespace TerrainLib
     {
         private object i;
 
+        /// <summary>Radians in one degree.</summary>
+        public const double convToRad = Math.PI / 180;
+
         public enum PointsMode
         {
             /// <summary>
@@ -69,7 +72,10 @@ namespace TerrainLib
             None,
             Left,
             Right,
-            Both
+            Both,
+            Vertical = None,
+            EXP3 = Both,
+            cubic = Both
         }
 		 
         /// <summary>
@@ -452,6 +458,12 @@ namespace TerrainLib
                 returnPnt = null;
             }
             return returnPnt;
+        }
+
+        /// <summary>Segments only: the five-argument form with Extend false.</summary>
+        public static double[] GetIntersectPointTwoLines2D(double[] p1, double[] p2, double[] p3, double[] p4)
+        {
+            return GetIntersectPointTwoLines2D(p1, p2, p3, p4, false);
         }
 
         /// <summary>

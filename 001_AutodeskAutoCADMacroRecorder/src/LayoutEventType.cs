@@ -1,0 +1,14 @@
+namespace Autodesk.AutoCAD.MacroRecorder
+{
+    /// <summary>
+    /// What happened to a layout.
+    /// </summary>
+    public enum LayoutEventType
+    {
+        Created,
+        Switched,
+        Removed,
+        Copied,
+        Renamed
+    }
+}

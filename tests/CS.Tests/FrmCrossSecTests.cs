@@ -1,0 +1,295 @@
+using System;
+using System.Data;
+using System.Globalization;
+using System.IO;
+using System.Linq;
+using System.Threading;
+using System.Windows.Forms;
+using CS;
+using Xunit;
+
+namespace CS.Tests
+{
+    /// <summary>
+    /// The jobs of the main window, each done through its own menus, buttons and handlers.
+    /// </summary>
+    public class FrmCrossSecTests
+    {
+        public FrmCrossSecTests()
+        {
+            Thread.CurrentThread.CurrentCulture = CultureInfo.InvariantCulture;
+        }
+
+        private static string Csv(string dir, string name, params string[] lines)
+        {
+            string path = Path.Combine(dir, name);
+            File.WriteAllLines(path, lines);
+            return path;
+        }
+
+        private static ToolStripMenuItem Menu(frmCrossSec form, string name)
+        {
+            return Ui.Field<ToolStripMenuItem>(form, name);
+        }
+
+        [Fact]
+        public void WizardMakesTheProjectFromTheSettings()
+        {
+            using (frmCrossSec form = Ui.NewProjectWindow())
+            {
+                CSData.ProjectRow row = frmCrossSec.dsCSData.Project[0];
+                Assert.Equal("road", row.Name);
+                Assert.Equal("road", frmCrossSec.ProjectName);
+                Assert.Equal(frmCrossSec.AppDataPath, frmCrossSec.ProjectLocation);
+                Assert.Equal(frmCrossSec.dsApplicationSettings.Project[0].GLACI, row.GLACI);
+            }
+        }
+
+        [Fact]
+        public void GroundLevelsImportAddsTheRowsAndACentrePoint()
+        {
+            using (frmCrossSec form = Ui.NewProjectWindow())
+            {
+                string csv = Csv(frmCrossSec.ProjectLocation, "ogl.csv", "Chainage,Offset,RL", "0,-5,10", "0,5,12", "20,-5,11", "20,0,11.5", "20,5,13");
+                Ui.Answering(() => Menu(form, "groundLevelsOGLsToolStripMenuItem").PerformClick(), Ui.File(csv), Ui.Click("OK"));
+
+                Assert.Equal(2, frmCrossSec.dsCSData.Chinage.Count);
+                Assert.Equal("Original Ground Levels (OGL)", frmCrossSec.dsCSData.CoordsGroup.FindByType(1).GroupName);
+                // Chainage 0 has no level at offset 0: it gets the level midway between -5 and 5.
+                DataRow[] centre = frmCrossSec.dsCSData.Coords.Select("Ch_ID=0 and Offset=0");
+                Assert.Equal(11.0, (double)centre.Single()["RL"], 6);
+                Assert.Equal(6, frmCrossSec.dsCSData.Coords.Select("Type=1").Length);
+            }
+        }
+
+        [Fact]
+        public void FinishedLevelsImportKeepsTheCentreLineCoordinates()
+        {
+            using (frmCrossSec form = Ui.NewProjectWindow())
+            {
+                string csv = Csv(frmCrossSec.ProjectLocation, "frl.csv", "0,0,12.5,1000.5,2000.25", "20,0,12.7,1019.5,2006.5");
+                Ui.Answering(() => Menu(form, "formationLevelsFLsToolStripMenuItem").PerformClick(), Ui.File(csv), Ui.Click("OK"));
+
+                Assert.Equal("Finished Reduced Levels (FRL)", frmCrossSec.dsCSData.CoordsGroup.FindByType(2).GroupName);
+                CSData.ChinageRow ch = frmCrossSec.dsCSData.Chinage.FindByChainage(20);
+                Assert.Equal(1019.5, ch.CLE);
+                Assert.Equal(2006.5, ch.CLN);
+                Assert.Equal(2, frmCrossSec.dsCSData.Coords.Select("Type=2").Length);
+            }
+        }
+
+        [Fact]
+        public void ProgressLevelsImportAsANewGroup()
+        {
+            using (frmCrossSec form = Ui.NewProjectWindow())
+            {
+                string csv = Csv(frmCrossSec.ProjectLocation, "pl.csv", "0,0,11.8", "20,0,12.1");
+                Ui.Answering(() => Ui.Call(form, "progressLevelsToolStripMenuItem_Click", null, EventArgs.Empty), Ui.Type("Week 1"), Ui.File(csv), Ui.Click("OK"));
+
+                Assert.Equal("Week 1", frmCrossSec.dsCSData.CoordsGroup.FindByType(3).GroupName);
+                Assert.Equal(2, frmCrossSec.dsCSData.Coords.Select("Type=3").Length);
+            }
+        }
+
+        [Fact]
+        public void TopDefinitionsImportMakesATemplatePerChainage()
+        {
+            using (frmCrossSec form = Ui.NewProjectWindow())
+            {
+                string csv = Csv(frmCrossSec.ProjectLocation, "td.csv", "1+250,Left,3.5,2%", "1+250,Right,3.5,2", "1+250,Right,5,4%,7,6%");
+                Ui.Answering(() => Menu(form, "topDefinitionsToolStripMenuItem").PerformClick(), Ui.File(csv), Ui.Click("OK"));
+
+                CSData.TopDefinitionRow td = frmCrossSec.dsCSData.TopDefinition.Single();
+                Assert.Equal("TD@1+250", td.Name);
+                Assert.Equal(td.TID, frmCrossSec.dsCSData.Chinage.FindByChainage(1.25).TID);
+                Assert.Equal("2.000%", frmCrossSec.dsCSData.TDL.Single().Slope);
+                Assert.Equal(new[] { "2.000%", "4.000%", "6.000%" }, frmCrossSec.dsCSData.TDR.Select(r => r.Slope).ToArray());
+            }
+        }
+
+        [Fact]
+        public void ImportedDataIsShownAndDeletedByGroup()
+        {
+            using (frmCrossSec form = Ui.NewProjectWindow())
+            {
+                string ogl = Csv(frmCrossSec.ProjectLocation, "ogl.csv", "0,-5,10", "0,0,11", "0,5,12");
+                string frl = Csv(frmCrossSec.ProjectLocation, "frl.csv", "0,0,12.5");
+                Ui.Answering(() => Menu(form, "groundLevelsOGLsToolStripMenuItem").PerformClick(), Ui.File(ogl), Ui.Click("OK"));
+                Ui.Answering(() => Menu(form, "formationLevelsFLsToolStripMenuItem").PerformClick(), Ui.File(frl), Ui.Click("OK"));
+                form.Show();
+                TabControl tabs = Ui.Field<TabControl>(form, "tabControl1");
+                tabs.SelectedTab = Ui.Field<TabPage>(form, "tabPage3");
+                ComboBox groups = Ui.Field<ComboBox>(form, "cBoxInputData");
+                DataGridView grid = Ui.Field<DataGridView>(form, "dGVInputData");
+                Assert.Equal(2, groups.Items.Count);
+                Assert.Equal(3, grid.Rows.Count);
+
+                Ui.Answering(() => Ui.Field<Button>(form, "btnDelete").PerformClick(), Ui.Click("Yes"));
+                Assert.Empty(frmCrossSec.dsCSData.Coords.Select("Type=1"));
+                Assert.Single(frmCrossSec.dsCSData.Coords.Select("Type=2"));
+            }
+        }
+
+        [Fact]
+        public void TemplatesAreAddedCopiedToTheRightAndRenamed()
+        {
+            using (frmCrossSec form = Ui.NewProjectWindow())
+            {
+                form.Show();
+                Ui.Answering(() => Ui.Field<Button>(form, "btnAddTemplate").PerformClick(), Ui.Type("Urban"));
+                CSData.TopDefinitionRow td = frmCrossSec.dsCSData.TopDefinition.Single();
+                Assert.Equal(td.TID, Ui.Field<ComboBox>(form, "ddlTemplate").SelectedValue);
+                frmCrossSec.dsCSData.TDL.AddTDLRow(td, 3.5, "2.000%", "Lane");
+                frmCrossSec.dsCSData.TDL.AddTDLRow(td, 5, "4.000%", "Shoulder");
+
+                Ui.Field<Button>(form, "btnCopy").PerformClick();
+                Assert.Equal(new[] { 3.5, 5 }, frmCrossSec.dsCSData.TDR.Select(r => r.Length).ToArray());
+
+                Ui.Answering(() => Ui.Field<Button>(form, "btnRenameTemplate").PerformClick(), Ui.Type("Rural"));
+                Assert.Equal("Rural", td.Name);
+            }
+        }
+
+        [Fact]
+        public void CtrlDFillsTheSelectedTemplateCellsDown()
+        {
+            using (frmCrossSec form = Ui.NewProjectWindow())
+            {
+                CSData.TopDefinitionRow a = frmCrossSec.dsCSData.TopDefinition.AddTopDefinitionRow("A");
+                CSData.TopDefinitionRow b = frmCrossSec.dsCSData.TopDefinition.AddTopDefinitionRow("B");
+                for (int ch = 0; ch < 3; ch++)
+                    frmCrossSec.dsCSData.Chinage.AddChinageRow(ch * 20, 0, 0, ch == 0 ? b : a, null, null, 0, 0, 0, 0, 0, 0, 1, 1);
+                form.Show();
+                Ui.Field<TabControl>(form, "tabControl1").SelectedTab = Ui.Field<TabPage>(form, "tabPage2");
+                DataGridView grid = Ui.Field<DataGridView>(form, "chinageDataGridView");
+                grid.ClearSelection();
+                for (int r = 0; r < 3; r++)
+                    grid.Rows[r].Cells[1].Selected = true;
+
+                Ui.Call(form, "chinageDataGridView_KeyPress", grid, new KeyPressEventArgs((char)4));
+                grid.EndEdit();
+                Ui.Field<BindingSource>(form, "chinageBindingSource").EndEdit();
+                Assert.All(frmCrossSec.dsCSData.Chinage, r => Assert.Equal(b.TID, r.TID));
+            }
+        }
+
+        [Fact]
+        public void CrustLayersCancelDropsTheEdits()
+        {
+            using (frmCrossSec form = Ui.NewProjectWindow())
+            {
+                frmCrossSec.dsCSData.CrustLayer.Rows.Add(1, 0.2, 0, 0, 0, 0);
+                frmCrossSec.dsCSData.CrustLayer.AcceptChanges();
+                using (frmCrustLayers layers = new frmCrustLayers())
+                {
+                    layers.Shown += (s, e) =>
+                    {
+                        frmCrossSec.dsCSData.CrustLayer.Rows.Add(1, 0.3, 0, 0, 0, 0);
+                        Ui.Find<Button>(layers, x => x.Text == "Cancel").PerformClick();
+                    };
+                    Assert.Equal(DialogResult.Cancel, layers.ShowDialog(form));
+                }
+                Assert.Equal(0.2, frmCrossSec.dsCSData.CrustLayer.Single().Thk);
+            }
+        }
+
+        [Fact]
+        public void SettingsOpenOnTheTabAsked()
+        {
+            using (frmCrossSec form = Ui.NewProjectWindow())
+            {
+                foreach (var pair in new[] { Tuple.Create("dxf", "tbDXFOutput"), Tuple.Create("slope", "tbSlopDef"), Tuple.Create("ditch", "tbShoulderDrain") })
+                {
+                    using (FrmSettings settings = new FrmSettings(pair.Item1))
+                    {
+                        Assert.Same(Ui.Field<TabPage>(settings, pair.Item2), Ui.Field<TabControl>(settings, "tabCtrlSettings").SelectedTab);
+                    }
+                }
+            }
+        }
+
+        [Fact]
+        public void DxfOutputColourIsPickedInTheColourDialog()
+        {
+            using (frmCrossSec form = Ui.NewProjectWindow())
+            using (FrmSettings settings = new FrmSettings("dxf"))
+            {
+                settings.Show(form);
+                TextBox gl = Ui.Field<TextBox>(settings, "txtGLColor");
+                Ui.Answering(() => Ui.Call(settings, "ColorChange_OnClick", gl, EventArgs.Empty),
+                    f => { Ui.Find<Button>(f, b => b.Name == "btnACI12").PerformClick(); Ui.Find<Button>(f, b => b.Name == "btnOK").PerformClick(); });
+
+                Assert.Equal(12, frmCrossSec.drProj.GLACI);
+                Assert.Equal(12, Ui.Field<int>(null, typeof(frmCrossSec), "GLACIColor"));
+                Assert.Equal(System.Drawing.Color.FromArgb(189, 0, 0), gl.BackColor);
+            }
+        }
+
+        [Fact]
+        public void SavedProjectOpensAgainAndIsListedAsRecent()
+        {
+            string path;
+            using (frmCrossSec form = Ui.NewProjectWindow())
+            {
+                frmCrossSec.dsCSData.TopDefinition.AddTopDefinitionRow("Urban");
+                Menu(form, "saveToolStripMenuItem").PerformClick();
+                path = Path.Combine(frmCrossSec.ProjectLocation.TrimEnd('\\'), "road.pcs");
+                Assert.True(File.Exists(path));
+                Assert.False(frmCrossSec.dsCSData.HasChanges());
+            }
+            frmCrossSec.dsCSData = null;
+            using (frmCrossSec form = new frmCrossSec())
+            {
+                Ui.Call(form, "OpenFile", path);
+                Assert.Equal("Urban", frmCrossSec.dsCSData.TopDefinition.Single().Name);
+                Assert.Equal("road", frmCrossSec.ProjectName);
+                Assert.Equal("road", frmCrossSec.drProj.Name);
+            }
+            CSData.RecentProjectsRow recent = frmCrossSec.dsApplicationSettings.RecentProjects.Single();
+            Assert.Equal("road", recent.ProjectName);
+            Assert.Equal(path, Path.GetFullPath(recent.ProjectLocation.Replace('\\', '/')));
+        }
+
+        [Fact]
+        public void SaveAsWritesTheProjectUnderTheNewName()
+        {
+            using (frmCrossSec form = Ui.NewProjectWindow())
+            {
+                string target = Path.Combine(frmCrossSec.ProjectLocation, "bypass.pcs");
+                Ui.Answering(() => Menu(form, "saveAsToolStripMenuItem").PerformClick(), Ui.File(target));
+
+                Assert.True(File.Exists(target));
+                Assert.Equal("bypass", frmCrossSec.ProjectName);
+                Assert.Equal("bypass", frmCrossSec.drProj.Name);
+            }
+        }
+
+        [Fact]
+        public void ExitAsksToSaveAndCancelKeepsTheWindowOpen()
+        {
+            using (frmCrossSec form = Ui.NewProjectWindow())
+            {
+                form.Show();
+                frmCrossSec.dsCSData.TopDefinition.AddTopDefinitionRow("Urban");
+                Ui.Answering(() => Menu(form, "exitToolStripMenuItem").PerformClick(), Ui.Click("Cancel"));
+                Assert.True(form.Visible);
+
+                Ui.Answering(() => Menu(form, "exitToolStripMenuItem").PerformClick(), Ui.Click("Yes"));
+                Assert.False(form.Visible);
+                Assert.True(File.Exists(Path.Combine(frmCrossSec.ProjectLocation.TrimEnd('\\'), "road.pcs")));
+            }
+        }
+
+        [Fact]
+        public void NewProjectWithChangesCanBeCancelled()
+        {
+            using (frmCrossSec form = Ui.NewProjectWindow())
+            {
+                CSData before = frmCrossSec.dsCSData;
+                before.TopDefinition.AddTopDefinitionRow("Urban");
+                Ui.Answering(() => Menu(form, "newToolStripMenuItem").PerformClick(), Ui.Click("Cancel"));
+                Assert.Same(before, frmCrossSec.dsCSData);
+            }
+        }
+    }
+}

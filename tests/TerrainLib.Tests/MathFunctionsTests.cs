@@ -1,0 +1,125 @@
+using System;
+using System.Collections;
+using System.Linq;
+using TerrainLib;
+using Xunit;
+
+namespace TerrainLib.Tests
+{
+    /// <summary>The intersections and areas that the cross-section program relies on.</summary>
+    public class MathFunctionsTests
+    {
+        [Fact]
+        public void SegmentsCrossAtOnePointWithLevelAlongTheFirst()
+        {
+            var p = MathFunctions.GetIntersectPointTwoLines2D(new double[] { 0, 0, 2 }, new double[] { 10, 10, 12 }, new double[] { 0, 10 }, new double[] { 10, 0 }, false);
+
+            Assert.Equal(new double[] { 5, 5, 7 }, p);
+        }
+
+        [Fact]
+        public void SegmentsThatMissMeetOnlyWhenExtended()
+        {
+            var a1 = new double[] { 0, 0 };
+            var a2 = new double[] { 1, 1 };
+            var b1 = new double[] { 0, 10 };
+            var b2 = new double[] { 10, 0 };
+
+            Assert.Null(MathFunctions.GetIntersectPointTwoLines2D(a1, a2, b1, b2, false));
+            Assert.Equal(new double[] { 5, 5, 0 }, MathFunctions.GetIntersectPointTwoLines2D(a1, a2, b1, b2, true));
+        }
+
+        [Fact]
+        public void ParallelLinesHaveNoIntersection()
+        {
+            Assert.Null(MathFunctions.GetIntersectPointTwoLines2D(new double[] { 0, 0 }, new double[] { 10, 0 }, new double[] { 0, 1 }, new double[] { 10, 1 }, true));
+        }
+
+        [Fact]
+        public void LineMeetsTheClosingEdgeOfAPolylineFirst()
+        {
+            var square = new double[] { 0, 0, 10, 0, 10, 10, 0, 10 };
+
+            var p = MathFunctions.GetIntersection_PolylineAndLine(square, new double[] { -5, 5 }, new double[] { 15, 5 });
+
+            Assert.Equal(new double[] { 0, 5, 0 }, p);
+        }
+
+        [Fact]
+        public void PolylinesCrossingsAreListedAsTriples()
+        {
+            var p = MathFunctions.PointOfInterSectionOfTwoLWPolylines(new double[] { -5, 5, 15, 5 }, 3, new double[] { 0, 0, 10, 0, 10, 10, 0, 10, 0, 0 }, 0);
+
+            Assert.Equal(new double[] { 10, 5, 3, 0, 5, 3 }, p);
+        }
+
+        [Fact]
+        public void PolygonAreaIsTheSameEitherWayRound()
+        {
+            var lShape = new double[] { 0, 0, 10, 0, 10, 4, 4, 4, 4, 10, 0, 10 };
+            var reversed = new double[] { 0, 10, 4, 10, 4, 4, 10, 4, 10, 0, 0, 0 };
+
+            Assert.Equal(64, MathFunctions.GetAreaOfPolygon2D(lShape));
+            Assert.Equal(64, MathFunctions.GetAreaOfPolygon2D(reversed));
+        }
+
+        [Fact]
+        public void EmbankmentCrossSectionIsAllFill()
+        {
+            double cut, fill;
+            double[] toeLeft, toeRight;
+            var ground = new double[] { -20, 0, 20, 0 };
+            var formation = new double[] { -5, 1, 5, 1 };
+
+            MathFunctions.CrossSectionsOfTwoLines_Mod(ground, formation, 1, 2, 1, 2, 3, out cut, out fill, MathFunctions.CutandFillSlopes.Both, out toeLeft, out toeRight);
+
+            // A trapezoid 10 wide on top, 14 at the bottom (2 to 1 side slopes) and 1 high.
+            Assert.Equal(12, fill);
+            Assert.Equal(0, cut);
+            Assert.Equal(new double[] { -7, 0 }, toeLeft.Take(2).Select(v => Math.Round(v, 9)));
+            Assert.Equal(new double[] { 7, 0 }, toeRight.Take(2).Select(v => Math.Round(v, 9)));
+        }
+
+        [Fact]
+        public void CuttingCrossSectionIsAllCut()
+        {
+            double cut, fill;
+
+            MathFunctions.CrossSectionsOfTwoLines_Mod(new double[] { -20, 0, 20, 0 }, new double[] { -5, -1, 5, -1 }, 1, 2, 1, 2, 3, out cut, out fill, MathFunctions.CutandFillSlopes.Both);
+
+            // 10 wide at the bottom, 12 at the ground (1 to 1 side slopes), 1 deep.
+            Assert.Equal(11, cut);
+            Assert.Equal(0, fill);
+        }
+
+        [Fact]
+        public void WithoutSideSlopesTheSidesAreVertical()
+        {
+            double cut, fill;
+
+            MathFunctions.CrossSectionsOfTwoLines_Mod(new double[] { -20, 0, 20, 0 }, new double[] { -5, 1, 5, 1 }, 1, 2, 1, 2, 3, out cut, out fill, MathFunctions.CutandFillSlopes.None);
+
+            Assert.Equal(10, fill);
+        }
+
+        [Fact]
+        public void FormationOutOfReachOfTheGroundLineIsRejected()
+        {
+            double cut, fill;
+
+            var e = Assert.Throws<InvalidOperationException>(() => MathFunctions.CrossSectionsOfTwoLines_Mod(new double[] { -20, 5000, 20, 5000 }, new double[] { -5, 1, 5, 1 }, 1, 2, 1, 2, 3, out cut, out fill, MathFunctions.CutandFillSlopes.Both));
+
+            Assert.Contains("Left Edge", e.Message);
+        }
+
+        [Fact]
+        public void CentroidOfAnLShapeWeighsItsEars()
+        {
+            var c = MathFunctions.GetCentroidOfPolyline(new double[] { 0, 0, 10, 0, 10, 4, 4, 4, 4, 10, 0, 10 });
+
+            // The 10 x 4 strip (centroid 5,2) and the 4 x 6 block (centroid 2,7): (5*40 + 2*24) / 64.
+            Assert.Equal(3.875, c[0], 9);
+            Assert.Equal(3.875, c[1], 9);
+        }
+    }
+}
