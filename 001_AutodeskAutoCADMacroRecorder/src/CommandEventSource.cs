@@ -43,11 +43,14 @@ namespace Autodesk.AutoCAD.MacroRecorder
             if (!IsDesirableEvent())
                 return;
             RecordEventArgs args = new RecordEventArgs();
+            m_commands.Push(args);
+            // The base point command is recorded as the base point node it asks for.
+            if (Util.IsCurrentCommand(GetBasePointNode.SylaLiaBasePoint))
+                return;
             if (RecorderServices.Instance().Macros.HasMacro(e.GlobalCommandName))
                 args.Node = new MacroCommandNode(e.GlobalCommandName);
             else
                 args.Node = new CommandNode(e.GlobalCommandName, 0, CommandFlags.Modal);
-            m_commands.Push(args);
             FireRecordStart(args);
         }
 
@@ -58,7 +61,9 @@ namespace Autodesk.AutoCAD.MacroRecorder
         {
             if (m_commands.Count == 0)
                 return;
-            FireRecordEnd(m_commands.Pop());
+            RecordEventArgs args = m_commands.Pop();
+            if (args.Node != null)
+                FireRecordEnd(args);
         }
 
         /// <summary>

@@ -185,9 +185,9 @@ namespace Autodesk.AutoCAD.MacroRecorder
                     case InputModes.EditEntitySelectOrCommonKeywords:
                         RecordEntSel(monitor, e);
                         return;
-                    case InputModes.EnterPoint:
-                    case InputModes.NoLimCheck:
-                    case InputModes.Point:
+                    case InputModes.eGetPoint:
+                    case InputModes.eGet3dPoint:
+                    case InputModes.eGetPointRange:
                         {
                             // An error with no value, or a bare newline keyword, is not a point
                             // the user gave, so it is skipped.
@@ -207,29 +207,29 @@ namespace Autodesk.AutoCAD.MacroRecorder
                             }
                         }
                         break;
-                    case InputModes.EnterAngle:
-                    case InputModes.EnterDistance:
-                    case InputModes.EnterScaleFactor:
-                    case InputModes.EnterCorner:
-                    case InputModes.LimCheck:
-                    case InputModes.UpdateScreen:
-                    case InputModes.EnterStringOrPoint:
+                    case InputModes.eGetAngle:
+                    case InputModes.eGetDistance:
+                    case InputModes.eGetScaleFactor:
+                    case InputModes.eGetCorner:
+                    case InputModes.eGetOrientation:
+                    case InputModes.eGetReal:
+                    case InputModes.eGetDistRange:
                         // While an override is active, angle and string-or-point input is left out
                         // of the macro.
                         if (Utils.IsOverrideActive()
-                            && (e.Mode == InputModes.EnterAngle
-                            || e.Mode == InputModes.EnterStringOrPoint))
+                            && (e.Mode == InputModes.eGetAngle
+                            || e.Mode == InputModes.eGetDistRange))
                         {
                             break;
                         }
                         node = new GetInputNode(monitor, e);
                         break;
-                    case InputModes.EnterColor:
+                    case InputModes.eGetColor:
                         node = new GetColorNode(monitor, e);
                         break;
-                    case InputModes.NoDocOutput:
-                    case InputModes.NoEcho:
-                    case InputModes.UserControls:
+                    case InputModes.eGetString:
+                    case InputModes.eGetKeyword:
+                    case InputModes.eGetInteger:
                         if (e.ReturnStatus == PromptStatus.Cancel
                             || e.ReturnStatus == PromptStatus.Keyword
                             || e.ReturnStatus == PromptStatus.None
@@ -403,13 +403,13 @@ namespace Autodesk.AutoCAD.MacroRecorder
                 // group-name prompt.
                 if (e.SelectionMode == SelectionMode.Group)
                 {
-                    GetInputNode groupNode = new GetInputNode(e.GroupName, InputModes.EnterStringOrPoint, PromptStatus.OK);
+                    GetInputNode groupNode = new GetInputNode(e.GroupName, InputModes.eGetString, PromptStatus.OK);
                     args.Node = groupNode;
                     FireRecordItem(args);
                 }
                 // These modes finish on Enter, so an Enter node is added for replay.
                 if (e.SelectionMode == SelectionMode.Last
-                    || e.SelectionMode == SelectionMode.AllObjects
+                    || e.SelectionMode == SelectionMode.All
                     || e.SelectionMode == SelectionMode.Multiple)
                 {
                     // Insert an Enter keystroke
@@ -430,12 +430,10 @@ namespace Autodesk.AutoCAD.MacroRecorder
                 // During pickfirst, only crossing boxes and cancels are expected; other modes are
                 // not recorded.
                 Autodesk.AutoCAD.Internal.DebugUtil.Assert(e.SelectionMode == SelectionMode.Crossing
-                    || e.SelectionMode == SelectionMode.Cross
                     || e.IsCancel);
 
                 if (!e.IsCancel
-                    && e.SelectionMode != SelectionMode.Crossing
-                    && e.SelectionMode != SelectionMode.Cross)
+                    && e.SelectionMode != SelectionMode.Crossing)
                 {
                     return;
                 }
@@ -512,7 +510,7 @@ namespace Autodesk.AutoCAD.MacroRecorder
             // m_monitor_GetInput is bypassed, so input inside the callback is recorded.
             m_ssgetCustomActive = true;
             RecordEventArgs args = new RecordEventArgs();
-            args.Node = new GetInputNode(e.Value, InputModes.EnterCorner, PromptStatus.Keyword);
+            args.Node = new GetInputNode(e.Value, InputModes.eGetKeyword, PromptStatus.Keyword);
             FireRecordItem(/*NOXLATE*/args);
         }
 

@@ -132,6 +132,50 @@ namespace Autodesk.AutoCAD.MacroRecorder
 			}
 		}
 
+		/// <summary>
+		/// Starts recording the active document into a new macro.
+		/// </summary>
+		[CommandMethod("ACMRRECORD", CommandFlags.Modal | CommandFlags.NoActionRecording)]
+		public static void cmdRecord()
+		{
+			IRecorderServices rs = RecorderServices.Instance();
+			rs.GetDocumentData().MacroRecorder.StartRecording(rs.Macros.CreateNewMacro());
+		}
+
+		/// <summary>
+		/// Stops recording, asks for the macro's name and saves it; Cancel discards the recording.
+		/// </summary>
+		[CommandMethod("ACMRSTOP", CommandFlags.Modal | CommandFlags.NoActionRecording)]
+		public static void cmdStop()
+		{
+			IRecorderServices rs = RecorderServices.Instance();
+			IRecorder recorder = rs.GetDocumentData().MacroRecorder;
+			if (!recorder.IsRecording)
+				return;
+			IMacroNode macro = (IMacroNode)recorder.RootNode;
+			recorder.StopRecording();
+
+			MacroProxy proxy = ((MacroManager)rs.Macros).GetProxy(macro);
+			while (true)
+			{
+				PromptResult pr = Util.curDoc().Editor.GetString("Enter macro name <" + proxy.Name + ">: ");
+				if (pr.Status != PromptStatus.OK)
+				{
+					rs.Macros.RemoveMacro(proxy.Name, false);
+					return;
+				}
+				string name = pr.StringResult.Length == 0 ? proxy.Name : pr.StringResult;
+				MacroNameStatus status = proxy.ValidateMacroName(name);
+				if (status == MacroNameStatus.OK)
+				{
+					proxy.Name = name;
+					break;
+				}
+				RecorderServices.Instance().TaskDialogUtilities.InvalidMacroName(status, name);
+			}
+			rs.Macros.SaveMacro(macro, SaveMacroFlag.Create);
+		}
+
 		[CommandMethod("ACMRBASEPOINT", CommandFlags.Modal)]
 		public static void InvokeBasePoint()
 		{

@@ -106,8 +106,8 @@ namespace Autodesk.AutoCAD.MacroRecorder
                     {
                         // Null data after SetValue means Enter or Escape, so the children are no
                         // longer replayed.
-                        DebugUtil.Assert(this.ReturnStatus == InvokeStatus.Enter
-                            || this.ReturnStatus == InvokeStatus.Escape);
+                        DebugUtil.Assert(this.ReturnStatus == Autodesk.AutoCAD.EditorInput.PromptStatus.None
+                            || this.ReturnStatus == Autodesk.AutoCAD.EditorInput.PromptStatus.Cancel);
 
                         m_bPlaybackChildren = false;
                     }

@@ -605,7 +605,7 @@ namespace Autodesk.AutoCAD.MacroRecorder
                         return null;
                     }
                 }
-                catch (Exception)
+                catch (System.Exception)
                 {
                     return null;
                 }
@@ -1209,7 +1209,7 @@ namespace Autodesk.AutoCAD.MacroRecorder
                 }
 
             }
-            catch (Exception e)
+            catch (System.Exception e)
             {
                 ReturnStatus = previousStatus;
                 throw e;

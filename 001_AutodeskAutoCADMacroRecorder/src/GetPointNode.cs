@@ -39,7 +39,7 @@ namespace Autodesk.AutoCAD.MacroRecorder
         {
             CommonCreation(pt, transform);
             ReturnStatus = PromptStatus.OK;
-            m_mode = InputModes.NormalModeWithPreviousInputDisabled;
+            m_mode = InputModes.eGetPoint;
         }
 
         /// <summary>
@@ -346,7 +346,7 @@ namespace Autodesk.AutoCAD.MacroRecorder
                 Point3d currentPt = (Point3d)Data;
                 Vector3d distance = currentPt - basePt;
                 return GetValueAsString(distance,
-                    InputModes.Displacement, bForDisplay);
+                    InputModes.eGetPoint, bForDisplay);
             }
             else
             {
@@ -509,7 +509,7 @@ namespace Autodesk.AutoCAD.MacroRecorder
         {
             m_prompt = LocalResources.SPECIFY_BASE_POINT;
             m_resturnStatus = PromptStatus.OK;
-            m_mode = InputModes.NormalModeWithPreviousInputDisabled;
+            m_mode = InputModes.eGetPoint;
             m_paused = true;
             m_relative = false;
         }
@@ -519,7 +519,7 @@ namespace Autodesk.AutoCAD.MacroRecorder
             m_data = pt;
             m_prompt = LocalResources.SPECIFY_BASE_POINT;
             m_resturnStatus = PromptStatus.OK;
-            m_mode = InputModes.NormalModeWithPreviousInputDisabled;
+            m_mode = InputModes.eGetPoint;
             m_paused = true;
             m_relative = false;
         }

@@ -81,8 +81,7 @@ namespace Autodesk.AutoCAD.MacroRecorder
         #region Overrides
         /// <summary>
         /// Field names are the bag keys, so renaming one stops older recordings from loading that
-        /// value. m_styleName is never exchanged, so after a reload it is null and FindTextStyle
-        /// gets a null name.
+        /// value.
         /// </summary>
         protected override void BagExchangeData(bool bSave)
         {
@@ -91,6 +90,7 @@ namespace Autodesk.AutoCAD.MacroRecorder
             BagExchangeDataHelper("m_paused", ref m_paused, bSave);
             BagExchangeDataHelper("m_type", ref m_type, bSave);
             BagExchangeDataHelper("m_inPlaceEditString", ref m_inPlaceEditString, bSave);
+            BagExchangeDataHelper("m_styleName", ref m_styleName, bSave);
             // On save the status is written as an int. On load it is read back directly into the
             // enum field.
             if (bSave)

@@ -71,7 +71,7 @@ namespace Autodesk.AutoCAD.MacroRecorder
         protected override async Task<InvokeStatus> InvokeAsyncImp()
         {
             InvokeStatus s = CheckCanInvoke();
-            if (s != InvokeStatus.Continue)
+            if (s != InvokeStatus.OK)
             {
                 return s;
             }

@@ -205,7 +205,7 @@ namespace Autodesk.AutoCAD.MacroRecorder
 
                             proxy.StopPlayback();
 
-                            if (iRes != InvokeStatus.eOK)
+                            if (iRes != InvokeStatus.OK)
                             {
                                 Autodesk.AutoCAD.Internal.Reactors.IPEEventManager.Instance().invokeSetIPEMacroMode(0);
 
@@ -306,14 +306,14 @@ namespace Autodesk.AutoCAD.MacroRecorder
                 if (proxy.Status == MacroProxy.StatusFlag.eRecording)
                 {
                     proxy.PathName = GetDefaultSavePath(proxy.Macro.Name);
-                    return;
+                    continue;
                 }
 
                 if (proxy.Status == MacroProxy.StatusFlag.ePlayback)
                 {
                     // 这里应该不可能发生以状态为MacroProxy.StatusFlag.ePlayback进入的。
                     // 因为，这时重载AcMr后回放的状态已经丢失了。
-                    return;
+                    continue;
                 }
 
                 m_proxiesColl.Remove(key);
@@ -798,6 +798,11 @@ namespace Autodesk.AutoCAD.MacroRecorder
         public void
         SaveMacroAs(string filename, IMacroNode macro)
         {
+            MacroProxy proxy = GetProxy(macro);
+            if (proxy == null)
+                this.AddMacro(proxy = new MacroProxy(macro, false));
+            if (proxy.SaveToFile(filename, SaveMacroFlag.Create))
+                ReAddProxy(proxy);
         }
 
         public MacroNameStatus

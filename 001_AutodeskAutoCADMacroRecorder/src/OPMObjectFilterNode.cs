@@ -36,7 +36,7 @@ namespace Autodesk.AutoCAD.MacroRecorder
 	    protected override async Task<InvokeStatus> InvokeAsyncImp()
         {
 		    InvokeStatus invokestatus = this.CheckCanInvoke();
-		    if (invokestatus != InvokeStatus.Proceed)
+		    if (invokestatus != InvokeStatus.OK)
 			    return (InvokeStatus)invokestatus;
 		    // Children only run while objects are selected; with an empty selection playback of
 		    // this node is cancelled.

@@ -141,7 +141,7 @@ namespace Autodesk.AutoCAD.MacroRecorder
                         {
                             // The last argument opens erased entities too, so a selection holding
                             // erased ids does not throw here.
-                            Entity ent = trans.GetObject(id, OpenMode.ForRead, false, true) as Entity;
+                            Entity ent = trans.GetObject(id, Autodesk.AutoCAD.DatabaseServices.OpenMode.ForRead, false, true) as Entity;
                             if (ent != null && ent.ClassID == entityClassId)
                             {
                                 bFoundEntity = true;

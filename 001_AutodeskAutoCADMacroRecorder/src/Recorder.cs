@@ -173,7 +173,7 @@ namespace Autodesk.AutoCAD.MacroRecorder
         }
         public void StartRecording()
         {
-            if ((RecorderServices.Instance().RecorderFlags & RecorderFlags.Disabled) > 0)
+            if ((RecorderServices.Instance().RecorderFlags & RecorderFlags.DisableRecording) > 0)
                 throw new InvalidOperationException("Recording is disabled");
 
             // Reset before the already-recording check, so a second call while recording throws

@@ -45,7 +45,7 @@ namespace Autodesk.AutoCAD.MacroRecorder
             m_OriginalPointCount = ea.Points.Count;
             m_isCancelSelection = ea.IsCancel;
             // Undo is taken only from the ShowUndo flag; all bits of that flag must be set.
-            m_isUndo = (ea.SelectionFlags & SelectionFlags.ShowUndo) == SelectionFlags.ShowUndo;
+            m_isUndo = (ea.SelectionFlags & SelectFlags.ShowUndo) == SelectFlags.ShowUndo;
         }
 
         protected SelectObjectsModeNode(SerializationInfo info, StreamingContext context)

@@ -171,7 +171,7 @@ namespace Autodesk.AutoCAD.MacroRecorder
                 }
                 else if (MacroNameStatus.OK != Manager.ValidateMacroName(value))
                 {
-                    throw new ArgumentException("Name", "Invalid Macro Name.");
+                    throw new ArgumentException("Invalid Macro Name.", "Name");
                 }
                 else
                 {

@@ -772,7 +772,7 @@ namespace GARDENIA
                         {
                             Autodesk.AutoCAD.DatabaseServices.Region p1 = (Autodesk.AutoCAD.DatabaseServices.Region)obj;
                             
-                            acPoly = (AcadLWPolyline)obj.AcadObject;
+                            acPoly = obj.AcadObject as AcadLWPolyline;
 
 
                         }

@@ -37,6 +37,11 @@ namespace CS
                 "FillLeft", typeof(double), "FillRight", typeof(double))
             {
             }
+
+            public dtCutFillRow AdddtCutFillRow(double Chainage, double CutLeft, double CutRight, double FillLeft, double FillRight)
+            {
+                return AddRow(Chainage, CutLeft, CutRight, FillLeft, FillRight);
+            }
         }
 
         public class dtCutFillRow : DataRow

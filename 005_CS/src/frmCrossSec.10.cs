@@ -609,9 +609,9 @@ namespace CS
         {
             try
             {
-                // The registration tool receives the install folder as its argument. The marker
-                // file is written only once and is never overwritten.
-                Process.Start(Application.StartupPath + "\\RegisterCADTools.exe", Application.StartupPath);
+                // The CAD host's GARDENIACutFillAPP command starts this program from the path kept
+                // here. The marker file is written only once and is never overwritten.
+                File.WriteAllText(Application.CommonAppDataPath + @"\InstalledPath.txt", Application.ExecutablePath);
                 FileInfo FI = new FileInfo(Application.CommonAppDataPath + @"\CADTools.dat");
                 if (!FI.Exists)
                 {

@@ -19,6 +19,7 @@ namespace CS
             dgvCrustLayers = new DataGridView();
             btnOK = new Button();
             btnCancel = new Button();
+            ClientSize = new Size(484, 244);
             dgvCrustLayers.Location = new Point(6, 6);
             dgvCrustLayers.Size = new Size(472, 200);
             dgvCrustLayers.Anchor = AnchorStyles.Top | AnchorStyles.Bottom | AnchorStyles.Left | AnchorStyles.Right;
@@ -37,7 +38,6 @@ namespace CS
             Controls.Add(btnCancel);
             AcceptButton = btnOK;
             CancelButton = btnCancel;
-            ClientSize = new Size(484, 244);
             StartPosition = FormStartPosition.CenterParent;
             Text = "Pavement/Crust Layers";
             Load += frmCrustLayers_Load;

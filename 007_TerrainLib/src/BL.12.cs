@@ -614,7 +614,7 @@ namespace TerrainLib
                             profileElevations[(j * 2) + 1] = ProfileDrawPoint[1] + (((point1[2]) - StartingPointElev) * VerticalFactor * ScaleFactor);
                             allElevations[j] = point1[2];
 
-                            WriteFile(CoordinatesFilePath, c.ToString() + "," + profileElevations[(j * 2) + 1].ToString() + "," + profileElevations[(j * 2)] +
+                            WriteFile(CoordinatesFilePath, c.ToString() + "," + xcrds_ycrds[(j * 2) + 1].ToString() + "," + xcrds_ycrds[(j * 2)] +
                             "," + allElevations[j] + "," + (StartingChainage + (Direction * yChainages[j])).ToString("#0.000"));
                             c++;
                         }
@@ -657,7 +657,7 @@ namespace TerrainLib
             {
                 for (int j = 0; j < allElevations.Count; j++)
                 {
-                    WriteFile(CoordinatesFilePath, c.ToString() + "," + (profileElevations[(j * 2) + 1]).ToString() + "," + profileElevations[(j * 2)] +
+                    WriteFile(CoordinatesFilePath, c.ToString() + "," + (xcrds_ycrds[(j * 2) + 1]).ToString() + "," + xcrds_ycrds[(j * 2)] +
                     "," + allElevations[j] + "," + (StartingChainage + (Direction * yChainages[j])).ToString("#0.000"));
                     c++;
                 }

@@ -20,12 +20,13 @@ namespace Autodesk.AutoCAD.ApplicationServices
         public static object GetSystemVariable(string name)
         {
             object value;
-            return systemVariables.TryGetValue(name, out value) ? value : null;
+            return systemVariables.TryGetValue(name, out value) ? value : SystemVariableDefault(name);
         }
 
         public static void SetSystemVariable(string name, object value)
         {
-            systemVariables[name] = value;
+            systemVariables[name] = SystemVariableValue(name, value);
+            OnSystemVariableChanged(name, true);
         }
 
         public static void ShowAlertDialog(string message)

@@ -110,6 +110,7 @@ namespace Autodesk.AutoCAD.DatabaseServices
             Database.Register(record);
             record.OwnerId = ObjectId;
             Records.Add(record);
+            (record as BlockTableRecord)?.AppendPending();
             return record.ObjectId;
         }
 
@@ -159,6 +160,12 @@ namespace Autodesk.AutoCAD.DatabaseServices
 
         public ObjectId AppendEntity(Entity entity)
         {
+            // A block not yet in a database keeps the entity until it is added (AppendPending).
+            if (Database == null)
+            {
+                Entities.Add(entity);
+                return ObjectId.Null;
+            }
             Database.Register(entity);
             entity.OwnerId = ObjectId;
             if (entity.Layer == null)

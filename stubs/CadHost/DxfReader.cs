@@ -1,5 +1,5 @@
 // Stand-in for the CAD host: reads a DXF drawing (layers; LINE, LWPOLYLINE, POLYLINE/VERTEX,
-// POINT, TEXT, MTEXT, CIRCLE, ARC, 3DFACE, INSERT; XData) into the in-memory database.
+// POINT, TEXT, MTEXT, CIRCLE, ARC, 3DFACE, INSERT, rotated DIMENSION; XData) into the in-memory database.
 using System;
 using System.Collections.Generic;
 using System.Globalization;
@@ -11,7 +11,7 @@ using Autodesk.AutoCAD.Geometry;
 
 namespace CadHost
 {
-    public static class DxfReader
+    public static partial class DxfReader
     {
         class Group
         {
@@ -45,6 +45,8 @@ namespace CadHost
             string section = null;
             Polyline3d open3d = null;
             Polyline open2d = null;
+            BlockTableRecord block = null;
+            BlockReference lastInsert = null;
             var layers = (LayerTable)db.LayerTableId.Target;
             var space = db.ModelSpaceRecord;
             foreach (var record in records)
@@ -60,7 +62,9 @@ namespace CadHost
                     layers.Add(new LayerTableRecord { Name = Value(record, 2), Color = Color.FromColorIndex(ColorMethod.ByAci, (short)Math.Abs(Number(record, 62, 7))) });
                     continue;
                 }
-                if (section != "ENTITIES")
+                if (section == "BLOCKS" && ReadBlock(db, record, type, ref block))
+                    continue;
+                if (section != "ENTITIES" && block == null)
                     continue;
                 if (type == "VERTEX" && (open3d != null || open2d != null))
                 {
@@ -88,7 +92,9 @@ namespace CadHost
                 string handle = Value(record, 5);
                 if (handle != null)
                     e.Handle = new Handle(long.Parse(handle, NumberStyles.HexNumber, CultureInfo.InvariantCulture));
-                space.AppendEntity(e);
+                e.Linetype = Value(record, 6);
+                if (!Attach(e, ref lastInsert))
+                    (block ?? space).AppendEntity(e);
                 ReadXData(db, e, record);
             }
         }
@@ -116,6 +122,10 @@ namespace CadHost
                     string name = Value(record, 2);
                     var block = blocks.Has(name) ? blocks[name] : blocks.Add(new BlockTableRecord { Name = name });
                     return new BlockReference(Point(record, 10), block) { Rotation = Number(record, 50, 0) * Math.PI / 180 };
+                case "DIMENSION":
+                    if (((int)Number(record, 70, 0) & 7) == 1)
+                        return new AlignedDimension { DimLinePoint = Point(record, 10), XLine1Point = Point(record, 13), XLine2Point = Point(record, 14) };
+                    return new RotatedDimension { DimLinePoint = Point(record, 10), XLine1Point = Point(record, 13), XLine2Point = Point(record, 14), Rotation = Number(record, 50, 0) * Math.PI / 180 };
                 case "LWPOLYLINE":
                     var pl = new Polyline { Closed = ((int)Number(record, 70, 0) & 1) == 1, Elevation = Number(record, 38, 0) };
                     foreach (var vertex in Vertices(record))
@@ -127,7 +137,7 @@ namespace CadHost
                         return open3d = new Polyline3d { Closed = (flags & 1) == 1 };
                     return open2d = new Polyline { Closed = (flags & 1) == 1 };
                 default:
-                    return null;
+                    return CreateMore(record, type);
             }
         }
 
@@ -152,7 +162,13 @@ namespace CadHost
             foreach (var g in record.Where(g => g.Code >= 1000))
             {
                 object value;
-                if (g.Code == 1040 || g.Code == 1041 || g.Code == 1042 || (g.Code >= 1010 && g.Code < 1040))
+                int at = record.IndexOf(g);
+                // A point is one value: its x group with the y and z groups that follow it.
+                if (g.Code >= 1020 && g.Code < 1040)
+                    continue;
+                if (g.Code >= 1010 && g.Code < 1020)
+                    value = new Point3d(g.Number, record[at + 1].Number, at + 2 < record.Count && record[at + 2].Code == g.Code + 20 ? record[at + 2].Number : 0);
+                else if (g.Code == 1040 || g.Code == 1041 || g.Code == 1042)
                     value = g.Number;
                 else if (g.Code == 1070)
                     value = short.Parse(g.Value, CultureInfo.InvariantCulture);

@@ -6,6 +6,7 @@ using System.Linq;
 using Autodesk.AutoCAD.ApplicationServices;
 using Autodesk.AutoCAD.DatabaseServices;
 using Autodesk.AutoCAD.Geometry;
+using Autodesk.AutoCAD.Internal.PreviousInput;
 
 namespace Autodesk.AutoCAD.EditorInput
 {
@@ -151,13 +152,13 @@ namespace Autodesk.AutoCAD.EditorInput
             if (r.Status == PromptStatus.OK)
                 r.Value = CadHost.Host.ParsePoint(line);
             r.StringResult = line;
-            return r;
+            return Prompted(r, InputModes.eGetPoint, options.Message);
         }
 
         public PromptResult GetString(string message)
         {
             string line = CadHost.Host.Ask(message);
-            return new PromptResult { Status = line == null ? PromptStatus.Cancel : PromptStatus.OK, StringResult = line };
+            return Prompted(new PromptResult { Status = line == null ? PromptStatus.Cancel : PromptStatus.OK, StringResult = line }, InputModes.eGetString, message);
         }
 
         public PromptDoubleResult GetDouble(string message)
@@ -168,7 +169,7 @@ namespace Autodesk.AutoCAD.EditorInput
             r.Status = line == null ? PromptStatus.Cancel : line.Length == 0 ? PromptStatus.None : double.TryParse(line, NumberStyles.Float, CultureInfo.InvariantCulture, out d) ? PromptStatus.OK : PromptStatus.Error;
             if (r.Status == PromptStatus.OK)
                 r.Value = double.Parse(line, CultureInfo.InvariantCulture);
-            return r;
+            return Prompted(r, InputModes.eGetReal, message);
         }
 
         public PromptEntityResult GetEntity(string message)
@@ -182,15 +183,15 @@ namespace Autodesk.AutoCAD.EditorInput
             string line = CadHost.Host.Ask(options.Message);
             var r = new PromptEntityResult { StringResult = line, Status = line == null ? PromptStatus.Cancel : line.Length == 0 ? PromptStatus.None : PromptStatus.Error };
             if (r.Status != PromptStatus.Error)
-                return r;
+                return Prompted(r, InputModes.EditEntSel, options.Message);
             var parts = line.Split(new[] { ' ' }, 2, StringSplitOptions.RemoveEmptyEntries);
             var entity = CadHost.Host.FindEntity(document.Database, parts[0]);
             if (entity == null)
-                return r;
+                return Prompted(r, InputModes.EditEntSel, options.Message);
             r.Status = PromptStatus.OK;
             r.ObjectId = entity.ObjectId;
             r.PickedPoint = parts.Length > 1 ? CadHost.Host.ParsePoint(parts[1]) : entity.ListPoints().FirstOrDefault();
-            return r;
+            return Prompted(r, InputModes.EditEntSel, options.Message);
         }
 
         public PromptSelectionResult GetSelection()
@@ -211,11 +212,12 @@ namespace Autodesk.AutoCAD.EditorInput
         /// <summary>Answered by "all", "last", "previous" or handles separated by spaces.</summary>
         public PromptSelectionResult GetSelection(PromptSelectionOptions options, SelectionFilter filter)
         {
+            SelectionStarting(options);
             string line = CadHost.Host.Ask(options.MessageForAdding ?? "Select objects: ");
             if (line == null || line.Length == 0)
-                return new PromptSelectionResult { Status = line == null ? PromptStatus.Cancel : PromptStatus.Error };
+                return SelectionEnded(line, new PromptSelectionResult { Status = line == null ? PromptStatus.Cancel : PromptStatus.Error });
             var ids = CadHost.Host.Select(document.Database, line, filter == null ? null : filter.Values);
-            return Result(ids);
+            return SelectionEnded(line, Result(ids));
         }
 
         public PromptSelectionResult SelectAll()

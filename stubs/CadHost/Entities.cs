@@ -17,7 +17,10 @@ namespace Autodesk.AutoCAD.DatabaseServices
 
         public string Layer { get; set; }
         public int ColorIndex { get; set; }
-        public string Linetype { get; set; }
+        string linetype;
+
+        /// <summary>The entity's line type name; one never set is "ByLayer", as in the host.</summary>
+        public string Linetype { get { return linetype ?? "ByLayer"; } set { linetype = value; } }
 
         public Color Color
         {
@@ -255,6 +258,6 @@ namespace Autodesk.AutoCAD.DatabaseServices
         public string Name { get { return BlockTableRecord.IsNull ? "" : ((BlockTableRecord)BlockTableRecord.Target).Name; } }
         public override string DxfName { get { return "INSERT"; } }
         public override IEnumerable<Point3d> ListPoints() { return new[] { Position }; }
-        public override string ListDetail() { return Name; }
+        public override string ListDetail() { return Name + string.Concat(Attributes.Select(a => " " + a.Tag + "=\"" + a.TextString + "\"")); }
     }
 }

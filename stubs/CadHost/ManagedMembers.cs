@@ -117,6 +117,19 @@ namespace Autodesk.AutoCAD.DatabaseServices
         }
     }
 
+    public partial class BlockTableRecord
+    {
+        /// <summary>Adds to the database the entities appended before this block was added to its table.</summary>
+        internal void AppendPending()
+        {
+            foreach (var entity in Entities.Where(e => e.Database == null).ToList())
+            {
+                Entities.Remove(entity);
+                AppendEntity(entity);
+            }
+        }
+    }
+
     public partial class Polyline3d
     {
         /// <summary>Adds the vertex at the end (the polyline must be in a database, as in the host).</summary>

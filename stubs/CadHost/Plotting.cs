@@ -90,7 +90,11 @@ namespace Autodesk.AutoCAD.DatabaseServices
         public string CurrentLayout
         {
             get { return Db.CurrentLayout; }
-            set { Db.CurrentLayout = value; }
+            set
+            {
+                Db.CurrentLayout = value;
+                OnLayoutSwitched(value);
+            }
         }
 
         public ObjectId GetLayoutId(string name)

@@ -14,9 +14,9 @@ namespace GARDENIA.BIM
         public string AECCUTFILL()
         {
             string installedPath = "";
-            System.IO.DirectoryInfo programDataDir = new System.IO.DirectoryInfo(System.Environment.GetFolderPath(System.Environment.SpecialFolder.CommonApplicationData) + "\\CS ");
+            System.IO.DirectoryInfo programDataDir = new System.IO.DirectoryInfo(System.Environment.GetFolderPath(System.Environment.SpecialFolder.CommonApplicationData) + "\\CS");
 
-            if (programDataDir.Exists)
+            if (GetFilePath(programDataDir) != "")
             {
                 installedPath = GetFilePath(programDataDir);
 

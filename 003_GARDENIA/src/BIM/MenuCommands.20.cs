@@ -207,7 +207,7 @@ namespace GARDENIA.BIM
                
                 // The layer must exist before any entity is moved onto it, so it is created before
                 // the loop.
-                CreateLayer(layerName, selColor, "CONTINEOUS");
+                CreateLayer(layerName, selColor, "CONTINUOUS");
 
                 foreach (AutoCAD.AcadEntity ent in ssLW2)
                 {
@@ -388,7 +388,7 @@ namespace GARDENIA.BIM
 
                     Autodesk.AutoCAD.Colors.Color selColor = Autodesk.AutoCAD.Colors.Color.FromRgb(acid.R, acid.G, acid.B);
 
-                    CreateLayer(layerName, selColor, "CONTINEOUS");
+                    CreateLayer(layerName, selColor, "CONTINUOUS");
 
                     foreach (Autodesk.AutoCAD.EditorInput.SelectedObject selObj in ssStrTmp)
                     {

@@ -280,6 +280,7 @@ namespace GARDENIA.BIM
             }
             // The 0.05 gap keeps the offset copy apart from the slab edge it follows.
             offSet = SlabLine.Offset(0.05);
+            RefObj = (AcadEntity)((object[])offSet)[0];
 
             // DXF group code 8 filters by layer name and code 0 by entity type. Together they
             // select only Xlines on layer Columns.
@@ -307,6 +308,7 @@ namespace GARDENIA.BIM
                     p2[0] = Convert.ToDouble(result[3]);
                     p2[1] = Convert.ToDouble(result[4]);
                     p2[2] = result[5];
+                    cl = ThisDrawing.ModelSpace.AddLine(p1, p2);
                     cl.Layer = LayerName;
                 }
                 r++;

@@ -392,8 +392,17 @@ namespace GARDENIA.BIM
         }//end of FilterOnScreenY from user input
 
         //---------------------------------------------------------------------------
-        public void GetDataFromTExtFile(string FName, double[,] MyData)
+        public void GetDataFromTExtFile(string FName, ref double[,] MyData)
         {
+            // Tab-delimited rows of the file in the drawing's folder, each field read as a number.
+            string[] rows = Array.FindAll(File.ReadAllLines(ThisDrawing.Path + @"\" + FName + ".txt"), r => r.Trim().Length > 0);
+            MyData = new double[rows.Length, 5];
+            for (int r = 0; r < rows.Length; r++)
+            {
+                string[] fields = rows[r].Split('\t');
+                for (int f = 0; f < fields.Length && f < 5; f++)
+                    MyData[r, f] = Microsoft.VisualBasic.Conversion.Val(fields[f]);
+            }
         }//GetDataFromTextFile
 
         //---------------------------------------------------------------------------
@@ -404,6 +413,7 @@ namespace GARDENIA.BIM
             //Output files are written in working location of the dwg file and Directory.GetCurrentDirectory()
             //will be different.
             DataOutputFilePath = ThisDrawing.Path + @"\" + FileName + ".txt";
+            File.WriteAllText(DataOutputFilePath, "");
         }//end of NotePadOutputFile(ref
 
         public void CreateOutPutHTMLFile(string FileName)

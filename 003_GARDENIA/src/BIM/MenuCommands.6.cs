@@ -34,9 +34,10 @@ namespace GARDENIA.BIM
             if (!LayerWarning()) return;
             System.Windows.Forms.MessageBox.Show("The Command requires TEXT file in Notepad (Tab Delimited format)with Following Fields.\r\n1. Object tag Name, 2. Coord-X, 3. Coord-Y, 4. Member Width, 5. Memebr Depth.\r\nThe command searches nearest Object tag to MID piont of the Line to which Rectangle drawn.\r\nUse EXCEL VLOOKUP functions to combine Coordinates and Table list files.");
             System.Windows.Forms.MessageBox.Show("All Input and output files SHOULD be ONLY from Project Drawing PATH.");
+            L = ThisDrawing.ActiveLayer;
             strOut = "AEC_XData_Depth_" + L.Name;
             string strTEXT = Microsoft.VisualBasic.Interaction.InputBox("Enter Data File", "", "AEC_TextData_Beams");
-            GetDataFromTExtFile(strTEXT, strIn);
+            GetDataFromTExtFile(strTEXT, ref strIn);
             NotePadOutputFile(strOut);
             // These are DXF group codes: 8 filters on layer and 0 on entity type. So only lines on
             // the active layer are picked.
@@ -47,6 +48,7 @@ namespace GARDENIA.BIM
             FilterOnScreen1(ref ss, a, b);
             for (i = 0; i <= ss.Count - 1; i++)
             {
+                L1 = (AutoCAD.AcadLine)ss.Item(i);
                 m = System.Convert.ToDouble(L1.Angle);
                 P1 = (double[])L1.StartPoint;
                 P2 = (double[])L1.EndPoint;
@@ -70,7 +72,7 @@ namespace GARDENIA.BIM
                 // (3,4) and tag (0,0) give 5.
                 dist = System.Convert.ToDouble(Math.Sqrt(Math.Pow(P3[0] - X, 2) + Math.Pow(P3[1] - Y, 2)));
                 icnt = 0;
-                for (icE = 0; icE <= strIn.Length - 1 - 2; icE++)
+                for (icE = 0; icE <= strIn.GetLength(0) - 2; icE++)
                 {
                     X = strIn[icE + 1, 1];
                     Y = strIn[icE + 1, 2];
@@ -101,7 +103,9 @@ namespace GARDENIA.BIM
                 // side of the now horizontal axis. Example: P1=(0,0), P2=(5,0), w=0.3 gives
                 // (0,0.15), (0,-0.15), (5,-0.15), (5,0.15).
                 C[0] = P1[0]; C[1] = P1[1] + w / 2; C[2] = P1[0]; C[3] = P1[1] - w / 2; C[4] = P2[0]; C[5] = P2[1] - w / 2; C[6] = P2[0]; C[7] = P2[1] + w / 2;
+                pl = ThisDrawing.ModelSpace.AddLightWeightPolyline(C);
                 X = strIn[icnt, 1]; Y = strIn[icnt, 2];
+                aText = ThisDrawing.ModelSpace.AddText(System.Convert.ToString(strIn[icnt, 0]), new double[] { X, Y, 0 }, w);
                 pl.Closed = true;
                 // This must use the same centre P3 and angle m as the line, so the rectangle stays
                 // centred on the original axis.
@@ -112,6 +116,7 @@ namespace GARDENIA.BIM
                 // The record holds the tag, polyline handle, width and depth, separated by tabs.
                 // The handle ties each row back to its rectangle.
                 outStr = strIn[icnt, 0] + "	" + pl.Handle + "	" + System.Convert.ToString(w) + "	" + System.Convert.ToString(D);
+                System.IO.File.AppendAllText(DataOutputFilePath, outStr + Environment.NewLine);
                 outStr = "";
             }
             outStr = ss.Count + " rectangles drawn in the LAYER: <" + L.Name + "> and X-Data NOTEPAD file (Tab Delimited Format)@ PATH  " + ThisDrawing.Path + "\\" + strOut + ".txt";
@@ -138,12 +143,13 @@ namespace GARDENIA.BIM
                 // check below then decides whether to go on.
                 w = double.Parse(Microsoft.VisualBasic.Interaction.InputBox("Enter WIDTH of rectangle", "Drawing Rectangles", System.Convert.ToString(0.30)));
             }
-            catch
+            catch (Exception ex)
             {
+                Microsoft.VisualBasic.CompilerServices.ProjectData.SetProjectError(ex);
             }
             if (Microsoft.VisualBasic.Information.Err().Number != 0)
             {
-                System.Windows.Forms.MessageBox.Show("Program halted!"); return;
+                System.Windows.Forms.MessageBox.Show("Program halted!"); Microsoft.VisualBasic.Information.Err().Clear(); return;
             }
             this.Top_View();
             a[0] = 8;
@@ -262,6 +268,8 @@ namespace GARDENIA.BIM
                             po[0] = System.Convert.ToDouble(points[x, 0]); po[1] = points[x, 1];
                             po1[0] = System.Convert.ToDouble(points[x + 1, 0]); po1[1] = points[x + 1, 1];
                             op = Math.Sqrt(Math.Pow(po1[1] - po[1], 2) + Math.Pow(po1[0] - po[0], 2));
+                            Line = ThisDrawing.ModelSpace.AddLine(po, po1);
+                            sLine2 = (AutoCAD.AcadLine)Line.Copy();
                             pi[0] = (po1[0] + po[0]) / 2; pi[1] = (po1[1] + po[1]) / 2; pi[2] = 0;
                             // Atan(1)*2 is π/2. The line is turned a quarter turn about the
                             // midpoint of the pair so it runs across the wall.
@@ -404,12 +412,14 @@ namespace GARDENIA.BIM
                 // The items are walked from the last to the first.
                 for (i = ss.Count - 1; i >= 0; i--)
                 {
+                    Microsoft.VisualBasic.Information.Err().Clear();
                     try
                     {
                         aText = (AutoCAD.AcadText)ss.Item(i);
                     }
-                    catch
+                    catch (Exception ex)
                     {
+                        Microsoft.VisualBasic.CompilerServices.ProjectData.SetProjectError(ex);
                     }
                     
                     if (Microsoft.VisualBasic.Information.Err().Number == 0)
@@ -418,6 +428,7 @@ namespace GARDENIA.BIM
                         // The fields are text, X and Y, each rounded to 3 decimals and
                         // tab-separated.
                         StrVal = aText.TextString + "	" + System.Math.Round(Pos[0], 3) + "	" + System.Math.Round(Pos[1], 3) + "	";
+                        System.IO.File.AppendAllText(DataOutputFilePath, StrVal + Environment.NewLine);
                         StrVal = "";
                     }
                 }
@@ -438,6 +449,7 @@ namespace GARDENIA.BIM
             short[] a = new short[2];
             object[] b = new object[2];
             System.Windows.Forms.MessageBox.Show("There are " + ThisDrawing.Layers.Count + " layer(s) in the drawing.");
+            L = ThisDrawing.ActiveLayer;
             if (System.Windows.Forms.MessageBox.Show("The active layer is " + L.Name + "! Do you wish to proceed?", "", System.Windows.Forms.MessageBoxButtons.YesNo) == System.Windows.Forms.DialogResult.No)
             {
                 System.Windows.Forms.MessageBox.Show("Program aborted! Choose correct Layer and perform actions.");
@@ -462,10 +474,22 @@ namespace GARDENIA.BIM
                 }
                 for (i = ss.Count - 1; i >= 0; i--)
                 {
+                    Microsoft.VisualBasic.Information.Err().Clear();
+                    try
+                    {
+                        aText = (AutoCAD.AcadBlockReference)ss.Item(i);
+                    }
+                    catch (Exception ex)
+                    {
+                        Microsoft.VisualBasic.CompilerServices.ProjectData.SetProjectError(ex);
+                    }
                     if (Microsoft.VisualBasic.Information.Err().Number == 0)
                     {
                         Pos = aText.GetAttributes();
                         int iR = 0;
+                        for (iR = 0; iR < ((object[])Pos).Length; iR++)
+                            StrVal = StrVal + ((AutoCAD.AcadAttributeReference)((object[])Pos)[iR]).TextString + "	";
+                        System.IO.File.AppendAllText(DataOutputFilePath, StrVal + Environment.NewLine);
                         StrVal = "";
                     }
                 }
@@ -496,6 +520,7 @@ namespace GARDENIA.BIM
                 return;
             }
             this.Top_View();
+            L = ThisDrawing.ActiveLayer;
             strOut = "AEC_TextTableData_" + L.Name;
             a[0] = 8;
             b[0] = L.Name;
@@ -539,6 +564,7 @@ namespace GARDENIA.BIM
             {
                 System.Windows.Forms.MessageBox.Show("Enter valid value");
             }
+            System.IO.File.AppendAllText(DataOutputFilePath, outStr + Environment.NewLine);
             outStr = "";
             int ij = 0;
             // Rows come from the first column's selection, walked from the last item to the first.
@@ -547,8 +573,10 @@ namespace GARDENIA.BIM
                 outStr = "";
                 for (ij = 0; ij <= iFld - 1; ij++)
                 {
+                    aText = (AutoCAD.AcadText)ss1[ij].Item(i);
                     outStr = outStr + aText.TextString + '\t';
                 }
+                System.IO.File.AppendAllText(DataOutputFilePath, outStr + Environment.NewLine);
             }
             System.Windows.Forms.MessageBox.Show(ss1[0].Count + " Text objects found from the LAYER: " + L.Name + " and written to TEXT file PATH @ " + ThisDrawing.Path + "\\" + strOut + ".txt");
         }

@@ -53,6 +53,7 @@ namespace GARDENIA.BIM
             NotePadOutputFile(ProgramRecord);
 
             RebarRecord = "Dia\tX-Coord\tY-Coord\tLength\tRange\tSpacing\tNos\tKg/m\tKgs\tBlockName\t";
+            System.IO.File.AppendAllText(DataOutputFilePath, RebarRecord + Environment.NewLine);
 
             strFilter[0] = "LWPOLYLINE";
             strFilter[1] = "DIMENSION";
@@ -97,6 +98,7 @@ namespace GARDENIA.BIM
             ArrayStorageDouble[2] = 0;
             P2[2] = 0;
 
+            LineBlank = ThisDrawing.ModelSpace.AddLine(ArrayStorageDouble, P2);
             ArrayDouble = (double[])PLRebar.IntersectWith(LineBlank, AcExtendOption.acExtendNone);
             ReportString = backCover + "_" + Strings.Format(PLRebar.Length, "###0.000") + "_" + Strings.Format(ArrayStorageDouble[0], "###0.000") + "_" + Strings.Format(ArrayStorageDouble[1], "###0.000");
             if (ArrayDouble.Length - 1 != -1)
@@ -117,6 +119,7 @@ namespace GARDENIA.BIM
                 RebarRecord = backCover + "\t" + Strings.Format(ArrayStorageDouble[0], "###0.000") + "\t" + Strings.Format(ArrayStorageDouble[1], "###0.000") + "\t" + Strings.Format(PLRebar.Length, "###0.000") + "\t" +
                          Strings.Format(LineBlank.Length, "###0.000") + "\t" + Convert.ToString(barDia) + "\t" + Convert.ToString(RebarCount) + "\t" +
                         Strings.Format(Math.Atan(1) * (Math.Pow((backCover / 10), 2)) * 7.85 / 10.0, "###0.000") + "\t" + Strings.Format(RebarCount * PLRebar.Length * Math.Atan(1) * Math.Pow(backCover / 10, 2) * 0.785, "###0.000") + "\t" + ReportString + "\t";
+                System.IO.File.AppendAllText(DataOutputFilePath, RebarRecord + Environment.NewLine);
 
                 LineBlank.Delete();
             }
@@ -143,10 +146,12 @@ namespace GARDENIA.BIM
             }
 
             coordArray = ip;
+            Blk = ThisDrawing.Blocks.Add(coordArray, BlkName);
+            Line3D_Tie = Blk.Add3DPoly(rebarCoords);
 
             Line3D_Tie.Lineweight = ACAD_LWEIGHT.acLnWt000;
 
-            AcadDatabasePreferences test = null;
+            AcadDatabasePreferences test = ThisDrawing.Preferences;
             test.LineWeightDisplay = true;
         }//void        
 
@@ -168,6 +173,7 @@ namespace GARDENIA.BIM
                     PIns[1] = P1[1] - (P1[1] - P2[1]) * ((double)i / (Nr - 1));
                     PIns[2] = 0;
 
+                    LineI = ThisDrawing.ModelSpace.InsertBlock(PIns, BlockNameMainBar, 1, 1, 1, RotationAngle);
                     LineI.Lineweight = lineWtMainBar;
                 }
             }
@@ -178,6 +184,7 @@ namespace GARDENIA.BIM
                 PIns[1] = P1[1] - (P1[1] - P2[1]) * 0.5;
                 PIns[2] = 0;
 
+                LineI = ThisDrawing.ModelSpace.InsertBlock(PIns, BlockNameMainBar, 1, 1, 1, RotationAngle);
                 LineI.Lineweight = lineWtMainBar;
             }
         }//void
@@ -299,6 +306,7 @@ namespace GARDENIA.BIM
             NotePadOutputFile(ProgramRecord);
 
             RebarRecord = "Dia\tX-Coord\tY-Coord\tLength\tRange\tSpacing\tNos\tKg/m\tKgs\tBlockName\t";
+            System.IO.File.AppendAllText(DataOutputFilePath, RebarRecord + Environment.NewLine);
 
             foreach (AcadLWPolyline obj in SSSelectedObjects)
             {
@@ -454,6 +462,7 @@ namespace GARDENIA.BIM
                         // The weight columns use the same formulas as the single-set command, with
                         // backCover as the bar diameter. For d = 12 the Kg/m value is about 0.888.
                         RebarRecord = backCover + "\t" + Strings.Format(ArrayStorageDouble[0], "###0.000") + "\t" + Strings.Format(ArrayStorageDouble[1], "###0.000") + "\t" + Strings.Format(PLRebar.Length, "###0.000") + "\t" + Strings.Format(LineBlank.Length, "###0.000") + "\t" + Convert.ToString(barDia) + "\t" + Convert.ToString(RebarCount) + "\t" + Strings.Format(Math.Atan(1) * (Math.Pow((backCover / 10), 2)) * 7.85 / 10.0, "###0.000") + "\t" + Strings.Format(RebarCount * PLRebar.Length * Math.Atan(1) * Math.Pow(backCover / 10, 2) * 0.785, "###0.000") + "\t" + ReportString + "\t";
+                        System.IO.File.AppendAllText(DataOutputFilePath, RebarRecord + Environment.NewLine);
 
                         LineBlank.Delete();
 

@@ -2374,7 +2374,7 @@ namespace TerrainLib
                                         {
                                             // The pair where both paths start at the same point is
                                             // skipped, because a shared start is not a crossing.
-                                            if (j != 0 && i != 0)
+                                            if (j != 0 || i != 0)
                                                 resultPnt1 = GetIntersectPointTwoLines2D(p1, p2, p3, p4, false);
                                             if (resultPnt1 != null)
                                             {
@@ -3408,7 +3408,7 @@ namespace TerrainLib
 
             int ArrLen = Coordinates.Length;
 
-            if (Math.Round(Coordinates[0], DecimalPrecision) == Math.Round(Coordinates[Coordinates.Length - inc], DecimalPrecision) &&
+            if (Coordinates.Length > 0 && Math.Round(Coordinates[0], DecimalPrecision) == Math.Round(Coordinates[Coordinates.Length - inc], DecimalPrecision) &&
                 Math.Round(Coordinates[1], DecimalPrecision) == Math.Round(Coordinates[Coordinates.Length - inc + 1], DecimalPrecision))
             {
                 ArrLen = Coordinates.Length - inc;

@@ -11,7 +11,7 @@ namespace AutoCAD
     {
         static partial void CreateMore(DBObject target, ref AcadObject wrapper)
         {
-            wrapper = CreateSheetObject(target);
+            wrapper = CreateSheetObject(target) ?? CreateAttribute(target);
             if (wrapper != null)
                 return;
             if (target is RotatedDimension)

@@ -217,10 +217,10 @@ namespace AutoCAD
 
     public partial class AcadBlockReference
     {
-        /// <summary>The stand-in keeps no attributes on block references: none come back.</summary>
+        /// <summary>The insert's attribute references, in their order.</summary>
         public object GetAttributes()
         {
-            return new object[0];
+            return ((BlockReference)Target).Attributes.Where(a => !a.IsErased).Select(a => (object)Wrap(a)).ToArray();
         }
     }
 

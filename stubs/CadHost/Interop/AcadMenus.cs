@@ -37,7 +37,7 @@ namespace AutoCAD
     /// <summary>The loaded menu groups; the host's own group comes first.</summary>
     public partial class AcadMenuGroups : IEnumerable
     {
-        readonly List<AcadMenuGroup> groups = new List<AcadMenuGroup> { new AcadMenuGroup("ACAD") };
+        readonly List<AcadMenuGroup> groups = new List<AcadMenuGroup> { new AcadMenuGroup("Main") };
 
         public int Count { get { return groups.Count; } }
 

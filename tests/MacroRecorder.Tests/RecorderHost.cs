@@ -1,0 +1,61 @@
+using System;
+using System.Collections.Generic;
+using System.Globalization;
+using System.IO;
+using System.Threading;
+using Autodesk.AutoCAD.ApplicationServices;
+using Autodesk.AutoCAD.Geometry;
+using Autodesk.AutoCAD.MacroRecorder;
+using CadHost;
+
+namespace MacroRecorder.Tests
+{
+    /// <summary>
+    /// The host with part 001 loaded as the CAD host loads it, its macro folder a fresh temporary
+    /// one that already holds one saved macro, and a command PT that asks for points until Enter.
+    /// </summary>
+    static class RecorderHost
+    {
+        public static readonly string Folder = Path.Combine(Path.GetTempPath(), "macrorecorder-tests-" + Guid.NewGuid().ToString("N"));
+        public static readonly List<Point3d> Picked = new List<Point3d>();
+
+        static RecorderHost()
+        {
+            Thread.CurrentThread.CurrentCulture = CultureInfo.InvariantCulture;
+            Directory.CreateDirectory(Folder);
+            Host.Open(null);
+            Application.SetSystemVariable("ACTRECPATH", Folder);
+            using (var file = File.Create(Path.Combine(Folder, "HARVESTED.actm")))
+                new MacroNode(null, "HARVESTED").Save(file);
+            Host.Load(typeof(Commands).Assembly);
+            Host.AddNative("PT", () =>
+            {
+                var ed = Application.DocumentManager.MdiActiveDocument.Editor;
+                while (true)
+                {
+                    var r = ed.GetPoint("Point: ");
+                    if (r.Status != Autodesk.AutoCAD.EditorInput.PromptStatus.OK)
+                        return;
+                    Picked.Add(r.Value);
+                }
+            });
+        }
+
+        public static MacroManager Macros
+        {
+            get { return (MacroManager)RecorderServices.Instance().Macros; }
+        }
+
+        public static IRecorder Recorder
+        {
+            get { return RecorderServices.Instance().GetDocumentData().MacroRecorder; }
+        }
+
+        /// <summary>Types the lines on the host's command line.</summary>
+        public static void Run(string script)
+        {
+            Host.SetInput(new StringReader(script));
+            Host.Run();
+        }
+    }
+}
