@@ -20,10 +20,11 @@ namespace CadHost
             AddNative("PEDIT", Pedit);
             AddNative("JOIN", JoinCommand);
             AddNative("EXPLODE", ExplodeCommand);
-            AddNative("BLOCKEDITLOCK", () => SetVariableCommand("BLOCKEDITLOCK"));
+            AddNative("BLOCKEDITLOCK", () => SetVariableCommand("BLOCKEDITLOCK", 0));
             AddNative("LAYWALK", LayWalk);
             AddNative("BOUNDARY", BoundaryCommand);
             AddNative("CLAYER", CurrentLayerCommand);
+            AddNative("HPBOUND", () => SetVariableCommand("HPBOUND", 1));
         }
 
         static Database ActiveDatabase { get { return Application.DocumentManager.MdiActiveDocument.Database; } }
@@ -289,9 +290,9 @@ namespace CadHost
 
         // ---- system variables typed as commands
 
-        static void SetVariableCommand(string name)
+        static void SetVariableCommand(string name, short initial)
         {
-            string value = Ask("Enter new value for " + name + " <" + Convert.ToString(Application.GetSystemVariable(name) ?? 0, CultureInfo.InvariantCulture) + ">: ");
+            string value = Ask("Enter new value for " + name + " <" + Convert.ToString(Application.GetSystemVariable(name) ?? initial, CultureInfo.InvariantCulture) + ">: ");
             int number;
             if (value != null && int.TryParse(value, NumberStyles.Integer, CultureInfo.InvariantCulture, out number))
                 Application.SetSystemVariable(name, (short)number);
@@ -343,11 +344,12 @@ namespace CadHost
 
         // ---- -BOUNDARY
 
-        /// <summary>For each picked point, a closed polyline on the current layer along the
-        /// smallest outline round it that the lines and polylines on layers that are on make.</summary>
+        /// <summary>For each picked point, a closed polyline (a region when HPBOUND is 0) on the
+        /// current layer along the smallest outline round it that the lines and polylines on layers
+        /// that are on make.</summary>
         static void BoundaryCommand()
         {
-            int made = 0;
+            int count = 0;
             while (true)
             {
                 string answer = Ask("Pick internal point: ");
@@ -360,13 +362,24 @@ namespace CadHost
                     Console.WriteLine("Valid hatch boundary not found.");
                     continue;
                 }
-                var pl = new Polyline { Closed = true };
-                foreach (var v in outline)
-                    pl.AddVertexAt(pl.NumberOfVertices, new Point2d(v.X, v.Y), 0, 0, 0);
-                ((BlockTableRecord)ActiveDatabase.CurrentSpaceId.Target).AppendEntity(pl);
-                made++;
+                Entity made;
+                if (Convert.ToInt32(Application.GetSystemVariable("HPBOUND") ?? 1) == 0)
+                {
+                    var region = new Region();
+                    region.Loop.AddRange(outline);
+                    made = region;
+                }
+                else
+                {
+                    var pl = new Polyline { Closed = true };
+                    foreach (var v in outline)
+                        pl.AddVertexAt(pl.NumberOfVertices, new Point2d(v.X, v.Y), 0, 0, 0);
+                    made = pl;
+                }
+                ((BlockTableRecord)ActiveDatabase.CurrentSpaceId.Target).AppendEntity(made);
+                count++;
             }
-            Console.WriteLine("BOUNDARY created " + made + " polyline(s)");
+            Console.WriteLine("BOUNDARY created " + count + " " + (Convert.ToInt32(Application.GetSystemVariable("HPBOUND") ?? 1) == 0 ? "region(s)" : "polyline(s)"));
         }
 
         /// <summary>The vertices of the smallest closed outline round the point, or null.</summary>

@@ -46,7 +46,7 @@ namespace MacroRecorder.Tests
             get { return (MacroManager)RecorderServices.Instance().Macros; }
         }
 
-        public static IRecorder Recorder
+        public static IRecorder DocRecorder
         {
             get { return RecorderServices.Instance().GetDocumentData().MacroRecorder; }
         }

@@ -128,9 +128,11 @@ namespace TerrainLib.Tests
 
             // On the plane z = 90 + x / 10 the contour of level L runs along x = 10 (L - 90).
             var contours = CadHost.Host.AllEntities(db).OfType<Polyline3d>().ToList();
-            Assert.Equal(new[] { "Contours 100", "Contours 90", "Contours 92", "Contours 94", "Contours 96", "Contours 98" }, contours.Select(c => c.Layer).Distinct().OrderBy(l => l));
+            var levels = new[] { "Contours 100", "Contours 90", "Contours 92", "Contours 94", "Contours 96", "Contours 98" };
+            Assert.Equal(levels, contours.Select(c => c.Layer).Distinct().OrderBy(l => l));
             Assert.All(contours, c => Assert.All(c.ListPoints(), v => Assert.Equal(10 * (double.Parse(c.Layer.Substring(9)) - 90), v.X, 2)));
-            Assert.Equal(new[] { 32.0, 44, 56, 68 }, BL.PointsList.Where(p => p.Desc == "BL1").Select(p => Math.Round(p.X, 6)).OrderBy(x => x).Take(4));
+            Assert.Equal(levels, CadHost.Host.AllEntities(db).OfType<BlockReference>().Select(b => b.Layer).Distinct().OrderBy(l => l));
+            Assert.Equal(new[] { 32.0, 44, 56, 68 }, BL.PointsList.Where(p => p.Desc == "BL1").Select(p => Math.Round(p.X, 6)).OrderBy(x => x));
             Assert.Equal(BL.TriangleList.Count, CadHost.Host.AllEntities(db).OfType<Face>().Count(f => f.Layer == "Terrain"));
         }
 

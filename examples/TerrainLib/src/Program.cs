@@ -161,7 +161,7 @@ namespace TerrainLibExample
                     Imported();
                     double[] path = Shapes["path"];
                     Draw("path");
-                    Show(Write("sections.csv", f => BL.CrossSectionsAlongthePathFromTerrain(Worker, path, new double[path.Length / 2], 20, MathFunctions.PointsMode.NodesInterval, 20, 2, 1, 1, 3, 5, f, new[] { path[0], path.Min() - 150, 0 }, "Standard", 0)));
+                    Show(Write("sections.csv", f => BL.CrossSectionsAlongthePathFromTerrain(Worker, path, new double[path.Length / 2], 20, MathFunctions.PointsMode.NodesInterval, 20, 2, 1, 1, 3, 5, f, new[] { path[0], path[1] - 150, 0 }, "Standard", 0)));
                     break;
                 case "crop":
                 case "delete":

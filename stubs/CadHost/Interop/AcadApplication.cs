@@ -495,7 +495,12 @@ namespace AutoCAD
                 var shape = ComGeometry.Shape(e);
                 var box = ComGeometry.Extents(shape);
                 if (box == null)
+                {
+                    // An unbounded line (xline, ray) is taken by a crossing window it passes through.
+                    if (crossing && shape.Count > 0 && ComGeometry.CrossesBox(shape, x0, y0, x1, y1))
+                        yield return e;
                     continue;
+                }
                 bool inside = box[0].X >= x0 && box[1].X <= x1 && box[0].Y >= y0 && box[1].Y <= y1;
                 if (inside || (crossing && ComGeometry.CrossesBox(shape, x0, y0, x1, y1)))
                     yield return e;
