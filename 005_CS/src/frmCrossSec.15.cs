@@ -125,13 +125,17 @@ namespace CS
             {
                 foreach (CSData.SDLRow s in row.SlopeDefinitionRow.GetSDLRows())
                 {
-                    if (s.SlopeType == "Cut") CutSlopeLeft = 100 / Convert.ToDouble(s.Slope.Replace("%", ""));
-                    else FillSlopeLeft = 100 / Convert.ToDouble(s.Slope.Replace("%", ""));
+                    if (s.SlopeType == "Cut")
+                        CutSlopeLeft = 100 / Convert.ToDouble(s.Slope.Replace("%", ""));
+                    else
+                        FillSlopeLeft = 100 / Convert.ToDouble(s.Slope.Replace("%", ""));
                 }
                 foreach (CSData.SDRRow s in row.SlopeDefinitionRow.GetSDRRows())
                 {
-                    if (s.SlopeType == "Cut") CutSlopeRight = 100 / Convert.ToDouble(s.Slope.Replace("%", ""));
-                    else FillSlopeRight = 100 / Convert.ToDouble(s.Slope.Replace("%", ""));
+                    if (s.SlopeType == "Cut")
+                        CutSlopeRight = 100 / Convert.ToDouble(s.Slope.Replace("%", ""));
+                    else
+                        FillSlopeRight = 100 / Convert.ToDouble(s.Slope.Replace("%", ""));
                 }
             }
             double[] LeftToe = null, RightToe = null;
@@ -221,13 +225,13 @@ namespace CS
                 top.Add(TopR[j]);
 
             List<object[]> shapes = new List<object[]>();
-            foreach (double[] r in CutL) shapes.Add(new object[] { r, CutAreaACIColor });
-            foreach (double[] r in CutR) shapes.Add(new object[] { r, CutAreaACIColor });
-            foreach (double[] r in FillL) shapes.Add(new object[] { r, FillAreaACIColor });
-            foreach (double[] r in FillR) shapes.Add(new object[] { r, FillAreaACIColor });
-            foreach (double[] r in BLRegions) shapes.Add(new object[] { r, BKAreaACIColor });
+            Shapes(shapes, CutL, CutAreaACIColor);
+            Shapes(shapes, CutR, CutAreaACIColor);
+            Shapes(shapes, FillL, FillAreaACIColor);
+            Shapes(shapes, FillR, FillAreaACIColor);
+            Shapes(shapes, BLRegions, BKAreaACIColor);
             if (drProj.GenerateSubgrade)
-                foreach (double[] r in CrustRegions) shapes.Add(new object[] { r, SGAreaACIColor });
+                Shapes(shapes, CrustRegions, SGAreaACIColor);
             List<string[]> areas = new List<string[]>();
             areas.Add(new string[] { "Cut:", CutAreaL.ToString("#0.000"), CutAreaR.ToString("#0.000") });
             areas.Add(new string[] { "Fill:", FillAreaL.ToString("#0.000"), FillAreaR.ToString("#0.000") });
@@ -241,6 +245,12 @@ namespace CS
             DrawSection(DXF, chain, ground.ToArray(), outline.ToArray(), TopDefSetToCrustTOP ? top.ToArray() : null, shapes, areas);
 
             return dsReport.dtCutFill.AdddtCutFillRow(row.Chainage, CutAreaL, CutAreaR, FillAreaL, FillAreaR);
+        }
+
+        private static void Shapes(List<object[]> Shapes, IEnumerable Regions, int Color)
+        {
+            foreach (double[] region in Regions)
+                Shapes.Add(new object[] { region, Color });
         }
 
         /// <summary>

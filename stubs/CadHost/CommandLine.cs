@@ -53,6 +53,8 @@ namespace CadHost
         [ThreadStatic]
         static bool askingUser;
         [ThreadStatic]
+        static int editorPrompt;
+        [ThreadStatic]
         static bool lastCommandFailed;
 
         /// <summary>The key a command is registered under: no leading _ . ' and any case.</summary>
@@ -123,8 +125,12 @@ namespace CadHost
                 doc.OnCommandEvent(frame.Failed ? doc.CommandFailedHandlers : frame.Cancelled ? doc.CommandCancelledHandlers : doc.CommandEndedHandlers, frame.Name);
         }
 
-        /// <summary>An answer of Ask: a cancel marks the running command cancelled.</summary>
-        static string Answered(string line)
+        /// <summary>
+        /// An answer of Ask: a cancel marks the running command cancelled. An answer to a prompt
+        /// of a command that is not one of the editor's (which report their own kind of input) is
+        /// reported to the command-line monitor as typed text.
+        /// </summary>
+        static string Answered(string prompt, string line)
         {
             if (line == null)
             {
@@ -133,7 +139,28 @@ namespace CadHost
                 if (drivenHere != null)
                     drivenHere.Cancelled = true;
             }
+            var doc = Application.DocumentManager.MdiActiveDocument;
+            if (editorPrompt == 0 && !askingUser && CommandStack.Count > 0 && prompt != "Command: " && doc != null)
+            {
+                var status = line == null ? PromptStatus.Cancel : line.Length == 0 ? PromptStatus.None : PromptStatus.OK;
+                Autodesk.AutoCAD.Internal.PreviousInput.CommandLineMonitorServices.Instance().GetCommandLineMonitor(doc)
+                    .OnGetInput(Autodesk.AutoCAD.Internal.PreviousInput.InputModes.eGetString, prompt, null, status, line, line);
+            }
             return line;
+        }
+
+        /// <summary>Ask for one of the editor's prompts, which reports its answer itself.</summary>
+        internal static string AskPrompt(string prompt)
+        {
+            editorPrompt++;
+            try
+            {
+                return Ask(prompt);
+            }
+            finally
+            {
+                editorPrompt--;
+            }
         }
 
         /// <summary>Asks the user, never the CommandAsync that drives this command (a dialog's question).</summary>

@@ -38,6 +38,8 @@ namespace CadHost
             if (box == null)
                 return;
             answered.Add(box);
+            if (AnswerFields(box))
+                return;
             var buttons = All<Button>(box).Where(b => b.Visible).ToList();
             TextBox field = All<TextBox>(box).FirstOrDefault(t => t.Visible && !t.ReadOnly);
             string prompt = "[" + box.Text + "] " + DialogText(box) + (field != null ? " <" + field.Text + ">" : "")

@@ -146,7 +146,7 @@ namespace Autodesk.AutoCAD.EditorInput
         public PromptPointResult GetPoint(PromptPointOptions options)
         {
             var r = new PromptPointResult();
-            string line = CadHost.Host.Ask(options.Message);
+            string line = CadHost.Host.AskPrompt(options.Message);
             Point3d p;
             r.Status = line == null ? PromptStatus.Cancel : line.Length == 0 ? PromptStatus.None : CadHost.Host.TryParsePoint(line, out p) ? PromptStatus.OK : PromptStatus.Keyword;
             if (r.Status == PromptStatus.OK)
@@ -157,13 +157,13 @@ namespace Autodesk.AutoCAD.EditorInput
 
         public PromptResult GetString(string message)
         {
-            string line = CadHost.Host.Ask(message);
+            string line = CadHost.Host.AskPrompt(message);
             return Prompted(new PromptResult { Status = line == null ? PromptStatus.Cancel : PromptStatus.OK, StringResult = line }, InputModes.eGetString, message);
         }
 
         public PromptDoubleResult GetDouble(string message)
         {
-            string line = CadHost.Host.Ask(message);
+            string line = CadHost.Host.AskPrompt(message);
             double d;
             var r = new PromptDoubleResult { StringResult = line };
             r.Status = line == null ? PromptStatus.Cancel : line.Length == 0 ? PromptStatus.None : double.TryParse(line, NumberStyles.Float, CultureInfo.InvariantCulture, out d) ? PromptStatus.OK : PromptStatus.Error;
@@ -180,7 +180,7 @@ namespace Autodesk.AutoCAD.EditorInput
         /// <summary>Answered by "handle [x,y]".</summary>
         public PromptEntityResult GetEntity(PromptEntityOptions options)
         {
-            string line = CadHost.Host.Ask(options.Message);
+            string line = CadHost.Host.AskPrompt(options.Message);
             var r = new PromptEntityResult { StringResult = line, Status = line == null ? PromptStatus.Cancel : line.Length == 0 ? PromptStatus.None : PromptStatus.Error };
             if (r.Status != PromptStatus.Error)
                 return Prompted(r, InputModes.EditEntSel, options.Message);
@@ -213,7 +213,7 @@ namespace Autodesk.AutoCAD.EditorInput
         public PromptSelectionResult GetSelection(PromptSelectionOptions options, SelectionFilter filter)
         {
             SelectionStarting(options);
-            string line = CadHost.Host.Ask(options.MessageForAdding ?? "Select objects: ");
+            string line = CadHost.Host.AskPrompt(options.MessageForAdding ?? "Select objects: ");
             if (line == null || line.Length == 0)
                 return SelectionEnded(line, new PromptSelectionResult { Status = line == null ? PromptStatus.Cancel : PromptStatus.Error });
             var ids = CadHost.Host.Select(document.Database, line, filter == null ? null : filter.Values);

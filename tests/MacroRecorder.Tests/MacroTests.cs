@@ -50,6 +50,23 @@ namespace MacroRecorder.Tests
         }
 
         [Fact]
+        public void AnswerToAHostPromptIsRecordedAndPlayedAsTyped()
+        {
+            IMacroNode macro = Macros.CreateNewMacro();
+            DocRecorder.StartRecording(macro);
+            Run("NAME\nabc\n");
+            DocRecorder.StopRecording();
+            Macros.GetProxy(macro).Name = "TYPED";
+            Macros.SaveMacro(macro, SaveMacroFlag.Create);
+            Named.Clear();
+
+            Run("TYPED\n");
+
+            Assert.Equal("abc", ((GetInputNode)macro.Children.Single().Children.Single()).GetValueAsString(false));
+            Assert.Equal(new[] { "abc" }, Named);
+        }
+
+        [Fact]
         public void SavedMacroPlaysBackAsItsCommandAndJoinsTheRecentlyUsedList()
         {
             CommandNode command = new CommandNode("PT", 0, CommandFlags.Modal);

@@ -12,12 +12,14 @@ namespace MacroRecorder.Tests
 {
     /// <summary>
     /// The host with part 001 loaded as the CAD host loads it, its macro folder a fresh temporary
-    /// one that already holds one saved macro, and a command PT that asks for points until Enter.
+    /// one that already holds one saved macro, a command PT that asks the editor for points until
+    /// Enter and a command NAME that asks the host's own prompt for a name.
     /// </summary>
     static class RecorderHost
     {
         public static readonly string Folder = Path.Combine(Path.GetTempPath(), "macrorecorder-tests-" + Guid.NewGuid().ToString("N"));
         public static readonly List<Point3d> Picked = new List<Point3d>();
+        public static readonly List<string> Named = new List<string>();
 
         static RecorderHost()
         {
@@ -39,6 +41,7 @@ namespace MacroRecorder.Tests
                     Picked.Add(r.Value);
                 }
             });
+            Host.AddNative("NAME", () => Named.Add(Host.Ask("Name: ")));
         }
 
         public static MacroManager Macros

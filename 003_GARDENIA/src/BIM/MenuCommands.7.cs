@@ -424,7 +424,10 @@ namespace GARDENIA.BIM
 
                 }//foreach loop to find RebarText Object within scan Radius
 
-                if (RebarDimensionFinal.Measurement > 0 && TextRebar1.TextString != "")
+                // A dimension or label not found raises the error that the check below looks for.
+                if (RebarDimensionFinal == null || TextRebar1 == null)
+                    Microsoft.VisualBasic.CompilerServices.ProjectData.SetProjectError(new NullReferenceException());
+                if (RebarDimensionFinal == null || TextRebar1 == null || (RebarDimensionFinal.Measurement > 0 && TextRebar1.TextString != ""))
                 {
                     // Any pending error from the late-bound calls above sends this polyline to the
                     // error branch instead of drawing bars.
@@ -471,11 +474,11 @@ namespace GARDENIA.BIM
                     {
                         if (DimCheckFlag == 0 && TextCheckFlag == 0)
                         {
-                            MessageBox.Show("The Rebar Polyline here does not contain both Dimension AND Text Objects intersection with a scan radius of " + TextRebar1.Height + " , and so NO Rebars drawn for this.");
+                            MessageBox.Show("The Rebar Polyline here does not contain both Dimension AND Text Objects intersection with a scan radius of " + TextRebar1?.Height + " , and so NO Rebars drawn for this.");
                         }
                         else if (TextCheckFlag == 0)
                         {
-                            MessageBox.Show("The Rebar Polyline here does not contain Text Object within scan radius of " + TextRebar1.Height + ", and so NO Rebars drawn for this.");
+                            MessageBox.Show("The Rebar Polyline here does not contain Text Object within scan radius of " + TextRebar1?.Height + ", and so NO Rebars drawn for this.");
                         }
                         else if (DimCheckFlag == 0)
                         {
