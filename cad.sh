@@ -12,4 +12,8 @@ plugins=()
 for dll in ${PLUGINS:-001_AutodeskAutoCADMacroRecorder/bin/Debug/MacroRecorder.dll 003_GARDENIA/bin/Debug/GARDENIA.dll}; do
     [ -f "$root/$dll" ] && plugins+=("$root/$dll")
 done
+# Dialogs are real WinForms windows: without a display, run in Xvfb.
+if [ -z "$DISPLAY" ]; then
+    exec xvfb-run -a mono "$host" "$@" "${plugins[@]}"
+fi
 exec mono "$host" "$@" "${plugins[@]}"
