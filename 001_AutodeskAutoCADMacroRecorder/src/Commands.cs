@@ -154,26 +154,133 @@ namespace Autodesk.AutoCAD.MacroRecorder
 				return;
 			IMacroNode macro = (IMacroNode)recorder.RootNode;
 			recorder.StopRecording();
+			nameAndSave(macro);
+		}
 
-			MacroProxy proxy = ((MacroManager)rs.Macros).GetProxy(macro);
+		/// <summary>
+		/// Asks for a new name of the macro until one is valid; null when cancelled.
+		/// </summary>
+		static string askNewMacroName(MacroProxy proxy)
+		{
 			while (true)
 			{
 				PromptResult pr = Util.curDoc().Editor.GetString("Enter macro name <" + proxy.Name + ">: ");
 				if (pr.Status != PromptStatus.OK)
-				{
-					rs.Macros.RemoveMacro(proxy.Name, false);
-					return;
-				}
+					return null;
 				string name = pr.StringResult.Length == 0 ? proxy.Name : pr.StringResult;
 				MacroNameStatus status = proxy.ValidateMacroName(name);
 				if (status == MacroNameStatus.OK)
-				{
-					proxy.Name = name;
-					break;
-				}
+					return name;
 				RecorderServices.Instance().TaskDialogUtilities.InvalidMacroName(status, name);
 			}
+		}
+
+		/// <summary>
+		/// Names a new macro (a recording or a copy) and saves it, which makes it a command; Cancel
+		/// discards it.
+		/// </summary>
+		static void nameAndSave(IMacroNode macro)
+		{
+			IRecorderServices rs = RecorderServices.Instance();
+			MacroProxy proxy = ((MacroManager)rs.Macros).GetProxy(macro);
+			string name = askNewMacroName(proxy);
+			if (name == null)
+			{
+				rs.Macros.RemoveMacro(proxy.Name, false);
+				return;
+			}
+			proxy.Name = name;
 			rs.Macros.SaveMacro(macro, SaveMacroFlag.Create);
+		}
+
+		/// <summary>
+		/// Asks for the name of a saved macro and loads it; null when cancelled or no macro has it.
+		/// </summary>
+		static IMacroNode askSavedMacro(string message)
+		{
+			PromptResult pr = Util.curDoc().Editor.GetString(message);
+			if (pr.Status != PromptStatus.OK || pr.StringResult.Length == 0)
+				return null;
+			IMacroNode macro = RecorderServices.Instance().Macros.GetMacro(pr.StringResult, true);
+			if (macro == null)
+				Util.curDoc().Editor.WriteMessage("No macro named \"" + pr.StringResult + "\".\n");
+			return macro;
+		}
+
+		/// <summary>
+		/// Renames a saved macro: its file and its command take the new name.
+		/// </summary>
+		[CommandMethod("ACMRRENAME", CommandFlags.Modal | CommandFlags.NoActionRecording)]
+		public static void cmdRename()
+		{
+			IMacroNode macro = askSavedMacro("Enter name of the macro to rename: ");
+			if (macro == null)
+				return;
+			MacroProxy proxy = ((MacroManager)RecorderServices.Instance().Macros).GetProxy(macro);
+			string name = askNewMacroName(proxy);
+			if (name == null)
+				return;
+			proxy.Name = name;
+			RecorderServices.Instance().Macros.SaveMacro(macro, SaveMacroFlag.Create);
+		}
+
+		/// <summary>
+		/// Saves a copy of a saved macro under a new name.
+		/// </summary>
+		[CommandMethod("ACMRCLONE", CommandFlags.Modal | CommandFlags.NoActionRecording)]
+		public static void cmdClone()
+		{
+			IMacroNode macro = askSavedMacro("Enter name of the macro to copy: ");
+			if (macro != null)
+				nameAndSave(RecorderServices.Instance().Macros.CloneMacro(macro));
+		}
+
+		/// <summary>
+		/// Deletes a saved macro: its file, its command and its place in the recently-used list.
+		/// </summary>
+		[CommandMethod("ACMRDELETE", CommandFlags.Modal | CommandFlags.NoActionRecording)]
+		public static void cmdDelete()
+		{
+			IMacroNode macro = askSavedMacro("Enter name of the macro to delete: ");
+			if (macro != null)
+				RecorderServices.Instance().Macros.RemoveMacro(macro.Name, true);
+		}
+
+		/// <summary>
+		/// Lists the saved macros and the recently played ones, newest first.
+		/// </summary>
+		[CommandMethod("ACMRLIST", CommandFlags.Modal | CommandFlags.NoActionRecording)]
+		public static void cmdList()
+		{
+			IMacroManager macros = RecorderServices.Instance().Macros;
+			Util.curDoc().Editor.WriteMessage("Macros: " + string.Join(", ", macros.MacroNames) + "\nRecently played: " + string.Join(", ", macros.MRUList) + "\n");
+		}
+
+		/// <summary>
+		/// Chooses a recorded selection of a saved macro and runs ACMRRESELECT on it, which asks for
+		/// the objects to select in its place.
+		/// </summary>
+		[CommandMethod("ACMRCHANGESELECTION", CommandFlags.Modal | CommandFlags.NoActionRecording)]
+		public static void cmdChangeSelection()
+		{
+			IMacroNode macro = askSavedMacro("Enter name of the macro: ");
+			if (macro == null)
+				return;
+			Editor ed = Util.curDoc().Editor;
+			List<ISelectObjectsNode> found = new List<ISelectObjectsNode>();
+			for (ISelectObjectsNode n = Util.FindChildNode<ISelectObjectsNode>(macro); n != null; n = Util.FindNextRecordedNode<ISelectObjectsNode>((INode)n))
+			{
+				found.Add(n);
+				ed.WriteMessage(found.Count + ": selection of " + Util.GetNodeCommandNameDisplay(((INode)n).Parent) + "\n");
+			}
+			if (found.Count == 0)
+				return;
+			PromptResult pr = ed.GetString("Selection to replace <1>: ");
+			int index = 1;
+			if (pr.Status != PromptStatus.OK || (pr.StringResult.Length > 0 && !int.TryParse(pr.StringResult, out index)) || index < 1 || index > found.Count)
+				return;
+			m_reselectNode = found[index - 1];
+			Util.curDoc().SendStringToExecute("_.ACMRRESELECT ", true, false, false);
 		}
 
 		[CommandMethod("ACMRBASEPOINT", CommandFlags.Modal)]

@@ -249,6 +249,7 @@ namespace CadHost
                     var thread = new Thread(() =>
                     {
                         drivenHere = started;
+                        AnswerDialogs(true);
                         try
                         {
                             Execute(token);
@@ -256,6 +257,7 @@ namespace CadHost
                         }
                         finally
                         {
+                            AnswerDialogs(false);
                             started.Finished = true;
                             started.Yielded.Release();
                         }

@@ -12,6 +12,8 @@ namespace CadHost
 {
     public static partial class Host
     {
+        /// <summary>Each thread that runs commands (a command that CommandAsync drives has its own) answers its own dialogs.</summary>
+        [ThreadStatic]
         static Timer dialogTimer;
         static readonly HashSet<Form> answered = new HashSet<Form>();
 
@@ -38,7 +40,7 @@ namespace CadHost
             if (box == null)
                 return;
             answered.Add(box);
-            if (AnswerFields(box))
+            if (AnswerFields(box) || AnswerList(box))
                 return;
             var buttons = All<Button>(box).Where(b => b.Visible).ToList();
             TextBox field = All<TextBox>(box).FirstOrDefault(t => t.Visible && !t.ReadOnly);

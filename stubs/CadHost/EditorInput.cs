@@ -177,7 +177,7 @@ namespace Autodesk.AutoCAD.EditorInput
             return GetEntity(new PromptEntityOptions(message));
         }
 
-        /// <summary>Answered by "handle [x,y]".</summary>
+        /// <summary>Answered by "handle [x,y]" or a point on the entity.</summary>
         public PromptEntityResult GetEntity(PromptEntityOptions options)
         {
             string line = CadHost.Host.AskPrompt(options.Message);
@@ -186,11 +186,17 @@ namespace Autodesk.AutoCAD.EditorInput
                 return Prompted(r, InputModes.EditEntSel, options.Message);
             var parts = line.Split(new[] { ' ' }, 2, StringSplitOptions.RemoveEmptyEntries);
             var entity = CadHost.Host.FindEntity(document.Database, parts[0]);
+            Point3d at;
+            if (entity == null && CadHost.Host.TryParsePoint(line, out at))
+            {
+                entity = CadHost.Host.EntityAt(document.Database, at);
+                parts = new[] { parts[0], line };
+            }
             if (entity == null)
                 return Prompted(r, InputModes.EditEntSel, options.Message);
             r.Status = PromptStatus.OK;
             r.ObjectId = entity.ObjectId;
-            r.PickedPoint = parts.Length > 1 ? CadHost.Host.ParsePoint(parts[1]) : entity.ListPoints().FirstOrDefault();
+            r.PickedPoint = parts.Length > 1 ? CadHost.Host.ParsePoint(parts[1]) : CadHost.Host.PickPoint(entity);
             return Prompted(r, InputModes.EditEntSel, options.Message);
         }
 

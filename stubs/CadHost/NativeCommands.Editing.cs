@@ -77,7 +77,7 @@ namespace CadHost
             var polylines = chosen.OfType<Polyline>().ToList();
             while (true)
             {
-                string option = Ask("Enter an option [Close/Open/Join/Undo]: ");
+                string option = Ask("Enter an option [Close/Open/Join]: ");
                 if (option == null || option.Length == 0)
                     return;
                 if (Word(option, "Join"))

@@ -29,7 +29,25 @@ namespace Autodesk.AutoCAD.ApplicationServices
             { "LASTPOINT", new Point3d(0, 0, 0) },
             { "OSMODE", (short)0 },
             { "PICKAUTO", (short)1 },
-            { "TEXTEVAL", (short)0 }
+            { "TEXTEVAL", (short)0 },
+            // Read by the user-interface layer's module, commands and ribbon (part 002).
+            { "*FILETABVISIBLE", (short)0 },
+            { "*SDI", (short)0 },
+            { "CLEANSCREENSTATE", (short)0 },
+            { "COLORTHEME", (short)0 },
+            { "CPROFILE", "Default" },
+            { "FILETABSTATE", (short)0 },
+            { "LOCKUI", (short)0 },
+            { "MENUNAME", "" },
+            { "NEWTABMODE", (short)1 },
+            { "PCMSTATE", (short)0 },
+            { "PROPERTYPREVIEW", (short)1 },
+            { "RIBBONBGLOAD", (short)1 },
+            { "RIBBONDOCKEDHEIGHT", (short)0 },
+            { "RIBBONICONRESIZE", (short)1 },
+            { "RIBBONSTATE", (short)0 },
+            { "SDI", (short)0 },
+            { "WSCURRENT", "" }
         };
 
         public static event SystemVariableChangedEventHandler SystemVariableChanged;

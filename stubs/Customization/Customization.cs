@@ -41,11 +41,22 @@ namespace Autodesk.AutoCAD.Customization
     {
         /// <summary>Null when the group has no ribbon part.</summary>
         public RibbonRoot RibbonRoot { get; set; }
+
+        public Collection<MacroGroup> MacroGroups { get; } = new Collection<MacroGroup>();
     }
 
+    public class MacroGroup : CustomizationElement
+    {
+        public Collection<MenuMacro> MenuMacros { get; } = new Collection<MenuMacro>();
+    }
+
+    /// <summary>A command macro: its text, help string and command line name.</summary>
     public class MenuMacro : CustomizationElement
     {
         public CustomizationSection CustomizationSection { get; set; }
+        public string Command { get; set; }
+        public string HelpString { get; set; }
+        public string CLICommand { get; set; }
     }
 
     public class Workspace : CustomizationElement

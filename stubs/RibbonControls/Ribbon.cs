@@ -96,10 +96,9 @@ namespace Autodesk.Windows
 
     public class RibbonControl : Control
     {
-        public static readonly RoutedEvent ContextMenuOpenedEvent = EventManager.RegisterRoutedEvent("ContextMenuOpened", RoutingStrategy.Bubble, typeof(EventHandler<RibbonContextMenuEventArgs>), typeof(RibbonControl));
-
         RibbonTab mActiveTab;
         RibbonAutoHideMode mAutoHideMode;
+        IRibbonControlHostWindow mHostWindow;
 
         public event EventHandler AutoHideModeChanged;
         public event EventHandler<RibbonContextMenuEventArgs> ContextMenuOpened;
@@ -109,7 +108,19 @@ namespace Autodesk.Windows
         public Collection<RibbonPanel> FloatingPanels { get; } = new Collection<RibbonPanel>();
         public RibbonDragDropOptions DragDropOption { get; set; }
         public bool IsBackgroundTabRenderingEnabled { get; set; }
-        public IRibbonControlHostWindow HostWindow { get; set; }
+
+        /// <summary>The window that hosts the ribbon; a hosted ribbon is the application's ribbon.</summary>
+        public IRibbonControlHostWindow HostWindow
+        {
+            get { return mHostWindow; }
+            set
+            {
+                mHostWindow = value;
+                if (value != null)
+                    ComponentManager.Ribbon = this;
+            }
+        }
+
         public bool IsAutoHideEnabledInVerticalOrientation { get; set; }
         public RibbonLockModes LockMode { get; set; }
         public bool ShowPanelTitleInHorizontalRibbon { get; set; } = true;
@@ -179,11 +190,10 @@ namespace Autodesk.Windows
             Height = double.NaN;
         }
 
+        /// <summary>Shows a contextual tab; a merged one shows its panels on the active tab.</summary>
         public void ShowContextualTab(RibbonTab tab, bool merged, bool displayDefaultWhenDeselected)
         {
             tab.IsVisible = true;
-            if (!merged)
-                ActiveTab = tab;
         }
 
         public void HideContextualTab(RibbonTab tab)
@@ -216,18 +226,6 @@ namespace Autodesk.Windows
                 if (active)
                     ActiveTab = tab;
             }
-        }
-
-        internal void OnContextMenuOpened(RibbonContextMenuEventArgs e)
-        {
-            if (ContextMenuOpened != null)
-                ContextMenuOpened(this, e);
-        }
-
-        internal void OnContextMenuClosed(RibbonContextMenuEventArgs e)
-        {
-            if (ContextMenuClosed != null)
-                ContextMenuClosed(this, e);
         }
     }
 }

@@ -104,12 +104,4 @@ namespace Autodesk.Windows
     public class RibbonGallery : RibbonCombo
     {
     }
-
-    public class RibbonDataBoundDropDown : RibbonList
-    {
-        /// <summary>Called when the control that shows this item is initialized.</summary>
-        protected virtual void OnInitialized(object sender, EventArgs e)
-        {
-        }
-    }
 }

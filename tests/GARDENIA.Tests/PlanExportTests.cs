@@ -57,13 +57,13 @@ namespace GARDENIA.Tests
             Run("PLOT2PLAN", File(saved), Click("OK"));
 
             // From each station's centre point, across the road by the section's offsets, at the
-            // centre level plus the section's rise: the first station turns left to -y, the last to +y.
+            // centre level plus the section's rise: each station's left side to +y, its right to -y.
             var plan = Application.DocumentManager.Cast<Document>().Last().Database;
             Assert.NotSame(db, plan);
             Assert.Equal(new[]
             {
-                new double[] { 100, 200, 50, 100, 196.5, 49.93, 100, 194, 49.3 },
                 new double[] { 100, 200, 50, 100, 203.5, 49.93, 100, 206, 49.3 },
+                new double[] { 100, 200, 50, 100, 196.5, 49.93, 100, 194, 49.3 },
                 new double[] { 110, 200, 50.2, 110, 203.5, 50.13, 110, 206, 49.5 },
                 new double[] { 110, 200, 50.2, 110, 196.5, 50.13, 110, 194, 49.5 }
             }, Host.AllEntities(plan).Select(Flat));

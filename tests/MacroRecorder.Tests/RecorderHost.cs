@@ -13,7 +13,7 @@ namespace MacroRecorder.Tests
     /// <summary>
     /// The host with part 001 loaded as the CAD host loads it, its macro folder a fresh temporary
     /// one that already holds one saved macro, a command PT that asks the editor for points until
-    /// Enter and a command NAME that asks the host's own prompt for a name.
+    /// Enter, a command NAME that asks the host's own prompt for a name, and the tests' own commands.
     /// </summary>
     static class RecorderHost
     {
@@ -30,6 +30,7 @@ namespace MacroRecorder.Tests
             using (var file = File.Create(Path.Combine(Folder, "HARVESTED.actm")))
                 new MacroNode(null, "HARVESTED").Save(file);
             Host.Load(typeof(Commands).Assembly);
+            Host.Load(typeof(RecorderHost).Assembly);
             Host.AddNative("PT", () =>
             {
                 var ed = Application.DocumentManager.MdiActiveDocument.Editor;

@@ -409,8 +409,8 @@ namespace Autodesk.AutoCAD.Ribbon
 														  "PointCloudManager",
 														  new Guid("FA3501E4-66C3-48E9-A4CE-4ABB2B818F3C"));
 				mPointCloudMgrPaletteSet.Name = ResHandler.GetResStringByName("PointCloudManagerPaletteTitle");
-				mPointCloudMgrPaletteSet.SetThemedIcon(Autodesk.AutoCAD.Windows.Properties.Resources.DarkPointCloudPaletteIcon, ColorThemeEnum.kDark);
-				mPointCloudMgrPaletteSet.SetThemedIcon(Autodesk.AutoCAD.Windows.Properties.Resources.LightPointCloudPaletteIcon, ColorThemeEnum.kLight);
+				mPointCloudMgrPaletteSet.SetThemedIcon(Autodesk.AutoCAD.Windows.Properties.Resources.DarkPointCloudPaletteIcon, Autodesk.AutoCAD.Windows.ColorThemeEnum.kDark);
+				mPointCloudMgrPaletteSet.SetThemedIcon(Autodesk.AutoCAD.Windows.Properties.Resources.LightPointCloudPaletteIcon, Autodesk.AutoCAD.Windows.ColorThemeEnum.kLight);
 
 				//Add event handlers so m_PointCloudMgrPaletteSet can be removed from memory when closed
 				mPointCloudMgrPaletteSet.PaletteSetDestroy += new PaletteSetDestroyEventHandler(

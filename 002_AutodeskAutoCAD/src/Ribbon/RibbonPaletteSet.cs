@@ -99,21 +99,21 @@ namespace Autodesk.AutoCAD.Ribbon
         {
             get
             {
-                // DockEnabled is compared as a single side. A combined value, such as the
-                // Left|Top|Right set in Initialize, matches none of these and reports Floating.
+                // The current dock side is compared; a palette set docked on none of the four
+                // sides reports Floating.
                 if( Dock == DockSides.None )
                     return Autodesk.Internal.Windows.RibbonDock.Floating;
 
-                if (DockEnabled == DockSides.Left)
+                if (Dock == DockSides.Left)
                     return Autodesk.Internal.Windows.RibbonDock.Left;
 
-                else if (DockEnabled == DockSides.Right)
+                else if (Dock == DockSides.Right)
                     return Autodesk.Internal.Windows.RibbonDock.Right;
 
-                else if (DockEnabled == DockSides.Top)
+                else if (Dock == DockSides.Top)
                     return Autodesk.Internal.Windows.RibbonDock.Top;
 
-                else if (DockEnabled == DockSides.Bottom)
+                else if (Dock == DockSides.Bottom)
                     return Autodesk.Internal.Windows.RibbonDock.Bottom;
 
                 return Autodesk.Internal.Windows.RibbonDock.Floating;
@@ -1153,7 +1153,7 @@ namespace Autodesk.AutoCAD.Ribbon
             // without auto-hide. Floating, top or bottom docking, and any auto-hide mode all allow
             // the palette set to shrink to zero.
             if (this.RibbonControl.AutoHideMode != Autodesk.Internal.Windows.RibbonAutoHideMode.None
-                || this.DockEnabled == Autodesk.AutoCAD.Windows.DockSides.Bottom || this.DockEnabled == Autodesk.AutoCAD.Windows.DockSides.Top || this.Dock == DockSides.None)
+                || this.Dock == Autodesk.AutoCAD.Windows.DockSides.Bottom || this.Dock == Autodesk.AutoCAD.Windows.DockSides.Top || this.Dock == DockSides.None)
             {
                 this.MinimumSize = new System.Drawing.Size(0, 0);
             }
@@ -2262,8 +2262,7 @@ namespace Autodesk.AutoCAD.Ribbon
             }
             else
             {
-                // Unlike the other minimum-size checks, this one compares Dock rather than
-                // DockEnabled.
+                // Like the other minimum-size checks, this one compares the current side, Dock.
                 if (this.Dock == Autodesk.AutoCAD.Windows.DockSides.Bottom || this.Dock == Autodesk.AutoCAD.Windows.DockSides.Top || this.Dock == DockSides.None)
                 {
                     this.MinimumSize = new System.Drawing.Size(0, 0);
@@ -2339,7 +2338,7 @@ namespace Autodesk.AutoCAD.Ribbon
             // Floating and side-docked ribbons take the palette height. When docked at the top or
             // bottom, the height comes from RIBBONDOCKEDHEIGHT.
             if (Dock == DockSides.None ||
-                this.DockEnabled == DockSides.Left || this.DockEnabled == DockSides.Right)
+                this.Dock == DockSides.Left || this.Dock == DockSides.Right)
             {
                 this.RibbonControl.Height = winSize.Height;
             }
@@ -2360,8 +2359,8 @@ namespace Autodesk.AutoCAD.Ribbon
             if (this.Dock != DockSides.None)
             {
                 // Moves are reported only when docked at the top or bottom.
-                if ((this.DockEnabled == DockSides.Bottom) ||
-                        (this.DockEnabled == DockSides.Top))
+                if ((this.Dock == DockSides.Bottom) ||
+                        (this.Dock == DockSides.Top))
                 {
                     RaiseMovedEvent();
                 }
@@ -2392,8 +2391,8 @@ namespace Autodesk.AutoCAD.Ribbon
             if (mRibbonControl == null)
                 return;
 
-            // The ribbon's dock side is taken from the palette set's enabled side. Any combination
-            // of sides falls back to Left.
+            // The ribbon's dock side is taken from the palette set's current side. Any other value
+            // falls back to Left.
             if (e.NewState == StateEventIndex.Show)
             {
                 mRibbonControl.Visibility = Visibility.Visible;
@@ -2402,19 +2401,19 @@ namespace Autodesk.AutoCAD.Ribbon
                 {
                     mRibbonControl.Dock = Autodesk.Internal.Windows.RibbonDock.Floating;
                 }
-                else if (this.DockEnabled == DockSides.Left)
+                else if (this.Dock == DockSides.Left)
                 {
                     mRibbonControl.Dock = Autodesk.Internal.Windows.RibbonDock.Left;
                 }
-                else if (this.DockEnabled == DockSides.Right)
+                else if (this.Dock == DockSides.Right)
                 {
                     mRibbonControl.Dock = Autodesk.Internal.Windows.RibbonDock.Right;
                 }
-                else if (this.DockEnabled == DockSides.Top)
+                else if (this.Dock == DockSides.Top)
                 {
                     mRibbonControl.Dock = Autodesk.Internal.Windows.RibbonDock.Top;
                 }
-                else if (this.DockEnabled == DockSides.Bottom)
+                else if (this.Dock == DockSides.Bottom)
                 {
                     mRibbonControl.Dock = Autodesk.Internal.Windows.RibbonDock.Bottom;
                 }
@@ -2441,8 +2440,8 @@ namespace Autodesk.AutoCAD.Ribbon
                 {
                     style |= 0x8;
                 }
-                else if ((this.DockEnabled == DockSides.Left) ||
-                         (this.DockEnabled == DockSides.Right))
+                else if ((this.Dock == DockSides.Left) ||
+                         (this.Dock == DockSides.Right))
                 {
                     style |= 0x8; // For left/right docking.
                 }

@@ -184,12 +184,12 @@ namespace Autodesk.AutoCAD.Windows
             TabThemes.CustomThemes["LightTheme_Blue"] = Module.Resources["LightTheme_Blue"] as TabTheme;
             TabThemes.CustomThemes["LightTheme_Yellow"] = Module.Resources["LightTheme_Yellow"] as TabTheme;
 
-            ComponentManager.CurrentTheme = ActiveThemeColor.CurrentTheme == ColorThemeEnum.Dark ? Themes.Dark : Themes.Light;
+            ComponentManager.CurrentTheme = ActiveThemeColor.CurrentTheme == Internal.ColorThemeEnum.Dark ? Themes.Dark : Themes.Light;
         }
 
         private static void ActiveThemeColor_ColorThemeChanged(object sender, EventArgs e)
         {
-            bool inDarkMode = (ActiveThemeColor.CurrentTheme == ColorThemeEnum.Dark);
+            bool inDarkMode = (ActiveThemeColor.CurrentTheme == Internal.ColorThemeEnum.Dark);
             ColorControl.ColorControlThemeManager.SetTheme(inDarkMode);
             ComponentManager.CurrentTheme = inDarkMode ? Themes.Dark : Themes.Light;
         }

@@ -86,6 +86,7 @@ namespace GARDENIA.BIM
                     sgintRight[1] = sgintRight[1] - dOff * Math.Sin(rotRight);
                     Bpt.Add(sgintRight[0]);
                     Bpt.Add(sgintRight[1]);
+                    ThisDrawing.ModelSpace.AddLightWeightPolyline(Bpt.ToArray()).Layer = strFlag;
                 }
             }
             catch (System.Exception ex)
@@ -152,6 +153,7 @@ namespace GARDENIA.BIM
                         Bpt.Add(poly1[i + 1]);
                     }
 
+                    ThisDrawing.ModelSpace.AddLightWeightPolyline(Bpt.ToArray()).Layer = strFlag;
                 }
             }
             catch (System.Exception ex)

@@ -367,7 +367,7 @@ namespace GARDENIA.BIM
                 {
                     // The first station, or one alone in the list, is offset perpendicular to the
                     // segment to the next station.
-                    xAngle = MathFunctions.GetAngleinRadiansOfLine2D(clCrntPnt, clNextPnt) - -Math.PI / 2;
+                    xAngle = MathFunctions.GetAngleinRadiansOfLine2D(clCrntPnt, clNextPnt) - Math.PI / 2;
                 }
 
                 double[] pnt1 = new double[3];
@@ -685,7 +685,7 @@ namespace GARDENIA.BIM
                 }
                 else
                 {
-                    bisector = MathFunctions.GetAngleinRadiansOfLine2D(currCoordinates, nextCoordinates) - -Math.PI / 2;
+                    bisector = MathFunctions.GetAngleinRadiansOfLine2D(currCoordinates, nextCoordinates) - Math.PI / 2;
                 }
 
                 double[] pnt1 = new double[3];

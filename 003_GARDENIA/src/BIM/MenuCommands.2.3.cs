@@ -79,8 +79,9 @@ namespace GARDENIA.BIM
             DocumentCollection acDocMgr =
                                 Autodesk.AutoCAD.ApplicationServices.Core.Application.DocumentManager;
 
-            // The handlers are added each time CUTFILL runs, so running it repeatedly makes each
-            // event call CUTFILL that many times.
+            // The handlers of an earlier run are removed first, so each event calls CUTFILL once.
+            acDocMgr.DocumentActivated -= acDocMgr_DocumentActivated;
+            acDocMgr.DocumentDestroyed -= acDocMgr_DocumentDestroyed;
             acDocMgr.DocumentActivated +=
                 new DocumentCollectionEventHandler(acDocMgr_DocumentActivated);
 

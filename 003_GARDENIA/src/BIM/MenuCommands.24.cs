@@ -21,6 +21,8 @@ namespace GARDENIA.BIM
         public void LoadBIM()
         {
             var dm = Application.DocumentManager;
+            dm.DocumentActivated -= acDocMgr_DocumentActivated_BIM;
+            dm.DocumentDestroyed -= acDocMgr_DocumentDestroyed_BIM;
             dm.DocumentActivated += acDocMgr_DocumentActivated_BIM;
             dm.DocumentDestroyed += acDocMgr_DocumentDestroyed_BIM;
             GARDENIA_BIM();

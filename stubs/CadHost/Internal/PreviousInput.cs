@@ -164,18 +164,20 @@ namespace Autodesk.AutoCAD.Internal.PreviousInput
         internal void OnSelectWillStart(string prompt)
         {
             CurrentPrompt = prompt;
-            CurrentSSGetCount = 0;
+            CurrentSSGetCount = LastNotifiedSSGetCount = 0;
             IsSelectionActive = true;
             SelectWillStart?.Invoke(this, EventArgs.Empty);
         }
 
-        /// <summary>The answer to a selection prompt: all, last, previous, or objects picked by handle at their points.</summary>
+        /// <summary>The answer to a selection prompt: all, last, previous, or each object picked (by handle or point) at a point on it.</summary>
         internal void OnSelectOperation(string answer, IList<Autodesk.AutoCAD.DatabaseServices.ObjectId> picked)
         {
             if (string.IsNullOrEmpty(answer))
                 return;
+            CurrentSSGetCount += picked.Count;
+            LastNotifiedSSGetCount = CurrentSSGetCount;
             var e = new SelectOperationEventArgs();
-            switch (answer.Trim().ToLowerInvariant())
+            switch (answer.Trim().TrimStart('_').ToLowerInvariant())
             {
                 case "all":
                     e.SelectionMode = SelectionMode.All;
@@ -188,13 +190,13 @@ namespace Autodesk.AutoCAD.Internal.PreviousInput
                     e.SelectionMode = SelectionMode.Previous;
                     break;
                 default:
-                    e.SelectionMode = SelectionMode.Box;
                     foreach (var id in picked)
                     {
-                        var entity = (Autodesk.AutoCAD.DatabaseServices.Entity)id.GetObject(Autodesk.AutoCAD.DatabaseServices.OpenMode.ForRead);
-                        e.Points.Add(entity.ListPoints().FirstOrDefault());
+                        var pick = new SelectOperationEventArgs { SelectionMode = SelectionMode.Box };
+                        pick.Points.Add(Host.PickPoint((Autodesk.AutoCAD.DatabaseServices.Entity)id.GetObject(Autodesk.AutoCAD.DatabaseServices.OpenMode.ForRead)));
+                        SelectOperation?.Invoke(this, pick);
                     }
-                    break;
+                    return;
             }
             SelectOperation?.Invoke(this, e);
         }

@@ -547,6 +547,12 @@ namespace AutoCAD
             string line = Read(prompt);
             var parts = line.Split(new[] { ' ' }, 2, StringSplitOptions.RemoveEmptyEntries);
             var e = CadHost.Host.FindEntity(document.Database, parts[0]);
+            Point3d at;
+            if (e == null && CadHost.Host.TryParsePoint(line, out at))
+            {
+                e = CadHost.Host.EntityAt(document.Database, at);
+                parts = new[] { parts[0], line };
+            }
             if (e == null)
                 throw new COMException("Nothing selected");
             entity = AcadObject.Wrap(e);

@@ -255,7 +255,7 @@ namespace Autodesk.AutoCAD.Internal.Windows
                     if (sResult != null)
                         return sResult;
                 }
-                catch (Exception)
+                catch (System.Exception)
                 {
                     return null;
                 }
@@ -492,7 +492,7 @@ namespace Autodesk.AutoCAD.Internal.Windows
                     // the item without an image.
                     amit.LargeImage = new System.Windows.Media.Imaging.BitmapImage(new Uri(imagePath));
                 }
-                catch (Exception)
+                catch (System.Exception)
                 { 
                 }
             }

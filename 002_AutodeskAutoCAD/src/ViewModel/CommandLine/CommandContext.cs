@@ -176,6 +176,7 @@ namespace Autodesk.AutoCAD.ViewModel.CommandLine
                         mHundredPercentMatch = hintItem;
                     }
                 }
+                index++;
             }
             return new HintSearchResult(this, contentHintItems, mHundredPercentMatch);
         }

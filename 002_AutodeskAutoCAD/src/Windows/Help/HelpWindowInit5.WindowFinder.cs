@@ -18,7 +18,6 @@ using Autodesk.AutoCAD.Ribbon;
 using Autodesk.AutoCAD.Windows;
 using Autodesk.Internal.InfoCenter;
 using Autodesk.AutoCAD.StatusBar;
-using PaletteSet= Autodesk.AutoCAD.Ribbon.RibbonServices.RibbonPaletteSet;
 using Autodesk.AutoCAD.Windows.Help;
 
 
@@ -483,7 +482,7 @@ namespace Autodesk.AutoCAD.Windows.Help
         {
             // Tab contents that are not visible are loaded first so their visual trees exist
             // before the walk for tab elements begins.
-            PaletteSet.LoadInvisibleTabContents();
+            RibbonServices.RibbonPaletteSet.LoadInvisibleTabContents();
             m_inactiveTabs = new List<InactiveTabItem>();
 
             Collection<RibbonTab> tabs = new Collection<RibbonTab>();

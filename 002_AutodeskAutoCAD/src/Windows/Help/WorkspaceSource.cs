@@ -67,9 +67,9 @@ namespace Autodesk.AutoCAD.Windows.Help
             MenuGroupData dataExtension = null;
             foreach (MenuGroupData data in listMenuGroupData)
             {
-                if (data.MenuGroupType == MenuGroupTypeEnum.Local)
+                if (data.MenuGroupType == MenuGroupTypeEnum.MainMenu)
                     dataLocal = data;
-                else if (data.MenuGroupType == MenuGroupTypeEnum.Extension)
+                else if (data.MenuGroupType == MenuGroupTypeEnum.ExtendedMenu)
                     dataExtension = data;
             }
             // The two passes fix the search order: extension first (i == 0), then local. If
@@ -102,7 +102,7 @@ namespace Autodesk.AutoCAD.Windows.Help
                                 // that group's content, because the tab's own content would not
                                 // contain it. Panels with no group prefix are treated as local to
                                 // the tab.
-                                string sMenuGroupName = RibbonUtil.ExtractMenuGroupName(refPanel.PanelId);
+                                string sMenuGroupName = Autodesk.AutoCAD.Customization.RibbonUtil.ExtractMenuGroupName(refPanel.PanelId);
                                 if (string.IsNullOrEmpty(sMenuGroupName) || sMenuGroupName == refTab.MenuGroup)
                                     continue;
                                 if (collectionExtPanelID == null)
@@ -126,7 +126,7 @@ namespace Autodesk.AutoCAD.Windows.Help
                                 foreach (string sPanelID in collectionExtPanelID)
                                 {
                                     string sMenuGroupName, sPanelName;
-                                    RibbonUtil.SplitId(sPanelID, out sMenuGroupName, out sPanelName);
+                                    Autodesk.AutoCAD.Customization.RibbonUtil.SplitId(sPanelID, out sMenuGroupName, out sPanelName);
                                     if (RibbonServices.RibbonPaletteSet.RibbonContents.TryGetValue(sMenuGroupName, out content))
                                     {
                                         if (FindItemInPanel(content, sPanelName, sTopic, bTopic))
@@ -192,7 +192,7 @@ namespace Autodesk.AutoCAD.Windows.Help
         {
             bool bControl = item is RibbonControlBase ||
                             item is RibbonToggleButton ||
-                            item is RibbonDataBoundDropDown ||
+                            item is Autodesk.AutoCAD.Customization.RibbonDataBoundDropDown ||
                             item is RibbonButton;
             if(bControl)
             {
@@ -253,12 +253,12 @@ namespace Autodesk.AutoCAD.Windows.Help
                         return true;
                 }
             }
-            else if (item is RibbonCommandButton || item is RibbonDialogBoxLauncher)
+            else if (item is Autodesk.AutoCAD.Customization.RibbonCommandButton || item is RibbonDialogBoxLauncher)
             {
                 string sCommandID = null;
-                if (item is RibbonCommandButton)
+                if (item is Autodesk.AutoCAD.Customization.RibbonCommandButton)
                 {
-                    sCommandID = (item as RibbonCommandButton).MacroID;
+                    sCommandID = (item as Autodesk.AutoCAD.Customization.RibbonCommandButton).MacroID;
                 }
                 else
                 {
@@ -332,7 +332,7 @@ namespace Autodesk.AutoCAD.Windows.Help
                 else
                 {
                     string sMenuGroupName, sTabID;
-                    RibbonUtil.SplitId(tab.Id, out sMenuGroupName, out sTabID);
+                    Autodesk.AutoCAD.Customization.RibbonUtil.SplitId(tab.Id, out sMenuGroupName, out sTabID);
                     RibbonContent content;
                     if (RibbonServices.RibbonPaletteSet.RibbonContents.TryGetValue(sMenuGroupName, out content) &&
                         FindItemInTab(content, content.GetTabElement(sTabID), sTopic, bTopic))
@@ -353,7 +353,7 @@ namespace Autodesk.AutoCAD.Windows.Help
                                     continue;
                                 foreach (RibbonTabSource tabItem in ribContent.TabElements)
                                 {
-                                    if (tabItem.WorkspaceBehavior == TabWorkspaceBehavior.Hidden)
+                                    if (tabItem.WorkspaceBehavior == TabWorkspaceBehavior.Hide)
                                         continue;
                                     AliasCollection collectionTabAlias = tabItem.Aliases;
                                     bool bFound = false;

@@ -1,0 +1,56 @@
+using System;
+using System.IO;
+using System.Linq;
+using System.Windows.Forms;
+using AutoCAD;
+using Autodesk.AutoCAD.DatabaseServices;
+using GARDENIA.BIM;
+using Xunit;
+
+namespace GARDENIA.Tests
+{
+    /// <summary>Printing the sections, one layout and file per station, and the plot styles of their entities.</summary>
+    [Collection("host")]
+    public class CrossSectionPrintTests
+    {
+        [Fact]
+        public void EachStationIsPlottedToItsFileAndRestyled()
+        {
+            DateTime started = DateTime.Now.AddSeconds(-1);
+            using (var cs = new CrossSectionDriver())
+            {
+                cs.Type("CUTFILL",
+                    "SetTitleBlock", "Yes", "A0", "GRID", "60,92", "", "5", "", "Standard", "",
+                    "PrintCS", "DWF6 ePlot.pc3", "ISO_A3", "", cs.Folder, ".plt", "", "", "TB", "",
+                    "PlotLayout",
+                    "CSPrintSettings");
+
+                // A layout per station shows its own section only, framed by its title block.
+                string plot = File.ReadAllText(Path.Combine(cs.Folder, "120_000.plt"));
+                Assert.StartsWith("Plot of layout 120_000", plot);
+                Assert.Contains("(0,101.5,0) (-3.5,101.43,0) (-5,101.4,0) (-8.8,99.5,0)", plot);
+                Assert.Contains("INSERT", plot);
+                Assert.DoesNotContain("layer=100.000", plot);
+                Assert.True(File.Exists(Path.Combine(cs.Folder, "140_000.plt")));
+                // The current layout goes to the plot file in the documents folder.
+                Assert.True(File.GetLastWriteTime(Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.MyDocuments), "myplot")) >= started);
+
+                // The plot settings form stays open beside the drawing; the user sets the crust top
+                // (FRL) to yellow dashed lines and confirms.
+                var form = Application.OpenForms.OfType<CTB>().Single();
+                var frl = MenuCommands.xmlDataSet.EntitySettings.FindByEntity("FRL");
+                frl.Color = 2;
+                frl.LineType = "DASHED";
+                frl.LineWeight = "acLnWt050";
+                form.AcceptButton.PerformClick();
+                cs.Type("SetPlotStyles", "");
+
+                var crust = (AcadEntity)cs.Tagged<Polyline>("CrustTopR", "140.000").AcadObject;
+                Assert.Equal(ACAD_COLOR.acYellow, crust.color);
+                Assert.Equal("DASHED", crust.Linetype);
+                Assert.Equal(ACAD_LWEIGHT.acLnWt050, crust.Lineweight);
+                Assert.Equal(256, cs.Tagged<Polyline>("SGTopR", "140.000").ColorIndex);
+            }
+        }
+    }
+}

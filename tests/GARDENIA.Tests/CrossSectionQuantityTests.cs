@@ -1,0 +1,62 @@
+using System.IO;
+using System.Linq;
+using Xunit;
+
+namespace GARDENIA.Tests
+{
+    /// <summary>The quantity commands: areas and lengths written as texts and as CSV reports.</summary>
+    [Collection("host")]
+    public class CrossSectionQuantityTests
+    {
+        [Fact]
+        public void AreasAndLengthsOfEveryStationAreWrittenAndReported()
+        {
+            using (var cs = new CrossSectionDriver())
+            {
+                string csv = Path.Combine(cs.Folder, "{0}.csv");
+                cs.Type("CUTFILL",
+                    "QtyNetCutFill", "OK", "", "",
+                    "QtyPavementLayers", "OK", "", "",
+                    "QtysAllToList", "OK", "", "",
+                    "SGTopMeasurement", "OK", "", "",
+                    "ToeToeMeasurement", "OK", "", "",
+                    "UndulationLine", "OK", string.Format(csv, "undulation"), "",
+                    "ExtraBlocksRef", "OK", "", "",
+                    "BlockQtys", "OK", string.Format(csv, "blocks"), "",
+                    "SlopeProtection", "OK", "", "",
+                    "MortarRipRapQtys", "OK", string.Format(csv, "mortar"), "",
+                    "SGTopLenInCut", "OK", string.Format(csv, "sgtop"), "");
+
+                var at100 = cs.Texts("100.000");
+                // Net fill: both fill regions (9.985 each) with the shoulders (0.42) and medians (0.0975).
+                Assert.Contains("21.005@6,88", at100);
+                Assert.Contains("0.000@-14,88", at100);
+                Assert.Contains("3.315@-14,88", cs.Texts("120.000"));
+                // Pavement layers: left and right quantities from the layers' data, summed.
+                Assert.Contains("0.350@-14,82", at100);
+                Assert.Contains("3.850@-14,80", at100);
+                // Every closed component with its area and side, sorted by name.
+                Assert.Contains("FILLREGR@20,100.5", at100);
+                Assert.Contains("9.985@27.2,100.5", at100);
+                Assert.Contains("RIGHT@34.4,100.5", at100);
+                // Subgrade top width between the second vertices, toe to toe width.
+                Assert.Contains("12.500@0,86", at100);
+                Assert.Contains("17.600@0,84", at100);
+
+                Assert.Equal(new[] { "Station,Left,Right,Total,HorzLen", "100.000,8.800,8.800,17.600,17.600", "120.000,8.800,8.800,17.600,17.600", "140.000,8.800,8.800,17.600,17.600" },
+                    File.ReadAllLines(string.Format(csv, "undulation")));
+                Assert.Equal(new[] { "Station,BlockName,Nos", "100.000,POST,2", "120.000,POST,2", "140.000,POST,2" }, File.ReadAllLines(string.Format(csv, "blocks")));
+                var mortar = File.ReadAllLines(string.Format(csv, "mortar"));
+                Assert.Equal(4, mortar.Length);
+                // The gabions are 1 m by 0.5 m.
+                Assert.Equal(new[] { "0.5", "0.5" }, new[] { mortar[1].Split(',')[3], mortar[1].Split(',')[6] });
+                // Only station 120 has a cut region: it lies on the right subgrade slope from the
+                // subgrade edge (6.25, 100.775) to the toe (8.8, 99.5).
+                var sgtop = File.ReadAllLines(string.Format(csv, "sgtop"));
+                Assert.Equal("120.000,Right", string.Join(",", sgtop[1].Split(',').Take(2)));
+                Assert.Equal(2.851, double.Parse(sgtop[1].Split(',')[2], System.Globalization.CultureInfo.InvariantCulture), 3);
+                Assert.Equal(2, sgtop.Length);
+            }
+        }
+    }
+}
