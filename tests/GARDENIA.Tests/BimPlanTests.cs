@@ -201,7 +201,8 @@ namespace GARDENIA.Tests
                 "CLAYER", "Walls", "RX_LINES_THRU_PAIRED_LINES", "Yes", "Yes", "",
                 "RX_LINES_THRU_PAIRED_LINES_SELECTED", "Yes", "Yes", "OK", "102 103", "OK", "");
 
-            Assert.Equal(new[] { "0,10.05 10,10.05", "0,13 10,13" }, On<Line>("Ref").Select(Ends));
+            // The base line stays; its parallel twin 0.05 away is killed, the one 3 away is not.
+            Assert.Equal(new[] { "0,10 10,10", "0,13 10,13" }, On<Line>("Ref").Select(Ends));
             Assert.Equal(new[] { "y=20", "y=25" }, On<Xline>("Grid").Select(Across));
             // The wall's centre line, found twice, is kept once.
             Assert.Equal(new[] { "x=12.1", "y=0.1", "y=6.1" }, Sorted(On<Xline>("Walls").Select(Across)));

@@ -18,6 +18,7 @@ namespace GARDENIA.Tests
                     "SandDune", "", "", "", "", "", "", "",
                     "SGBottomLine", "", "",
                     "SlopeProtection", "OK", "", "");
+                string said = cs.Type("SlopeAssys", "1.0", "1.0", "1.0", "0.5", "");
 
                 var drawn = cs.On<Polyline>("120.000").Except(before).ToList();
                 // The sand dune line: 0.33 below the subgrade top at the centre, out to where the
@@ -32,6 +33,13 @@ namespace GARDENIA.Tests
                 Assert.Equal("9.8,99.5 9.8,99 8.8,99 8.8,99.5", CrossSectionDriver.Vertices(gabion));
                 Assert.Equal(0.5, gabion.GetXDataForApplication("AECCUTFILL_SlopeProt").AsArray().Last().Value);
                 Assert.Single(drawn, p => CrossSectionDriver.Tag(p, "AECCUTFILL_SlopeProt") == "Type2aLeft" && p.Closed);
+                // Slope assemblies: two outlines a station, the first from the start leg 1 m out
+                // from the crust point (-5,101.4) to its 0.5 m thickness below.
+                Assert.DoesNotContain("errors", said);
+                var assemblies = cs.On<Polyline>("0").ToList();
+                Assert.Equal(6, assemblies.Count);
+                Assert.StartsWith("-4,101.4 -5,101.4 -8.8,99.5", CrossSectionDriver.Vertices(assemblies[2]));
+                Assert.EndsWith("-4,100.9", CrossSectionDriver.Vertices(assemblies[2]));
             }
         }
     }

@@ -454,7 +454,7 @@ namespace GARDENIA.BIM
                     AutoCAD.AcadLine pl = (AutoCAD.AcadLine)line.Copy();
                     // The copy offset by the protection thickness gives the inner face of the
                     // protection along the crust-to-subgrade line.
-                    pl.Offset(thck);
+                    pl = (AutoCAD.AcadLine)((object[])pl.Offset(thck))[0];
                     AutoCAD.AcadLine line1 = MenuCommands.ThisDrawing.ModelSpace.AddLine(pntThckStrt, pntThckEnd);
                     // Both lines are extended before intersecting, so the corner is found even
                     // beyond their drawn ends. The result is a flat x, y, z array.
@@ -462,7 +462,7 @@ namespace GARDENIA.BIM
 
                     double[] pntSubGd = new double[] { SubGradeLeftPoint[0] + 10, SubGradeLeftPoint[1], 0 };
                     AutoCAD.AcadLine line2 = MenuCommands.ThisDrawing.ModelSpace.AddLine(SubGradeLeftPoint, pntSubGd);
-                    double[] vrt2 = (double[])pl.IntersectWith((AutoCAD.IAcadEntity)line1, AutoCAD.AcExtendOption.acExtendBoth);
+                    double[] vrt2 = (double[])pl.IntersectWith((AutoCAD.IAcadEntity)line2, AutoCAD.AcExtendOption.acExtendBoth);
                     // AddLightWeightPolyline takes flat x, y pairs, so only the first two
                     // coordinates of each point are used.
                     double[] leftSlope = new double[]{
@@ -474,13 +474,13 @@ namespace GARDENIA.BIM
                     };
                     AutoCAD.AcadLWPolyline LGradeLeft = MenuCommands.ThisDrawing.ModelSpace.AddLightWeightPolyline(leftSlope);
                     AutoCAD.AcadXline xline = MenuCommands.ThisDrawing.ModelSpace.AddXline(SubGradeLeftPoint, vrt2);
-                    xline.Offset(depth);
+                    xline = (AutoCAD.AcadXline)((object[])xline.Offset(depth))[0];
                     double[] vrt3 = (double[])line.IntersectWith(xline, AutoCAD.AcExtendOption.acExtendBoth);
 
                     // The end leg is measured back in -X from vrt3 at the subgrade level.
                     double[] pntSubGdStrtH = new double[] { vrt3[0] - endLen, SubGradeLeftPoint[1], 0 };
                     double[] pntSubGdStrtV = new double[] { pntSubGdStrtH[0], pntSubGdStrtH[1], 0 };
-                    xline.Offset(thck);
+                    xline = (AutoCAD.AcadXline)((object[])xline.Offset(thck))[0];
                     double[] vrt4 = (double[])pl.IntersectWith(xline, AutoCAD.AcExtendOption.acExtendBoth);
                     double[] rightSlope = new double[]{
                         SubGradeLeftPoint[0],SubGradeLeftPoint[1],

@@ -146,7 +146,7 @@ namespace GARDENIA.BIM
                 TmpSSN.RemoveItems((object)PL);
                 for (i = 0; i <= TmpSSN.Count - 1; i++)
                 {
-                    Ang1 = System.Convert.ToDouble(ln[i].Angle);
+                    Ang1 = System.Convert.ToDouble(((AcadLine)TmpSSN.Item(i)).Angle);
                     // Atan(1)*4 is pi and Atan(1)*8 is 2*pi. A line drawn in the opposite
                     // direction is still parallel, so the reversed angle is also accepted. It is
                     // kept inside 0..2*pi. Example: 0.5 gives 3.64, and 4.0 gives 0.86 after
@@ -160,7 +160,7 @@ namespace GARDENIA.BIM
                     {
                         j = j + 1;
                         Array.Resize(ref PLNew, j);
-                        PLNew[j - 1] = ln[i];
+                        PLNew[j - 1] = (AcadLine)TmpSSN.Item(i);
                     }
                 }
                 if (j > 0)
