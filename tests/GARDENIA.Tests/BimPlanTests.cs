@@ -191,6 +191,21 @@ namespace GARDENIA.Tests
         }
 
         [Fact]
+        public void ReferenceLinesThroughCentroidsFollowTwoPickedOrientationLines()
+        {
+            Open("bim-columns.dxf");
+
+            Type("BIM", "CLAYER", "Columns", "LINE", "20,0", "21,1", "", "LINE", "20,0", "19,1", "",
+                "RX_LINES_THRU_CENTROIDS", "Yes", "101", "Yes", "21,1", "19,1");
+
+            // Every reference line runs at 45 or 135 degrees; the oblong columns lie on the
+            // diagonals of the square ones, so their lines are duplicates and erased.
+            var xlines = On<Xline>("Columns").ToList();
+            Assert.Equal(8, xlines.Count);
+            Assert.All(xlines, x => Assert.Equal(Math.Sqrt(0.5), Math.Abs(x.UnitDir.X), 9));
+        }
+
+        [Fact]
         public void CloseLinesAreKilledAndPairedWallLinesGetOneCentreLineEach()
         {
             Open("bim-walls.dxf");

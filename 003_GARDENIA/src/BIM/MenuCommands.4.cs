@@ -322,7 +322,7 @@ namespace GARDENIA.BIM
 					line_02.Layer = "Boundary";            
 					OrientationIsDefined = true;
 				}
-				else
+				else if (!OrientationIsDefined)
 				{
 					System.Windows.Forms.MessageBox.Show("Program closed");
 					return;

@@ -38,7 +38,7 @@ namespace Autodesk.AutoCAD.ViewModel.DocumentSwitch
         /// <summary>
         /// Shortens a name to maxChars characters, less two for each mark shown beside it; a name
         /// that is cut ends with "...". For example "Site plan level 2" in 12 characters with a
-        /// backup mark gives "Site p..." (10 characters).
+        /// backup mark gives "Site pl..." (10 characters).
         /// </summary>
         public static string Truncate(string name, bool hasBackupFile, int maxChars, bool hasLockInfoFile)
         {
