@@ -693,7 +693,7 @@ namespace CS
                     }
                 }
             }
-            if (dsCSData.Project.Rows.Count > 0) SaveAppData();
+            if (dsCSData != null && dsCSData.Project.Rows.Count > 0) SaveAppData();
         }
         #region public Functions
         /// <summary>

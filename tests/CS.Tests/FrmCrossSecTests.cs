@@ -281,6 +281,18 @@ namespace CS.Tests
         }
 
         [Fact]
+        public void ClosingWithNoProjectLoadedDoesNotThrow()
+        {
+            frmCrossSec.dsCSData = null;
+            using (frmCrossSec form = new frmCrossSec())
+            {
+                var closing = new FormClosingEventArgs(CloseReason.UserClosing, false);
+                Ui.Call(form, "frmCrossSec_FormClosing", form, closing);
+                Assert.False(closing.Cancel);
+            }
+        }
+
+        [Fact]
         public void NewProjectWithChangesCanBeCancelled()
         {
             using (frmCrossSec form = Ui.NewProjectWindow())
