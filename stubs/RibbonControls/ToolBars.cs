@@ -20,8 +20,21 @@ namespace Autodesk.Windows.ToolBars
 
 namespace Autodesk.Internal.InfoCenter
 {
-    /// <summary>The info center toolbar of the application frame.</summary>
+    /// <summary>
+    /// The info center toolbar of the application frame: its sign-in command and the balloon it
+    /// shows last (nothing is drawn, the balloon is kept).
+    /// </summary>
     public class InfoToolbar : Control
     {
+        public System.Windows.Input.ICommand SignInCommand { get; set; }
+
+        public string BalloonTitle { get; private set; }
+        public object BalloonContent { get; private set; }
+
+        public void ShowBalloon(string title, object content)
+        {
+            BalloonTitle = title;
+            BalloonContent = content;
+        }
     }
 }

@@ -16,13 +16,6 @@ namespace Autodesk.AutoCAD.ViewModel
 
         public object DocumentGallery { get; set; }
     }
-
-    internal static class ExtendedPropertyProvider
-    {
-        internal static void RegisterEvent()
-        {
-        }
-    }
 }
 
 namespace Autodesk.AutoCAD.ViewModel.DocumentSwitch

@@ -43,6 +43,30 @@ namespace Autodesk.AutoCAD.Ribbon
             doc.SendStringToExecute(command, activate, wrapUpInactiveDoc, echoCommand);
         }
 
+        /// <summary>
+        /// A WPF image of a bitmap; the bitmap's native handle is released afterwards.
+        /// </summary>
+        public static System.Windows.Media.Imaging.BitmapSource CreateBitmapSourceFromBitmap(System.Drawing.Bitmap bitmap)
+        {
+            if (bitmap == null)
+            {
+                return null;
+            }
+            IntPtr handle = bitmap.GetHbitmap();
+            try
+            {
+                return System.Windows.Interop.Imaging.CreateBitmapSourceFromHBitmap(handle, IntPtr.Zero, System.Windows.Int32Rect.Empty,
+                    System.Windows.Media.Imaging.BitmapSizeOptions.FromEmptyOptions());
+            }
+            finally
+            {
+                DeleteObject(handle);
+            }
+        }
+
+        [System.Runtime.InteropServices.DllImport("gdi32.dll")]
+        static extern bool DeleteObject(IntPtr handle);
+
         public static void LogRibbonExecutedCIPEvent(string command, string tabName, string panelName, bool fromHeader)
         {
             if (!CipUtils.Instance().IsOperational())

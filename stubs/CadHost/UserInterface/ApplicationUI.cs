@@ -7,6 +7,7 @@ using System.Collections;
 using System.Collections.Generic;
 using System.Collections.Specialized;
 using System.IO;
+using System.Linq;
 using Autodesk.AutoCAD.Windows;
 
 namespace Autodesk.AutoCAD.ApplicationServices
@@ -117,22 +118,6 @@ namespace Autodesk.AutoCAD.ApplicationServices
         }
     }
 
-    /// <summary>A window of the host's frame that shows a document.</summary>
-    public class DocumentWindow
-    {
-        internal DocumentWindow(Document document)
-        {
-        }
-    }
-
-    public class DrawingDocumentWindow : DocumentWindow
-    {
-        internal DrawingDocumentWindow(Document document)
-            : base(document)
-        {
-        }
-    }
-
     public class DocumentWindowActivatedEventArgs : EventArgs
     {
         public DocumentWindowActivatedEventArgs(DocumentWindow window)
@@ -145,21 +130,74 @@ namespace Autodesk.AutoCAD.ApplicationServices
 
     public delegate void DocumentWindowActivatedEventHandler(object sender, DocumentWindowActivatedEventArgs e);
 
-    /// <summary>One drawing window for each open document.</summary>
+    /// <summary>
+    /// The document windows of the frame, one drawing window for each open document, in their
+    /// order on the frame. The window of the active document is the active window.
+    /// </summary>
     public class DocumentWindowCollection : IEnumerable, INotifyCollectionChanged
     {
+        readonly List<DocumentWindow> windows = new List<DocumentWindow>();
+
         public event DocumentWindowActivatedEventHandler DocumentWindowActivated;
         public event NotifyCollectionChangedEventHandler CollectionChanged;
 
         public int Count
         {
-            get { return Application.DocumentManager.Count; }
+            get { return Windows.Count; }
+        }
+
+        public DocumentWindow ActiveDocumentWindow
+        {
+            get
+            {
+                Document active = Application.DocumentManager.MdiActiveDocument;
+                return Windows.Find(w => w.Document == active);
+            }
+        }
+
+        /// <summary>The windows, brought in line with the open documents first.</summary>
+        List<DocumentWindow> Windows
+        {
+            get
+            {
+                foreach (Document doc in Application.DocumentManager)
+                {
+                    if (!windows.Exists(w => w.Document == doc))
+                    {
+                        DocumentWindow window = new DrawingDocumentWindow(doc);
+                        windows.Add(window);
+                        if (CollectionChanged != null)
+                            CollectionChanged(this, new NotifyCollectionChangedEventArgs(NotifyCollectionChangedAction.Add, window, windows.Count - 1));
+                    }
+                }
+                return windows;
+            }
+        }
+
+        /// <summary>Moves a window to another place on the frame.</summary>
+        public void MoveDocumentWindow(DocumentWindow window, int index)
+        {
+            int oldIndex = Windows.IndexOf(window);
+            if (oldIndex < 0 || index < 0 || index >= windows.Count || index == oldIndex)
+                return;
+            windows.RemoveAt(oldIndex);
+            windows.Insert(index, window);
+            if (CollectionChanged != null)
+                CollectionChanged(this, new NotifyCollectionChangedEventArgs(NotifyCollectionChangedAction.Move, window, index, oldIndex));
+        }
+
+        internal void Activate(DocumentWindow window)
+        {
+            Document doc = window.Document as Document;
+            if (doc != null)
+                Application.DocumentManager.MdiActiveDocument = doc;
+            if (DocumentWindowActivated != null)
+                DocumentWindowActivated(this, new DocumentWindowActivatedEventArgs(window));
         }
 
         public IEnumerator GetEnumerator()
         {
-            foreach (Document doc in Application.DocumentManager)
-                yield return new DrawingDocumentWindow(doc);
+            return Windows.ToList().GetEnumerator();
         }
     }
 
@@ -222,6 +260,18 @@ namespace Autodesk.AutoCAD.ApplicationServices
         }
 
         /// <summary>The host's main frame window (the console has none: a window with no handle).</summary>
+        public static Window MainWindow
+        {
+            get { return NonInPlaceMainWindow; }
+        }
+
+        /// <summary>A size in device-independent units as pixels (one unit is one pixel at 96 dpi).</summary>
+        public static System.Drawing.Size ToSystemDrawingSize(System.Windows.Size size)
+        {
+            return new System.Drawing.Size((int)Math.Ceiling(size.Width), (int)Math.Ceiling(size.Height));
+        }
+
+
         public static Window NonInPlaceMainWindow
         {
             get
@@ -305,6 +355,23 @@ namespace Autodesk.AutoCAD.ApplicationServices.Core
             get { return ApplicationServices.Application.UserConfigurationManager; }
         }
 
+        public static Window MainWindow
+        {
+            get { return ApplicationServices.Application.MainWindow; }
+        }
+
+        public static event EventHandler EnterModal
+        {
+            add { ApplicationServices.Application.EnterModal += value; }
+            remove { ApplicationServices.Application.EnterModal -= value; }
+        }
+
+        public static event EventHandler LeaveModal
+        {
+            add { ApplicationServices.Application.LeaveModal += value; }
+            remove { ApplicationServices.Application.LeaveModal -= value; }
+        }
+
         public static RecentDocumentCollection RecentDocuments
         {
             get { return ApplicationServices.Application.RecentDocuments; }
@@ -332,6 +399,59 @@ namespace Autodesk.AutoCAD.Windows
     /// <summary>A window of the host, known by its handle.</summary>
     public class Window
     {
+        public enum State
+        {
+            Normal,
+            Minimized,
+            Maximized
+        }
+
         public IntPtr Handle { get; internal set; }
+
+        /// <summary>The console draws no frame: the window keeps the place, size and state it is given.</summary>
+        public System.Windows.Point DeviceIndependentLocation { get; set; }
+        public System.Windows.Size DeviceIndependentSize { get; set; }
+        public State WindowState { get; set; }
+    }
+
+    /// <summary>A window of the host's frame that shows a document.</summary>
+    public class DocumentWindow
+    {
+        internal DocumentWindow(object document, string title)
+        {
+            Document = document;
+            Title = title;
+        }
+
+        public event EventHandler DocumentWindowLoaded;
+
+        /// <summary>The document shown; a drawing window's document is there from the start.</summary>
+        public object Document { get; private set; }
+        public string Title { get; internal set; }
+
+        public bool CanClose
+        {
+            get { return true; }
+        }
+
+        public void Activate()
+        {
+            ApplicationServices.Application.DocumentWindowCollection.Activate(this);
+        }
+
+        /// <summary>Closes the document with the host's CLOSE command.</summary>
+        public void Close()
+        {
+            Activate();
+            CadHost.Host.Send("_CLOSE\n");
+        }
+    }
+
+    public class DrawingDocumentWindow : DocumentWindow
+    {
+        internal DrawingDocumentWindow(ApplicationServices.Document document)
+            : base(document, Path.GetFileName(document.Name))
+        {
+        }
     }
 }

@@ -65,6 +65,12 @@ namespace Autodesk.AutoCAD.DatabaseServices
                 return PatPatternCategory.CustomDefined;
             return PatPatternCategory.Predefined;
         }
+
+        /// <summary>The patterns of the host's pattern file, after the solid fill.</summary>
+        public static string[] PatternNames
+        {
+            get { return new[] { "SOLID", "ANSI31", "ANSI32", "ANSI33", "ANSI34", "ANSI35", "ANSI36", "ANSI37", "ANSI38" }; }
+        }
     }
 }
 
@@ -73,16 +79,28 @@ namespace Autodesk.AutoCAD.Runtime
     public enum ReservedStringEnumType
     {
         ByLayer,
-        ByBlock
+        ByBlock,
+        Model,
+        LT_NEW_TAB
     }
 
     public static class Utilities
     {
-        /// <summary>The name as the host shows it ("ByLayer"), or upper case as typed ("BYLAYER").</summary>
-        public static string GetReservedString(ReservedStringEnumType type, bool upperCase)
+        /// <summary>
+        /// A reserved name in the language shown (localized) or as stored in the drawing; the
+        /// stand-in shows the stored names. Model space and the model layout tab are "Model".
+        /// </summary>
+        public static string GetReservedString(ReservedStringEnumType type, bool localized)
         {
-            string name = type == ReservedStringEnumType.ByLayer ? "ByLayer" : "ByBlock";
-            return upperCase ? name.ToUpperInvariant() : name;
+            switch (type)
+            {
+                case ReservedStringEnumType.ByLayer:
+                    return "ByLayer";
+                case ReservedStringEnumType.ByBlock:
+                    return "ByBlock";
+                default:
+                    return "Model";
+            }
         }
     }
 }

@@ -241,12 +241,16 @@ namespace Autodesk.AutoCAD.Internal.Reactors
         }
     }
 
+    public delegate void ApplicationMainWindowMovedEventHandler(object sender, EventArgs e);
+    public delegate void ApplicationMainWindowSizedEventHandler(object sender, EventArgs e);
+
     /// <summary>Events of the host's main window: the console has none, so they are never raised.</summary>
     public class ApplicationEventManager
     {
         static readonly ApplicationEventManager instance = new ApplicationEventManager();
 
-        public event EventHandler ApplicationMainWindowMoved;
+        public event ApplicationMainWindowMovedEventHandler ApplicationMainWindowMoved;
+        public event ApplicationMainWindowSizedEventHandler ApplicationMainWindowSized;
 
         public static ApplicationEventManager Instance()
         {

@@ -28,3 +28,24 @@ namespace Autodesk.AutoCAD.Windows.Controls
     {
     }
 }
+
+namespace Autodesk.AutoCAD.LayoutSwitch
+{
+    internal static class NamespaceMarker
+    {
+    }
+}
+
+namespace Autodesk.AutoCAD.Interop
+{
+    internal static class NamespaceMarker
+    {
+    }
+}
+
+namespace Autodesk.AutoCAD.BoundaryRepresentation
+{
+    internal static class NamespaceMarker
+    {
+    }
+}

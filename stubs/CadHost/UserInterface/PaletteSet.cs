@@ -23,7 +23,11 @@ namespace Autodesk.AutoCAD.Windows
         ShowPropertiesMenu = 0x10,
         ShowAutoHideButton = 0x2,
         ShowCloseButton = 0x8,
-        AutoRollUp = 0x4000
+        NoTitleBar = 0x1000,
+        AutoRollUp = 0x4000,
+        SingleRowDock = 0x40000,
+        SingleColNoHorzResize = 0x80000,
+        SingleRowNoVertResize = 0x100000
     }
 
     public enum PaletteSetTitleBarLocation
@@ -143,6 +147,17 @@ namespace Autodesk.AutoCAD.Windows
         public System.Windows.Size DeviceIndependentSize
         {
             get { return new System.Windows.Size(width, height); }
+            set
+            {
+                width = value.Width;
+                height = value.Height;
+            }
+        }
+
+        /// <summary>The window's size in pixels (one pixel for one device-independent unit).</summary>
+        public System.Drawing.Size Size
+        {
+            get { return new System.Drawing.Size((int)width, (int)height); }
             set
             {
                 width = value.Width;

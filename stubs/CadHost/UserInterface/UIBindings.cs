@@ -12,8 +12,8 @@ using Autodesk.AutoCAD.DatabaseServices;
 
 namespace Autodesk.AutoCAD.Windows.Data
 {
-    /// <summary>An object of the drawing as a binding sees it.</summary>
-    public interface IDataItem
+    /// <summary>An object of the drawing as a binding sees it: its id and its properties.</summary>
+    public interface IDataItem : ICustomTypeDescriptor
     {
         ObjectId ObjectId { get; }
     }
@@ -24,10 +24,33 @@ namespace Autodesk.AutoCAD.Windows.Data
         string Name { get; }
     }
 
-    /// <summary>The selected objects; IsContinuing keeps them selected through the next command.</summary>
-    public class DataItemCollection : ObservableCollection<IDataItem>
+    public class NotifyCollectionItemsChangedEventArgs : EventArgs
     {
+        public NotifyCollectionItemsChangedEventArgs(IList items)
+        {
+            Items = items;
+        }
+
+        /// <summary>The items whose properties changed.</summary>
+        public IList Items { get; private set; }
+    }
+
+    /// <summary>
+    /// Objects of the drawing as bindings see them (the selection, the point clouds);
+    /// IsContinuing keeps a selection through the next command. ItemsChanged tells that
+    /// properties of items changed.
+    /// </summary>
+    public class DataItemCollection : ObservableCollection<ICustomTypeDescriptor>
+    {
+        public event EventHandler<NotifyCollectionItemsChangedEventArgs> ItemsChanged;
+
         public bool IsContinuing { get; set; }
+
+        internal void OnItemsChanged(IList items)
+        {
+            if (ItemsChanged != null)
+                ItemsChanged(this, new NotifyCollectionItemsChangedEventArgs(items));
+        }
 
         /// <summary>True when every selected object is of one of the given types (by class or DXF name).</summary>
         public bool ContainsOnly(string[] typeNames)
@@ -57,16 +80,19 @@ namespace Autodesk.AutoCAD.Windows.Data
     public class DataCollections
     {
         public DataItemCollection Selection { get; } = new DataItemCollection();
+
+        /// <summary>The point clouds of the drawing; the in-memory drawing holds none.</summary>
+        public DataItemCollection PointCloudItems { get; } = new DataItemCollection();
         public object PointCloudColorSchemes { get; } = new NamedObjectCollection();
         public object PointCloudClassificationSchemes { get; } = new NamedObjectCollection();
     }
 
     /// <summary>A system variable as a binding sees it.</summary>
-    public class SystemVariableItem
+    public class SystemVariable
     {
         readonly string name;
 
-        internal SystemVariableItem(string name)
+        internal SystemVariable(string name)
         {
             this.name = name;
         }
@@ -93,9 +119,9 @@ namespace Autodesk.AutoCAD.Windows.Data
         }
 
         /// <summary>Null for a variable the host does not have.</summary>
-        public SystemVariableItem this[string name]
+        public SystemVariable this[string name]
         {
-            get { return Application.GetSystemVariable(name) == null ? null : new SystemVariableItem(name); }
+            get { return Application.GetSystemVariable(name) == null ? null : new SystemVariable(name); }
         }
     }
 

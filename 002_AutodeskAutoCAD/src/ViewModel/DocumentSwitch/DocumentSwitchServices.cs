@@ -13,6 +13,7 @@ using Autodesk.AutoCAD.Ribbon;
 using Autodesk.AutoCAD.Runtime;
 using Autodesk.AutoCAD.UserControls;
 using Autodesk.AutoCAD.Windows;
+using SystemObjects = Autodesk.AutoCAD.Runtime.SystemObjects;
 
 namespace Autodesk.AutoCAD.ViewModel.DocumentSwitch
 {

@@ -8,6 +8,7 @@ using System.Windows.Forms;
 using Autodesk.AutoCAD.ApplicationServices;
 using Autodesk.AutoCAD.GraphicsSystem;
 using Autodesk.AutoCAD.Runtime;
+using Exception = System.Exception;
 
 namespace Autodesk.AutoCAD.ViewModel.HWTuner
 {

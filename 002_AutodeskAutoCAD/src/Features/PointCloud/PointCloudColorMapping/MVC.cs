@@ -242,7 +242,7 @@ namespace  Autodesk.AutoCAD.Features.PointCloud.PointCloudColorMapping {
 
         public void Reverse() {
             var cols = this.GetValue(props[3]) as Color[];
-            cols = cols.Reverse().ToArray();
+            cols = Enumerable.Reverse(cols).ToArray();
             this.SetValue(props[3], cols);
         }
         public static readonly DependencyProperty[] props;
