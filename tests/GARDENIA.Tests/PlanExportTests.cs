@@ -38,13 +38,14 @@ namespace GARDENIA.Tests
                 "0+020,L,-4,1020,2004,50.3", "0+020,C,0,1020,2000,50.7", "0+020,R,3,1020,1997,50.4",
                 "0+030,L,-2,1030,2002,50.9", "0+030,C,0,1030,2000,51"
             }, System.IO.File.ReadAllLines(Path.ChangeExtension(survey, null) + "_Formated.csv"));
-            // A station is drawn when the next one starts, so the last one is not drawn.
+            // Each station is drawn left to right, the last one too.
             var polylines = Host.AllEntities(db).OfType<Polyline3d>().ToList();
             Assert.Equal(new double[] { 1010, 2006, 49.8, 1010, 2003, 50.2, 1010, 2000, 50.5, 1010, 1996, 50.1 }, Flat(polylines[0]));
             Assert.Equal(new double[] { 1020, 2004, 50.3, 1020, 2000, 50.7, 1020, 1997, 50.4 }, Flat(polylines[1]));
-            Assert.Equal(2, polylines.Count);
+            Assert.Equal(new double[] { 1030, 2002, 50.9, 1030, 2000, 51 }, Flat(polylines[2]));
+            Assert.Equal(3, polylines.Count);
             var labels = Host.AllEntities(db).OfType<DBText>().Where(t => t.Layer == "0").ToList();
-            Assert.Equal(new[] { "0+010", "0+020" }, labels.Select(t => t.TextString));
+            Assert.Equal(new[] { "0+010", "0+020", "0+030" }, labels.Select(t => t.TextString));
             Assert.Equal(new Point3d(1010, 2006, 49.8), labels[0].Position);
         }
 

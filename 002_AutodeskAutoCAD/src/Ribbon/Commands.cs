@@ -496,6 +496,13 @@ namespace Autodesk.AutoCAD.Ribbon
 
 			Application.DocumentManager.DocumentActivated -=
 				 PointCloudManager_DocumentActivated;
+
+			// The destroyed palette set is dropped, so the next POINTCLOUDMANAGER builds a new one
+			// with its control and handlers.
+			Application.DocumentManager.DocumentToBeDeactivated -=
+				 PointCloudManager_DocumentDeactivated;
+			mPointCloudMgrPaletteSet = null;
+			mPointCloudMgrControl = null;
 		}
 
 		/// <summary>

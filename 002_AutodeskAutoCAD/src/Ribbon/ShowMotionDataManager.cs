@@ -71,13 +71,13 @@ namespace Autodesk.AutoCAD.Ribbon
 
                             System.Windows.Media.Imaging.BitmapImage bmSMPlay = new System.Windows.Media.Imaging.BitmapImage();
                             bmSMPlay.BeginInit();
-                            bmSMPlay.UriSource = new System.Uri("/BelneTor;component/Resources/Images/SMPlay.ico", System.UriKind.Relative);
+                            bmSMPlay.UriSource = new System.Uri("/AcWindows;component/Resources/Images/SMPlay.ico", System.UriKind.Relative);
                             bmSMPlay.EndInit();
                             qv.LeftButtonImage = bmSMPlay;
 
                             System.Windows.Media.Imaging.BitmapImage bmSMGo = new System.Windows.Media.Imaging.BitmapImage();
                             bmSMGo.BeginInit();
-                            bmSMGo.UriSource = new System.Uri("/BelneTor;component/Resources/Images/SMGo.ico", System.UriKind.Relative);
+                            bmSMGo.UriSource = new System.Uri("/AcWindows;component/Resources/Images/SMGo.ico", System.UriKind.Relative);
                             bmSMGo.EndInit();
                             qv.RightButtonImage = bmSMGo;
                         }
@@ -214,13 +214,13 @@ namespace Autodesk.AutoCAD.Ribbon
 
                                 System.Windows.Media.Imaging.BitmapImage bmSMPlay = new System.Windows.Media.Imaging.BitmapImage();
                                 bmSMPlay.BeginInit();
-                                bmSMPlay.UriSource = new System.Uri("/BelneTor;component/Resources/Images/SMPlay.ico", System.UriKind.Relative);
+                                bmSMPlay.UriSource = new System.Uri("/AcWindows;component/Resources/Images/SMPlay.ico", System.UriKind.Relative);
                                 bmSMPlay.EndInit();
                                 qv.LeftButtonImage = bmSMPlay;
 
                                 System.Windows.Media.Imaging.BitmapImage bmSMGo = new System.Windows.Media.Imaging.BitmapImage();
                                 bmSMGo.BeginInit();
-                                bmSMGo.UriSource = new System.Uri("/BelneTor;component/Resources/Images/SMGo.ico", System.UriKind.Relative);
+                                bmSMGo.UriSource = new System.Uri("/AcWindows;component/Resources/Images/SMGo.ico", System.UriKind.Relative);
                                 bmSMGo.EndInit();
                                 qv.RightButtonImage = bmSMGo;
                             }

@@ -401,6 +401,15 @@ namespace Autodesk.AutoCAD.UserControls
             }
         }
 
+        private void DoubleClickEditTextBox_ValidationHasError(object sender, ValidationErrorEventArgs e)
+        {
+            LayoutTabsData viewModel = DataContext as LayoutTabsData;
+            if (viewModel != null)
+            {
+                viewModel.DoubleClickEditTextBox_ValidationHasError(sender, e);
+            }
+        }
+
         private void DoubleClickEditTextBox_EditEnded(object sender, EventArgs e)
         {
             // The pending edit is kept while LayoutTabsData is initializing.

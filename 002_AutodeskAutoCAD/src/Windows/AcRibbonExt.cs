@@ -114,6 +114,10 @@ namespace Autodesk.AutoCAD.Windows
 
             //tab extended property is needed before WorkSpace-Switch in AutoLOAD mode
             ExtendedPropertyProvider.RegisterEvent();
+
+            // The file tabs and layout tabs follow FILETABSTATE and LAYOUTTAB from the start.
+            Autodesk.AutoCAD.ViewModel.DocumentSwitch.DocumentSwitchServices.PlaceDocumentSwitchControl();
+            Autodesk.AutoCAD.ViewModel.LayoutSwitch.LayoutSwitchServices.PlaceLayoutSwitchControl();
         }
 
         public void Terminate()

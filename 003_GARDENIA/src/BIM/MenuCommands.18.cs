@@ -130,8 +130,8 @@ namespace GARDENIA.BIM
                         foreach (DataRowView drv in DV)
                         {
                             // A polyline is drawn only when the station changes, so it is drawn
-                            // with the points gathered for the previous station. Points left over
-                            // after the last row are never drawn by this loop.
+                            // with the points gathered for the previous station. The last
+                            // station's points are drawn after the loop.
                             if (drv["STATION"].ToString() != nxtStation && nxtStation != "")
                             {
                                 ThisDrawing.ModelSpace.Add3DPoly(pts.ToArray());
@@ -155,6 +155,11 @@ namespace GARDENIA.BIM
                             nxtStation = drv["STATION"].ToString();
 
 
+                        }
+                        if (pts.Count > 0)
+                        {
+                            ThisDrawing.ModelSpace.Add3DPoly(pts.ToArray());
+                            ThisDrawing.ModelSpace.AddText(nxtStation, new[] { pts[0], pts[1], pts[2] }, 0.5);
                         }
                     }
 

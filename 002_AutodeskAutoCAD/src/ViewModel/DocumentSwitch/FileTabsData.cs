@@ -1131,11 +1131,11 @@ namespace Autodesk.AutoCAD.ViewModel.DocumentSwitch
                 int dropDownIndex = TabsDropDownCollection.IndexOf(windowToBeReplacedData);
                 int visibleIndex = TabsCollection.IndexOf(windowToBeReplacedData);
 
-                // If the old window is not both listed and visible, the method returns at once,
-                // and all entries stay queued for the next call.
+                // An old window that is not both listed and visible is skipped, and the loop goes
+                // on with the other queued entries.
                 if (dropDownIndex < 0 || visibleIndex < 0)
                 {
-                    return;
+                    continue;
                 }
 
                 // The old width is subtracted and the new one added. For example, 120 out and 90

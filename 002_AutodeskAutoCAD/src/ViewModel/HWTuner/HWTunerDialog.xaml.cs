@@ -129,7 +129,7 @@ namespace Autodesk.AutoCAD.ViewModel.HWTuner
 				return EffectToCheckBoxDict[effect] as CheckBox;
 			}
 
-			UIElement listItem = SupportedOptionsListBox.ItemContainerGenerator.ContainerFromItem(effect) as UIElement;
+			UIElement listItem = UnSupportedOptionsListBox.ItemContainerGenerator.ContainerFromItem(effect) as UIElement;
 			CheckBox checkBox = GetFirstVisualElement<CheckBox>(listItem);
 
 			EffectToCheckBoxDict.Add(effect, checkBox);
