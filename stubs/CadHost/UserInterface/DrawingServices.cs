@@ -135,7 +135,7 @@ namespace Autodesk.AutoCAD.DatabaseServices
         /// <summary>The layouts by name; the entries follow the drawing's layouts.</summary>
         public ObjectId LayoutDictionaryId
         {
-            get { return NamedDictionary("ACAD_LAYOUT", () => Layouts.Select(l => new DBDictionaryEntry(l.LayoutName, l.ObjectId))); }
+            get { return NamedDictionary("LAYOUTS", () => Layouts.Select(l => new DBDictionaryEntry(l.LayoutName, l.ObjectId))); }
         }
 
         /// <summary>The visual styles of a new drawing.</summary>
@@ -143,13 +143,13 @@ namespace Autodesk.AutoCAD.DatabaseServices
         {
             get
             {
-                DBDictionary styles = Objects.OfType<DBDictionary>().FirstOrDefault(d => d.Name == "ACAD_VISUALSTYLE");
+                DBDictionary styles = Objects.OfType<DBDictionary>().FirstOrDefault(d => d.Name == "VISUALSTYLES");
                 if (styles != null)
                     return styles.ObjectId;
                 List<DBDictionaryEntry> entries = new List<DBDictionaryEntry>();
                 foreach (string name in new[] { "2dWireframe", "Conceptual", "Hidden", "Realistic", "Shaded", "Wireframe" })
                     entries.Add(new DBDictionaryEntry(name, Register(new DBVisualStyle { Name = name }).ObjectId));
-                return NamedDictionary("ACAD_VISUALSTYLE", () => entries);
+                return NamedDictionary("VISUALSTYLES", () => entries);
             }
         }
 

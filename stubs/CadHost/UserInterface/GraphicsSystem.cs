@@ -68,12 +68,12 @@ namespace Autodesk.AutoCAD.GraphicsSystem
         /// <summary>The effects: name, unique string, feature level; their on/off state is kept per session.</summary>
         static readonly string[][] effects =
         {
-            new[] { "SmoothLineDisplay", "ACAD_SMOOTH_LINE", "21" },
-            new[] { "HighQualityGeometry", "ACAD_HQ_GEOMETRY", "30" },
-            new[] { "LineFadingOff", "ACAD_LINE_FADING_OFF", "21" },
-            new[] { "AdvancedMaterialEffects", "ACAD_ADV_MATERIAL", "30" },
-            new[] { "FullShadowDisplay", "ACAD_FULL_SHADOWS", "30" },
-            new[] { "PerPixelLighting", "ACAD_PER_PIXEL_LIGHTING", "30" }
+            new[] { "SmoothLineDisplay", "EFFECT_SMOOTH_LINE", "21" },
+            new[] { "HighQualityGeometry", "EFFECT_HQ_GEOMETRY", "30" },
+            new[] { "LineFadingOff", "EFFECT_LINE_FADING_OFF", "21" },
+            new[] { "AdvancedMaterialEffects", "EFFECT_ADV_MATERIAL", "30" },
+            new[] { "FullShadowDisplay", "EFFECT_FULL_SHADOWS", "30" },
+            new[] { "PerPixelLighting", "EFFECT_PER_PIXEL_LIGHTING", "30" }
         };
 
         static readonly Dictionary<string, bool> enabledEffects = new Dictionary<string, bool>();

@@ -1,3 +1,4 @@
+using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using System.Windows;
@@ -222,7 +223,7 @@ namespace Autodesk.AutoCAD.Windows.Features
                     tabs.Add(item);
                 }
             }
-            FitTabs(tabs, mDropDownCollection, GetCurrentTabItem(), spaceFreed);
+            FitTabs(tabs, mDropDownCollection, GetCurrentTabItem(), spaceFreed, mTabItemsTotalAvailableWidth, GetTabItemWidth);
 
             mNewTabCollection.Clear();
             mCurrentTabItemsWidth = 0;
@@ -238,24 +239,26 @@ namespace Autodesk.AutoCAD.Windows.Features
         }
 
         /// <summary>
-        /// The fitting rule on plain lists: tabs is edited in place, in drop-down order.
+        /// The fitting rule on plain lists: tabs (in drop-down order) is edited in place so that
+        /// its widths sum to less than availableWidth.
         /// </summary>
-        void FitTabs(List<TabItemData> tabs, IList<TabItemData> dropDown, TabItemData current, bool spaceFreed)
+        internal static void FitTabs(List<TabItemData> tabs, IList<TabItemData> dropDown, TabItemData current, bool spaceFreed,
+            double availableWidth, Func<TabItemData, double> widthOf)
         {
             double total = 0;
             foreach (TabItemData item in tabs)
             {
-                total += GetTabItemWidth(item);
+                total += widthOf(item);
             }
 
             // Trim from the end, keeping the current tab and at least one tab.
-            for (int i = tabs.Count - 1; i >= 0 && total >= mTabItemsTotalAvailableWidth && tabs.Count > 1; i--)
+            for (int i = tabs.Count - 1; i >= 0 && total >= availableWidth && tabs.Count > 1; i--)
             {
                 if (tabs[i] == current)
                 {
                     continue;
                 }
-                total -= GetTabItemWidth(tabs[i]);
+                total -= widthOf(tabs[i]);
                 tabs.RemoveAt(i);
             }
 
@@ -265,32 +268,43 @@ namespace Autodesk.AutoCAD.Windows.Features
             }
 
             // Fill after the last tab, then before the first one.
-            int last = tabs.Count > 0 ? dropDown.IndexOf(tabs[tabs.Count - 1]) : -1;
+            int last = tabs.Count > 0 ? IndexOf(dropDown, tabs[tabs.Count - 1]) : -1;
             for (int i = last + 1; i < dropDown.Count; i++)
             {
-                double width = GetTabItemWidth(dropDown[i]);
-                if (total + width >= mTabItemsTotalAvailableWidth)
+                double width = widthOf(dropDown[i]);
+                if (total + width >= availableWidth)
                 {
                     break;
                 }
                 tabs.Add(dropDown[i]);
                 total += width;
             }
-            int first = tabs.Count > 0 ? dropDown.IndexOf(tabs[0]) : dropDown.Count;
+            int first = tabs.Count > 0 ? IndexOf(dropDown, tabs[0]) : dropDown.Count;
             for (int i = first - 1; i >= 0; i--)
             {
-                if (tabs.Contains(dropDown[i]))
-                {
-                    continue;
-                }
-                double width = GetTabItemWidth(dropDown[i]);
-                if (total + width >= mTabItemsTotalAvailableWidth)
+                double width = widthOf(dropDown[i]);
+                if (total + width >= availableWidth)
                 {
                     break;
                 }
                 tabs.Insert(0, dropDown[i]);
                 total += width;
             }
+        }
+
+        /// <summary>
+        /// The place of an item in a list, found by reference.
+        /// </summary>
+        static int IndexOf(IList<TabItemData> list, TabItemData item)
+        {
+            for (int i = 0; i < list.Count; i++)
+            {
+                if (ReferenceEquals(list[i], item))
+                {
+                    return i;
+                }
+            }
+            return -1;
         }
 
         /// <summary>
