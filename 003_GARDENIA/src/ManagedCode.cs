@@ -646,8 +646,7 @@ namespace GARDENIA
  
                     if (acHatch != null)
                     {
-                        
-                        
+                        ed.WriteMessage("\nHatch origin: " + acHatch.Origin);
                     }
 
                 }

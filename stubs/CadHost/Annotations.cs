@@ -62,6 +62,7 @@ namespace Autodesk.AutoCAD.DatabaseServices
         public string PatternName { get; set; } = "";
         public double PatternScale { get; set; } = 1;
         public double PatternAngle { get; set; }
+        public Point2d Origin { get; set; }
         public override string DxfName { get { return "HATCH"; } }
 
         public override IEnumerable<Point3d> ListPoints()

@@ -234,7 +234,8 @@ namespace GARDENIA.Tests
                 "CLAYER", "Copies", "COPY_CLs_To_CLAYER", "Yes", "10C",
                 "CLAYER", "Beams", "RECTANGLES_From_LINES", "OK", "Yes", "0.3", "OK", "10D 10E", "OK",
                 "CLs_TO_RECTANGLES", "OK", "Yes", "0.2", "OK", "all", "OK",
-                "ARCs_TO_RECTANGLES", "Yes", "wide", "OK");
+                "ARCs_TO_RECTANGLES", "Yes", "wide", "OK",
+                "ARCs_TO_RECTANGLES", "Yes", "0.4", "OK", "all", "OK");
 
             // The reference lines end 0.05 outside the slab.
             Assert.Equal(new[] { "0,6.05 0,-1.05", "10,6.05 10,-1.05", "11.05,0 -1.05,0", "11.05,5 -1.05,5", "5,6.05 5,-1.05" }, Sorted(On<Line>("Grid").Select(Ends)));
@@ -243,13 +244,16 @@ namespace GARDENIA.Tests
             Assert.Equal(Sorted(On<Line>("Frame").Select(Ends)), Sorted(On<Line>("Copies").Select(Ends)));
             // Rectangles round the picked lines (0.3) and the centre line (0.2), not the plain line.
             var rectangles = On<Polyline>("Beams").ToList();
-            Assert.Equal(3, rectangles.Count);
+            Assert.Equal(4, rectangles.Count);
             Assert.Equal("0,10.15 0,9.85 4,9.85 4,10.15", Corners(rectangles[0]));
             Assert.Equal("-0.106,12.106 0.106,11.894 3.106,14.894 2.894,15.106", Corners(rectangles[1]));
             Assert.Equal("6,10.1 6,9.9 10,9.9 10,10.1", Corners(rectangles[2]));
             // A width that is no number stops the arc command before it picks anything.
             Assert.Contains("Program halted!", said);
-            Assert.DoesNotContain("Arc(s)", said);
+            // A width of 0.4 makes the quarter arc of radius 2 an annular band 1.8 to 2.2 round it.
+            Assert.Equal("4.2,14 3.8,14 2,15.8 2,16.2", Corners(rectangles[3]));
+            Assert.Equal(Math.Tan(Math.PI / 8), rectangles[3].GetBulgeAt(1), 9);
+            Assert.Equal(-Math.Tan(Math.PI / 8), rectangles[3].GetBulgeAt(3), 9);
         }
 
         [Fact]
@@ -342,6 +346,7 @@ namespace GARDENIA.Tests
             Assert.Equal(new[] { "101", "106" }, Host.AllEntities(db).Where(e => e.GetXDataForApplication("MY_APP") != null).Select(e => e.Handle.ToString()));
             Assert.Contains("MY_APP xdata on Autodesk.AutoCAD.DatabaseServices.Line:\n\n1001:MY_APP\n1000:This is some xdata", said.Replace("\r", ""));
             Assert.Contains("NONE", said);
+            Assert.Contains("Hatch origin: (0,0)", said);
             // -boundary made the room's outline, then (HPBOUND 0) a region, which the command reads without a cast error.
             Assert.Equal("0,0 5,0 5,5 0,5", Outline(On<Polyline>("0").Single()));
             Assert.Equal(15, ((AcadRegion)On<Region>("0").Single().AcadObject).Area, 9);

@@ -159,30 +159,34 @@ namespace GARDENIA.BIM
             FilterOnScreen1(ref ss, a, b);
             for (i = 0; i <= ss.Count - 1; i++)
             {
+                L1 = (AutoCAD.AcadArc)ss.Item(i);
                 m = System.Convert.ToDouble(L1.StartAngle);
-                P1 = (double[])L1.StartPoint;
-                P2 = (double[])L1.EndPoint;
                 object RL, RR;
                 RL = L1.Center;
                 RR = L1.Radius;
-                AutoCAD.AcadArc CL1 = null;
+                // The annulus is bounded by the arc's two offsets, half the width to each side.
+                AutoCAD.AcadArc CL1 = (AutoCAD.AcadArc)((object[])L1.Offset(w / 2))[0];
+                AutoCAD.AcadArc CL2 = (AutoCAD.AcadArc)((object[])L1.Offset(-w / 2))[0];
                 P1 = (double[])CL1.StartPoint;
                 P2 = (double[])CL1.EndPoint;
+                P3 = (double[])CL2.StartPoint;
+                double[] P4 = (double[])CL2.EndPoint;
                 C[0] = P1[0];
                 C[1] = P1[1];
-                C[2] = P1[0];
-                C[3] = P1[1];
-                C[4] = P2[0];
-                C[5] = P2[1];
+                C[2] = P3[0];
+                C[3] = P3[1];
+                C[4] = P4[0];
+                C[5] = P4[1];
                 C[6] = P2[0];
                 C[7] = P2[1];
-                // Bulges are set on vertices 2 and 4 only, so just the two long sides of the
-                // rectangle are curved to follow the arc.
-                pl.SetBulge(2, (System.Math.Atan(1) * (L1.StartAngle - L1.EndAngle)));
-                pl.SetBulge(4, (System.Math.Atan(1) * (L1.StartAngle - L1.EndAngle)));
+                pl = ThisDrawing.ModelSpace.AddLightWeightPolyline(C);
+                // Bulges are set on vertices 1 and 3 only, so just the two long sides of the
+                // rectangle are curved to follow the arc: the inner one along it, the outer back.
+                pl.SetBulge(1, System.Math.Tan(L1.TotalAngle / 4));
+                pl.SetBulge(3, -System.Math.Tan(L1.TotalAngle / 4));
                 pl.Closed = true;
-                pl.Rotate(P3, m);
-                L1.Rotate(P3, m);
+                CL1.Delete();
+                CL2.Delete();
             }
         }
 

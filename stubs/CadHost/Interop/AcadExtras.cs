@@ -202,6 +202,13 @@ namespace AutoCAD
     public partial class AcadArc
     {
         public double TotalAngle { get { return ((Arc)Target).TotalAngle; } }
+
+        /// <summary>A concentric copy over the same angles: a positive distance makes it larger.</summary>
+        public object Offset(double distance)
+        {
+            var a = (Arc)Target;
+            return new object[] { Append(new Arc(a.Center, a.Radius + distance, a.StartAngle, a.EndAngle)) };
+        }
     }
 
     public partial class AcadXline
