@@ -51,25 +51,7 @@ namespace GARDENIA.Tests
         /// <summary>Types the lines at the command line; returns what the session printed.</summary>
         string Type(params string[] lines)
         {
-            var culture = Thread.CurrentThread.CurrentCulture;
-            var console = Console.Out;
-            var transcript = new StringWriter();
-            Thread.CurrentThread.CurrentCulture = CultureInfo.InvariantCulture;
-            Console.SetOut(transcript);
-            Host.SetInput(new StringReader(string.Join("\n", lines) + "\n"));
-            Host.AnswerDialogs(true);
-            try
-            {
-                Host.Run();
-            }
-            finally
-            {
-                Host.AnswerDialogs(false);
-                Console.SetOut(console);
-                Thread.CurrentThread.CurrentCulture = culture;
-            }
-            Assert.DoesNotContain(" failed: ", transcript.ToString());
-            return transcript.ToString();
+            return CrossSectionDriver.Session(lines);
         }
 
         IEnumerable<T> On<T>(string layer) where T : Entity

@@ -63,6 +63,15 @@ namespace GARDENIA.Tests
         /// <summary>Types the lines at the command line; returns what the session printed.</summary>
         public string Type(params string[] lines)
         {
+            string text = Session(lines);
+            Assert.DoesNotContain("Done with errors", text);
+            return text;
+        }
+
+        /// <summary>Runs the host's command line on the lines, dialogs answered from them too, in
+        /// the invariant culture; returns what the session printed.</summary>
+        public static string Session(string[] lines)
+        {
             var culture = Thread.CurrentThread.CurrentCulture;
             var console = Console.Out;
             var transcript = new StringWriter();
@@ -82,7 +91,6 @@ namespace GARDENIA.Tests
             }
             string text = transcript.ToString();
             Assert.DoesNotContain(" failed: ", text);
-            Assert.DoesNotContain("Done with errors", text);
             return text;
         }
 
