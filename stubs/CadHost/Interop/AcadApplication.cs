@@ -293,12 +293,7 @@ namespace AutoCAD
 
         public AcadSelectionSet Item(object index)
         {
-            AcadSelectionSet set = index is string
-                ? Sets.FirstOrDefault(s => string.Equals(s.Name, (string)index, StringComparison.OrdinalIgnoreCase))
-                : Sets.ElementAtOrDefault(Convert.ToInt32(index));
-            if (set == null)
-                throw new COMException("Key not found");
-            return set;
+            return ComCollection.Item(Sets, index, s => s.Name);
         }
 
         /// <summary>A new named set; the name must not be in use, as in the host.</summary>

@@ -43,12 +43,7 @@ namespace AutoCAD
 
         public AcadMenuGroup Item(object index)
         {
-            var group = index is string
-                ? groups.FirstOrDefault(g => string.Equals(g.Name, (string)index, StringComparison.OrdinalIgnoreCase))
-                : groups.ElementAtOrDefault(Convert.ToInt32(index));
-            if (group == null)
-                throw new COMException("Key not found");
-            return group;
+            return ComCollection.Item(groups, index, g => g.Name);
         }
 
         public IEnumerator GetEnumerator() { return groups.GetEnumerator(); }
@@ -82,12 +77,7 @@ namespace AutoCAD
 
         public AcadPopupMenu Item(object index)
         {
-            var menu = index is string
-                ? menus.FirstOrDefault(m => string.Equals(m.Name, (string)index, StringComparison.OrdinalIgnoreCase))
-                : menus.ElementAtOrDefault(Convert.ToInt32(index));
-            if (menu == null)
-                throw new COMException("Key not found");
-            return menu;
+            return ComCollection.Item(menus, index, m => m.Name);
         }
 
         public IEnumerator GetEnumerator() { return menus.ToList().GetEnumerator(); }
@@ -102,12 +92,7 @@ namespace AutoCAD
 
         public AcadPopupMenu Item(object index)
         {
-            var menu = index is string
-                ? Menus.FirstOrDefault(m => string.Equals(m.Name, (string)index, StringComparison.OrdinalIgnoreCase))
-                : Menus.ElementAtOrDefault(Convert.ToInt32(index));
-            if (menu == null)
-                throw new COMException("Key not found");
-            return menu;
+            return ComCollection.Item(Menus, index, m => m.Name);
         }
 
         public IEnumerator GetEnumerator() { return Menus.ToList().GetEnumerator(); }

@@ -9,6 +9,20 @@ using Autodesk.AutoCAD.Geometry;
 
 namespace AutoCAD
 {
+    /// <summary>A COM collection's Item: by name (any case) or by index, else the host's "Key not found".</summary>
+    internal static class ComCollection
+    {
+        public static T Item<T>(IEnumerable<T> items, object index, Func<T, string> name) where T : class
+        {
+            T item = index is string
+                ? items.FirstOrDefault(i => string.Equals(name(i), (string)index, StringComparison.OrdinalIgnoreCase))
+                : items.ElementAtOrDefault(Convert.ToInt32(index));
+            if (item == null)
+                throw new System.Runtime.InteropServices.COMException("Key not found");
+            return item;
+        }
+    }
+
     public partial class AcadObject
     {
         /// <summary>The managed object this wrapper views.</summary>

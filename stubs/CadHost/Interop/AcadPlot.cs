@@ -80,12 +80,7 @@ namespace AutoCAD
 
         public AcadLayout Item(object index)
         {
-            var layout = index is string
-                ? db.Layouts.FirstOrDefault(l => string.Equals(l.LayoutName, (string)index, StringComparison.OrdinalIgnoreCase))
-                : db.Layouts.ElementAtOrDefault(Convert.ToInt32(index));
-            if (layout == null)
-                throw new COMException("Key not found");
-            return (AcadLayout)AcadObject.Wrap(layout);
+            return (AcadLayout)AcadObject.Wrap(ComCollection.Item(db.Layouts, index, l => l.LayoutName));
         }
 
         public IEnumerator GetEnumerator()

@@ -45,12 +45,7 @@ namespace AutoCAD
 
         public T Item(object index)
         {
-            var style = index is string
-                ? styles.FirstOrDefault(s => string.Equals(s.Name, (string)index, StringComparison.OrdinalIgnoreCase))
-                : styles.ElementAtOrDefault(Convert.ToInt32(index));
-            if (style == null)
-                throw new COMException("Key not found");
-            return style;
+            return ComCollection.Item(styles, index, s => s.Name);
         }
 
         public T Add(string name)
@@ -100,12 +95,7 @@ namespace AutoCAD
 
         public AcadGroup Item(object index)
         {
-            var group = index is string
-                ? groups.FirstOrDefault(g => string.Equals(g.Name, (string)index, StringComparison.OrdinalIgnoreCase))
-                : groups.ElementAtOrDefault(Convert.ToInt32(index));
-            if (group == null)
-                throw new COMException("Key not found");
-            return group;
+            return ComCollection.Item(groups, index, g => g.Name);
         }
 
         public AcadGroup Add(string name)
