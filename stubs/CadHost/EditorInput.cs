@@ -147,10 +147,10 @@ namespace Autodesk.AutoCAD.EditorInput
         {
             var r = new PromptPointResult();
             string line = CadHost.Host.AskPrompt(options.Message);
-            Point3d p;
+            Point3d p = new Point3d();
             r.Status = line == null ? PromptStatus.Cancel : line.Length == 0 ? PromptStatus.None : CadHost.Host.TryParsePoint(line, out p) ? PromptStatus.OK : PromptStatus.Keyword;
             if (r.Status == PromptStatus.OK)
-                r.Value = CadHost.Host.ParsePoint(line);
+                r.Value = p;
             r.StringResult = line;
             return Prompted(r, InputModes.eGetPoint, options.Message);
         }
@@ -164,11 +164,11 @@ namespace Autodesk.AutoCAD.EditorInput
         public PromptDoubleResult GetDouble(string message)
         {
             string line = CadHost.Host.AskPrompt(message);
-            double d;
+            double d = 0;
             var r = new PromptDoubleResult { StringResult = line };
             r.Status = line == null ? PromptStatus.Cancel : line.Length == 0 ? PromptStatus.None : double.TryParse(line, NumberStyles.Float, CultureInfo.InvariantCulture, out d) ? PromptStatus.OK : PromptStatus.Error;
             if (r.Status == PromptStatus.OK)
-                r.Value = double.Parse(line, CultureInfo.InvariantCulture);
+                r.Value = d;
             return Prompted(r, InputModes.eGetReal, message);
         }
 
