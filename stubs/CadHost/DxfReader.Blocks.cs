@@ -19,14 +19,19 @@ namespace CadHost
             }
             if (type != "BLOCK")
                 return false;
+            block = Block(db, Value(record, 2));
+            block.Origin = Point(record, 10);
+            return true;
+        }
+
+        /// <summary>The named block: the one already read or inserted, else a new one.</summary>
+        static BlockTableRecord Block(Database db, string name)
+        {
             var blocks = (BlockTable)db.BlockTableId.Target;
-            string name = Value(record, 2);
             var found = blocks.Find(name) as BlockTableRecord;
             if (found == null)
                 blocks.Add(found = new BlockTableRecord { Name = name });
-            found.Origin = Point(record, 10);
-            block = found;
-            return true;
+            return found;
         }
 
         static Entity CreateMore(List<Group> record, string type)

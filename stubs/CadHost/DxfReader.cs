@@ -118,9 +118,7 @@ namespace CadHost
                 case "3DFACE":
                     return new Face(Point(record, 10), Point(record, 11), Point(record, 12), Point(record, 13), true, true, true, true);
                 case "INSERT":
-                    var blocks = (BlockTable)db.BlockTableId.Target;
-                    string name = Value(record, 2);
-                    var block = blocks.Has(name) ? blocks[name] : blocks.Add(new BlockTableRecord { Name = name });
+                    var block = Block(db, Value(record, 2)).ObjectId;
                     return new BlockReference(Point(record, 10), block) { Rotation = Number(record, 50, 0) * Math.PI / 180 };
                 case "DIMENSION":
                     if (((int)Number(record, 70, 0) & 7) == 1)
