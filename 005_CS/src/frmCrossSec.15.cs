@@ -38,6 +38,7 @@ namespace CS
             BL.WriteFile(AreasCSSavePath, "Chainage,Cut Area Left,Fill Area Left,Cut Area Right,Fill Area Right");
 
             DXFLibrary.DXFObjectClass DXF = new DXFLibrary.DXFObjectClass();
+            DXF.SetXDataAppName("AECCUTFILL");
             dsReport = new dstemp();
             DataView dv = new DataView(dsCSData.Coords);
             DataRow[] rows = dsCSData.Chinage.Select("", "Chainage asc");
@@ -173,11 +174,12 @@ namespace CS
 
             // Pavement layers under each carriageway when the top definition is the crust top.
             List<double[]> CrustRegions = new List<double[]>();
+            List<double> ShoulderL = new List<double>(), MedianL = new List<double>(), ShoulderR = new List<double>(), MedianR = new List<double>();
             double SubgradeL = 0, SubgradeR = 0;
             if (TopDefSetToCrustTOP)
             {
-                SubgradeL = CrustLayers(CrustLinesLeft, CarriageLineLeft, -1, CrustRegions);
-                SubgradeR = CrustLayers(CrustLinesRight, CarriageLineRight, 1, CrustRegions);
+                SubgradeL = CrustLayers(CrustLinesLeft, CarriageLineLeft, -1, CrustRegions, ShoulderL, MedianL);
+                SubgradeR = CrustLayers(CrustLinesRight, CarriageLineRight, 1, CrustRegions, ShoulderR, MedianR);
             }
 
             // Areas: both lines of a side run left to right, so the left side is reversed.
@@ -210,25 +212,31 @@ namespace CS
             row.Subgrade = drProj.GenerateSubgrade ? SubgradeL + SubgradeR : 0;
 
             // The outline drawn and listed in the bands ends at the toe on each side.
-            List<double> outline = new List<double>(FlineL);
+            List<double> outlineL = new List<double>(FlineL), outlineR = new List<double>(FlineR);
             if (ToePointL.Length > 1 && (ToePointL[0] != FlineL[0] || ToePointL[1] != FlineL[1]))
-                outline.InsertRange(0, new double[] { ToePointL[0], ToePointL[1] });
-            for (int j = 2; j < FlineR.Length; j++)
-                outline.Add(FlineR[j]);
+                outlineL.InsertRange(0, new double[] { ToePointL[0], ToePointL[1] });
             if (ToePointR.Length > 1 && (ToePointR[0] != FlineR[FlineR.Length - 2] || ToePointR[1] != FlineR[FlineR.Length - 1]))
-                outline.AddRange(new double[] { ToePointR[0], ToePointR[1] });
+                outlineR.AddRange(new double[] { ToePointR[0], ToePointR[1] });
+            List<double> outline = new List<double>(outlineL);
+            for (int j = 2; j < outlineR.Count; j++)
+                outline.Add(outlineR[j]);
             List<double> ground = new List<double>(GlineL);
             for (int j = 2; j < GlineCoordsR.Length; j++)
                 ground.Add(GlineCoordsR[j]);
-            List<double> top = new List<double>(Reverse2DPoints(TopL));
-            for (int j = 2; j < TopR.Length; j++)
-                top.Add(TopR[j]);
 
+            // Each part that the CAD host's cross-section commands read carries AECCUTFILL XData:
+            // its tag, the values that the hand-written test drawing gives after it, then the
+            // station (after the library's opening "{", so the values keep their places).
+            string station = "layer@" + chain;
             List<object[]> shapes = new List<object[]>();
-            Shapes(shapes, CutL, CutAreaACIColor);
-            Shapes(shapes, CutR, CutAreaACIColor);
-            Shapes(shapes, FillL, FillAreaACIColor);
-            Shapes(shapes, FillR, FillAreaACIColor);
+            shapes.Add(new object[] { GlineL, GLACIColor, false, "OGLL", "LeftCutArea", CutAreaL, "LeftFillArea", FillAreaL, GlineCoordsL[1], station });
+            shapes.Add(new object[] { GlineCoordsR, GLACIColor, false, "OGLR", "RightCutArea", CutAreaR, "RightFillArea", FillAreaR, GlineCoordsR[1], station });
+            Side(shapes, TopL, Reverse2DPoints(outlineL.ToArray()), ShoulderL, MedianL, "L", station);
+            Side(shapes, TopR, outlineR.ToArray(), ShoulderR, MedianR, "R", station);
+            Shapes(shapes, CutL, CutAreaACIColor, "CUTREGL", "L", station);
+            Shapes(shapes, CutR, CutAreaACIColor, "CUTREGR", "R", station);
+            Shapes(shapes, FillL, FillAreaACIColor, "FILLREGL", "L", station);
+            Shapes(shapes, FillR, FillAreaACIColor, "FILLREGR", "R", station);
             Shapes(shapes, BLRegions, BKAreaACIColor);
             if (drProj.GenerateSubgrade)
                 Shapes(shapes, CrustRegions, SGAreaACIColor);
@@ -242,15 +250,65 @@ namespace CS
             }
             if (drProj.GenerateSubgrade)
                 areas.Add(new string[] { "SG:", SubgradeL.ToString("#0.000"), SubgradeR.ToString("#0.000") });
-            DrawSection(DXF, chain, ground.ToArray(), outline.ToArray(), TopDefSetToCrustTOP ? top.ToArray() : null, shapes, areas);
+            DrawSection(DXF, chain, ground.ToArray(), outline.ToArray(), new double[] { x0, y0, GlineCoordsR[1], row.Chainage, row.CLE, row.CLN }, shapes, areas);
 
             return dsReport.dtCutFill.AdddtCutFillRow(row.Chainage, CutAreaL, CutAreaR, FillAreaL, FillAreaR);
         }
 
-        private static void Shapes(List<object[]> Shapes, IEnumerable Regions, int Color)
+        private static void Shapes(List<object[]> Shapes, IEnumerable Regions, int Color, params string[] Tag)
         {
             foreach (double[] region in Regions)
-                Shapes.Add(new object[] { region, Color });
+                Shapes.Add(Tag.Length == 0 ? new object[] { region, Color, true } : new object[] { region, Color, true, Tag[0], Area(region), Tag[1], Tag[2] });
+        }
+
+        private static double Area(double[] Region)
+        {
+            return Math.Round(Math.Abs(MathFunctions.GetAreaOfPolygon2D(Region)), 3);
+        }
+
+        /// <summary>
+        /// The tagged lines of one side, each from the centre outward: the crust top (the top
+        /// definition, then the outline past the subgrade edge out to the toe, or the outline
+        /// itself without a crust top definition) with its shoulder break and toe points; under a
+        /// crust top definition also the subgrade top (the outline) with its edge and toe, and the
+        /// shoulder and median fill regions between the crust top, the layers' outer or inner
+        /// edges and the subgrade top.
+        /// </summary>
+        private void Side(List<object[]> Parts, double[] Top, double[] Outline, List<double> Shoulder, List<double> Median, string LR, string Station)
+        {
+            List<double> line = new List<double>(new double[] { Outline[0], Outline[1] });
+            for (int j = 2; j < Outline.Length; j += 2)
+                AddVertex(line, Outline[j], Outline[j + 1]);
+            Outline = line.ToArray();
+            List<double> crustTop = new List<double>(TopDefSetToCrustTOP ? Top : Outline);
+            for (int j = 4; TopDefSetToCrustTOP && j < Outline.Length; j++)
+                crustTop.Add(Outline[j]);
+            double[] toe = { Outline[Outline.Length - 2], Outline[Outline.Length - 1], 0 };
+            Parts.Add(new object[] { crustTop.ToArray(), FLACIColor, false, "CrustTop" + LR, Top[1], (short)(Top.Length / 2 - 1), new double[] { Top[Top.Length - 2], Top[Top.Length - 1], 0 }, (short)(crustTop.Count / 2 - 1), toe, Station });
+            if (!TopDefSetToCrustTOP)
+                return;
+            Parts.Add(new object[] { Outline, FLACIColor, false, "SGTop" + LR, Outline[1], (short)1, new double[] { Outline[2], Outline[3], 0 }, (short)(Outline.Length / 2 - 1), toe, Station });
+            if (Shoulder.Count == 0)
+                return;
+            List<double> shoulder = new List<double>(), median = new List<double>();
+            for (int j = Top.Length - 2 * LastSegFromLastNode - 2; j < Top.Length; j++)
+                shoulder.Add(Top[j]);
+            shoulder.AddRange(new double[] { Outline[2], Outline[3] });
+            for (int j = Shoulder.Count - 2; j >= 2; j -= 2)
+                AddVertex(shoulder, Shoulder[j], Shoulder[j + 1]);
+            for (int j = 0; j <= 2 * FistSegFromFirstNode + 1; j++)
+                median.Add(Top[j]);
+            for (int j = 2; j < Median.Count; j += 2)
+                AddVertex(median, Median[j], Median[j + 1]);
+            AddVertex(median, Outline[0], Outline[1]);
+            Parts.Add(new object[] { shoulder.ToArray(), FillAreaACIColor, true, "ShldrFill" + LR, Area(shoulder.ToArray()), LR, Station });
+            Parts.Add(new object[] { median.ToArray(), FillAreaACIColor, true, "MedianFillReg" + LR, Area(median.ToArray()), LR, Station });
+        }
+
+        private static void AddVertex(List<double> Line, double x, double y)
+        {
+            if (Math.Abs(Line[Line.Count - 2] - x) > 1e-6 || Math.Abs(Line[Line.Count - 1] - y) > 1e-6)
+                Line.AddRange(new double[] { x, y });
         }
 
         /// <summary>
@@ -342,15 +400,15 @@ namespace CS
 
         /// <summary>
         /// Builds the crust layers one under the other below a carriage line and returns their
-        /// total area; each layer's outline is added to Regions.
+        /// total area; each layer's outline is added to Regions, and the layers' outer and inner
+        /// edges to ShoulderFillReg and MedianReg.
         /// </summary>
-        private double CrustLayers(List<double> CrustLines, double[] CarriageLine, double Dir, List<double[]> Regions)
+        private double CrustLayers(List<double> CrustLines, double[] CarriageLine, double Dir, List<double[]> Regions, List<double> ShoulderFillReg, List<double> MedianReg)
         {
             double area = 0;
             if (CarriageLine == null)
                 return area;
             List<double> lastTopLine = new List<double>(CarriageLine);
-            List<double> ShoulderFillReg = new List<double>(), MedianReg = new List<double>();
             foreach (CSData.CrustLayerRow drCL in dsCSData.CrustLayer)
             {
                 double CalThickness;
@@ -363,10 +421,12 @@ namespace CS
 
         /// <summary>
         /// Draws one section on the chainage's layer, scaled about its leftmost point as the other
-        /// modes do: the ground, the outline (and the crust top), the regions, the datum scale,
-        /// the RL and offset bands of the ground and the outline, and the area values.
+        /// modes do: the ground, the outline (and the crust top), the regions, the centre line and
+        /// points, the datum scale, the RL and offset bands of the ground and the outline, and the
+        /// area values. Centre holds the centre offset, finished and ground levels, the chainage
+        /// and its plan easting and northing.
         /// </summary>
-        private void DrawSection(DXFLibrary.DXFObjectClass DXF, string chain, double[] Ground, double[] Outline, double[] Top, List<object[]> Shapes, List<string[]> Areas)
+        private void DrawSection(DXFLibrary.DXFObjectClass DXF, string chain, double[] Ground, double[] Outline, double[] Centre, List<object[]> Shapes, List<string[]> Areas)
         {
             double hRatio = YScale / XScale, hSca = XScale, hTX = 0.2;
             double[] p_0 = new double[] { Ground[0], Ground[1], 0 };
@@ -389,16 +449,31 @@ namespace CS
                     minX = Math.Min(minX, pts[j]); maxX = Math.Max(maxX, pts[j]); maxY = Math.Max(maxY, pts[j + 1]);
                 }
             }
-            DxfPoly(DXF, chain, g, GLACIColor, false);
-            DxfPoly(DXF, chain, o, FLACIColor, false);
-            if (Top != null)
-                DxfPoly(DXF, chain, MathFunctions.ScalingPoints(Top, p_0, hSca, hSca * hRatio, 1, false), FLACIColor, false);
             foreach (object[] shape in Shapes)
-                DxfPoly(DXF, chain, MathFunctions.ScalingPoints((double[])shape[0], p_0, hSca, hSca * hRatio, 1, false), (int)shape[1], true);
+            {
+                object[] xdata = new object[shape.Length - 3];
+                Array.Copy(shape, 3, xdata, 0, xdata.Length);
+                for (int j = 0; j < xdata.Length; j++)
+                {
+                    if (xdata[j] is double[])
+                        xdata[j] = MathFunctions.ScalingPoints((double[])xdata[j], p_0, hSca, hSca * hRatio, 1, true);
+                }
+                DxfPoly(DXF, chain, MathFunctions.ScalingPoints((double[])shape[0], p_0, hSca, hSca * hRatio, 1, false), (int)shape[1], (bool)shape[2], xdata);
+            }
 
             // The datum is the whole level one below the lowest point; a tick and label per level.
             double datum = Math.Floor(minLevel) - 1;
             double[] origin = new double[] { minX - 2 * hSca, p_0[1] + (datum - p_0[1]) * hRatio * hSca };
+
+            // The centre line from the datum up, with the chainage, its top and ground points and
+            // the plan point; the points CP on the finished level, CG on the ground, gridCP at the
+            // datum.
+            double[] c = MathFunctions.ScalingPoints(new double[] { Centre[0], Centre[1], 0, Centre[0], Centre[2], 0 }, p_0, hSca, hSca * hRatio, 1, true);
+            double[] cp = { c[0], c[1], 0 }, cg = { c[3], c[4], 0 }, grid = { c[0], origin[1], 0 };
+            DxfPoly(DXF, chain, new double[] { c[0], origin[1], c[0], maxY + hRatio * hSca }, BorderACIColor, false, "CL", Centre[3], (short)1, cp, (short)2, cg, new double[] { Centre[4], Centre[5], Centre[1] }, "layer@" + chain);
+            DxfPoint(DXF, chain, cp, "CP", cp, "layer@" + chain);
+            DxfPoint(DXF, chain, cg, "CG", cg, "layer@" + chain);
+            DxfPoint(DXF, chain, grid, "gridCP", origin[1], "layer@" + chain);
             for (double j = datum; p_0[1] + (j - p_0[1]) * hRatio * hSca <= maxY + hRatio * hSca; j++)
             {
                 double y = p_0[1] + (j - p_0[1]) * hRatio * hSca;
@@ -449,13 +524,22 @@ namespace CS
             }
         }
 
-        private static void DxfPoly(DXFLibrary.DXFObjectClass DXF, string Layer, double[] Points, int Color, bool Closed)
+        private static void DxfPoly(DXFLibrary.DXFObjectClass DXF, string Layer, double[] Points, int Color, bool Closed, params object[] XData)
         {
             DXFLibrary.DXF2dPolylineClass poly = new DXFLibrary.DXF2dPolylineClass(Points);
             poly.LayerName = Layer;
             poly.ACIColorIndex = Color;
             poly.IsClosed = Closed;
+            poly.XData.AddRange(XData);
             DXF.AddEntity(poly);
+        }
+
+        private static void DxfPoint(DXFLibrary.DXFObjectClass DXF, string Layer, double[] Point, params object[] XData)
+        {
+            DXFLibrary.DXFPointClass PT = new DXFLibrary.DXFPointClass(Point);
+            PT.LayerName = Layer;
+            PT.XData.AddRange(XData);
+            DXF.AddEntity(PT);
         }
 
         private static void DxfText(DXFLibrary.DXFObjectClass DXF, string Layer, double x, double y, string Text, double Height, double Rotation)

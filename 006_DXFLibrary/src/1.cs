@@ -412,6 +412,11 @@ namespace DXFLibrary
                     string objType = obj.GetType().Name;
                     switch (objType)
                     {
+                        case "Int16":
+                            strwtr.WriteLine("1070");
+                            strwtr.WriteLine(obj.ToString());
+                            break;
+
                         case "String":
                             if (obj.ToString().Contains("scale@"))
                             {
