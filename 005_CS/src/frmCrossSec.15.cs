@@ -281,7 +281,7 @@ namespace CS
                 AddVertex(line, Outline[j], Outline[j + 1]);
             Outline = line.ToArray();
             List<double> crustTop = new List<double>(TopDefSetToCrustTOP ? Top : Outline);
-            for (int j = 4; TopDefSetToCrustTOP && j < Outline.Length; j++)
+            for (int j = Math.Min(4, Outline.Length - 2); TopDefSetToCrustTOP && j < Outline.Length; j++)
                 crustTop.Add(Outline[j]);
             double[] toe = { Outline[Outline.Length - 2], Outline[Outline.Length - 1], 0 };
             Parts.Add(new object[] { crustTop.ToArray(), FLACIColor, false, "CrustTop" + LR, Top[1], (short)(Top.Length / 2 - 1), new double[] { Top[Top.Length - 2], Top[Top.Length - 1], 0 }, (short)(crustTop.Count / 2 - 1), toe, Station });

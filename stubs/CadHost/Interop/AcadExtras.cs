@@ -125,14 +125,15 @@ namespace AutoCAD
     {
         /// <summary>
         /// The XData of one application (all of them for ""): the group codes and their values,
-        /// each group led by its 1001 application name; points come back as x,y,z arrays.
+        /// each group led by its 1001 application name; points come back as x,y,z arrays. An
+        /// entity without that XData gives nothing (null), as the host does.
         /// </summary>
         public void GetXData(string appName, out object xdataType, out object xdataValue)
         {
             var rb = string.IsNullOrEmpty(appName) ? Target.XData : Target.GetXDataForApplication(appName);
             var values = rb == null ? new TypedValue[0] : rb.AsArray();
-            xdataType = values.Select(v => v.TypeCode).ToArray();
-            xdataValue = values.Select(v => v.Value is Point3d ? ((Point3d)v.Value).ToArray() : v.Value).ToArray();
+            xdataType = rb == null ? null : values.Select(v => v.TypeCode).ToArray();
+            xdataValue = rb == null ? null : values.Select(v => v.Value is Point3d ? ((Point3d)v.Value).ToArray() : v.Value).ToArray();
         }
 
         /// <summary>
