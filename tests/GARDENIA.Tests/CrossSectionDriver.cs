@@ -41,15 +41,19 @@ namespace GARDENIA.Tests
             return Path.Combine(dir, "Data");
         }
 
+        public CrossSectionDriver() : this(Path.Combine(Data, "cross-sections.dxf"))
+        {
+        }
+
         /// <summary>Opens a copy of the drawing in a new folder, with the settings the user saved.</summary>
-        public CrossSectionDriver()
+        public CrossSectionDriver(string drawing)
         {
             savedSettings = File.Exists(SettingsFile) ? File.ReadAllText(SettingsFile) : null;
             File.Copy(Path.Combine(Data, "cross-sections-settings.xml"), SettingsFile, true);
             Folder = Path.Combine(Path.GetTempPath(), "gardenia-cs-" + Guid.NewGuid().ToString("N"));
             Directory.CreateDirectory(Folder);
-            File.Copy(Path.Combine(Data, "cross-sections.dxf"), Path.Combine(Folder, "cross-sections.dxf"));
-            Db = Host.Open(Path.Combine(Folder, "cross-sections.dxf")).Database;
+            File.Copy(drawing, Path.Combine(Folder, Path.GetFileName(drawing)));
+            Db = Host.Open(Path.Combine(Folder, Path.GetFileName(drawing))).Database;
             MenuCommands.IsBoundary = false;
             MenuCommands.ByPL = null;
         }

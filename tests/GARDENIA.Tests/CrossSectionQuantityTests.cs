@@ -1,5 +1,11 @@
+using System;
+using System.ComponentModel;
+using System.Globalization;
 using System.IO;
 using System.Linq;
+using System.Windows.Forms;
+using CS;
+using CS.Tests;
 using Xunit;
 
 namespace GARDENIA.Tests
@@ -56,6 +62,58 @@ namespace GARDENIA.Tests
                 Assert.Equal("120.000,Right", string.Join(",", sgtop[1].Split(',').Take(2)));
                 Assert.Equal(2.851, double.Parse(sgtop[1].Split(',')[2], System.Globalization.CultureInfo.InvariantCulture), 3);
                 Assert.Equal(2, sgtop.Length);
+            }
+        }
+
+        [Fact]
+        public void NetCutAndFillOfADrawingThatCSWrote()
+        {
+            // CS: level ground at 100, the finished level 101.8 at chainage 0 over a 0.5 m median,
+            // a 3.5 m carriageway and a 1 m shoulder a side, one 0.5 m crust layer widening 1:1.
+            using (frmCrossSec form = Ui.NewProjectWindow())
+            {
+                CSData ds = frmCrossSec.dsCSData;
+                CSData.TopDefinitionRow td = ds.TopDefinition.AddTopDefinitionRow("TD1");
+                foreach (double length in new double[] { 0.5, 4, 5 })
+                {
+                    ds.TDL.AddTDLRow(td, length, "0%", "");
+                    ds.TDR.AddTDRRow(td, length, "0%", "");
+                }
+                CSData.ChinageRow ch = ds.Chinage.AddChinageRow(0, 1000, 5000, td, ds.SlopeDefinition[0], null, 0, 0, 0, 0, 0, 0, 1, 1);
+                CSData.CoordsGroupRow gl = ds.CoordsGroup.AddCoordsGroupRow("Original Ground Levels (OGL)", 1);
+                foreach (double offset in new double[] { -30, 0, 30 })
+                    ds.Coords.AddCoordsRow(ch, offset, 100, gl);
+                ds.Coords.AddCoordsRow(ch, 0, 101.8, ds.CoordsGroup.AddCoordsGroupRow("Finished Reduced Levels (FRL)", 2));
+                ds.CrustLayer.Rows.Add(1, 0.5, 0, 0, 1, 1);
+                BackgroundWorker worker = Ui.Field<BackgroundWorker>(form, "bgWorkerCSGeneration");
+                Ui.Answering(() =>
+                {
+                    Ui.Call(form, "startProcessToolStripMenuItem_Click", null, EventArgs.Empty);
+                    while (worker.IsBusy)
+                        Application.DoEvents();
+                }, f =>
+                {
+                    Ui.Field<CheckBox>(f, "chkAppendDrains").Checked = false;
+                    Ui.Field<CheckBox>(f, "chkSBPRoundingRequired").Checked = false;
+                    Ui.Field<RadioButton>(f, "radioBtn_GLFL").Checked = true;
+                    Ui.Field<CheckBox>(f, "chkTopDefinition").Checked = true;
+                    Ui.Field<TextBox>(f, "txtCrustThickness").Text = "0.5";
+                    Ui.Field<CheckBox>(f, "chkverticalThickness").Checked = true;
+                    Ui.Field<Button>(f, "btnStart").PerformClick();
+                }, Ui.Click("OK"));
+                string[] areas = File.ReadAllLines(Path.Combine(frmCrossSec.ProjectLocation, "road.csv"))[1].Split(',');
+                double fill = double.Parse(areas[2], CultureInfo.InvariantCulture) + double.Parse(areas[4], CultureInfo.InvariantCulture);
+
+                using (var cs = new CrossSectionDriver(Path.Combine(frmCrossSec.ProjectLocation, "road.dxf")))
+                {
+                    cs.Type("CUTFILL", "QtyNetCutFill", "OK", "", "");
+
+                    // Net fill: CS's fill areas of both sides with the shoulders under the 1 m
+                    // shoulder, 0.5 * (1 + 1.5) / 2, and the medians, 0.5 * 0.5 / 2, at 7 below the
+                    // datum 99.
+                    Assert.Contains((fill + 1.5).ToString("#0.000", CultureInfo.InvariantCulture) + "@6,92", cs.Texts("0.000"));
+                    Assert.Contains("0.000@-14,92", cs.Texts("0.000"));
+                }
             }
         }
     }
