@@ -154,18 +154,21 @@ namespace TerrainLib
                             {
                                 if (j != i)
                                 {
-                                    Joined = FirstLine.Join(NextLine);
                                     // An absorbed line is nulled rather than removed, so the
                                     // indexes in both loops stay valid.
-                                    if (Joined) PoLines[j] = null;
+                                    if (FirstLine.Join(NextLine))
+                                    {
+                                        PoLines[j] = null;
+                                        Joined = true;
+                                    }
                                 }
                             }
                         }
                     }
                     if (Joined)
                     {
-                        // When the last join attempt on this line succeeded, the same line is
-                        // scanned again so its new ends can take further lines.
+                        // When any join on this line succeeded, the same line is scanned
+                        // again so its new ends can take further lines.
                         i--;
                     }
                 }
@@ -388,7 +391,7 @@ namespace TerrainLib
                             tmpDeluancyPoint = new Point(Coords[0], Coords[1], Coords[2], PointDesc);
                             // Contains relies on Point equality, so whether a crossing counts as
                             // already present depends on that definition.
-                            if (!TerrainPts.Contains(tmpDeluancyPoint))
+                            if (!TerrainPts.Contains(tmpDeluancyPoint) && !NewAddedTeraainPts.Contains(tmpDeluancyPoint))
                                 NewAddedTeraainPts.Add(new Point(Coords[0], Coords[1], Coords[2], PointDesc));
                             if (InsertPointOnCAD)
                                 objACAD.ActiveDocument.ModelSpace.AddPoint(Coords).Layer = "0";
@@ -400,7 +403,7 @@ namespace TerrainLib
                             Coords = MathFunctions.GetInterSected3DPoint(StartPt, EndPt, Coords);
 
                             tmpDeluancyPoint = new Point(Coords[0], Coords[1], Coords[2], PointDesc);
-                            if (!TerrainPts.Contains(tmpDeluancyPoint))
+                            if (!TerrainPts.Contains(tmpDeluancyPoint) && !NewAddedTeraainPts.Contains(tmpDeluancyPoint))
                                 NewAddedTeraainPts.Add(new Point(Coords[0], Coords[1], Coords[2], PointDesc));
                             if (InsertPointOnCAD)
                                 objACAD.ActiveDocument.ModelSpace.AddPoint(Coords).Layer = "0";
@@ -411,7 +414,7 @@ namespace TerrainLib
                             Coords = MathFunctions.GetInterSected3DPoint(StartPt, EndPt, Coords);
 
                             tmpDeluancyPoint = new Point(Coords[0], Coords[1], Coords[2], PointDesc);
-                            if (!TerrainPts.Contains(tmpDeluancyPoint))
+                            if (!TerrainPts.Contains(tmpDeluancyPoint) && !NewAddedTeraainPts.Contains(tmpDeluancyPoint))
                                 NewAddedTeraainPts.Add(new Point(Coords[0], Coords[1], Coords[2], PointDesc));
                             if (InsertPointOnCAD)
                                 objACAD.ActiveDocument.ModelSpace.AddPoint(Coords).Layer = "0";

@@ -249,6 +249,7 @@ namespace TerrainLib
                     {
                         if (splitting_Dist > MathFunctions.GetDistanceBetweenTwo3DPoints(Rpnt1, new double[] { toe_Pnts_Left[i * 3], toe_Pnts_Left[(i * 3) + 1], toe_Pnts_Left[(i * 3) + 2] }))
                         {
+                            splitting_Dist = MathFunctions.GetDistanceBetweenTwo3DPoints(Rpnt1, new double[] { toe_Pnts_Left[i * 3], toe_Pnts_Left[(i * 3) + 1], toe_Pnts_Left[(i * 3) + 2] });
                             toe_Pnts_Both[toe_Pnts_Both.Count - 3] = toe_Pnts_Left[i * 3];
                             toe_Pnts_Both[toe_Pnts_Both.Count - 2] = toe_Pnts_Left[(i * 3) + 1];
                             toe_Pnts_Both[toe_Pnts_Both.Count - 1] = toe_Pnts_Left[(i * 3) + 2];
@@ -272,6 +273,7 @@ namespace TerrainLib
                     {
                         if (splitting_Dist > MathFunctions.GetDistanceBetweenTwo3DPoints(Rpnt2, new double[] { toe_Pnts_Right[i * 3], toe_Pnts_Right[(i * 3) + 1], toe_Pnts_Right[(i * 3) + 2] }))
                         {
+                            splitting_Dist = MathFunctions.GetDistanceBetweenTwo3DPoints(Rpnt2, new double[] { toe_Pnts_Right[i * 3], toe_Pnts_Right[(i * 3) + 1], toe_Pnts_Right[(i * 3) + 2] });
                             toe_Pnts_Both[toe_Pnts_Both.Count - 3] = toe_Pnts_Right[i * 3];
                             toe_Pnts_Both[toe_Pnts_Both.Count - 2] = toe_Pnts_Right[(i * 3) + 1];
                             toe_Pnts_Both[toe_Pnts_Both.Count - 1] = toe_Pnts_Right[(i * 3) + 2];
@@ -671,7 +673,7 @@ namespace TerrainLib
 
 
             //Remove duplicate points
-            Coordinates = MathFunctions.RemovingDuplicatePoints(Coordinates, true, 4);
+            Coordinates = MathFunctions.RemovingDuplicatePoints(Coordinates, Is3D, 4);
 
             try
             {

@@ -773,6 +773,7 @@ namespace TerrainLib
             }
 
             htPointsGroup = new Hashtable();
+            PointsList = new List<Point>();
 
             var pointText = "";
 

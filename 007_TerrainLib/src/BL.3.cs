@@ -170,7 +170,7 @@ namespace TerrainLib
             foreach (AcadLWPolyline plBoundary in objSelSet)
             {
                 AcadLWPolyline plCurrent = plBoundary;
-                LevelPad(ref ListNewTriangles, ref DeletePointsList, drBoundary, ref plCurrent, 94, 4, 0.03, 6, 3, DrawCSonCAD);
+                LevelPad(ref ListNewTriangles, ref DeletePointsList, drBoundary, ref plCurrent, drBoundary.Level, 4, 0.03, 6, 3, DrawCSonCAD);
             }
         }
 

@@ -163,8 +163,8 @@ namespace TerrainLib
         }
 
         /// <summary>
-        /// This draws one profile per ProfilesBoundary row and appends each row's boundary text to
-        /// the coordinates file, which is deleted first. Any failure outside a single row, such as
+        /// This draws one profile per ProfilesBoundary row and appends each row's boundary text and
+        /// points to the coordinates file, which is deleted first. Any failure outside a single row, such as
         /// the file being locked, asks to retry and then starts over from an empty file. The result
         /// list is not cleared, though, so it keeps profiles from earlier attempts.
         /// </summary>
@@ -282,6 +282,7 @@ namespace TerrainLib
 
             int flg = 1;
 
+            WriteFile(CoordinatesFilePath, "Point,Northing,Easting,Level,Chainage");
             for (int n = 0; n < ChainAge.Count; n++)
             {
                 double[] point1 = new double[3];
@@ -316,6 +317,7 @@ namespace TerrainLib
                     if (MinLevel < YDatum)
                         YDatum = MinLevel;
                 }
+                WriteFile(CoordinatesFilePath, flg + "," + AlignedPoints[n * 2 + 1] + "," + AlignedPoints[n * 2] + "," + dpoints1[n] + "," + (StartingChainage + Direction * ChainAge[n]).ToString("#0.000"));
                 flg++;
             }
 
@@ -393,10 +395,10 @@ namespace TerrainLib
 
                 textPoint[1] = _topL[1] - 20 * TextHeight;
 
-                point1[0] = (_topL[0] + ChainAge[n]) / (VerticalFactor * ScaleFactor);
+                point1[0] = _topL[0] + ChainAge[n] * ScaleFactor;
                 point1[1] = _topL[1];
                 point1[2] = _topL[2];
-                point2[0] = (_topL[0] + ChainAge[n]) / (VerticalFactor * ScaleFactor);
+                point2[0] = _topL[0] + ChainAge[n] * ScaleFactor;
 
                 // The first time the grid has a single row, the vertical lines reach one row
                 // further. Rows is then set to 2, so only the first vertical line takes this

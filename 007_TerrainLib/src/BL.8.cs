@@ -782,7 +782,7 @@ namespace TerrainLib
                             }
                             #endregion
                             else
-                                Points.Add(new AEC.DelaunayTriangulator.Point(mPoint[k], mPoint[k + 1], mPoint[k + 2], mPoint[k + 2].ToString()));
+                                Points.Add(new AEC.DelaunayTriangulator.Point(mPoint[k + 3], mPoint[k + 4], mPoint[k + 5], mPoint[k + 5].ToString()));
                         }
 
                         break;

@@ -94,7 +94,7 @@ namespace TerrainLib
                                 x += (SectionWidth * 2 * Math.Cos(acos - (90 * MathFunctions.convToRad)));
                                 y += (SectionWidth * 2 * Math.Sin(acos - (90 * MathFunctions.convToRad)));
 
-                                DrawProfile(Ln, 0.1, MathFunctions.PointsMode.NodesInterval, 0, 1, 1, 1, new double[] { x, y, PlineCoordinates3D[i + 2] }, @"c:\temp\1.csv");
+                                DrawProfile(Ln, CSInterval, MathFunctions.PointsMode.NodesInterval, 0, 1, VerticalMagnification, ScaleFactor, new double[] { x, y, PlineCoordinates3D[i + 2] }, System.IO.Path.Combine(System.IO.Path.GetTempPath(), "1.csv"));
                                 SoftIntervalDist = j;
 
                             }
@@ -189,10 +189,6 @@ namespace TerrainLib
 
                             if (i != 0)
                             {
-                                // Both roundings cancel, so AccLength grows by one SectionInterval
-                                // each time a later segment reaches the next station. This value
-                                // is passed to DrawCS as the chainage.
-                                AccLength += (Math.Round(Math.Round(SectionInterval - IntervalDist, 4) + IntervalDist, 4));
                                 if (IntervalDist != 0) // Means there is a space left after interval dist
                                     CSStation = Math.Round((SectionInterval - IntervalDist), 4); // Draw first CS at this station itself 
                             }
@@ -203,7 +199,7 @@ namespace TerrainLib
                             for (double j = CSStation; j <= Math.Round(Distance, 2); j += SectionInterval) //j is the station no from the beginning of the polyline
                             {
                                 double x = 0, y = 0;
-                                if (i != 0)
+                                if (i != 0 || j != 0)
                                 {
                                     // Find pt at station
                                     x = pt[0] + (j * Math.Cos(acos));
@@ -300,9 +296,13 @@ namespace TerrainLib
 
                                     }
                                 }
-                                DrawCS(Path, ZLevel, HorizontalDist, pOutPnts, ref Ln, insecPts, AccLength);
+                                // AccLength is the path length before this segment, so the
+                                // chainage of the section is AccLength + j.
+                                DrawCS(Path, ZLevel, HorizontalDist, pOutPnts, ref Ln, insecPts, AccLength + j);
 
-                                if (i == PlineCoordinates3D.Length - 3) //Last Chainage
+                                // The path end gets one more section after the segment's last
+                                // station, unless that station is the end itself.
+                                if (i == PlineCoordinates3D.Length - 6 && j < Math.Round(Distance, 2) && j + SectionInterval > Math.Round(Distance, 2)) //Last Chainage
                                 {
                                     x = pt2[0];
                                     y = pt2[1];
@@ -391,6 +391,7 @@ namespace TerrainLib
                 }
                 catch (Exception ex)
                 { }
+                AccLength += Distance;
             }
         }
 
@@ -436,7 +437,7 @@ namespace TerrainLib
             double[] Bulges = null;
             // Duplicate vertices are removed before segmenting, so zero-length segments do not
             // give repeated stations.
-            ArrPlineCoordinates2D = MathFunctions.RemovingDuplicatePoints(ArrPlineCoordinates2D, true, 4);
+            ArrPlineCoordinates2D = MathFunctions.RemovingDuplicatePoints(ArrPlineCoordinates2D, false, 4);
 
             List<object> NodesOut = new List<object>();
             // The second list returned by LWPolylineSegmentation is used here as the chainage of

@@ -73,7 +73,8 @@ namespace TerrainLib.Tests
             string file = Path.GetTempFileName();
             File.WriteAllLines(file, new[] { "Northing,Easting,Elevation,Description", "100,200,5,GROUND", "110,200,6,GROUND", "100,210,7,GROUND", "110,210,9,TREE" });
             var groups = new ArrayList();
-            BL.PointsList = new List<Point>();
+            // A point of an earlier survey: the import starts a new list.
+            BL.PointsList = new List<Point> { new Point(0, 0, 0) };
             var worker = new BackgroundWorker { WorkerReportsProgress = true };
 
             try

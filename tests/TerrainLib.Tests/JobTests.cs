@@ -147,13 +147,14 @@ namespace TerrainLib.Tests
 
             BL.SelectBoundaries();
             TerrainData.BoundaryRow boundary = (TerrainData.BoundaryRow)BL.dsTerrainData.Boundary.Rows[0];
+            boundary.Level = 94.6;
             BL.CutBoundaries(ref pad, boundary, false);
 
             Assert.Equal(new[] { 480, 93.8, 96.2 }, new[] { boundary.Area, Math.Round(boundary.MinLevel, 6), Math.Round(boundary.MaxLevel, 6) });
-            // Across the pad at level 94 the ground rises from 93.8 to 96.2: fill up to x = 40,
-            // cut beyond it.
+            // Across the pad at the row's level 94.6 the ground rises from 93.8 to 96.2: fill up
+            // to x = 46, cut beyond it.
             var first = BL.dsTerrainData.CrossSection.Rows[0];
-            Assert.Equal(new object[] { "B1", "CS 0", "24.200", "0.200" }, first.ItemArray);
+            Assert.Equal(new object[] { "B1", "CS 0", "12.800", "3.200" }, first.ItemArray);
         }
 
         [Fact]
@@ -188,6 +189,22 @@ namespace TerrainLib.Tests
         }
 
         [Fact]
+        public void ProfileOfGetProfilesWritesItsPointsAndGridsEachChainage()
+        {
+            Ground(0.1);
+            AcadLWPolyline line = Poly(false, 5, 15, 95, 15);
+            BL.dsTerrainData.ProfilesBoundary.Rows.Add("P1", line.Handle, 30.0, 100.0, 2.0, 1.0, "Nodes & Interval");
+            Answer("0,-50");
+
+            BL.GetProfiles(worker, File("profile.csv"));
+
+            string[] lines = System.IO.File.ReadAllLines(File("profile.csv"));
+            Assert.Equal(new[] { "1,15,5,90.5,100", "2,15,35,93.5,130", "3,15,65,96.5,160", "4,15,95,99.5,190" }, lines.Skip(2).Select(l => string.Join(",", Row(l))));
+            // The chainage lines stand at the draw point plus chainage times the scale factor.
+            Assert.Equal(new[] { 0.0, 30, 60, 90 }, CadHost.Host.AllEntities(db).OfType<Line>().Where(l => l.StartPoint.X == l.EndPoint.X).Select(l => Math.Round(l.StartPoint.X, 6)));
+        }
+
+        [Fact]
         public void CrossSectionsAlongAPathListTheGroundAcrossEachStation()
         {
             Ground(0.1);
@@ -199,6 +216,60 @@ namespace TerrainLib.Tests
             // Across the northward path the sections run from x = 40 to x = 60.
             Assert.Equal(new[] { "0,20,40,94,-10", "0,20,45,94.5,-5", "0,20,50,95,0", "0,20,55,95.5,5", "0,20,60,96,10" }, lines.Skip(1).Take(5).Select(l => string.Join(",", Row(l))));
             Assert.Equal(new[] { 0.0, 30, 60 }, lines.Skip(1).Select(l => Row(l)[0]).Distinct());
+        }
+
+        [Fact]
+        public void SectionsAlongAPickedPathAreDrawnAtTheGivenIntervalAndScales()
+        {
+            Ground(0.1);
+            Answer(BL.objACAD.ActiveDocument.ModelSpace.Add3DPoly(new double[] { 50, 20, 0, 50, 80, 0 }).Handle);
+
+            BL.CorssSectionsAlongthePath(30, 10, 5, 2, 1);
+
+            // The first section runs from x = 40 to 60, where the ground rises 0.5 every 5; it is
+            // drawn from x = 70 with twice its rise.
+            var drawn = CadHost.Host.AllEntities(db).OfType<Polyline>().Select(p => string.Join(",", Enumerable.Range(0, p.NumberOfVertices).Select(i => Math.Round(p.GetPoint2dAt(i).X, 6) + "," + Math.Round(p.GetPoint2dAt(i).Y, 6))));
+            Assert.Contains("70,20,75,21,80,22,85,23,90,24", drawn);
+        }
+
+        [Fact]
+        public void SectionsBetweenEdgeLinesTakeTheirChainageAlongThePathToItsEnd()
+        {
+            // A V ditch along y = 20: edges 3 either side of its bottom and 1 above it.
+            var edges = new List<Acad3DPolyline> { Edge(17, 1), Edge(20, 0), Edge(23, 1) };
+
+            BL.CorssSectionsAlongthePath(BL.objACAD.ActiveDocument.ModelSpace.Add3DPoly(new double[] { 0, 20, 0, 5, 20, 0, 30, 20, 0 }), edges, 10, 10, 1, 1, File("short.csv"));
+            BL.CorssSectionsAlongthePath(BL.objACAD.ActiveDocument.ModelSpace.Add3DPoly(new double[] { 0, 20, 0, 15, 20, 0, 32, 20, 0 }), edges, 10, 10, 1, 1, File("long.csv"));
+
+            // Each section is the ditch's triangle, 6 wide and 1 deep: area 3.
+            Assert.Equal(new[] { "0,3,6", "5,3,6", "15,3,6", "25,3,6", "30,3,6" }, System.IO.File.ReadAllLines(File("short.csv")).Skip(1).Select(l => string.Join(",", Row(l))));
+            Assert.Equal(new[] { 0.0, 10, 20, 30, 32 }, System.IO.File.ReadAllLines(File("long.csv")).Skip(1).Select(l => Row(l)[0]));
+        }
+
+        static Acad3DPolyline Edge(double y, double z)
+        {
+            return BL.objACAD.ActiveDocument.ModelSpace.Add3DPoly(new double[] { -5, y, z, 40, y, z });
+        }
+
+        [Fact]
+        public void SectionsAlongATwoVertex3DAlignmentAreCut()
+        {
+            var edges = new List<Acad3DPolyline> { Edge(17, 1), Edge(20, 0), Edge(23, 1) };
+
+            BL.CrossSectionsAlongthePathFrom3DLines(worker, new double[] { 0, 20, 0, 30, 20, 0 }, edges, 10, MathFunctions.PointsMode.Interval, 10, 1, 1, 1, File("sections.csv"), 4, 5, new double[] { 0, -100, 0 }, "Standard", 0);
+
+            Assert.Equal(new[] { 0.0, 10, 20, 30 }, System.IO.File.ReadAllLines(File("sections.csv")).Skip(2).Select(l => Row(l)[0]).Distinct());
+        }
+
+        [Fact]
+        public void Join3DPolylinesJoinsAChainPickedOutOfOrder()
+        {
+            var pieces = new[] { 0, 2, 1, 3 }.Select(x => BL.objACAD.ActiveDocument.ModelSpace.Add3DPoly(new double[] { x, 0, 0, x + 1, 0, 0 })).ToList();
+
+            BL.Join3DPolylines(pieces);
+
+            var joined = CadHost.Host.AllEntities(db).OfType<Polyline3d>().Skip(4).Select(p => string.Join(",", p.ListPoints().Select(v => v.X)));
+            Assert.Equal(new[] { "0,1,2,3,4" }, joined);
         }
 
         [Fact]
@@ -248,9 +319,9 @@ namespace TerrainLib.Tests
 
             BL.GetPointsFromContours(File("contours.nez"));
 
-            // A segment longer than 5 gets points every fifth of it; a shorter one adds its start
-            // vertex, here once more the end of the long one.
-            Assert.Equal(new[] { "0,0,95", "0,2,95", "0,4,95", "0,6,95", "0,8,95", "0,10,95", "0,10,95", "20,0,96", "20,5,96" }, System.IO.File.ReadAllLines(File("contours.nez")).Select(l => string.Join(",", Row(l))));
+            // A segment longer than 5 gets points every fifth of it; a shorter one adds its end
+            // vertex.
+            Assert.Equal(new[] { "0,0,95", "0,2,95", "0,4,95", "0,6,95", "0,8,95", "0,10,95", "4,10,95", "20,0,96", "20,5,96" }, System.IO.File.ReadAllLines(File("contours.nez")).Select(l => string.Join(",", Row(l))));
         }
     }
 }

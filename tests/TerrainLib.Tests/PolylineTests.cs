@@ -61,5 +61,13 @@ namespace TerrainLib.Tests
             Assert.Equal(new[] { 0, 2, 5, 8.5858, 1.4142, 5, 8, 10, 5 }, ((double[])result[0]).Select(c => Math.Round(c, 4)));
             Assert.Equal(new[] { 0, -2, 5, 11.4142, -1.4142, 5, 12, 10, 5 }, ((double[])result[1]).Select(c => Math.Round(c, 4)));
         }
+
+        [Fact]
+        public void OffsetPointsOfA2DLineKeepEveryVertex()
+        {
+            var result = BL.OffsetPoints(new double[] { 0, 0, 10, 0, 20, 0, 30, 0 }, false, BL.CarriagewaySide.left, 2);
+
+            Assert.Equal(new[] { 0, 2, 10, 2, 20, 2, 30, 2.0 }, ((double[])result[0]).Select(c => Math.Round(c, 6)));
+        }
     }
 }

@@ -75,6 +75,22 @@ namespace TerrainLib.Tests
         }
 
         [Fact]
+        public void BreakLineModListsEachCrossingOnce()
+        {
+            var points = new List<Point>();
+            for (int x = 0; x <= 20; x += 10)
+                for (int y = 0; y <= 20; y += 10)
+                    points.Add(new Point(x, y, 0));
+            List<Point> added;
+
+            BL.BreakLines_Mod(new double[] { 5, -1, 2, 5, 21, 2 }, points, false, "BL", out added);
+
+            // x = 5 crosses the grid lines y = 0, 10, 20 and the cells' diagonals at y = 5, 15;
+            // the inner crossings lie on edges of two triangles.
+            Assert.Equal(new[] { 0.0, 5, 10, 15, 20 }, added.Select(p => Math.Round(p.Y, 6)).OrderBy(y => y));
+        }
+
+        [Fact]
         public void GroundLineTakesLevelsFromTheTin()
         {
             BL.TriangleList = Tin(0, 10, 5, (x, y) => 2 * x + y + 1);
@@ -100,6 +116,20 @@ namespace TerrainLib.Tests
             // Fill at 2 horizontal per 1 vertical from level 5 meets the ground 2.5 out.
             Assert.Equal(new[] { -2.5, 3, 0, 12.5, 3, 0 }, both.Select(c => Math.Round(c, 6)));
             Assert.Equal(new[] { 12.5, 3, 0 }, right.Select(c => Math.Round(c, 6)));
+        }
+
+        [Fact]
+        public void ToePointIsTheNearestOfSeveralGroundCrossings()
+        {
+            // Ground falling westwards from the road end (0, 50, 100), level along y: 98 at x = 0,
+            // 97 at -4, 90 at -8, 89 at -12. The fill slope of 1 in 1 crosses it 2.667, 5.333
+            // and 10.667 out; the triangles come far, near, middle.
+            Func<double, double, double, double, Triangle> strip = (x1, z1, x2, z2) => new Triangle(new Point(x1, 20, z1), new Point(x1, 80, z1), new Point(x2, 50, z2));
+            BL.TriangleList = new List<Triangle> { strip(-8, 90, -12, 89), strip(0, 98, -4, 97), strip(-4, 97, -8, 90) };
+
+            var toes = BL.GetCut_FillToePoints(1, 1, MathFunctions.CutandFillSlopes.Both, new double[] { 0, 50, 100, 10, 50, 100 });
+
+            Assert.Equal(new[] { -2.667, 50, 97.333 }, toes.Select(c => Math.Round(c, 3)));
         }
 
         [Fact]

@@ -120,8 +120,9 @@ namespace TerrainLibExample
                     BL.SelectBoundaries();
                     TerrainData.BoundaryRow boundary = BL.dsTerrainData.Boundary.Rows.Cast<TerrainData.BoundaryRow>().Last(r => r.H == pad.Handle);
                     Console.WriteLine("Boundary " + boundary.Boundary + ": ground " + boundary.MinLevel.ToString("0.000") + " to " + boundary.MaxLevel.ToString("0.000") + ", area " + boundary.Area.ToString("0.000"));
-                    // CutBoundaries levels the pad at 94: the pad's points take the row's level.
-                    boundary.Level = 94;
+                    // CutBoundaries levels the pad at the row's level: here halfway up the ground under it.
+                    boundary.Level = Math.Round((boundary.MinLevel + boundary.MaxLevel) / 2, 3);
+                    Console.WriteLine("Pad level " + boundary.Level.ToString("0.000"));
                     // LevelPad draws on this layer; "sections" clears it, so it is only added here.
                     BL.objACAD.ActiveDocument.Layers.Add("CrossSections");
                     Answer(Offset(pad, 40, 0));
