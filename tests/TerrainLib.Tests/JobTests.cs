@@ -173,32 +173,23 @@ namespace TerrainLib.Tests
             Assert.Contains(CadHost.Host.AllEntities(db).OfType<DBText>(), t => t.TextString == "Vol: " + row.Vol.ToString("0.000"));
         }
 
-        [Fact]
-        public void ProfileFileListsTheGroundLevelsAlongTheLine()
-        {
-            Ground(0.1);
-            AcadLWPolyline line = Poly(false, 5, 15, 95, 15);
-            BL.dsTerrainData.ProfilesBoundary.Rows.Add("P1", line.Handle, 30.0, 100.0, 1.0, 1.0, "Nodes & Interval");
-            Answer("0,-50");
-
-            BL.GetProfiles2(worker, File("profile.csv"));
-
-            string[] lines = System.IO.File.ReadAllLines(File("profile.csv"));
-            Assert.Equal(new[] { "P1", "Point,Northing,Easting,Level,Chainage" }, lines.Take(2));
-            Assert.Equal(new[] { "1,15,5,90.5,100", "2,15,35,93.5,130", "3,15,65,96.5,160", "4,15,95,99.5,190" }, lines.Skip(2).Select(l => string.Join(",", Row(l))));
-        }
-
-        [Fact]
-        public void ProfileOfGetProfilesWritesItsPointsAndGridsEachChainage()
+        [Theory]
+        [InlineData(false)]
+        [InlineData(true)]
+        public void ProfileFileListsTheGroundLevelsAlongTheLineAndTheGridItsChainages(bool points2)
         {
             Ground(0.1);
             AcadLWPolyline line = Poly(false, 5, 15, 95, 15);
             BL.dsTerrainData.ProfilesBoundary.Rows.Add("P1", line.Handle, 30.0, 100.0, 2.0, 1.0, "Nodes & Interval");
             Answer("0,-50");
 
-            BL.GetProfiles(worker, File("profile.csv"));
+            if (points2)
+                BL.GetProfiles2(worker, File("profile.csv"));
+            else
+                BL.GetProfiles(worker, File("profile.csv"));
 
             string[] lines = System.IO.File.ReadAllLines(File("profile.csv"));
+            Assert.Equal(new[] { "P1", "Point,Northing,Easting,Level,Chainage" }, lines.Take(2));
             Assert.Equal(new[] { "1,15,5,90.5,100", "2,15,35,93.5,130", "3,15,65,96.5,160", "4,15,95,99.5,190" }, lines.Skip(2).Select(l => string.Join(",", Row(l))));
             // The chainage lines stand at the draw point plus chainage times the scale factor.
             Assert.Equal(new[] { 0.0, 30, 60, 90 }, CadHost.Host.AllEntities(db).OfType<Line>().Where(l => l.StartPoint.X == l.EndPoint.X).Select(l => Math.Round(l.StartPoint.X, 6)));
