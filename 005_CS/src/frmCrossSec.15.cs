@@ -224,9 +224,9 @@ namespace CS
             for (int j = 2; j < GlineCoordsR.Length; j++)
                 ground.Add(GlineCoordsR[j]);
 
-            // Each part that the CAD host's cross-section commands read carries AECCUTFILL XData:
-            // its tag, the values that the hand-written test drawing gives after it, then the
-            // station (after the library's opening "{", so the values keep their places).
+            // Each part that GARDENIA's cross-section commands read carries AECCUTFILL XData: its
+            // tag, the values that they read after it at fixed places (counted after the "{" that
+            // the library writes first), then the station.
             string station = "layer@" + chain;
             List<object[]> shapes = new List<object[]>();
             shapes.Add(new object[] { GlineL, GLACIColor, false, "OGLL", "LeftCutArea", CutAreaL, "LeftFillArea", FillAreaL, GlineCoordsL[1], station });
