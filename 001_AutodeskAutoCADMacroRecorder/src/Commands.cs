@@ -139,6 +139,11 @@ namespace Autodesk.AutoCAD.MacroRecorder
 		public static void cmdRecord()
 		{
 			IRecorderServices rs = RecorderServices.Instance();
+			if (rs.GetDocumentData().MacroRecorder.IsRecording)
+			{
+				Util.curDoc().Editor.WriteMessage("Recording is already on.\n");
+				return;
+			}
 			rs.GetDocumentData().MacroRecorder.StartRecording(rs.Macros.CreateNewMacro());
 		}
 
@@ -168,7 +173,8 @@ namespace Autodesk.AutoCAD.MacroRecorder
 				if (pr.Status != PromptStatus.OK)
 					return null;
 				string name = pr.StringResult.Length == 0 ? proxy.Name : pr.StringResult;
-				MacroNameStatus status = proxy.ValidateMacroName(name);
+				// The macro's own name (in any case) is no change, as the Name setter takes it.
+				MacroNameStatus status = String.Compare(name, proxy.Name, true) == 0 ? MacroNameStatus.OK : proxy.ValidateMacroName(name);
 				if (status == MacroNameStatus.OK)
 					return name;
 				RecorderServices.Instance().TaskDialogUtilities.InvalidMacroName(status, name);

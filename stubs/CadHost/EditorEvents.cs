@@ -122,7 +122,10 @@ namespace Autodesk.AutoCAD.EditorInput
         public event PromptSelectionOptionsEventHandler PromptingForSelection;
         public event PromptSelectionResultEventHandler PromptedForSelection;
         public event PromptForSelectionEndingEventHandler PromptForSelectionEnding;
-        /// <summary>The console's pick-first set only changes by SetImpliedSelection; these are not raised.</summary>
+        /// <summary>
+        /// The console's pick-first set only changes by SetImpliedSelection: SelectionAdded is raised
+        /// when a command takes it (as for objects picked at the command prompt), SelectionRemoved never.
+        /// </summary>
         public event SelectionAddedEventHandler SelectionAdded;
         public event SelectionRemovedEventHandler SelectionRemoved;
         /// <summary>The console has no point filters (.X, .Y); not raised.</summary>

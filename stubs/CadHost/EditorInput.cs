@@ -84,6 +84,7 @@ namespace Autodesk.AutoCAD.EditorInput
     public partial class PromptSelectionOptions
     {
         public string MessageForAdding { get; set; }
+        public bool SingleOnly { get; set; }
     }
 
     public partial class SelectedObject
@@ -215,15 +216,47 @@ namespace Autodesk.AutoCAD.EditorInput
             return GetSelection(options, null);
         }
 
-        /// <summary>Answered by "all", "last", "previous" or handles separated by spaces.</summary>
+        /// <summary>
+        /// The host's selection prompt: answers ("all", "last", "previous", handles separated by
+        /// spaces, a point on an entity, or "crossing" and two corners) add to the selection until
+        /// Enter, or until one selects something when the options ask for a single pick; each is
+        /// reported as a selection operation.
+        /// </summary>
         public PromptSelectionResult GetSelection(PromptSelectionOptions options, SelectionFilter filter)
         {
+            string prompt = options.MessageForAdding ?? "Select objects: ";
             SelectionStarting(options);
-            string line = CadHost.Host.AskPrompt(options.MessageForAdding ?? "Select objects: ");
-            if (line == null || line.Length == 0)
-                return SelectionEnded(line, new PromptSelectionResult { Status = line == null ? PromptStatus.Cancel : PromptStatus.Error });
-            var ids = CadHost.Host.Select(document.Database, line, filter == null ? null : filter.Values);
-            return SelectionEnded(line, Result(ids));
+            var monitor = CommandLineMonitorServices.Instance().GetCommandLineMonitor(document);
+            var ids = new List<ObjectId>();
+            while (!options.SingleOnly || ids.Count == 0)
+            {
+                string line = CadHost.Host.AskPrompt(prompt);
+                if (line == null)
+                    return SelectionEnded(null, new PromptSelectionResult { Status = PromptStatus.Cancel });
+                if (line.Length == 0)
+                    break;
+                var picked = Crossing(line, filter) ?? CadHost.Host.Select(document.Database, line, filter == null ? null : filter.Values);
+                monitor.OnSelectOperation(line, picked);
+                ids.AddRange(picked.Where(i => !ids.Contains(i)));
+                Console.WriteLine(picked.Count + " found, " + ids.Count + " total");
+            }
+            return SelectionEnded(null, Result(ids));
+        }
+
+        /// <summary>For "crossing", the objects in or across the box of the two corners asked next; else null.</summary>
+        List<ObjectId> Crossing(string line, SelectionFilter filter)
+        {
+            if (!line.TrimStart('_').Equals("crossing", StringComparison.OrdinalIgnoreCase))
+                return null;
+            Point3d first, second;
+            if (!CadHost.Host.TryParsePoint(CadHost.Host.AskPrompt("Specify first corner: ") ?? "", out first) || !CadHost.Host.TryParsePoint(CadHost.Host.AskPrompt("Specify opposite corner: ") ?? "", out second))
+                return new List<ObjectId>();
+            return CadHost.Host.Crossing(document.Database, first, second, filter == null ? null : filter.Values);
+        }
+
+        internal void OnSelectionAdded(SelectionSet set)
+        {
+            SelectionAdded?.Invoke(this, new SelectionAddedEventArgs { Selection = set });
         }
 
         public PromptSelectionResult SelectAll()

@@ -21,6 +21,7 @@ namespace CadHost
             AddNative("LINE", LineCommand);
             AddNative("CIRCLE", CircleCommand);
             AddNative("ERASE", EraseCommand);
+            Commands["ERASE"].TakesPickfirst = true;
         }
 
         static Editor ActiveEditor { get { return Application.DocumentManager.MdiActiveDocument.Editor; } }
@@ -69,33 +70,27 @@ namespace CadHost
                 ((Entity)id.Target).Erase();
         }
 
+        /// <summary>Before a command that takes the pick-first set starts, the set that is there is reported.</summary>
+        static void ReportPickfirst()
+        {
+            var implied = ActiveEditor.SelectImplied();
+            if (implied.Status == PromptStatus.OK)
+                CommandLineMonitorServices.Instance().GetCommandLineMonitor(ActiveEditor.Document).OnPickfirst(ActiveEditor, implied.Value);
+        }
+
         /// <summary>
-        /// The host's own selection prompt: answers (all, last, previous, handles or a point on an
-        /// entity) add to the selection until Enter; each is reported as a selection operation.
+        /// The host's own selection: the pick-first set when one is set, which the command takes
+        /// (and clears) instead of asking; else the editor's prompt, whose answers add to the
+        /// selection until Enter.
         /// </summary>
         internal static PromptSelectionResult SelectObjects(string prompt)
         {
-            var ed = ActiveEditor;
-            var options = new PromptSelectionOptions { MessageForAdding = prompt };
-            ed.SelectionStarting(options);
-            var monitor = CommandLineMonitorServices.Instance().GetCommandLineMonitor(ed.Document);
-            var ids = new List<ObjectId>();
-            while (true)
-            {
-                string line = AskPrompt(prompt);
-                if (line == null)
-                    return ed.SelectionEnded(null, new PromptSelectionResult { Status = PromptStatus.Cancel });
-                if (line.Length == 0)
-                    break;
-                var picked = Select(ActiveDatabase, line, null);
-                monitor.OnSelectOperation(line, picked);
-                ids.AddRange(picked.Where(i => !ids.Contains(i)));
-                Console.WriteLine(picked.Count + " found, " + ids.Count + " total");
-            }
-            if (ids.Count == 0)
-                return ed.SelectionEnded(null, new PromptSelectionResult { Status = PromptStatus.Error });
-            PreviousSelection = ids;
-            return ed.SelectionEnded(null, new PromptSelectionResult { Status = PromptStatus.OK, Value = new SelectionSet(ids) });
+            var implied = ActiveEditor.SelectImplied();
+            if (implied.Status != PromptStatus.OK)
+                return ActiveEditor.GetSelection(new PromptSelectionOptions { MessageForAdding = prompt });
+            ActiveEditor.SetImpliedSelection((ObjectId[])null);
+            PreviousSelection = implied.Value.GetObjectIds().ToList();
+            return implied;
         }
 
         /// <summary>

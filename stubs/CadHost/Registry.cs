@@ -1,6 +1,7 @@
 // Stand-in for the CAD host: its registry access (the user's and the machine's keys, as the
 // runtime's own registry gives them) and where its product keys are.
 using System;
+using System.Linq;
 using Microsoft.Win32;
 
 namespace Autodesk.AutoCAD.Runtime
@@ -14,6 +15,12 @@ namespace Autodesk.AutoCAD.Runtime
     public sealed partial class RegistryKey : IDisposable
     {
         readonly Microsoft.Win32.RegistryKey key;
+
+        /// <summary>
+        /// The host gives value names in the order they were written; the runtime's registry does
+        /// not keep it, so each key keeps that order in this value of its own.
+        /// </summary>
+        const string WrittenOrder = "(CadHost written order)";
 
         internal RegistryKey(Microsoft.Win32.RegistryKey key)
         {
@@ -53,16 +60,26 @@ namespace Autodesk.AutoCAD.Runtime
         public void SetValue(string name, object value)
         {
             key.SetValue(name, value);
+            if (!Written().Contains(name))
+                key.SetValue(WrittenOrder, Written().Concat(new[] { name }).ToArray());
         }
 
         public void DeleteValue(string name)
         {
             key.DeleteValue(name);
+            key.SetValue(WrittenOrder, Written().Where(n => n != name).ToArray());
         }
 
+        string[] Written()
+        {
+            return key.GetValue(WrittenOrder) as string[] ?? new string[0];
+        }
+
+        /// <summary>In the order they were written; names written otherwise come last.</summary>
         public string[] GetValueNames()
         {
-            return key.GetValueNames();
+            string[] written = Written();
+            return key.GetValueNames().Where(n => n != WrittenOrder).OrderBy(n => Array.IndexOf(written, n) < 0 ? int.MaxValue : Array.IndexOf(written, n)).ToArray();
         }
 
         public RegistryValueKind GetValueKind(string name)

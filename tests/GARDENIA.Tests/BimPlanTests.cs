@@ -316,8 +316,8 @@ namespace GARDENIA.Tests
 
             string said = Type("BIM", "InsertingABlock", "Marker",
                 "FilterSelectionSet", "-1,-1", "9,6", "LINE,CIRCLE",
-                "AttachXDataToSelectionSetObjects", "101 106",
-                "ViewXData", "101 102",
+                "AttachXDataToSelectionSetObjects", "101 106", "",
+                "ViewXData", "101 102", "",
                 "QH", "107",
                 "BoundaryCommandLine", "2,4",
                 "HPBOUND", "0", "BoundaryCommandLine", "6,2", "HPBOUND", "1",

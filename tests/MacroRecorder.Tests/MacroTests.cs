@@ -127,6 +127,21 @@ namespace MacroRecorder.Tests
         }
 
         [Fact]
+        public void RecentlyUsedOrderIsReadBackInANewSession()
+        {
+            foreach (string name in new[] { "R1", "R2", "R3", "R4", "R5" })
+            {
+                SavedMacro(name);
+                Macros.AddToMRUList(name);
+            }
+            Macros.UpdateRegistry();
+
+            Macros.HarvestMacros(MacroManager.MacroSearchFlag.eFromSearchPaths);
+
+            Assert.Equal(new[] { "R5", "R4", "R3", "R2" }, Macros.MRUList);
+        }
+
+        [Fact]
         public void RemovedMacroLeavesItsFileCommandAndRecentlyUsedEntry()
         {
             SavedMacro("GONE");
@@ -150,6 +165,25 @@ namespace MacroRecorder.Tests
         }
 
         [Fact]
+        public void StopCommandTakesTheOfferedNameOnEnter()
+        {
+            Run("ACMRRECORD\n");
+            string offered = ((IMacroNode)DocRecorder.RootNode).Name;
+
+            Run("PT\n0,0\n\nACMRSTOP\n\n");
+
+            Assert.True(File.Exists(Path.Combine(Folder, offered + ".actm")));
+        }
+
+        [Fact]
+        public void RecordCommandWhileRecordingGoesOnWithTheSameRecording()
+        {
+            Run("ACMRRECORD\nPT\n0,0\n\nACMRRECORD\nPT\n1,1\n\nACMRSTOP\nRECORDEDONCE\n");
+
+            Assert.Equal(2, Macros.GetMacro("RECORDEDONCE", true).Children.Count);
+        }
+
+        [Fact]
         public void BasePointCommandAsksAgainUntilAPointAndSetsLastPoint()
         {
             Run("ACMRBASEPOINT\nnot-a-point\n4,5\n");
@@ -158,13 +192,15 @@ namespace MacroRecorder.Tests
         }
 
         [Fact]
-        public void SelectCommandMakesTheSelectionPickFirst()
+        public void SelectCommandMakesThePicksUntilEnterPickFirst()
         {
-            ObjectId id = Application.DocumentManager.MdiActiveDocument.Database.ModelSpaceRecord.AppendEntity(new Line(new Point3d(0, 0, 0), new Point3d(1, 1, 0)));
+            BlockTableRecord space = Application.DocumentManager.MdiActiveDocument.Database.ModelSpaceRecord;
+            ObjectId[] ids = { space.AppendEntity(new Line(new Point3d(0, 0, 0), new Point3d(1, 1, 0))), space.AppendEntity(new Line(new Point3d(0, 1, 0), new Point3d(1, 2, 0))) };
 
-            Run("ACMRSELECT\n" + id.Handle + "\n");
+            // One pick a line, as playback gives them.
+            Run("ACMRSELECT\n" + ids[0].Handle + "\n" + ids[1].Handle + "\n\n");
 
-            Assert.Equal(new[] { id }, Application.DocumentManager.MdiActiveDocument.Editor.SelectImplied().Value.GetObjectIds());
+            Assert.Equal(ids, Application.DocumentManager.MdiActiveDocument.Editor.SelectImplied().Value.GetObjectIds());
             Application.DocumentManager.MdiActiveDocument.Editor.SetImpliedSelection((Autodesk.AutoCAD.EditorInput.SelectionSet)null);
         }
     }

@@ -98,7 +98,7 @@ namespace MacroRecorder.Tests
         public void ReselectReplacesTheRecordedSelectionInTheSavedMacro()
         {
             Run("LINE\n4000,0\n4010,0\n\nLINE\n4000,5\n4010,5\n\nACMRRECORD\nERASE\n4005,0\n\nACMRSTOP\nRESELECTED\n"
-                + "ACMRCHANGESELECTION\nRESELECTED\n1\n4005,5\n");
+                + "ACMRCHANGESELECTION\nRESELECTED\n1\n4005,5\n\n");
             long redrawn = LastHandle;
             Run("LINE\n4000,0\n4010,0\n\n");
             NewSession();
@@ -107,6 +107,20 @@ namespace MacroRecorder.Tests
 
             Assert.Equal(new[] { "LINE layer=0 (4000,0,0) (4010,0,0)" }, DrawnAfter(redrawn));
             Assert.DoesNotContain(Host.AllEntities(Application.DocumentManager.MdiActiveDocument.Database), e => Host.Describe(e).EndsWith("(4000,5,0) (4010,5,0)"));
+        }
+
+        [Fact]
+        public void PickFirstSetThatEraseTakesPlaysBackAndCanBeReselected()
+        {
+            const string lines = "LINE\n6000,0\n6010,0\n\nLINE\n6000,5\n6010,5\n\n";
+            long start = LastHandle;
+            Run(lines + "LINE\n6000,9\n6010,9\n\nACMRRECORD\nACMRSELECT\n6005,0\n6005,5\n\nERASE\nACMRSTOP\nPICKFIRST\n" + lines + "PICKFIRST\n");
+            List<string> played = DrawnAfter(start);
+
+            Run(lines + "ACMRCHANGESELECTION\nPICKFIRST\n2\n6005,9\n\nPICKFIRST\n");
+
+            Assert.Equal(new[] { "LINE layer=0 (6000,9,0) (6010,9,0)" }, played);
+            Assert.Equal(new[] { "LINE layer=0 (6000,0,0) (6010,0,0)", "LINE layer=0 (6000,5,0) (6010,5,0)" }, DrawnAfter(start));
         }
 
         [Fact]

@@ -1,6 +1,6 @@
 // Stand-in for the CAD host: its command-line monitor. The editor's prompts report here what
-// they asked and what the user answered (GetInput, the selection events), as the host does for
-// the macro recorder.
+// they asked and what the user answered (GetInput, the selection and pick-first events), as the
+// host does for the macro recorder.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -159,6 +159,25 @@ namespace Autodesk.AutoCAD.Internal.PreviousInput
             IsEntSelActive = false;
             if (distance)
                 (mode == InputModes.eGetDistance ? GetDistanceEnded : GetAngleEnded)?.Invoke(this, e);
+        }
+
+        /// <summary>
+        /// A command is about to take the pick-first set: reported as the host reports objects
+        /// picked at the command prompt, each a crossing pick box at its pick point, then added.
+        /// </summary>
+        internal void OnPickfirst(Editor ed, SelectionSet set)
+        {
+            PickfirstWillStart?.Invoke(this, EventArgs.Empty);
+            foreach (var id in set.GetObjectIds())
+            {
+                var pick = new SelectOperationEventArgs { SelectionMode = SelectionMode.Crossing, SelectionFlags = SelectFlags.Pickfirst, IsCrossingBox = true };
+                var at = Host.PickPoint((Autodesk.AutoCAD.DatabaseServices.Entity)id.GetObject(Autodesk.AutoCAD.DatabaseServices.OpenMode.ForRead));
+                pick.Points.Add(at);
+                pick.Points.Add(at);
+                SelectOperation?.Invoke(this, pick);
+            }
+            ed.OnSelectionAdded(set);
+            PickfirstEnded?.Invoke(this, EventArgs.Empty);
         }
 
         internal void OnSelectWillStart(string prompt)
