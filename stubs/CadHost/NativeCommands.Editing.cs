@@ -20,6 +20,7 @@ namespace CadHost
             AddNative("PEDIT", Pedit);
             AddNative("JOIN", JoinCommand);
             AddNative("EXPLODE", ExplodeCommand);
+            Commands["JOIN"].TakesPickfirst = Commands["EXPLODE"].TakesPickfirst = true;
             AddNative("BLOCKEDITLOCK", () => SetVariableCommand("BLOCKEDITLOCK", 0));
             AddNative("LAYWALK", LayWalk);
             AddNative("BOUNDARY", BoundaryCommand);
@@ -29,25 +30,13 @@ namespace CadHost
 
         static Database ActiveDatabase { get { return Application.DocumentManager.MdiActiveDocument.Database; } }
 
-        /// <summary>Reads "Select objects:" answers until Enter; null when cancelled.</summary>
+        /// <summary>The host's own selection (see SelectObjects) as entities; null when cancelled.</summary>
         static List<Entity> ReadSelection(string prompt)
         {
-            var chosen = new List<Entity>();
-            while (true)
-            {
-                string line = Ask(prompt);
-                if (line == null)
-                    return null;
-                if (line.Length == 0)
-                    break;
-                foreach (var id in Select(ActiveDatabase, line.TrimStart('_'), null))
-                    if (!chosen.Contains((Entity)id.Target))
-                        chosen.Add((Entity)id.Target);
-                Console.WriteLine(chosen.Count + " found");
-                prompt = "Select objects: ";
-            }
-            PreviousSelection = chosen.Select(e => e.ObjectId).ToList();
-            return chosen;
+            var result = SelectObjects(prompt);
+            if (result.Status == Autodesk.AutoCAD.EditorInput.PromptStatus.Cancel)
+                return null;
+            return result.Value == null ? new List<Entity>() : result.Value.GetObjectIds().Select(id => (Entity)id.Target).ToList();
         }
 
         static bool Word(string answer, string option)

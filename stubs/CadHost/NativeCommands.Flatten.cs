@@ -11,6 +11,7 @@ namespace CadHost
         internal static void AddFlattenNative()
         {
             AddNative("FLATTEN", Flatten);
+            Commands["FLATTEN"].TakesPickfirst = true;
         }
 
         static void Flatten()
