@@ -290,12 +290,16 @@ namespace CS
             Parts.Add(new object[] { Outline, FLACIColor, false, "SGTop" + LR, Outline[1], (short)1, new double[] { Outline[2], Outline[3], 0 }, (short)(Outline.Length / 2 - 1), toe, Station });
             if (Shoulder.Count == 0)
                 return;
+            // The shoulder fill region clockwise from its top left corner: the crust top between
+            // the carriageway edge and the shoulder break, then the subgrade edge and the bottom
+            // of the layers' outer edge (on the left, the crust top back to the carriageway edge,
+            // then the layers' edge and the subgrade edge).
             List<double> shoulder = new List<double>(), median = new List<double>();
-            for (int j = Top.Length - 2 * LastSegFromLastNode - 2; j < Top.Length; j++)
-                shoulder.Add(Top[j]);
-            shoulder.AddRange(new double[] { Outline[2], Outline[3] });
-            for (int j = Shoulder.Count - 2; j >= 2; j -= 2)
-                AddVertex(shoulder, Shoulder[j], Shoulder[j + 1]);
+            for (int j = Top.Length - 2 * LastSegFromLastNode - 2; j < Top.Length; j += 2)
+                shoulder.InsertRange(LR == "L" ? 0 : shoulder.Count, new double[] { Top[j], Top[j + 1] });
+            double[] edge = { Outline[2], Outline[3] }, layers = { Shoulder[Shoulder.Count - 2], Shoulder[Shoulder.Count - 1] };
+            shoulder.AddRange(LR == "L" ? layers : edge);
+            shoulder.AddRange(LR == "L" ? edge : layers);
             for (int j = 0; j <= 2 * FistSegFromFirstNode + 1; j++)
                 median.Add(Top[j]);
             for (int j = 2; j < Median.Count; j += 2)
