@@ -43,10 +43,11 @@ namespace GARDENIA.Tests
 
                 Assert.Equal("0,102 -3.5,101.93 -5,101.9 -8.8,100", CrossSectionDriver.Vertices(crust));
                 Assert.Equal("0,101", CrossSectionDriver.Vertices(cs.Tagged<Polyline>("CrustTopL", "100.000")).Split(' ')[0]);
-                Assert.False(MenuCommands.IsBoundary);
+                // RefreshBoundary's whole-drawing answer is a boundary like a picked one.
+                Assert.True(MenuCommands.IsBoundary);
                 Assert.True(MenuCommands.LLEFT[0] <= -15 && MenuCommands.URIGHT[0] >= 15);
 
-                cs.Type("SetTitleBlocOld", "Yes", "", tb, "", "GRID", "0,95", "5", "Standard", "");
+                cs.Type("SetTitleBlocOld", "Yes", tb, "", "0,95", "5", "Standard", "");
 
                 Assert.Equal(2, cs.On<BlockReference>("120.000").Count(b => b.Name == "TB" && b.Position.Y == 95));
                 Assert.Equal(2, cs.Texts("140.000").Count(t => t == "85@-18,85"));
@@ -83,7 +84,7 @@ namespace GARDENIA.Tests
                     "DeleteCSTextObjects", "117", "Yes",
                     "CREATE_LAYERS_CutFill", "",
                     "StationTextToStationLayer", "115", "", "",
-                    "CL_LineToCL_Layer", "", "", "", "116", "", "");
+                    "CL_LineToCL_Layer", "", "", "116", "", "");
 
                 Assert.Equal(new[] { "GRID", "TB_BORDER" }, drawing.Blocks.Item("TB").Cast<AcadEntity>().Select(e => e.Layer).Distinct().OrderBy(l => l).ToArray());
                 Assert.DoesNotContain(cs.Texts("120.000"), t => t.StartsWith("FILL"));

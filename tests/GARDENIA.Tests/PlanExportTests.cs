@@ -102,7 +102,7 @@ namespace GARDENIA.Tests
             var db = Open("TopDefSections.dxf");
             MenuCommands.xmlDataSet.PavementLayers.Clear();
             string csv = Path.Combine(NewFolder(), "assemblies.csv");
-            Type("", Handle(db, "Pavement"), Handle(db, "Frame"), "", "20,10");
+            Type("", Handle(db, "Pavement"), Handle(db, "Frame"), "20,10");
 
             Run("CrustProfileToTextFile", Click("Yes"), Click("OK"), Click("OK"), Click("OK"), File(csv), Click("OK"));
 
@@ -121,7 +121,7 @@ namespace GARDENIA.Tests
         {
             var db = Open("TopDefSections.dxf");
             string csv = Path.Combine(NewFolder(), "pgl.csv");
-            Type("", Handle(db, "PGL_TEXT"), "", Handle(db, "Frame"), "");
+            Type("", Handle(db, "PGL_TEXT"), Handle(db, "Frame"), "");
 
             Run("PGL_Text_to_File", Click("OK"), Click("Yes"), Click("OK"), Click("OK"), File(csv), Click("OK"));
 

@@ -27,22 +27,23 @@ namespace GARDENIA.Tests
 
             Run("OffsetsFromDrgPlan", Fields("10", "30", "8", Path.Combine(Data, "TopDefCamber.csv"), csv), Click("OK"));
 
-            // Stations 10 and 20 get the rays of their corridor: the kerb line at 3.5 left, the
-            // kerb polyline at 3.5 right and, at station 20 only, the bellmouth arc at 5 right.
+            // Every station, the last one too, gets the rays of its corridor: the kerb line at 3.5
+            // left, the kerb polyline at 3.5 right (4 at station 30, where it bends out) and, at
+            // station 20 only, the bellmouth arc at 5 right.
             Assert.Equal(new[]
             {
                 "10.000,LEFT,-3.500,-2.500%", "10.000,RIGHT,3.500,-3.000%",
                 "20.000,LEFT,-3.500,-2.500%", "20.000,RIGHT,3.500,-3.000%,5.000,-3.000%",
-                "30.000,LEFT", "30.000,RIGHT"
+                "30.000,LEFT,-3.500,-2.500%", "30.000,RIGHT,4.000,-3.000%"
             }, Rows(csv));
             var all = Host.AllEntities(db).ToList();
             Assert.Equal(new[] { new Point3d(0, 10, 100.5), new Point3d(0, 20, 101), new Point3d(0, 30, 101.5) }, all.OfType<Polyline3d>().Single().ListPoints());
-            Assert.Equal(new[] { "+010", "+020" }, all.OfType<DBText>().Where(t => t.Layer != "Notes").Select(t => t.TextString));
+            Assert.Equal(new[] { "+010", "+020", "+030" }, all.OfType<DBText>().Where(t => t.Layer != "Notes").Select(t => t.TextString));
             var stations = all.OfType<BlockReference>().ToList();
-            Assert.Equal(new[] { new Point3d(0, 10, 100.5), new Point3d(0, 20, 101) }, stations.Select(b => b.Position));
+            Assert.Equal(new[] { new Point3d(0, 10, 100.5), new Point3d(0, 20, 101), new Point3d(0, 30, 101.5) }, stations.Select(b => b.Position));
             Assert.All(stations, b => Assert.Equal(Math.PI, b.Rotation, 9));
             // Each station's two rays get a green copy of the arc.
-            Assert.Equal(4, all.OfType<Polyline>().Count(p => p.ColorIndex == 3));
+            Assert.Equal(6, all.OfType<Polyline>().Count(p => p.ColorIndex == 3));
             // FLATTEN put the kerbs on the plan.
             Assert.All(all.Where(e => e.Layer == "Kerb"), e => Assert.All(e.ListPoints(), p => Assert.Equal(0, p.Z)));
         }
@@ -52,8 +53,8 @@ namespace GARDENIA.Tests
         {
             var db = Open("TopDefSections.dxf");
             string csv = Path.Combine(NewFolder(), "topdef.csv");
-            // Whole drawing, the crust layer, a rotated dimension, whole drawing, the section frame, whole drawing.
-            Type("", Handle(db, "Crust"), Handle(db, "Dims"), "", Handle(db, "Frame"), "");
+            // Whole drawing (kept for the later boundary checks), the crust layer, a rotated dimension, the section frame.
+            Type("", Handle(db, "Crust"), Handle(db, "Dims"), Handle(db, "Frame"));
 
             Run("TopDefinitionTopObjects", Then(Click("Yes"), Click("OK"), Click("Yes"), Click("No"), Click("OK"), File(csv), Ok(3)));
 
@@ -77,10 +78,11 @@ namespace GARDENIA.Tests
 
             Run("TopDefinitionEquation", Then(File(csv), Ok(3)));
 
-            // The polyline runs left to right: the left rows measure back from its right end.
+            // The polyline runs left to right: the left rows measure back from its right end,
+            // each slope rising outward (to the left) as on the right side, so the same section.
             Assert.Equal(new[]
             {
-                "0+000,Left,2,-25.000%", "0+000,Left,10,-2.000%", "0+000,Left,18,2.000%", "0+000,Left,20,25.000%",
+                "0+000,Left,2,25.000%", "0+000,Left,10,2.000%", "0+000,Left,18,-2.000%", "0+000,Left,20,-25.000%",
                 "0+000,Right,2,25.000%", "0+000,Right,10,2.000%", "0+000,Right,18,-2.000%", "0+000,Right,20,-25.000%"
             }, Rows(csv));
         }
@@ -90,7 +92,7 @@ namespace GARDENIA.Tests
         {
             var db = Open("TopDefSections.dxf");
             string csv = Path.Combine(NewFolder(), "sbp.csv");
-            Type("", Handle(db, "Dims"), "", Handle(db, "Crust"), "", Handle(db, "Frame"), "");
+            Type("", Handle(db, "Dims"), Handle(db, "Crust"), Handle(db, "Frame"));
 
             Run("GenerateShoulderBreakPoints", Then(Click("Yes"), Click("Yes"), Click("Yes"), Click("OK"), Click("OK"), File(csv), Ok(2)));
 

@@ -14,7 +14,7 @@ namespace GARDENIA.BIM
         /// <summary>The COM application the commands drive.</summary>
         public static AcadApplication objACAD;
 
-        /// <summary>The boundary polyline picked by BoundaryCheck, when one is in use.</summary>
+        /// <summary>The boundary picked by BoundaryCheck (or its rectangle round the whole drawing), when one is in use.</summary>
         public static AcadEntity ByPL;
 
         /// <summary>True while a boundary is in use: LLEFT and URIGHT are its corners.</summary>
@@ -44,7 +44,13 @@ namespace GARDENIA.BIM
             }
             catch (System.Runtime.InteropServices.COMException)
             {
+                // The whole drawing serves as a picked boundary does: a rectangle round its
+                // extents, kept in paper space so that model-space selections do not take it.
                 DrawingExtents(out LLEFT, out URIGHT);
+                AcadLWPolyline extents = ThisDrawing.PaperSpace.AddLightWeightPolyline(new double[] { LLEFT[0], LLEFT[1], URIGHT[0], LLEFT[1], URIGHT[0], URIGHT[1], LLEFT[0], URIGHT[1] });
+                extents.Closed = true;
+                ByPL = (AcadEntity)extents;
+                IsBoundary = true;
             }
         }
 

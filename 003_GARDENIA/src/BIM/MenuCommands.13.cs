@@ -427,7 +427,8 @@ namespace GARDENIA.BIM
                     {
                         // Starts at the second-to-last vertex and walks toward the first. Each row
                         // pairs the offset from the last vertex with the slope of the segment
-                        // between vertex id and vertex id+2.
+                        // between vertex id and vertex id+2, its rise outward (to the left) over
+                        // its run outward, as the other left-side branch measures it.
                         for (var id = coords.Length - 4; id >= 0; id -= 2)
                         {
                             // The Station value is written with underscores turned back into dots.
@@ -435,7 +436,7 @@ namespace GARDENIA.BIM
                             // written as it is.
                             lstSlopeLines.Add(Station.Replace("_", ".") + ",Left," + Math.Round(coords[coords.Length - 2] - coords[id], 3) + "," +
                                 Math.Round((coords[id + 1] - coords[id + 3]) /
-                                (coords[id] - coords[id + 2] != 0 ? coords[id] - coords[id + 2] : 0.00003), 3).ToString("#0.000%"));
+                                (coords[id + 2] - coords[id] != 0 ? coords[id + 2] - coords[id] : 0.00003), 3).ToString("#0.000%"));
                         }
                     }
                     else

@@ -95,15 +95,17 @@ namespace GARDENIA.BIM
                                 aPos = "CENTER";
                             }
                             // Rows are keyed "Assembly:n", where n counts polylines from 1 inside
-                            // this boundary only. A row whose name already exists keeps its old
-                            // position, handle and area.
+                            // this boundary only. A row whose name already exists (from an
+                            // earlier template) is replaced by this polyline's position, handle
+                            // and area.
                             DataRow[] dr = xmlDataSet.PavementLayers.Select("Name='Assembly:" + cnt + "'");
-                            if (dr.Length == 0)
-                                xmlDataSet.PavementLayers.AddPavementLayersRow(
-                                    "Assembly:" + cnt,
-                                    aPos.ToString(),
-                                    entLW.Handle,
-                                    Math.Round(((AcadLWPolyline)entLW).Area, 3));
+                            if (dr.Length != 0)
+                                xmlDataSet.PavementLayers.Rows.Remove(dr[0]);
+                            xmlDataSet.PavementLayers.AddPavementLayersRow(
+                                "Assembly:" + cnt,
+                                aPos.ToString(),
+                                entLW.Handle,
+                                Math.Round(((AcadLWPolyline)entLW).Area, 3));
 
                         }
 

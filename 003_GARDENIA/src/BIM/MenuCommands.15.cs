@@ -387,12 +387,12 @@ namespace GARDENIA.BIM
                     double[] ps = { pl[0] - 0.5, pl[1] + 1, pl[2] };
                     double[] pe = { pl[0] - 0.5, pl[1] - 1, pl[2] };
                     var ds = (double[])crustTL.Coordinates;
-                    var intLeft = MathFunctions.GetIntersection_PolylineAndLine(ds, ps, pe);
+                    var intLeft = MathFunctions.GetIntersection_PolylineAndLine(ds, ps, pe, false);
                     intLeft[2] = crustTL.Elevation;
                     //Left Right
                     ps = new double[] { pl[0] + 0.5, pl[1] + 1, pl[2] };
                     pe = new double[] { pl[0] + 0.5, pl[1] - 1, pl[2] };
-                    var intRight = MathFunctions.GetIntersection_PolylineAndLine(ds, ps, pe);
+                    var intRight = MathFunctions.GetIntersection_PolylineAndLine(ds, ps, pe, false);
                     intRight[2] = crustTL.Elevation;
                     var b = 2 * MathFunctions.GetBisectionAngleofTwoLines(MathFunctions.GetAngleinRadiansOfLine2D(intRight, pl), MathFunctions.GetAngleinRadiansOfLine2D(pl, intLeft));
                     // Keeps the angle within half a turn before it is used for the bulge.
@@ -423,12 +423,12 @@ namespace GARDENIA.BIM
                     ps = new double[] { pl[0] - 0.5, pl[1] + 1, pl[2] };
                     pe = new double[] { pl[0] - 0.5, pl[1] - 1, pl[2] };
                     ds = (double[])crustTL.Coordinates;
-                    intRight = MathFunctions.GetIntersection_PolylineAndLine(ds, ps, pe);
+                    intRight = MathFunctions.GetIntersection_PolylineAndLine(ds, ps, pe, false);
                     intRight[2] = crustTL.Elevation;
                     //'Right Right
                     ps = new double[] { pl[0] + 0.5, pl[1] + 1, pl[2] };
                     pe = new double[] { pl[0] + 0.5, pl[1] - 1, pl[2] };
-                    intLeft = MathFunctions.GetIntersection_PolylineAndLine(ds, ps, pe);
+                    intLeft = MathFunctions.GetIntersection_PolylineAndLine(ds, ps, pe, false);
                     intLeft[2] = crustTL.Elevation;
                     var angle1 = MathFunctions.GetAngleinRadiansOfLine2D(intRight, pl);
                     var angle2 = MathFunctions.GetAngleinRadiansOfLine2D(pl, intLeft);

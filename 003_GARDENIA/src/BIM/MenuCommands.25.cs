@@ -599,9 +599,9 @@ namespace GARDENIA.BIM
             {
                 for (int i = 0; i < ss.Count; i++)
                 {
-                    double[] CNG = (double[])(object)((AutoCAD.AcadLWPolyline)ss.Item(i)).Coordinates;
-                    // The sort key is x+y of the first vertex, which orders polylines roughly
-                    // along a diagonal; two polylines can share the same key.
+                    double[] CNG = ss.Item(i) is AutoCAD.AcadCircle ? (double[])((AutoCAD.AcadCircle)ss.Item(i)).Center : (double[])(object)((AutoCAD.AcadLWPolyline)ss.Item(i)).Coordinates;
+                    // The sort key is x+y of the first vertex (or of a circle's centre), which orders
+                    // polylines roughly along a diagonal; two polylines can share the same key.
                     LSO.Add(new SortingObjects(ss.Item(i), CNG[0] + CNG[1]));
                 }//end of for //TL
             }//end of if

@@ -283,7 +283,7 @@ namespace GARDENIA.BIM
                 }
 
                 lw0.AddVertex((((double[])lw0.Coordinates).Length) / 2, nextPT1);
-                endLen = lw0.Length - totalLen - curtainThickness;
+                endLen = lw0.Length - totalLen - side * curtainThickness;
                 lw0.Closed = true;
                 lw0.color = ACAD_COLOR.acYellow;
 

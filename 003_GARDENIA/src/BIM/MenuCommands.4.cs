@@ -244,9 +244,9 @@ namespace GARDENIA.BIM
 				}
 				Top_View();
 				myGroup.Highlight(true);
-				// Item 0 of each group is cast to a lightweight polyline to show its area, so
-				// groups are expected to start with one.
-				if (System.Windows.Forms.MessageBox.Show("Group Name: <" + (string)myGroup.Name + "> has objects with area = " + ((AcadLWPolyline)myGroup.Item(0)).Area + "\r\nDo you want to erase items in this group?", "", MessageBoxButtons.YesNo) == DialogResult.Yes)
+				// Item 0 of each group shows its area: a lightweight polyline's, or a circle's for
+				// the circle groups (Gc-n).
+				if (System.Windows.Forms.MessageBox.Show("Group Name: <" + (string)myGroup.Name + "> has objects with area = " + (myGroup.Item(0) is AcadCircle ? ((AcadCircle)myGroup.Item(0)).Area : ((AcadLWPolyline)myGroup.Item(0)).Area) + "\r\nDo you want to erase items in this group?", "", MessageBoxButtons.YesNo) == DialogResult.Yes)
 				{
 					// The label text named after the group is removed first. Next the group object
 					// is deleted, and last its members are erased through the selection set.

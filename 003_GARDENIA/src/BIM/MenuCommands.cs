@@ -247,12 +247,16 @@ namespace GARDENIA.BIM
                         polyLine.Linetype = "CONTINUOUS";
 
 
-                        foreach (Autodesk.AutoCAD.Geometry.Point3d pt in ctPoints)
+                        // A point one stretch past the last (not drawn) gives the last station
+                        // its marker and rays too.
+                        List<Point3d> stationPts = ctPoints.Cast<Point3d>().ToList();
+                        stationPts.Add(stationPts[stationPts.Count - 1] + (stationPts[stationPts.Count - 1] - stationPts[Math.Max(stationPts.Count - 2, 0)]));
+                        foreach (Autodesk.AutoCAD.Geometry.Point3d pt in stationPts)
                         {
 
                             // The first point only starts the 3D polyline. Every later point
                             // places the station marker, label and measurements at the previous
-                            // point. So the markers cover every point except the last, and
+                            // point. So the markers cover every point of ctPoints, and
                             // OffsetDist[count - 1] must list the stations in the same order as
                             // ctPoints.
                             if (count == 0)
@@ -272,11 +276,12 @@ namespace GARDENIA.BIM
                                 lastCtPt = ctPt;
                                 double[] ctPtXY = new double[3] { lastCtPt[0], lastCtPt[1], 0 };//xy only
 
-                                using (PolylineVertex3d pline3d = new PolylineVertex3d(pt))
-                                {
-                                    polyLine.AppendVertex(pline3d);
-                                    trans.AddNewlyCreatedDBObject(pline3d, true);
-                                }
+                                if (count < ctPoints.Count)
+                                    using (PolylineVertex3d pline3d = new PolylineVertex3d(pt))
+                                    {
+                                        polyLine.AppendVertex(pline3d);
+                                        trans.AddNewlyCreatedDBObject(pline3d, true);
+                                    }
                                 ctPt = new double[] { pt.X, pt.Y, pt.Z };
 
 
