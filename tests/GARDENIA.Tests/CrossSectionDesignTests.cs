@@ -1,3 +1,4 @@
+using System;
 using System.Linq;
 using Autodesk.AutoCAD.DatabaseServices;
 using Xunit;
@@ -32,7 +33,19 @@ namespace GARDENIA.Tests
                 var gabion = drawn.Single(p => CrossSectionDriver.Tag(p, "AECCUTFILL_SlopeProt") == "GabionRight");
                 Assert.Equal("9.8,99.5 9.8,99 8.8,99 8.8,99.5", CrossSectionDriver.Vertices(gabion));
                 Assert.Equal(0.5, gabion.GetXDataForApplication("AECCUTFILL_SlopeProt").AsArray().Last().Value);
-                Assert.Single(drawn, p => CrossSectionDriver.Tag(p, "AECCUTFILL_SlopeProt") == "Type2aLeft" && p.Closed);
+                // The section is mirrored, so are the protections: the right one runs from the
+                // shoulder fill's inner bottom (3.5,101.19) out and down the 3.69 m face to the toe
+                // and the 1 m curtain (face length 6.69; 6.186 more round the outline, less the
+                // 0.4 m curtain thickness), back up the face 0.3 m inside it and in under the
+                // shoulder; the left one and its weep-hole backing have the same lengths and areas.
+                var sides = new[] { "Left", "Right" }.Select(side => drawn.Where(p => p.Closed && (CrossSectionDriver.Tag(p, "AECCUTFILL_SlopeProt") ?? "").EndsWith(side)).ToList()).ToList();
+                Assert.Equal("3.5,101.19 5.5,101.15 8.8,99.5 8.8,98.5 8.4,98.5 8.4,99.365 5.366,100.882 4.5,100.69 3.5,100.69", CrossSectionDriver.Vertices(sides[1][0]));
+                Assert.Equal(new object[] { 6.69, 6.186, 2.197 }, sides[1][0].GetXDataForApplication("AECCUTFILL_SlopeProt").AsArray().Skip(3).Select(v => v.Value));
+                Func<Polyline, string> mirrored = p => CrossSectionDriver.Tag(p, "AECCUTFILL_SlopeProt").Replace("Left", "").Replace("Right", "") + " "
+                    + string.Join(" ", p.GetXDataForApplication("AECCUTFILL_SlopeProt").AsArray().Skip(3).Select(v => v.Value)) + " "
+                    + string.Join(" ", p.ListPoints().Select(q => CrossSectionDriver.Xy(Math.Abs(q.X), q.Y)));
+                Assert.Equal(3, sides[0].Count);
+                Assert.Equal(sides[1].Select(mirrored), sides[0].Select(mirrored));
                 // Slope assemblies: two outlines a station, the first from the start leg 1 m out
                 // from the crust point (-5,101.4) to its 0.5 m thickness below.
                 Assert.DoesNotContain("errors", said);

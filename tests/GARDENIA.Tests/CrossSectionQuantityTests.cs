@@ -48,8 +48,11 @@ namespace GARDENIA.Tests
                 Assert.Equal(new[] { "Station,BlockName,Nos", "100.000,POST,2", "120.000,POST,2", "140.000,POST,2" }, File.ReadAllLines(string.Format(csv, "blocks")));
                 var mortar = File.ReadAllLines(string.Format(csv, "mortar"));
                 Assert.Equal(4, mortar.Length);
-                // The gabions are 1 m by 0.5 m.
+                // The gabions are 1 m by 0.5 m; on the mirrored section each station's left
+                // protection, weep-hole backing and gabion have the areas of its right ones.
                 Assert.Equal(new[] { "0.5", "0.5" }, new[] { mortar[1].Split(',')[3], mortar[1].Split(',')[6] });
+                Assert.All(mortar.Skip(1), row => Assert.Equal(row.Split(',').Skip(4), row.Split(',').Skip(1).Take(3)));
+                Assert.StartsWith("2.1967", mortar[1].Split(',')[1]);
                 // Only station 120 has a cut region: it lies on the right subgrade slope from the
                 // subgrade edge (6.25, 100.775) to the toe (8.8, 99.5).
                 var sgtop = File.ReadAllLines(string.Format(csv, "sgtop"));
