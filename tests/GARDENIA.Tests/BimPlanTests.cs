@@ -188,12 +188,26 @@ namespace GARDENIA.Tests
         }
 
         [Fact]
+        public void DeletingAGroupOfCirclesTellsItsArea()
+        {
+            Open("bim-columns.dxf");
+
+            string said = Type("BIM", "CLAYER", "Columns", "CIRCLE", "20,0", "0.3", "CIRCLE", "25,0", "0.3",
+                "GROUP_OBJECTS", "Yes", "", "OK", "all", "OK", "OK", "OK", "all", "OK", "OK",
+                "DELETE_GROUPED_OBJECTS", "Yes", "No", "No", "Yes");
+
+            Assert.Contains("Group Name: <Gc-1> has objects with area = 0.28274", said);
+            Assert.Empty(On<Circle>("Columns"));
+        }
+
+        [Fact]
         public void CloseLinesAreKilledAndPairedWallLinesGetOneCentreLineEach()
         {
             Open("bim-walls.dxf");
 
+            // Enter takes the whole drawing as the boundary, for every command after too.
             Type("BIM", "CLAYER", "Ref",
-                "CLOSE_KILL_Lines", "OK", "Yes", "101", "0.1", "OK",
+                "CLOSE_KILL_Lines", "OK", "Yes", "", "0.1", "OK",
                 "CLOSE_KILL_XLines", "2",
                 "CLAYER", "Walls", "RX_LINES_THRU_PAIRED_LINES", "Yes", "Yes", "",
                 "RX_LINES_THRU_PAIRED_LINES_SELECTED", "Yes", "Yes", "OK", "102 103", "OK", "");
@@ -236,6 +250,18 @@ namespace GARDENIA.Tests
             Assert.Equal("4.2,14 3.8,14 2,15.8 2,16.2", Corners(rectangles[3]));
             Assert.Equal(Math.Tan(Math.PI / 8), rectangles[3].GetBulgeAt(1), 9);
             Assert.Equal(-Math.Tan(Math.PI / 8), rectangles[3].GetBulgeAt(3), 9);
+        }
+
+        [Fact]
+        public void LinesOfTheWholeDrawingAreTrimmedBetweenSquareAndRoundColumns()
+        {
+            Open("bim-frame.dxf");
+
+            Type("BIM", "CLAYER", "Frame", "ERASE", "109", "", "CIRCLE", "5,8", "0.2",
+                "Trim_Ls_to_IPLs", "Yes", "", "Yes", "0.5", "OK", "OK");
+
+            // The middle column is round now: the line is cut at its circle as at the squares.
+            Assert.Equal(new[] { "0,7 0,9.5", "0.2,8 4.8,8", "5.2,8 9.8,8" }, Sorted(On<Line>("Frame").Select(Ends)));
         }
 
         [Fact]
