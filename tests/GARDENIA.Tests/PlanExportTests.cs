@@ -102,17 +102,24 @@ namespace GARDENIA.Tests
             var db = Open("TopDefSections.dxf");
             MenuCommands.xmlDataSet.PavementLayers.Clear();
             string csv = Path.Combine(NewFolder(), "assemblies.csv");
-            Type("", Handle(db, "Pavement"), Handle(db, "Frame"), "20,10");
+            // A second template 30 above the first: its frame and pavement layers copied up.
+            var drawing = new AcadApplicationClass().ActiveDocument;
+            foreach (var copy in new[] { "27", "39", "3A", "3B" }.Select(h => (AcadEntity)((AcadEntity)drawing.HandleToObject(h)).Copy()))
+                copy.Move(new double[] { 0, 0, 0 }, new double[] { 0, 30, 0 });
+            Type("", Handle(db, "Pavement"), Handle(db, "Frame"), "20,10", "20,40");
 
-            Run("CrustProfileToTextFile", Click("Yes"), Click("OK"), Click("OK"), Click("OK"), File(csv), Click("OK"));
+            Run("CrustProfileToTextFile", Click("Yes"), Click("OK"), Click("OK"), Click("OK"), File(csv), Click("OK"), Click("OK"), File(csv + "2"), Click("OK"));
 
-            // Name, side of the picked centre, then the vertices moved so that the centre is the origin.
-            Assert.Equal(new[]
+            // Name, side of the picked centre, then the vertices moved so that the centre is the
+            // origin: the second template writes its own polylines, the same about its centre.
+            var assemblies = new[]
             {
                 "Assembly:1", "LEFT", "-8.0000,-0.2000,-1.0000,-0.2000,-1.0000,-0.6000,-8.0000,-0.6000",
                 "Assembly:2", "CENTER", "-1.0000,-0.2000,1.0000,-0.2000,1.0000,-0.6000,-1.0000,-0.6000",
                 "Assembly:3", "RIGHT", "1.0000,-0.2000,8.0000,-0.2000,8.0000,-0.6000,1.0000,-0.6000"
-            }, System.IO.File.ReadAllLines(csv));
+            };
+            Assert.Equal(assemblies, System.IO.File.ReadAllLines(csv));
+            Assert.Equal(assemblies, System.IO.File.ReadAllLines(csv + "2"));
             Assert.Equal(new[] { 2.8, 0.8, 2.8 }, MenuCommands.xmlDataSet.PavementLayers.Rows.Cast<System.Data.DataRow>().Select(r => (double)r["Area"]));
         }
 
