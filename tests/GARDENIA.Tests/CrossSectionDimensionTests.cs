@@ -46,8 +46,10 @@ namespace GARDENIA.Tests
                 // Coordinates in plan: the first station is offset square to the line to the
                 // next one, which runs a little east of north.
                 Assert.Contains(leaders, l => l.StartsWith("E: 996.517/N: 5100.348"));
-                // Shoulder break roundings: one arc segment on each side.
-                Assert.Equal(2, cs.On<Polyline>("100.000").Count(p => p.NumberOfVertices == 2 && p.GetBulgeAt(0) != 0));
+                // Shoulder break roundings: one arc on each side, from the crust top 0.5 inside the
+                // break (on the 2 % carriageway) to 0.5 outside it (on the 1:2 slope).
+                Assert.Equal(new[] { "-4.5,100.91 -5.5,100.65", "4.5,100.91 5.5,100.65" },
+                    cs.On<Polyline>("100.000").Where(p => p.NumberOfVertices == 2 && p.GetBulgeAt(0) != 0).Select(CrossSectionDriver.Vertices));
 
                 var hatches = cs.On<Hatch>("120.000").ToList();
                 Assert.Equal(2, hatches.Count);
