@@ -1,7 +1,10 @@
 // Stand-in for the CAD host: the console user's hand on dialogs with a file name box or with
 // several text fields. A file dialog takes the next input line as the file name (Enter keeps the
 // name shown); a dialog with several fields takes one line for each field, top to bottom (Enter
-// keeps its text), then clicks OK. "cancel" or the end of input clicks Cancel.
+// keeps its text), then clicks OK. "cancel" or the end of input clicks Cancel. A dialog's grids are
+// printed before its buttons are asked for; a line "row column=value" at that prompt sets that cell
+// (rows counted from 1, the column by its header) and the buttons are asked for again.
+using System;
 using System.Linq;
 using System.Windows.Forms;
 
@@ -41,6 +44,38 @@ namespace CadHost
             }
             (Named(buttons, "OK") ?? box.AcceptButton as Button).PerformClick();
             return true;
+        }
+
+        /// <summary>Prints each grid of the dialog: its column headers, then its rows numbered from 1.</summary>
+        static void PrintGrids(Form box)
+        {
+            foreach (var grid in All<DataGridView>(box).Where(g => g.Visible))
+            {
+                var columns = grid.Columns.Cast<DataGridViewColumn>().Where(c => c.Visible).ToList();
+                Console.WriteLine("  row: " + string.Join(" | ", columns.Select(c => c.HeaderText)));
+                foreach (DataGridViewRow row in grid.Rows)
+                    if (!row.IsNewRow)
+                        Console.WriteLine("  " + (row.Index + 1) + ": " + string.Join(" | ", columns.Select(c => row.Cells[c.Index].FormattedValue)));
+            }
+        }
+
+        /// <summary>Sets the grid cell that a line "row column=value" names; false for any other line.</summary>
+        static bool SetCell(Form box, string line)
+        {
+            int row, equals = line == null ? -1 : line.IndexOf('='), space = line == null ? -1 : line.IndexOf(' ');
+            if (space < 0 || equals < space || !int.TryParse(line.Substring(0, space), out row))
+                return false;
+            string header = line.Substring(space + 1, equals - space - 1).Trim();
+            foreach (var grid in All<DataGridView>(box).Where(g => g.Visible && row >= 1 && row <= g.Rows.Count))
+            {
+                var column = grid.Columns.Cast<DataGridViewColumn>().FirstOrDefault(c => c.Visible && string.Equals(c.HeaderText, header, StringComparison.OrdinalIgnoreCase));
+                if (column != null)
+                {
+                    grid.Rows[row - 1].Cells[column.Index].Value = line.Substring(equals + 1);
+                    return true;
+                }
+            }
+            return false;
         }
     }
 }

@@ -2,6 +2,7 @@
 // dialog (message box, input box) prints its text and takes the next input line as the user's
 // answer: the text of the button to click, or for an input box the text to type before OK.
 // An empty line clicks the default button; "cancel" or the end of input clicks Cancel (or No).
+// A window that a command shows modeless is answered the same way before the next command.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -37,13 +38,31 @@ namespace CadHost
         static void AnswerTopDialog()
         {
             Form box = Application.OpenForms.Cast<Form>().LastOrDefault(f => f.Modal && f.Visible && !answered.Contains(f));
-            if (box == null)
+            if (box != null)
+                AnswerDialog(box);
+        }
+
+        /// <summary>
+        /// Answers the windows that commands left open modeless, as a modal dialog is answered, so
+        /// that they get their input lines before the command line waits for the next command.
+        /// </summary>
+        public static void AnswerModeless()
+        {
+            if (dialogTimer == null)
                 return;
+            foreach (Form window in Application.OpenForms.Cast<Form>().Where(f => !f.Modal && f.Visible).ToList())
+                while (window.Visible && !answered.Contains(window))
+                    AnswerDialog(window);
+        }
+
+        static void AnswerDialog(Form box)
+        {
             answered.Add(box);
             if (AnswerFields(box) || AnswerList(box))
                 return;
             var buttons = All<Button>(box).Where(b => b.Visible).ToList();
             TextBox field = All<TextBox>(box).FirstOrDefault(t => t.Visible && !t.ReadOnly);
+            PrintGrids(box);
             string prompt = "[" + box.Text + "] " + DialogText(box) + (field != null ? " <" + field.Text + ">" : "")
                 + " (" + string.Join("/", buttons.Select(b => b.Text.Replace("&", ""))) + "): ";
             string line = AskUser(prompt);
@@ -60,7 +79,8 @@ namespace CadHost
                 click = line.Length == 0 ? (box.AcceptButton as Button ?? buttons.FirstOrDefault()) : Named(buttons, line);
             if (click == null)
             {
-                Console.WriteLine("No button \"" + line + "\".");
+                if (!SetCell(box, line))
+                    Console.WriteLine("No button \"" + line + "\".");
                 answered.Remove(box);
                 return;
             }

@@ -23,7 +23,10 @@ namespace GARDENIA.Tests
                     "SetTitleBlock", "Yes", "A0", "GRID", "60,92", "", "5", "", "Standard", "",
                     "PrintCS", "DWF6 ePlot.pc3", "ISO_A3", "", cs.Folder, ".plt", "", "", "TB", "",
                     "PlotLayout",
-                    "CSPrintSettings");
+                    // The plot settings window, shown modeless, is answered from the input too: the
+                    // user sets the crust top (FRL, row 1) to yellow dashed lines and confirms.
+                    "CSPrintSettings", "1 Color=2", "1 LineType=DASHED", "1 LineWeight=acLnWt050", "OK",
+                    "SetPlotStyles", "");
 
                 // A layout per station shows its own section only, framed by its title block.
                 string plot = File.ReadAllText(Path.Combine(cs.Folder, "120_000.plt"));
@@ -35,16 +38,10 @@ namespace GARDENIA.Tests
                 // The current layout goes to the plot file in the documents folder.
                 Assert.True(File.GetLastWriteTime(Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.MyDocuments), "myplot")) >= started);
 
-                // The plot settings form stays open beside the drawing; the user sets the crust top
-                // (FRL) to yellow dashed lines and confirms.
-                var form = Application.OpenForms.OfType<CTB>().Single();
-                var frl = MenuCommands.xmlDataSet.EntitySettings.FindByEntity("FRL");
-                frl.Color = 2;
-                frl.LineType = "DASHED";
-                frl.LineWeight = "acLnWt050";
-                form.AcceptButton.PerformClick();
-                cs.Type("SetPlotStyles", "");
-
+                // The settings are saved and the next command restyles with them.
+                var saved = new DimSettings();
+                saved.ReadXml(Path.Combine(Application.UserAppDataPath, "AEC_CutFill_DimSettings.xml"));
+                Assert.Equal("DASHED", saved.EntitySettings.FindByEntity("FRL").LineType);
                 var crust = (AcadEntity)cs.Tagged<Polyline>("CrustTopR", "140.000").AcadObject;
                 Assert.Equal(ACAD_COLOR.acYellow, crust.color);
                 Assert.Equal("DASHED", crust.Linetype);

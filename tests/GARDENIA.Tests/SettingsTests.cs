@@ -37,6 +37,21 @@ namespace GARDENIA.Tests
         }
 
         [Fact]
+        public void TheSettingsWindowChangesASettingThatTheNextCommandUses()
+        {
+            using (var cs = new CrossSectionDriver())
+            {
+                // The settings window, shown modeless, takes its input before the next command.
+                cs.Type("CUTFILL", "DimSettings", "1 Lane Name=Main", "OK", "DimFRLNodes", "OK", "", "");
+
+                var saved = new DimSettings();
+                saved.ReadXml(Path.Combine(System.Windows.Forms.Application.UserAppDataPath, "AEC_CutFill_DimSettings.xml"));
+                Assert.Equal("Main", saved.DimNodes.Rows[0]["LaneName"]);
+                Assert.Equal(2, cs.On<Autodesk.AutoCAD.DatabaseServices.RotatedDimension>("100.000").Count(d => d.DimensionText.StartsWith("(Main)")));
+            }
+        }
+
+        [Fact]
         public void DataLabelsAreAddedOnceAndNeverOverwritten()
         {
             MenuCommands.xmlDataSet = new DimSettings();
