@@ -46,7 +46,7 @@ namespace CadHost
         /// Answers the windows that commands left open modeless, as a modal dialog is answered, so
         /// that they get their input lines before the command line waits for the next command.
         /// </summary>
-        public static void AnswerModeless()
+        static void AnswerModeless()
         {
             if (dialogTimer == null)
                 return;

@@ -250,7 +250,8 @@ namespace GARDENIA.BIM
                         // A point one stretch past the last (not drawn) gives the last station
                         // its marker and rays too.
                         List<Point3d> stationPts = ctPoints.Cast<Point3d>().ToList();
-                        stationPts.Add(stationPts[stationPts.Count - 1] + (stationPts[stationPts.Count - 1] - stationPts[Math.Max(stationPts.Count - 2, 0)]));
+                        if (stationPts.Count > 0)
+                            stationPts.Add(stationPts[stationPts.Count - 1] + (stationPts[stationPts.Count - 1] - stationPts[Math.Max(stationPts.Count - 2, 0)]));
                         foreach (Autodesk.AutoCAD.Geometry.Point3d pt in stationPts)
                         {
 
