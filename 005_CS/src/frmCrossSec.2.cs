@@ -408,9 +408,9 @@ namespace CS
 				// Berms are added to the trimmed outline on both branches, before any side drains.
 				AddBerms(GlineCoordsL, ref Fline_TDLCrds, ref LeftToe, ref CrustLinesLeft, ref lstNoTop, FillSlopeLeft, CutSlopeLeft, ref intPt, LeftTotalOffset, LeftCut, true);
 
-				if (bAppendDrains) {
-					// Side drains come from the left drain definition of this chainage, sorted by
-					// ascending Length. Each one runs outward from the current last point.
+				if (bAppendDrains && drChainage.DrainDefinitionRow != null) {
+					// Side drains come from the left drain definition of this chainage, when it has
+					// one, sorted by ascending Length. Each one runs outward from the current last point.
 					DataRow[] ddlRows = dsCSData.DDL.Select("DID=" + drChainage.DrainDefinitionRow.DID.ToString(), "Length asc");
 					foreach (DataRow ddlRow in ddlRows) {
 						CSData.DDLRow oRow = (CSData.DDLRow)ddlRow;
@@ -764,7 +764,7 @@ namespace CS
 
 				AddBerms(GlineCoordsR, ref Fline_TDRCrds, ref RightToe, ref CrustLinesRight, ref lstNoTop, FillSlopeRight, CutSlopeRight, ref intPt, RightTotalOffset, RightCut, false);
 
-				if (bAppendDrains) {
+				if (bAppendDrains && drChainage.DrainDefinitionRow != null) {
 					// Right side drains come from the DDR table for the same drain definition.
 					DataRow[] ddlRows = dsCSData.DDR.Select("DID=" + drChainage.DrainDefinitionRow.DID.ToString(), "Length asc");
 					foreach (DataRow ddlRow in ddlRows) {

@@ -264,6 +264,8 @@ namespace CS
                             new double[] { TDRpts[TDRpts.Count - 2] + 
                                 Math.Cos(Math.Atan(1 / (1 / SSD.Slope))) * 1000, 
                                     TDRpts[TDRpts.Count - 1] + Math.Sin(Math.Atan(1 / (1 / SSD.Slope))) * 1000 }, false);
+                            // A slope that never meets the ground gives no toe: the row is skipped.
+                            if (int1 == null) continue;
                             vdtoe = Math.Abs(TDRpts[TDRpts.Count - 1] - int1[1]);
                         }
                         else
@@ -295,7 +297,8 @@ namespace CS
                         }
                         #endregion
                     }
-                    RightToe = (double[])int1.Clone();
+                    // With no toe from any row, the toe keeps its incoming value too.
+                    if (int1 != null) RightToe = (double[])int1.Clone();
                 }
                 #endregion
 
@@ -401,6 +404,7 @@ namespace CS
                                 FDLpts[FDLpts.Count - 2], FDLpts[FDLpts.Count - 1]},
                                 new double[] { FDLpts[FDLpts.Count - 2]-Math.Cos(Math.Atan(-1 / (1 / SSD.Slope))) * 1000,
                                     FDLpts[FDLpts.Count - 1]-Math.Sin(Math.Atan(-1 / (1 / SSD.Slope))) * 1000 }, false);
+                            if (int1 == null) continue;
                             vdtoe = Math.Abs(FDLpts[FDLpts.Count-1] - int1[1]); 
                         }
                         else
@@ -429,7 +433,7 @@ namespace CS
                         }
                         #endregion
                     }
-                    LeftToe = (double[])int1.Clone();
+                    if (int1 != null) LeftToe = (double[])int1.Clone();
                 }
                 #endregion
                 #endregion

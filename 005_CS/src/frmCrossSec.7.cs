@@ -652,12 +652,11 @@ namespace CS
             CSData.DrainDefinitionRow drDrain = null;
             try
             {
-                // New chainages get the first top, slope and drain definitions. If any of these
-                // tables is empty, the ones not yet read stay null and the chainage is added
-                // without them.
-                drTop = (CSData.TopDefinitionRow)dsCSData.TopDefinition.Rows[0];
-                drSlope = (CSData.SlopeDefinitionRow)dsCSData.SlopeDefinition.Rows[0];
-                drDrain = (CSData.DrainDefinitionRow)dsCSData.DrainDefinition.Rows[0];
+                // New chainages get the first top, slope and drain definitions. Each is read on
+                // its own: an empty table leaves only its own definition null.
+                drTop = (CSData.TopDefinitionRow)(dsCSData.TopDefinition.Rows.Count == 0 ? null : dsCSData.TopDefinition.Rows[0]);
+                drSlope = (CSData.SlopeDefinitionRow)(dsCSData.SlopeDefinition.Rows.Count == 0 ? null : dsCSData.SlopeDefinition.Rows[0]);
+                drDrain = (CSData.DrainDefinitionRow)(dsCSData.DrainDefinition.Rows.Count == 0 ? null : dsCSData.DrainDefinition.Rows[0]);
             }
             catch { }
             try
@@ -780,9 +779,9 @@ namespace CS
             CSData.DrainDefinitionRow drDrain = null;
             try
             {
-                drTop = (CSData.TopDefinitionRow)dsCSData.TopDefinition.Rows[0];
-                drSlope = (CSData.SlopeDefinitionRow)dsCSData.SlopeDefinition.Rows[0];
-                drDrain = (CSData.DrainDefinitionRow)dsCSData.DrainDefinition.Rows[0];
+                drTop = (CSData.TopDefinitionRow)(dsCSData.TopDefinition.Rows.Count == 0 ? null : dsCSData.TopDefinition.Rows[0]);
+                drSlope = (CSData.SlopeDefinitionRow)(dsCSData.SlopeDefinition.Rows.Count == 0 ? null : dsCSData.SlopeDefinition.Rows[0]);
+                drDrain = (CSData.DrainDefinitionRow)(dsCSData.DrainDefinition.Rows.Count == 0 ? null : dsCSData.DrainDefinition.Rows[0]);
             }
             catch { }
             string s = "";
@@ -874,11 +873,12 @@ namespace CS
                                 drCS = dsCSData.Coords.Select("CH_ID='" + drCh.Chainage + "' and Type=1 and Offset<0", "Offset desc");
                                 pt2[0] = Convert.ToDouble(drCS[0]["Offset"]);
                                 pt2[1] = Convert.ToDouble(drCS[0]["RL"]);
-                                // The second line is vertical at offset 0. Intersecting it with
-                                // the line through the two nearest points gives the level at the
-                                // centre line. For example, points (-2, 10) and (2, 12) give (0,
-                                // 11).
-                                double[] ipt = TerrainLib.MathFunctions.GetIntersectPointTwoLines2D(pt2, pt1, new double[3] { 0, pt2[1], 0 }, new double[3] { 0, pt1[1], 0 }, true);
+                                // The second line is vertical at offset 0, from 1 below to 1 above
+                                // the left level, so it has a length on flat ground too.
+                                // Intersecting it with the line through the two nearest points
+                                // gives the level at the centre line. For example, points (-2, 10)
+                                // and (2, 12) give (0, 11).
+                                double[] ipt = TerrainLib.MathFunctions.GetIntersectPointTwoLines2D(pt2, pt1, new double[3] { 0, pt2[1] - 1, 0 }, new double[3] { 0, pt2[1] + 1, 0 }, true);
                                 dsCSData.Coords.AddCoordsRow(drCh, ipt[0], ipt[1], drCoordsGroup);
                             }
                         }

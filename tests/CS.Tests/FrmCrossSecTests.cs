@@ -50,15 +50,19 @@ namespace CS.Tests
         {
             using (frmCrossSec form = Ui.NewProjectWindow())
             {
-                string csv = Csv(frmCrossSec.ProjectLocation, "ogl.csv", "Chainage,Offset,RL", "0,-5,10", "0,5,12", "20,-5,11", "20,0,11.5", "20,5,13");
+                string csv = Csv(frmCrossSec.ProjectLocation, "ogl.csv", "Chainage,Offset,RL", "0,-5,10", "0,5,12", "20,-5,11", "20,0,11.5", "20,5,13", "40,-10,100", "40,10,100");
                 Ui.Answering(() => Menu(form, "groundLevelsOGLsToolStripMenuItem").PerformClick(), Ui.File(csv), Ui.Click("OK"));
 
-                Assert.Equal(2, frmCrossSec.dsCSData.Chinage.Count);
+                Assert.Equal(3, frmCrossSec.dsCSData.Chinage.Count);
                 Assert.Equal("Original Ground Levels (OGL)", frmCrossSec.dsCSData.CoordsGroup.FindByType(1).GroupName);
                 // Chainage 0 has no level at offset 0: it gets the level midway between -5 and 5.
                 DataRow[] centre = frmCrossSec.dsCSData.Coords.Select("Ch_ID=0 and Offset=0");
                 Assert.Equal(11.0, (double)centre.Single()["RL"], 6);
-                Assert.Equal(6, frmCrossSec.dsCSData.Coords.Select("Type=1").Length);
+                // On flat ground too.
+                Assert.Equal(100.0, (double)frmCrossSec.dsCSData.Coords.Select("Ch_ID=40 and Offset=0").Single()["RL"], 6);
+                Assert.Equal(9, frmCrossSec.dsCSData.Coords.Select("Type=1").Length);
+                // The project has no top definition yet: the chainages still get the slope template.
+                Assert.All(frmCrossSec.dsCSData.Chinage, r => Assert.Same(frmCrossSec.dsCSData.SlopeDefinition[0], r.SlopeDefinitionRow));
             }
         }
 

@@ -54,7 +54,8 @@ namespace CS.Tests
 
         /// <summary>
         /// Starts the process with the Start Process dialog set by 'options', waits for the run and
-        /// answers its closing message; returns the lines of the CSV.
+        /// answers its closing message; returns the lines of the CSV. Append Drains stays ticked
+        /// as the dialog opens, though no chainage has a drain template.
         /// </summary>
         private static string[] Run(frmCrossSec form, Action<Form> options)
         {
@@ -66,7 +67,6 @@ namespace CS.Tests
                     Application.DoEvents();
             }, f =>
             {
-                Ui.Field<CheckBox>(f, "chkAppendDrains").Checked = false;
                 Ui.Field<CheckBox>(f, "chkSBPRoundingRequired").Checked = false;
                 options(f);
                 Ui.Field<Button>(f, "btnStart").PerformClick();
@@ -77,7 +77,7 @@ namespace CS.Tests
         [Fact]
         public void GroundAgainstFinishedLevelsFillsCutsAndBerms()
         {
-            using (frmCrossSec form = Project(new double[] { 0, 100, 101 }, new double[] { 20, 102, 101 }, new double[] { 40, 100, 110 }))
+            using (frmCrossSec form = Project(new double[] { 0, 100, 101 }, new double[] { 20, 102, 101 }, new double[] { 40, 100, 110 }, new double[] { 60, 100, 100.5 }))
             {
                 Ui.Field<TextBox>(form, "bermSlopeFillTextBox").Text = "5%";
                 string[] csv = Run(form, f =>
@@ -95,6 +95,9 @@ namespace CS.Tests
                 // the slope goes on to the ground at 26.8 m: 5 * 10 + 12 * (10 + 4) / 2
                 // + 2 * (4 + 3.9) / 2 + 7.8 * 3.9 / 2.
                 Assert.Equal("40.000,0.000,157.110,0.000,157.110", csv[3]);
+                // 0.5 m of fill, no more than the crust: the cut slope never meets the ground, and
+                // the 2:1 fill slope meets it at 6 m: 0.5 * (5 + 6) / 2.
+                Assert.Equal("60.000,0.000,2.750,0.000,2.750", csv[4]);
                 Assert.Equal(11.0, frmCrossSec.dsCSData.Chinage.FindByChainage(20).Cut, 9);
                 string dxf = File.ReadAllText(Path.Combine(frmCrossSec.ProjectLocation, "road.dxf"));
                 Assert.Contains("40.000", dxf);
