@@ -422,6 +422,7 @@ namespace CS
 
         private void dgvSlopeDef_DataError(object sender, DataGridViewDataErrorEventArgs e)
         {
+            ParsedAsPercentage(dgvSlopeDef, e, dgvSlopeDef_CellParsing);
         }
 
         private void dgvSlopeDef_RowsAdded(object sender, DataGridViewRowsAddedEventArgs e)
@@ -724,12 +725,33 @@ namespace CS
         }
 
         /// <summary>
-        /// Any value the Slope or Offset column cannot store raises this message, and the edit
-        /// stays open until Esc restores the old value.
+        /// Any value the Slope or Offset column cannot store, other than a percentage in Slope,
+        /// raises this message, and the edit stays open until Esc restores the old value.
         /// </summary>
         private void dgvShoulderDrain_DataError(object sender, DataGridViewDataErrorEventArgs e)
         {
-            MessageBox.Show("Invalid Input! Press Esc");
+            if (!ParsedAsPercentage(dgvShoulderDrain, e, dgvShoulderDrain_CellParsing))
+                MessageBox.Show("Invalid Input! Press Esc");
+        }
+
+        /// <summary>
+        /// Mono's grid never raises CellParsing: it converts the typed text to the column's type
+        /// itself, which fails on a percentage and raises DataError instead. The grid's parsing
+        /// handler is applied here, and the edit is committed again with the fraction it gives
+        /// (the grid's own range checks still apply to it).
+        /// </summary>
+        private bool ParsedAsPercentage(DataGridView grid, DataGridViewDataErrorEventArgs e, DataGridViewCellParsingEventHandler parsing)
+        {
+            if (grid.EditingControl == null || e.RowIndex < 0 || e.ColumnIndex < 0)
+                return false;
+            DataGridViewCell cell = grid[e.ColumnIndex, e.RowIndex];
+            DataGridViewCellParsingEventArgs parsed = new DataGridViewCellParsingEventArgs(e.RowIndex, e.ColumnIndex, grid.EditingControl.Text, cell.ValueType, cell.InheritedStyle);
+            parsing(grid, parsed);
+            if (!parsed.ParsingApplied)
+                return false;
+            grid.EditingControl.Text = Convert.ToString(parsed.Value);
+            grid.EndEdit();
+            return true;
         }
 
         /// <summary>

@@ -432,7 +432,7 @@ namespace CS
             // 
             // bermSlopeFillTextBox
             // 
-            this.bermSlopeFillTextBox.DataBindings.Add(new System.Windows.Forms.Binding("Text", this.projectBindingSource, "BermSlopeFill", true, System.Windows.Forms.DataSourceUpdateMode.OnValidation, null, "#0.0%"));
+            this.bermSlopeFillTextBox.DataBindings.Add("Text", this.projectBindingSource, "BermSlopeFill", true, System.Windows.Forms.DataSourceUpdateMode.OnValidation, null, "#0.0%");
             this.bermSlopeFillTextBox.Location = new System.Drawing.Point(42, 63);
             this.bermSlopeFillTextBox.Name = "bermSlopeFillTextBox";
             this.bermSlopeFillTextBox.Size = new System.Drawing.Size(46, 21);
@@ -440,10 +440,12 @@ namespace CS
             this.bermSlopeFillTextBox.TextAlign = System.Windows.Forms.HorizontalAlignment.Right;
             this.bermSlopeFillTextBox.KeyPress += new System.Windows.Forms.KeyPressEventHandler(this.txtDoubleWithPercent_KeyPress);
             this.bermSlopeFillTextBox.Leave += new System.EventHandler(this.bermSlopeFillTextBox_Leave);
+            this.bermSlopeFillTextBox.Validated += new System.EventHandler(this.bermSlopeFillTextBox_Validated);
+            this.bermSlopeFillTextBox.DataBindings[0].Parse += new System.Windows.Forms.ConvertEventHandler(this.bermSlopeFillTextBox_Parse);
             // 
             // bermSlopeCutTextBox
             // 
-            this.bermSlopeCutTextBox.DataBindings.Add(new System.Windows.Forms.Binding("Text", this.projectBindingSource, "BermSlopeCut", true, System.Windows.Forms.DataSourceUpdateMode.OnValidation, null, "#0.0%"));
+            this.bermSlopeCutTextBox.DataBindings.Add("Text", this.projectBindingSource, "BermSlopeCut", true, System.Windows.Forms.DataSourceUpdateMode.OnValidation, null, "#0.0%");
             this.bermSlopeCutTextBox.Location = new System.Drawing.Point(89, 63);
             this.bermSlopeCutTextBox.Name = "bermSlopeCutTextBox";
             this.bermSlopeCutTextBox.Size = new System.Drawing.Size(46, 21);
@@ -451,6 +453,8 @@ namespace CS
             this.bermSlopeCutTextBox.TextAlign = System.Windows.Forms.HorizontalAlignment.Right;
             this.bermSlopeCutTextBox.KeyPress += new System.Windows.Forms.KeyPressEventHandler(this.txtDoubleWithPercent_KeyPress);
             this.bermSlopeCutTextBox.Leave += new System.EventHandler(this.bermSlopeFillTextBox_Leave);
+            this.bermSlopeCutTextBox.Validated += new System.EventHandler(this.bermSlopeFillTextBox_Validated);
+            this.bermSlopeCutTextBox.DataBindings[0].Parse += new System.Windows.Forms.ConvertEventHandler(this.bermSlopeFillTextBox_Parse);
             // 
             // chkbxBerm
             // 

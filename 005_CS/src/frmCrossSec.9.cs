@@ -808,7 +808,7 @@ namespace CS
                 {
                     string tbValue = tb.Text;
                     // Only the last percent sign is removed. The box then shows the fraction, so
-                    // 5% is shown as 0.05.
+                    // 5% is shown as 0.05, until its binding has parsed it.
                     tbValue = tbValue.Remove(tbValue.LastIndexOf("%"), 1);
                     double percent = Convert.ToDouble(tbValue) / 100;
                     tb.Text = percent.ToString();
@@ -818,6 +818,20 @@ namespace CS
             {
                 ErrorSystem.TraceService(ex.ToString() + ", Time: " + System.DateTime.Now);
             }
+        }
+
+        private void bermSlopeFillTextBox_Parse(object sender, ConvertEventArgs e)
+        {
+            // The box shows a percentage, which is stored as a fraction: "2.5%" gives 0.025.
+            if (e.Value.ToString().Contains("%"))
+                e.Value = Convert.ToDouble(e.Value.ToString().Replace("%", "")) / 100;
+        }
+
+        private void bermSlopeFillTextBox_Validated(object sender, EventArgs e)
+        {
+            // Mono's binding does not format the value it has just parsed: it is read back, so the
+            // box shows the percentage again (0.05 as 5.0%) and the run reads that.
+            ((TextBox)sender).DataBindings[0].ReadValue();
         }
 
         private void SaveProject()

@@ -198,6 +198,24 @@ namespace CS.Tests
         }
 
         [Fact]
+        public void BermSlopeIsShownAndReadBackAsAPercentage()
+        {
+            using (frmCrossSec form = Ui.NewProjectWindow())
+            {
+                form.Show();
+                Ui.Field<CheckBox>(form, "chkbxBerm").Checked = true;
+                TextBox fill = Ui.Field<TextBox>(form, "bermSlopeFillTextBox");
+                Assert.Equal("2.5%", fill.Text);
+
+                fill.Focus();
+                fill.Text = "5%";
+                Ui.Field<TextBox>(form, "bermSlopeCutTextBox").Focus();
+                Assert.Equal(0.05, frmCrossSec.drProj.BermSlopeFill, 9);
+                Assert.Equal("5.0%", fill.Text);
+            }
+        }
+
+        [Fact]
         public void SettingsOpenOnTheTabAsked()
         {
             using (frmCrossSec form = Ui.NewProjectWindow())
@@ -209,6 +227,22 @@ namespace CS.Tests
                         Assert.Same(Ui.Field<TabPage>(settings, pair.Item2), Ui.Field<TabControl>(settings, "tabCtrlSettings").SelectedTab);
                     }
                 }
+            }
+        }
+
+        [Fact]
+        public void SlopeTypedAsAPercentageIsStoredAsAFraction()
+        {
+            using (frmCrossSec form = Ui.NewProjectWindow())
+            using (FrmSettings settings = new FrmSettings("slope"))
+            {
+                settings.Show(form);
+                DataGridView grid = Ui.Field<DataGridView>(settings, "dgvSlopeDef");
+                grid.CurrentCell = grid.Rows[0].Cells["slopeDataGridViewTextBoxColumn"];
+                grid.BeginEdit(true);
+                grid.EditingControl.Text = "40%";
+                grid.EndEdit();
+                Assert.Equal(0.4, (double)((DataRowView)grid.Rows[0].DataBoundItem)["Slope"], 9);
             }
         }
 
