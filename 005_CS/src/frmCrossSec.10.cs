@@ -57,7 +57,7 @@ namespace CS
             try
             {
                 // The help file is looked for in the folder of the executable.
-                Process.Start(Application.ExecutablePath.Substring(0, Application.ExecutablePath.LastIndexOf("\\") + 1) + "ProBID.chm");
+                Process.Start(Path.Combine(Application.StartupPath, "ProBID.chm"));
             }
             catch (Exception ex)
             {

@@ -264,6 +264,14 @@ namespace CS.Tests
         }
 
         [Fact]
+        public void HelpFilesAreShippedBesideTheProgram()
+        {
+            string folder = Path.GetDirectoryName(typeof(frmCrossSec).Assembly.Location);
+            Assert.True(File.Exists(Path.Combine(folder, "tutorial.pdf")));
+            Assert.True(File.Exists(Path.Combine(folder, "ProBID.chm")));
+        }
+
+        [Fact]
         public void SavedProjectOpensAgainAndIsListedAsRecent()
         {
             string path;
