@@ -161,10 +161,10 @@ namespace CS
 
                     Scale = pnlVal.Width / MAXLD;
 
-                    // These are the tables' shared DefaultViews, so the Sort and RowFilter set
-                    // here stay on them for any other code that reads those views.
-                    dvLeft = frmCrossSec.dsCSData.TDL.DefaultView;
-                    dvRight = frmCrossSec.dsCSData.TDR.DefaultView;
+                    // These views are the form's own, so the Sort and RowFilter set here do not
+                    // reach the main window's template grids.
+                    dvLeft = new DataView(frmCrossSec.dsCSData.TDL);
+                    dvRight = new DataView(frmCrossSec.dsCSData.TDR);
 
                     // Ascending order is required. Each segment's width is its Length minus the
                     // previous row's Length, and an unsorted view would give negative widths.
@@ -353,8 +353,8 @@ namespace CS
                     // gives 185.
                     Scale = pnlVal.Width / 5;
 
-                    dvLeft = frmCrossSec.dsCSData.SDL.DefaultView;
-                    dvRight = frmCrossSec.dsCSData.SDR.DefaultView;
+                    dvLeft = new DataView(frmCrossSec.dsCSData.SDL);
+                    dvRight = new DataView(frmCrossSec.dsCSData.SDR);
                     // penl1 is created on each call, so this arrowhead affects only the SLOPE
                     // lines.
                     penl1.EndCap = System.Drawing.Drawing2D.LineCap.ArrowAnchor;
@@ -452,8 +452,8 @@ namespace CS
                     MAXLD = (float)(wRight + wLeft + ((wRight + wLeft) * 10.0 / 100));
                     Scale = pnlVal.Width / MAXLD;
 
-                    dvLeft = frmCrossSec.dsCSData.DDL.DefaultView;
-                    dvRight = frmCrossSec.dsCSData.DDR.DefaultView;
+                    dvLeft = new DataView(frmCrossSec.dsCSData.DDL);
+                    dvRight = new DataView(frmCrossSec.dsCSData.DDR);
 
                     dvLeft.Sort = "Length ASC";
                     dvRight.Sort = "Length ASC";

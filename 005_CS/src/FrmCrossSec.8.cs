@@ -131,13 +131,11 @@ namespace CS
                         {
                             // The filter quotes the selected key as a string literal. It is
                             // applied only when a template is selected; otherwise the view keeps
-                            // whatever filter it had.
+                            // whatever filter it had. The grids' views are not sorted: under Mono
+                            // a grid loses the rows typed into a sorted view, which moves them as
+                            // they are committed.
                             dvLeft.RowFilter = "TID='" + ddlTemplate.SelectedValue + "'";
                             dvRight.RowFilter = "TID='" + ddlTemplate.SelectedValue + "'";
-                            // Top and slope rows are shown ordered by Length. The drain branch
-                            // sets no sort.
-                            dvLeft.Sort = "Length ASC";
-                            dvRight.Sort = "Length ASC";
                         }
                         dgvLeft.DataSource = tDLBindingSource;
                         dgvRight.DataSource = tDRBindingSource;
@@ -189,8 +187,6 @@ namespace CS
                         {
                             dvLeft.RowFilter = "SID='" + ddlTemplate.SelectedValue + "'";
                             dvRight.RowFilter = "SID='" + ddlTemplate.SelectedValue + "'";
-                            dvLeft.Sort = "Length ASC";
-                            dvRight.Sort = "Length ASC";
                         }
                         dgvLeft.DataSource = sDLBindingSource;
                         dgvRight.DataSource = sDRBindingSource;
@@ -376,7 +372,7 @@ namespace CS
 
         /// <summary>
         /// Only filters the current views. The bindings and columns were set up when the definition
-        /// type was chosen, so that must happen first. Slope and drain get no sort here.
+        /// type was chosen, so that must happen first. No view is sorted here.
         /// </summary>
         private void ddlTemplate_SelectedIndexChanged(object sender, EventArgs e)
         {
@@ -388,9 +384,7 @@ namespace CS
                         if (ddlTemplate.Text != "")
                         {
                             dvLeft.RowFilter = "TID='" + ddlTemplate.SelectedValue + "'";
-                            dvLeft.Sort = "Length ASC";
                             dvRight.RowFilter = "TID='" + ddlTemplate.SelectedValue + "'";
-                            dvRight.Sort = "Length ASC";
                         }
                         break;
                     case "SLOPE":

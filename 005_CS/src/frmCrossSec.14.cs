@@ -348,6 +348,17 @@ namespace CS
             Graph();
         }
 
+        /// <summary>
+        /// Under Mono a grid commits an empty row each time the user steps into its new row. Those
+        /// rows, with only their template's key, are dropped when the grid is left.
+        /// </summary>
+        private void dgvDefinitionsTemplate_Leave(object sender, EventArgs e)
+        {
+            foreach (DataView view in new DataView[] { dvLeft, dvRight })
+                foreach (DataRow row in view.Table.Select("Length IS NULL"))
+                    row.Delete();
+        }
+
         private void chkAddBreakline_CheckedChanged(object sender, EventArgs e)
         {
             txtBLeftBreaklineOffset.Enabled = txtBRightBreaklineOffset.Enabled = chkAddBreakline.Checked;

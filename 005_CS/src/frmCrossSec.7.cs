@@ -188,9 +188,8 @@ namespace CS
             bsDrain.DataSource = dsCSData;
             bsDrain.DataMember = dsCSData.dtDrain.TableName;
 
-            // The grids are bound to the tables' DefaultView. Graph and DrawingCut later change
-            // the RowFilter and Sort on these same views, so those changes also alter what the
-            // grids show.
+            // The grids are bound to the tables' DefaultView. Graph and DrawingCut sort and filter
+            // views of their own: under Mono a grid on a sorted view loses the rows typed into it.
             dvLeft = dsCSData.TDL.DefaultView;
             dvRight = dsCSData.TDR.DefaultView;
 
@@ -256,7 +255,7 @@ namespace CS
                 drChinageRow = dsCSData.Chinage.FindByChainage((double)dgvr.Cells[0].Value);
                 if (drChinageRow.TopDefinitionRow != null)
                 {
-                    dvView = dsCSData.TDL.DefaultView;
+                    dvView = new DataView(dsCSData.TDL);
                     dvView.RowFilter = "TID=" + "'" + drChinageRow.TID.ToString() + "'";
                     // Left rows are ordered from the longest offset to the shortest, while right
                     // rows are ordered from the shortest outward.
@@ -267,7 +266,7 @@ namespace CS
                     {
                         arrTDLs[ind++] = (CSData.TDLRow)dr.Row;
                     }
-                    dvView = dsCSData.TDR.DefaultView;
+                    dvView = new DataView(dsCSData.TDR);
                     dvView.RowFilter = "TID=" + "'" + drChinageRow.TID.ToString() + "'";
                     dvView.Sort = "Length asc";
                     arrTDRs = new CSData.TDRRow[dvView.Count];
@@ -357,6 +356,8 @@ namespace CS
         /// </summary>
         private void Graph()
         {
+            // The views drawn here are its own, sorted, not the grids' views.
+            DataView dvLeft, dvRight;
             try
             {
                 // Graph draws straight onto the panel surface, so anything it paints is lost when
@@ -379,8 +380,8 @@ namespace CS
                 double PreX = 0, PreY = 0, MX = 1, MY = 0;
                 if (ddlDefinition.Text == "TOP")
                 {
-                    dvLeft = dsCSData.TDL.DefaultView;
-                    dvRight = dsCSData.TDR.DefaultView;
+                    dvLeft = new DataView(dsCSData.TDL);
+                    dvRight = new DataView(dsCSData.TDR);
                     dvLeft.Sort = "Length ASC";
                     dvRight.Sort = "Length ASC";
                     if (ddlTemplate.Text != "")
@@ -426,8 +427,8 @@ namespace CS
                 }
                 else if (ddlDefinition.Text == "DRAIN")
                 {
-                    dvLeft = dsCSData.DDL.DefaultView;
-                    dvRight = dsCSData.DDR.DefaultView;
+                    dvLeft = new DataView(dsCSData.DDL);
+                    dvRight = new DataView(dsCSData.DDR);
                     dvLeft.Sort = "Length ASC";
                     dvRight.Sort = "Length ASC";
                     if (ddlTemplate.Text != "")
@@ -466,8 +467,8 @@ namespace CS
                 }
                 else if (ddlDefinition.Text == "SLOPE")
                 {
-                    dvLeft = dsCSData.SDL.DefaultView;
-                    dvRight = dsCSData.SDR.DefaultView;
+                    dvLeft = new DataView(dsCSData.SDL);
+                    dvRight = new DataView(dsCSData.SDR);
                     dvLeft.Sort = "Length ASC";
                     dvRight.Sort = "Length ASC";
                     if (ddlTemplate.Text != "")

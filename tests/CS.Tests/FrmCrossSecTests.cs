@@ -155,6 +155,28 @@ namespace CS.Tests
         }
 
         [Fact]
+        public void TemplateGridKeepsRowsAsTypedAndDropsRowsWithOnlyTheirKey()
+        {
+            using (frmCrossSec form = Ui.NewProjectWindow())
+            {
+                form.Show();
+                Ui.Answering(() => Ui.Field<Button>(form, "btnAddTemplate").PerformClick(), Ui.Type("Urban"));
+                CSData.TopDefinitionRow td = frmCrossSec.dsCSData.TopDefinition.Single();
+                frmCrossSec.dsCSData.TDL.AddTDLRow(td, 5, "0%", "");
+                DataRow keyOnly = frmCrossSec.dsCSData.TDL.Rows.Add(td.TID);
+                frmCrossSec.dsCSData.TDL.AddTDLRow(td, 3.5, "0%", "");
+                DataGridView grid = Ui.Field<DataGridView>(form, "dgvLeft");
+                Ui.Call(form, "dgvDefinitionsTemplate_CellEndEdit", grid, new DataGridViewCellEventArgs(1, 0));
+                Ui.Call(form, "dgvDefinitionsTemplate_Leave", grid, EventArgs.Empty);
+
+                // The preview leaves the grid's rows in the order typed: under Mono a grid loses
+                // the rows it commits into a sorted view.
+                Assert.Equal(new[] { 5.0, 3.5 }, ((BindingSource)grid.DataSource).List.Cast<DataRowView>().Where(r => r["Length"] != DBNull.Value).Select(r => (double)r["Length"]).ToArray());
+                Assert.Equal(DataRowState.Detached, keyOnly.RowState);
+            }
+        }
+
+        [Fact]
         public void CtrlDFillsTheSelectedTemplateCellsDown()
         {
             using (frmCrossSec form = Ui.NewProjectWindow())
