@@ -50,15 +50,19 @@ namespace CS.Tests
         {
             using (frmCrossSec form = Ui.NewProjectWindow())
             {
-                string csv = Csv(frmCrossSec.ProjectLocation, "ogl.csv", "Chainage,Offset,RL", "0,-5,10", "0,5,12", "20,-5,11", "20,0,11.5", "20,5,13");
+                string csv = Csv(frmCrossSec.ProjectLocation, "ogl.csv", "Chainage,Offset,RL", "0,-5,10", "0,5,12", "20,-5,11", "20,0,11.5", "20,5,13", "40,-10,100", "40,10,100");
                 Ui.Answering(() => Menu(form, "groundLevelsOGLsToolStripMenuItem").PerformClick(), Ui.File(csv), Ui.Click("OK"));
 
-                Assert.Equal(2, frmCrossSec.dsCSData.Chinage.Count);
+                Assert.Equal(3, frmCrossSec.dsCSData.Chinage.Count);
                 Assert.Equal("Original Ground Levels (OGL)", frmCrossSec.dsCSData.CoordsGroup.FindByType(1).GroupName);
                 // Chainage 0 has no level at offset 0: it gets the level midway between -5 and 5.
                 DataRow[] centre = frmCrossSec.dsCSData.Coords.Select("Ch_ID=0 and Offset=0");
                 Assert.Equal(11.0, (double)centre.Single()["RL"], 6);
-                Assert.Equal(6, frmCrossSec.dsCSData.Coords.Select("Type=1").Length);
+                // On flat ground too.
+                Assert.Equal(100.0, (double)frmCrossSec.dsCSData.Coords.Select("Ch_ID=40 and Offset=0").Single()["RL"], 6);
+                Assert.Equal(9, frmCrossSec.dsCSData.Coords.Select("Type=1").Length);
+                // The project has no top definition yet: the chainages still get the slope template.
+                Assert.All(frmCrossSec.dsCSData.Chinage, r => Assert.Same(frmCrossSec.dsCSData.SlopeDefinition[0], r.SlopeDefinitionRow));
             }
         }
 
@@ -151,6 +155,28 @@ namespace CS.Tests
         }
 
         [Fact]
+        public void TemplateGridKeepsRowsAsTypedAndDropsRowsWithOnlyTheirKey()
+        {
+            using (frmCrossSec form = Ui.NewProjectWindow())
+            {
+                form.Show();
+                Ui.Answering(() => Ui.Field<Button>(form, "btnAddTemplate").PerformClick(), Ui.Type("Urban"));
+                CSData.TopDefinitionRow td = frmCrossSec.dsCSData.TopDefinition.Single();
+                frmCrossSec.dsCSData.TDL.AddTDLRow(td, 5, "0%", "");
+                DataRow keyOnly = frmCrossSec.dsCSData.TDL.Rows.Add(td.TID);
+                frmCrossSec.dsCSData.TDL.AddTDLRow(td, 3.5, "0%", "");
+                DataGridView grid = Ui.Field<DataGridView>(form, "dgvLeft");
+                Ui.Call(form, "dgvDefinitionsTemplate_CellEndEdit", grid, new DataGridViewCellEventArgs(1, 0));
+                Ui.Call(form, "dgvDefinitionsTemplate_Leave", grid, EventArgs.Empty);
+
+                // The preview leaves the grid's rows in the order typed: under Mono a grid loses
+                // the rows it commits into a sorted view.
+                Assert.Equal(new[] { 5.0, 3.5 }, ((BindingSource)grid.DataSource).List.Cast<DataRowView>().Where(r => r["Length"] != DBNull.Value).Select(r => (double)r["Length"]).ToArray());
+                Assert.Equal(DataRowState.Detached, keyOnly.RowState);
+            }
+        }
+
+        [Fact]
         public void CtrlDFillsTheSelectedTemplateCellsDown()
         {
             using (frmCrossSec form = Ui.NewProjectWindow())
@@ -194,6 +220,24 @@ namespace CS.Tests
         }
 
         [Fact]
+        public void BermSlopeIsShownAndReadBackAsAPercentage()
+        {
+            using (frmCrossSec form = Ui.NewProjectWindow())
+            {
+                form.Show();
+                Ui.Field<CheckBox>(form, "chkbxBerm").Checked = true;
+                TextBox fill = Ui.Field<TextBox>(form, "bermSlopeFillTextBox");
+                Assert.Equal("2.5%", fill.Text);
+
+                fill.Focus();
+                fill.Text = "5%";
+                Ui.Field<TextBox>(form, "bermSlopeCutTextBox").Focus();
+                Assert.Equal(0.05, frmCrossSec.drProj.BermSlopeFill, 9);
+                Assert.Equal("5.0%", fill.Text);
+            }
+        }
+
+        [Fact]
         public void SettingsOpenOnTheTabAsked()
         {
             using (frmCrossSec form = Ui.NewProjectWindow())
@@ -205,6 +249,22 @@ namespace CS.Tests
                         Assert.Same(Ui.Field<TabPage>(settings, pair.Item2), Ui.Field<TabControl>(settings, "tabCtrlSettings").SelectedTab);
                     }
                 }
+            }
+        }
+
+        [Fact]
+        public void SlopeTypedAsAPercentageIsStoredAsAFraction()
+        {
+            using (frmCrossSec form = Ui.NewProjectWindow())
+            using (FrmSettings settings = new FrmSettings("slope"))
+            {
+                settings.Show(form);
+                DataGridView grid = Ui.Field<DataGridView>(settings, "dgvSlopeDef");
+                grid.CurrentCell = grid.Rows[0].Cells["slopeDataGridViewTextBoxColumn"];
+                grid.BeginEdit(true);
+                grid.EditingControl.Text = "40%";
+                grid.EndEdit();
+                Assert.Equal(0.4, (double)((DataRowView)grid.Rows[0].DataBoundItem)["Slope"], 9);
             }
         }
 
@@ -223,6 +283,14 @@ namespace CS.Tests
                 Assert.Equal(12, Ui.Field<int>(null, typeof(frmCrossSec), "GLACIColor"));
                 Assert.Equal(System.Drawing.Color.FromArgb(189, 0, 0), gl.BackColor);
             }
+        }
+
+        [Fact]
+        public void HelpFilesAreShippedBesideTheProgram()
+        {
+            string folder = Path.GetDirectoryName(typeof(frmCrossSec).Assembly.Location);
+            Assert.True(File.Exists(Path.Combine(folder, "tutorial.pdf")));
+            Assert.True(File.Exists(Path.Combine(folder, "ProBID.chm")));
         }
 
         [Fact]
