@@ -96,7 +96,6 @@ namespace GARDENIA.Tests
                         Application.DoEvents();
                 }, f =>
                 {
-                    Ui.Field<CheckBox>(f, "chkAppendDrains").Checked = false;
                     Ui.Field<CheckBox>(f, "chkSBPRoundingRequired").Checked = false;
                     Ui.Field<RadioButton>(f, "radioBtn_GLFL").Checked = true;
                     Ui.Field<CheckBox>(f, "chkTopDefinition").Checked = true;
