@@ -52,35 +52,13 @@ namespace CS.Tests
             return form;
         }
 
-        /// <summary>
-        /// Starts the process with the Start Process dialog set by 'options', waits for the run and
-        /// answers its closing message; returns the lines of the CSV. Append Drains stays ticked
-        /// as the dialog opens, though no chainage has a drain template.
-        /// </summary>
-        private static string[] Run(frmCrossSec form, Action<Form> options)
-        {
-            BackgroundWorker worker = Ui.Field<BackgroundWorker>(form, "bgWorkerCSGeneration");
-            Ui.Answering(() =>
-            {
-                Ui.Call(form, "startProcessToolStripMenuItem_Click", null, EventArgs.Empty);
-                while (worker.IsBusy)
-                    Application.DoEvents();
-            }, f =>
-            {
-                Ui.Field<CheckBox>(f, "chkSBPRoundingRequired").Checked = false;
-                options(f);
-                Ui.Field<Button>(f, "btnStart").PerformClick();
-            }, Ui.Click("OK"));
-            return File.ReadAllLines(Path.Combine(frmCrossSec.ProjectLocation, "road.csv"));
-        }
-
         [Fact]
         public void GroundAgainstFinishedLevelsFillsCutsAndBerms()
         {
             using (frmCrossSec form = Project(new double[] { 0, 100, 101 }, new double[] { 20, 102, 101 }, new double[] { 40, 100, 110 }, new double[] { 60, 100, 100.5 }))
             {
                 Ui.Field<TextBox>(form, "bermSlopeFillTextBox").Text = "5%";
-                string[] csv = Run(form, f =>
+                string[] csv = Ui.StartProcess(form, f =>
                 {
                     Ui.Field<RadioButton>(f, "radioBtn_GLFL").Checked = true;
                     Ui.Field<CheckBox>(f, "chkTopDefinition").Checked = false;
@@ -113,7 +91,7 @@ namespace CS.Tests
                 frmCrossSec.dsCSData.CrustLayer.Rows.Add(1, 0.3, 0, 0, 1, 1);
                 frmCrossSec.dsCSData.ShoulderDrain.Rows.Add("d1", 1.0, -1.0);
                 frmCrossSec.dsCSData.ShoulderDrain.Rows.Add("d2", 0.5, 0.0);
-                string[] csv = Run(form, f =>
+                string[] csv = Ui.StartProcess(form, f =>
                 {
                     Ui.Field<RadioButton>(f, "radioBtn_GLFL").Checked = true;
                     Ui.Field<CheckBox>(f, "chkTopDefinition").Checked = true;
@@ -153,7 +131,7 @@ namespace CS.Tests
                     ds.Coords.AddCoordsRow(ch, offset, 101.5, pl4);
                 }
 
-                string[] csv = Run(form, f =>
+                string[] csv = Ui.StartProcess(form, f =>
                 {
                     Ui.Field<RadioButton>(f, "radioBtn_GLPL").Checked = true;
                     Ui.Field<ComboBox>(f, "cBoxProgressLevel").SelectedIndex = 0;
@@ -161,7 +139,7 @@ namespace CS.Tests
                 // 0.5 m of fill over the 10 m of each side that the progress level covers.
                 Assert.Equal("0.000,0.000,5.000,0.000,5.000", csv[1]);
 
-                csv = Run(form, f =>
+                csv = Ui.StartProcess(form, f =>
                 {
                     Ui.Field<RadioButton>(f, "radioBtn_PL1PL2").Checked = true;
                     Ui.Field<ComboBox>(f, "cBoxProgressLevel1").SelectedIndex = 0;
@@ -187,7 +165,7 @@ namespace CS.Tests
                     Ui.Call(form, "stopProcessToolStripMenuItem_Click", null, EventArgs.Empty);
                     doWork(s, e);
                 };
-                string[] csv = Run(form, f => Ui.Field<RadioButton>(f, "radioBtn_GLFL").Checked = true);
+                string[] csv = Ui.StartProcess(form, f => Ui.Field<RadioButton>(f, "radioBtn_GLFL").Checked = true);
 
                 Assert.Single(csv);
                 Assert.False(File.Exists(Path.Combine(frmCrossSec.ProjectLocation, "road.dxf")));

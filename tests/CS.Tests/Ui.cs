@@ -1,4 +1,5 @@
 using System;
+using System.ComponentModel;
 using System.IO;
 using System.Linq;
 using System.Reflection;
@@ -105,6 +106,28 @@ namespace CS.Tests
             }
             if (next != answers.Length)
                 throw new InvalidOperationException(next + " of " + answers.Length + " dialogs came up");
+        }
+
+        /// <summary>
+        /// Starts the process with the Start Process dialog set by 'options', waits for the run and
+        /// answers its closing message; returns the lines of the CSV. Append Drains stays ticked
+        /// as the dialog opens, though no chainage has a drain template.
+        /// </summary>
+        public static string[] StartProcess(frmCrossSec form, Action<Form> options)
+        {
+            BackgroundWorker worker = Ui.Field<BackgroundWorker>(form, "bgWorkerCSGeneration");
+            Ui.Answering(() =>
+            {
+                Ui.Call(form, "startProcessToolStripMenuItem_Click", null, EventArgs.Empty);
+                while (worker.IsBusy)
+                    Application.DoEvents();
+            }, f =>
+            {
+                Ui.Field<CheckBox>(f, "chkSBPRoundingRequired").Checked = false;
+                options(f);
+                Ui.Field<Button>(f, "btnStart").PerformClick();
+            }, Ui.Click("OK"));
+            return System.IO.File.ReadAllLines(Path.Combine(frmCrossSec.ProjectLocation, "road.csv"));
         }
 
         public static T Find<T>(Control root, Func<T, bool> match) where T : Control

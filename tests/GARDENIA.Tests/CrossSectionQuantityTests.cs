@@ -1,5 +1,4 @@
 using System;
-using System.ComponentModel;
 using System.Globalization;
 using System.IO;
 using System.Linq;
@@ -88,22 +87,13 @@ namespace GARDENIA.Tests
                     ds.Coords.AddCoordsRow(ch, offset, 100, gl);
                 ds.Coords.AddCoordsRow(ch, 0, 101.8, ds.CoordsGroup.AddCoordsGroupRow("Finished Reduced Levels (FRL)", 2));
                 ds.CrustLayer.Rows.Add(1, 0.5, 0, 0, 1, 1);
-                BackgroundWorker worker = Ui.Field<BackgroundWorker>(form, "bgWorkerCSGeneration");
-                Ui.Answering(() =>
+                string[] areas = Ui.StartProcess(form, f =>
                 {
-                    Ui.Call(form, "startProcessToolStripMenuItem_Click", null, EventArgs.Empty);
-                    while (worker.IsBusy)
-                        Application.DoEvents();
-                }, f =>
-                {
-                    Ui.Field<CheckBox>(f, "chkSBPRoundingRequired").Checked = false;
                     Ui.Field<RadioButton>(f, "radioBtn_GLFL").Checked = true;
                     Ui.Field<CheckBox>(f, "chkTopDefinition").Checked = true;
                     Ui.Field<TextBox>(f, "txtCrustThickness").Text = "0.5";
                     Ui.Field<CheckBox>(f, "chkverticalThickness").Checked = true;
-                    Ui.Field<Button>(f, "btnStart").PerformClick();
-                }, Ui.Click("OK"));
-                string[] areas = File.ReadAllLines(Path.Combine(frmCrossSec.ProjectLocation, "road.csv"))[1].Split(',');
+                })[1].Split(',');
                 double fill = double.Parse(areas[2], CultureInfo.InvariantCulture) + double.Parse(areas[4], CultureInfo.InvariantCulture);
 
                 using (var cs = new CrossSectionDriver(Path.Combine(frmCrossSec.ProjectLocation, "road.dxf")))
