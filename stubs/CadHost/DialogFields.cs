@@ -66,14 +66,27 @@ namespace CadHost
             if (space < 0 || equals < space || !int.TryParse(line.Substring(0, space), out row))
                 return false;
             string header = line.Substring(space + 1, equals - space - 1).Trim();
-            foreach (var grid in All<DataGridView>(box).Where(g => g.Visible && row >= 1 && row <= g.Rows.Count))
+            foreach (var grid in All<DataGridView>(box).Where(g => g.Visible && row >= 1))
             {
                 var column = grid.Columns.Cast<DataGridViewColumn>().FirstOrDefault(c => c.Visible && string.Equals(c.HeaderText, header, StringComparison.OrdinalIgnoreCase));
-                if (column != null)
+                // A bound grid's cell is set in its data (the row after the last one is added), as
+                // typing into the grid does; the grid's own pending new row is not one of them.
+                var view = (grid.DataSource as BindingSource)?.List as System.Data.DataView;
+                var rows = view == null ? null : view.Cast<System.Data.DataRowView>().Where(r => !r.IsNew).ToList();
+                if (column == null || row > (view != null ? rows.Count + 1 : grid.Rows.Count))
+                    continue;
+                string value = line.Substring(equals + 1);
+                if (view == null)
+                    grid.Rows[row - 1].Cells[column.Index].Value = value;
+                else if (row <= rows.Count)
+                    rows[row - 1].Row[column.DataPropertyName] = value;
+                else
                 {
-                    grid.Rows[row - 1].Cells[column.Index].Value = line.Substring(equals + 1);
-                    return true;
+                    System.Data.DataRow added = view.Table.NewRow();
+                    added[column.DataPropertyName] = value;
+                    view.Table.Rows.Add(added);
                 }
+                return true;
             }
             return false;
         }
