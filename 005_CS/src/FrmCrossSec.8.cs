@@ -316,6 +316,9 @@ namespace CS
                     break;
             }
             InputBoxResult x = InputBox.Show("Enter " + STRName + " Template Name", STRName + " Template ", STRName + " Template" + (ddlTemplate.Items.Count + 1).ToString());
+            // Under Mono no control of the window has the focus once the input box has closed, and
+            // a click in a grid then does not focus it either: what is typed there is lost.
+            Focus();
             // Both Cancel and Ignore end the add with nothing created.
             if (x.ReturnCode == DialogResult.Cancel || x.ReturnCode == DialogResult.Ignore)
             {
