@@ -3,7 +3,6 @@ using System.Data;
 using System.Drawing;
 using System.Drawing.Printing;
 using System.IO;
-using System.Reflection;
 using System.Windows.Forms;
 using TerrainLib;
 
@@ -351,20 +350,13 @@ namespace CS
 
         /// <summary>
         /// Under Mono a grid commits an empty row each time the user steps into its new row. Those
-        /// rows, with only their template's key, are dropped when the grid is left. Mono's grid also
-        /// keeps waiting for the row it added last, and once its view is filtered to another
-        /// template it shows no new row and keeps nothing typed there; it is made to show a new
-        /// row again.
+        /// rows, with only their template's key, are dropped when the grid is left.
         /// </summary>
         private void dgvDefinitionsTemplate_Leave(object sender, EventArgs e)
         {
-            BindingSource bs = (BindingSource)((DataGridView)sender).DataSource;
-            bs.EndEdit();
-            typeof(DataGridView).GetField("new_row_editing", BindingFlags.Instance | BindingFlags.NonPublic)?.SetValue(sender, false);
             foreach (DataView view in new DataView[] { dvLeft, dvRight })
                 foreach (DataRow row in view.Table.Select("Length IS NULL"))
                     row.Delete();
-            bs.ResetBindings(false);
         }
 
         private void chkAddBreakline_CheckedChanged(object sender, EventArgs e)

@@ -177,26 +177,6 @@ namespace CS.Tests
         }
 
         [Fact]
-        public void TemplateGridAddsRowsToASecondNewTemplate()
-        {
-            using (frmCrossSec form = Ui.NewProjectWindow())
-            {
-                form.Show();
-                DataGridView grid = Ui.Field<DataGridView>(form, "dgvLeft");
-                Ui.Answering(() => Ui.Field<Button>(form, "btnAddTemplate").PerformClick(), Ui.Type("Urban"));
-                grid.CurrentCell = grid.Rows[grid.NewRowIndex].Cells[1];
-                Ui.Call(form, "dgvDefinitionsTemplate_Leave", grid, EventArgs.Empty);
-                Ui.Answering(() => Ui.Field<Button>(form, "btnAddTemplate").PerformClick(), Ui.Type("Rural"));
-
-                // Stepping into the new row of the second template gives a row of that template to
-                // type into, as it did in the first.
-                grid.CurrentCell = grid.Rows[grid.NewRowIndex].Cells[1];
-                CSData.TopDefinitionRow rural = frmCrossSec.dsCSData.TopDefinition.Single(r => r.Name == "Rural");
-                Assert.Equal(rural.TID, ((DataRowView)grid.CurrentRow.DataBoundItem)["TID"]);
-            }
-        }
-
-        [Fact]
         public void CtrlDFillsTheSelectedTemplateCellsDown()
         {
             using (frmCrossSec form = Ui.NewProjectWindow())
