@@ -21,21 +21,9 @@ namespace GARDENIA.Tests
     [Collection("host")]
     public class BimPlanTests
     {
-        static readonly string Data = FindData(AppDomain.CurrentDomain.BaseDirectory);
+        static readonly string Data = PlanDriver.Data;
         string folder;
         Database db;
-
-        static BimPlanTests()
-        {
-            Host.Load(typeof(MenuCommands).Assembly);
-        }
-
-        static string FindData(string dir)
-        {
-            while (!File.Exists(Path.Combine(dir, "Data", "bim-cleanup.dxf")))
-                dir = Path.GetDirectoryName(dir.TrimEnd(Path.DirectorySeparatorChar));
-            return Path.Combine(dir, "Data");
-        }
 
         /// <summary>Opens a copy of the plan in a new folder, with no boundary picked yet.</summary>
         void Open(string drawing)

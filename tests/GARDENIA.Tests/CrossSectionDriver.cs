@@ -23,23 +23,11 @@ namespace GARDENIA.Tests
     /// </summary>
     internal sealed class CrossSectionDriver : IDisposable
     {
-        static readonly string Data = FindData(AppDomain.CurrentDomain.BaseDirectory);
+        static readonly string Data = PlanDriver.Data;
         static readonly string SettingsFile = Path.Combine(System.Windows.Forms.Application.UserAppDataPath, "AEC_CutFill_DimSettings.xml");
         readonly string savedSettings;
         public readonly string Folder;
         public readonly Database Db;
-
-        static CrossSectionDriver()
-        {
-            Host.Load(typeof(MenuCommands).Assembly);
-        }
-
-        static string FindData(string dir)
-        {
-            while (!File.Exists(Path.Combine(dir, "Data", "cross-sections.dxf")))
-                dir = Path.GetDirectoryName(dir.TrimEnd(Path.DirectorySeparatorChar));
-            return Path.Combine(dir, "Data");
-        }
 
         public CrossSectionDriver() : this(Path.Combine(Data, "cross-sections.dxf"))
         {
