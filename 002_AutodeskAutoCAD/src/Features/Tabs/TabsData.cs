@@ -225,16 +225,7 @@ namespace Autodesk.AutoCAD.Windows.Features
             }
             FitTabs(tabs, mDropDownCollection, GetCurrentTabItem(), spaceFreed, mTabItemsTotalAvailableWidth, GetTabItemWidth);
 
-            mNewTabCollection.Clear();
-            mCurrentTabItemsWidth = 0;
-            foreach (TabItemData item in tabs)
-            {
-                mNewTabCollection.Add(item);
-                mCurrentTabItemsWidth += GetTabItemWidth(item);
-            }
-            CreateBindableTabCollection();
-            AssignUpdatedTabCollection();
-            mNewTabCollection = null;
+            ShowTabs(tabs);
             UpdateOverflowButtonVisibility();
         }
 
@@ -352,6 +343,12 @@ namespace Autodesk.AutoCAD.Windows.Features
                 total -= GetTabItemWidth(tabs[0]);
                 tabs.RemoveAt(0);
             }
+            ShowTabs(tabs);
+        }
+
+        /// <summary>Makes the tabs the shown ones, in order, and sums their widths.</summary>
+        private void ShowTabs(List<TabItemData> tabs)
+        {
             mNewTabCollection.Clear();
             mCurrentTabItemsWidth = 0;
             foreach (TabItemData item in tabs)
