@@ -44,7 +44,7 @@ namespace CS
             {
                 // The tutorial is opened with the program associated with PDF files. If none is
                 // associated, the error is only traced.
-                Process.Start(Application.StartupPath + "//tutorial.pdf");
+                OpenDocument(Application.StartupPath + "//tutorial.pdf");
             }
             catch (Exception ex)
             {
@@ -57,12 +57,21 @@ namespace CS
             try
             {
                 // The help file is looked for in the folder of the executable.
-                Process.Start(Path.Combine(Application.StartupPath, "ProBID.chm"));
+                OpenDocument(Path.Combine(Application.StartupPath, "ProBID.chm"));
             }
             catch (Exception ex)
             {
                 ErrorSystem.TraceService(ex.ToString() + ", Time: " + DateTime.Now);
             }
+        }
+
+        // Mono does not hand a document to its viewer itself; on Linux xdg-open does.
+        private static void OpenDocument(string path)
+        {
+            if (Environment.OSVersion.Platform == PlatformID.Unix)
+                Process.Start("xdg-open", "\"" + path + "\"");
+            else
+                Process.Start(path);
         }
         #endregion
 

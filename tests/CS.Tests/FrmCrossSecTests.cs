@@ -286,11 +286,33 @@ namespace CS.Tests
         }
 
         [Fact]
-        public void HelpFilesAreShippedBesideTheProgram()
+        public void HelpItemsOpenTheirFilesBesideTheProgram()
         {
+            // An xdg-open of the test's own, first on the path, notes the file it is handed.
+            string dir = Ui.NewFolder(), opened = Path.Combine(dir, "opened");
+            File.WriteAllText(Path.Combine(dir, "xdg-open"), "#!/bin/sh\necho \"$1\" >> '" + opened + "'\n");
+            System.Diagnostics.Process.Start("chmod", "+x " + Path.Combine(dir, "xdg-open")).WaitForExit();
+            string path = Environment.GetEnvironmentVariable("PATH");
+            Environment.SetEnvironmentVariable("PATH", dir + ":" + path);
+            try
+            {
+                using (frmCrossSec form = Ui.NewProjectWindow())
+                {
+                    Menu(form, "tutorialToolStripMenuItem").PerformClick();
+                    Menu(form, "helpToolStripMenuItem1").PerformClick();
+                }
+                for (int i = 0; i < 50 && (!File.Exists(opened) || File.ReadAllLines(opened).Length < 2); i++)
+                    Thread.Sleep(100);
+            }
+            finally
+            {
+                Environment.SetEnvironmentVariable("PATH", path);
+            }
+            string[] files = File.ReadAllLines(opened);
+            Assert.Equal(new[] { "ProBID.chm", "tutorial.pdf" }, files.Select(Path.GetFileName).OrderBy(f => f, StringComparer.Ordinal).ToArray());
+            // Under the test runner the program's folder is the runner's; the files ship beside CS.exe.
             string folder = Path.GetDirectoryName(typeof(frmCrossSec).Assembly.Location);
-            Assert.True(File.Exists(Path.Combine(folder, "tutorial.pdf")));
-            Assert.True(File.Exists(Path.Combine(folder, "ProBID.chm")));
+            Assert.All(files, f => Assert.True(File.Exists(Path.Combine(folder, Path.GetFileName(f))), f));
         }
 
         [Fact]
