@@ -116,7 +116,9 @@ namespace CS
             {
                 // The grid columns only exist after DataSource is set, so each branch binds first
                 // and then sets up columns by name and index. Index 1 is Offset and index 2 is
-                // Slope in every template type.
+                // Slope in every template type. Each branch turns adding rows back on or off.
+                if (dgvLeft.DataSource != null)
+                    EndRowEdits();
                 switch (ddlDefinition.Text)
                 {
                     case "TOP":
@@ -381,6 +383,8 @@ namespace CS
         {
             try
             {
+                bool addLeft = dgvLeft.AllowUserToAddRows, addRight = dgvRight.AllowUserToAddRows;
+                EndRowEdits();
                 switch (ddlDefinition.Text)
                 {
                     case "TOP":
@@ -407,6 +411,8 @@ namespace CS
                     default:
                         break;
                 }
+                dgvLeft.AllowUserToAddRows = addLeft;
+                dgvRight.AllowUserToAddRows = addRight;
                 SetNewRowKey();
                 InitailzeGraphics();
                 Graph();

@@ -340,23 +340,67 @@ namespace CS
         }
 
         /// <summary>
-        /// Redraws the preview after each template edit.
+        /// Redraws the preview after each template edit. Once the edit is over, grids that hold
+        /// rows of their own (see EndRowEdits) are rebuilt.
         /// </summary>
         private void dgvDefinitionsTemplate_CellEndEdit(object sender, DataGridViewCellEventArgs e)
         {
             InitailzeGraphics();
             Graph();
+            DataGridView grid = (DataGridView)sender;
+            BeginInvoke((MethodInvoker)delegate
+            {
+                foreach (DataGridViewRow row in grid.Rows)
+                    if (row.DataBoundItem == null && !row.IsNewRow)
+                    {
+                        Point cell = grid.CurrentCellAddress;
+                        dgvDefinitionsTemplate_Leave(grid, EventArgs.Empty);
+                        if (cell.Y >= 0 && cell.Y < grid.RowCount)
+                            grid.CurrentCell = grid.Rows[cell.Y].Cells[cell.X];
+                        return;
+                    }
+            });
         }
 
         /// <summary>
-        /// Under Mono a grid commits an empty row each time the user steps into its new row. Those
-        /// rows, with only their template's key, are dropped when the grid is left.
+        /// Rebuilds the grids' rows without the rows that hold only their template's key.
         /// </summary>
         private void dgvDefinitionsTemplate_Leave(object sender, EventArgs e)
         {
+            bool addLeft = dgvLeft.AllowUserToAddRows, addRight = dgvRight.AllowUserToAddRows;
+            EndRowEdits();
+            ((BindingSource)dgvLeft.DataSource).ResetBindings(false);
+            ((BindingSource)dgvRight.DataSource).ResetBindings(false);
+            dgvLeft.AllowUserToAddRows = addLeft;
+            dgvRight.AllowUserToAddRows = addRight;
+        }
+
+        /// <summary>
+        /// Under Mono a grid adds a data row when the user steps into its new row, and again, empty,
+        /// when Enter takes the user on from it: the grid then holds rows of its own that keep
+        /// nothing typed into them, and goes on as if it were still adding a row when its rows are
+        /// rebuilt, so that it keeps nothing typed into the next template either. This ends that
+        /// state in both grids, keeps the rows they began, drops those with only their key, and
+        /// turns adding off so that the next rebuild clears every row; the caller turns it back on.
+        /// </summary>
+        private void EndRowEdits()
+        {
+            System.Reflection.FieldInfo adding = typeof(DataGridView).GetField("new_row_editing", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic);
+            foreach (DataGridView grid in new DataGridView[] { dgvLeft, dgvRight })
+            {
+                if (adding != null)
+                    adding.SetValue(grid, false);
+                grid.CurrentCell = null;
+                grid.AllowUserToAddRows = false;
+            }
             foreach (DataView view in new DataView[] { dvLeft, dvRight })
+            {
+                for (int i = view.Count - 1; i >= 0; i--)
+                    if (view[i].IsNew)
+                        view[i].EndEdit();
                 foreach (DataRow row in view.Table.Select("Length IS NULL"))
                     row.Delete();
+            }
         }
 
         private void chkAddBreakline_CheckedChanged(object sender, EventArgs e)
