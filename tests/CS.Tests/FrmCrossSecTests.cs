@@ -177,6 +177,25 @@ namespace CS.Tests
         }
 
         [Fact]
+        public void TemplateMadeWhileTheGridIsInItsNewRowGetsTheNextRowTyped()
+        {
+            using (frmCrossSec form = Ui.NewProjectWindow())
+            {
+                form.Show();
+                DataGridView grid = Ui.Field<DataGridView>(form, "dgvLeft");
+                Ui.Answering(() => Ui.Field<Button>(form, "btnAddTemplate").PerformClick(), Ui.Type("Urban"));
+                grid.CurrentCell = grid.Rows[grid.NewRowIndex].Cells[1];
+                Ui.Answering(() => Ui.Field<Button>(form, "btnAddTemplate").PerformClick(), Ui.Type("Rural"));
+
+                // Stepping into the new template's new row gives it a data row of that template.
+                grid.CurrentCell = grid.Rows[grid.NewRowIndex].Cells[1];
+                DataRowView typed = grid.CurrentRow.DataBoundItem as DataRowView;
+                Assert.NotNull(typed);
+                Assert.Equal(frmCrossSec.dsCSData.TopDefinition.Single(t => t.Name == "Rural").TID, typed["TID"]);
+            }
+        }
+
+        [Fact]
         public void CtrlDFillsTheSelectedTemplateCellsDown()
         {
             using (frmCrossSec form = Ui.NewProjectWindow())
