@@ -32,6 +32,12 @@ namespace CS.Tests
             return Ui.Field<ToolStripMenuItem>(form, name);
         }
 
+        /// <summary>Clicks New beside the templates and names the template in its input box.</summary>
+        private static void NewTemplate(frmCrossSec form, string name)
+        {
+            Ui.Answering(() => Ui.Field<Button>(form, "btnAddTemplate").PerformClick(), Ui.Type(name));
+        }
+
         [Fact]
         public void WizardMakesTheProjectFromTheSettings()
         {
@@ -140,7 +146,7 @@ namespace CS.Tests
             using (frmCrossSec form = Ui.NewProjectWindow())
             {
                 form.Show();
-                Ui.Answering(() => Ui.Field<Button>(form, "btnAddTemplate").PerformClick(), Ui.Type("Urban"));
+                NewTemplate(form, "Urban");
                 CSData.TopDefinitionRow td = frmCrossSec.dsCSData.TopDefinition.Single();
                 Assert.Equal(td.TID, Ui.Field<ComboBox>(form, "ddlTemplate").SelectedValue);
                 frmCrossSec.dsCSData.TDL.AddTDLRow(td, 3.5, "2.000%", "Lane");
@@ -160,7 +166,7 @@ namespace CS.Tests
             using (frmCrossSec form = Ui.NewProjectWindow())
             {
                 form.Show();
-                Ui.Answering(() => Ui.Field<Button>(form, "btnAddTemplate").PerformClick(), Ui.Type("Urban"));
+                NewTemplate(form, "Urban");
                 CSData.TopDefinitionRow td = frmCrossSec.dsCSData.TopDefinition.Single();
                 frmCrossSec.dsCSData.TDL.AddTDLRow(td, 5, "0%", "");
                 DataRow keyOnly = frmCrossSec.dsCSData.TDL.Rows.Add(td.TID);
@@ -183,9 +189,9 @@ namespace CS.Tests
             {
                 form.Show();
                 DataGridView grid = Ui.Field<DataGridView>(form, "dgvLeft");
-                Ui.Answering(() => Ui.Field<Button>(form, "btnAddTemplate").PerformClick(), Ui.Type("Urban"));
+                NewTemplate(form, "Urban");
                 grid.CurrentCell = grid.Rows[grid.NewRowIndex].Cells[1];
-                Ui.Answering(() => Ui.Field<Button>(form, "btnAddTemplate").PerformClick(), Ui.Type("Rural"));
+                NewTemplate(form, "Rural");
 
                 // Stepping into the new template's new row gives it a data row of that template.
                 grid.CurrentCell = grid.Rows[grid.NewRowIndex].Cells[1];
