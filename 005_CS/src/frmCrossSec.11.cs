@@ -629,6 +629,7 @@ namespace CS
             this.dgvLeft.TabIndex = 4;
             this.dgvLeft.CellEndEdit += new System.Windows.Forms.DataGridViewCellEventHandler(this.dgvDefinitionsTemplate_CellEndEdit);
             this.dgvLeft.Leave += new System.EventHandler(this.dgvDefinitionsTemplate_Leave);
+            this.dgvLeft.UserAddedRow += new System.Windows.Forms.DataGridViewRowEventHandler(this.dgvDefinitionsTemplate_UserAddedRow);
             this.dgvLeft.DataError += new System.Windows.Forms.DataGridViewDataErrorEventHandler(this.dgvLeft_DataError);
             this.dgvLeft.EditingControlShowing += new System.Windows.Forms.DataGridViewEditingControlShowingEventHandler(this.dgvRight_EditingControlShowing);
             this.dgvLeft.RowLeave += new System.Windows.Forms.DataGridViewCellEventHandler(this.dgvLeft_RowLeave);
@@ -656,6 +657,7 @@ namespace CS
             this.dgvRight.TabIndex = 26;
             this.dgvRight.CellEndEdit += new System.Windows.Forms.DataGridViewCellEventHandler(this.dgvDefinitionsTemplate_CellEndEdit);
             this.dgvRight.Leave += new System.EventHandler(this.dgvDefinitionsTemplate_Leave);
+            this.dgvRight.UserAddedRow += new System.Windows.Forms.DataGridViewRowEventHandler(this.dgvDefinitionsTemplate_UserAddedRow);
             this.dgvRight.DataError += new System.Windows.Forms.DataGridViewDataErrorEventHandler(this.dgvRight_DataError);
             this.dgvRight.EditingControlShowing += new System.Windows.Forms.DataGridViewEditingControlShowingEventHandler(this.dgvRight_EditingControlShowing);
             this.dgvRight.RowLeave += new System.Windows.Forms.DataGridViewCellEventHandler(this.dgvRight_RowLeave);

@@ -340,35 +340,49 @@ namespace CS
         }
 
         /// <summary>
-        /// Redraws the preview after each template edit. Once the edit is over, grids that hold
-        /// rows of their own (see EndRowEdits) are rebuilt.
+        /// Keeps each template edit in its row at once, as under Mono the grid undoes a row's
+        /// pending edits when the user goes on into its new row, and redraws the preview.
         /// </summary>
         private void dgvDefinitionsTemplate_CellEndEdit(object sender, DataGridViewCellEventArgs e)
         {
+            DataGridView grid = (DataGridView)sender;
+            DataRowView item = grid.Rows[e.RowIndex].DataBoundItem as DataRowView;
+            if (item != null && !item.IsNew)
+                item.EndEdit();
             InitailzeGraphics();
             Graph();
-            DataGridView grid = (DataGridView)sender;
-            BeginInvoke((MethodInvoker)delegate
-            {
-                foreach (DataGridViewRow row in grid.Rows)
-                    if (row.DataBoundItem == null && !row.IsNewRow)
-                    {
-                        Point cell = grid.CurrentCellAddress;
-                        dgvDefinitionsTemplate_Leave(grid, EventArgs.Empty);
-                        if (cell.Y >= 0 && cell.Y < grid.RowCount)
-                            grid.CurrentCell = grid.Rows[cell.Y].Cells[cell.X];
-                        return;
-                    }
-            });
         }
 
         /// <summary>
-        /// Rebuilds the grids' rows without the rows that hold only their template's key.
+        /// Under Mono the row a grid adds for the user is its last row and stands for its new row
+        /// as well, so that leaving a cell of it adds one or two more rows, keeps nothing typed into
+        /// them, and can crash the grid. The row is kept at once, with its key, and the grid's rows
+        /// are rebuilt with their new row after it. Offset is the first column shown.
         /// </summary>
+        private void dgvDefinitionsTemplate_UserAddedRow(object sender, DataGridViewRowEventArgs e)
+        {
+            DataGridView grid = (DataGridView)sender;
+            DataView view = grid == dgvLeft ? dvLeft : dvRight;
+            int column = Math.Max(grid.CurrentCellAddress.X, 1);
+            if (view.Count == 0 || !view[view.Count - 1].IsNew || typeof(DataGridView).GetField("new_row_editing", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic) == null)
+                return;
+            RebuildRows(view[view.Count - 1].Row);
+            grid.CurrentCell = grid.Rows[view.Count - 1].Cells[column];
+        }
+
         private void dgvDefinitionsTemplate_Leave(object sender, EventArgs e)
         {
+            RebuildRows(null);
+        }
+
+        /// <summary>
+        /// Rebuilds the grids' rows without the rows that hold only their template's key, but for
+        /// the row to keep.
+        /// </summary>
+        private void RebuildRows(DataRow keep)
+        {
             bool addLeft = dgvLeft.AllowUserToAddRows, addRight = dgvRight.AllowUserToAddRows;
-            EndRowEdits();
+            EndRowEdits(keep);
             ((BindingSource)dgvLeft.DataSource).ResetBindings(false);
             ((BindingSource)dgvRight.DataSource).ResetBindings(false);
             dgvLeft.AllowUserToAddRows = addLeft;
@@ -376,14 +390,14 @@ namespace CS
         }
 
         /// <summary>
-        /// Under Mono a grid adds a data row when the user steps into its new row, and again, empty,
-        /// when Enter takes the user on from it: the grid then holds rows of its own that keep
-        /// nothing typed into them, and goes on as if it were still adding a row when its rows are
-        /// rebuilt, so that it keeps nothing typed into the next template either. This ends that
-        /// state in both grids, keeps the rows they began, drops those with only their key, and
-        /// turns adding off so that the next rebuild clears every row; the caller turns it back on.
+        /// Under Mono a grid goes on as if it were still adding a row when its rows are rebuilt, so
+        /// that it keeps nothing typed into the next template. This ends that state in both grids,
+        /// keeps any row still being added (in its binding source too, which would otherwise remove
+        /// it when the grid next cancels its new row), drops the rows with only their key but for
+        /// the row to keep, and turns adding off so that the next rebuild clears every row; the
+        /// caller turns it back on.
         /// </summary>
-        private void EndRowEdits()
+        private void EndRowEdits(DataRow keep = null)
         {
             System.Reflection.FieldInfo adding = typeof(DataGridView).GetField("new_row_editing", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic);
             foreach (DataGridView grid in new DataGridView[] { dgvLeft, dgvRight })
@@ -393,14 +407,21 @@ namespace CS
                 grid.CurrentCell = null;
                 grid.AllowUserToAddRows = false;
             }
-            foreach (DataView view in new DataView[] { dvLeft, dvRight })
+            foreach (DataGridView grid in new DataGridView[] { dgvLeft, dgvRight })
             {
+                BindingSource source = (BindingSource)grid.DataSource;
+                DataView view = (DataView)source.List;
                 for (int i = view.Count - 1; i >= 0; i--)
                     if (view[i].IsNew)
+                    {
+                        ((System.ComponentModel.ICancelAddNew)source).EndNew(i);
                         view[i].EndEdit();
+                    }
                 foreach (DataRow row in view.Table.Select("Length IS NULL"))
-                    row.Delete();
+                    if (row != keep)
+                        row.Delete();
             }
+            dgvLeft.CurrentCell = dgvRight.CurrentCell = null;
         }
 
         private void chkAddBreakline_CheckedChanged(object sender, EventArgs e)

@@ -200,6 +200,9 @@ namespace CS
             // unchecked box set in Form1_Load.
             drProj.AddBreakline = false;
 
+            // Under Mono a grid builds its columns again when its window is made, which for the
+            // Right grid is when its tab is first shown; making it here keeps the columns set up.
+            IntPtr rightGrid = dgvRight.Handle;
             ddlDefinition.SelectedIndex = 0;
             // This is called directly with null arguments so the template list is filled for the
             // first definition type before the user picks one.

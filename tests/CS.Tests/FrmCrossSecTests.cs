@@ -202,6 +202,42 @@ namespace CS.Tests
         }
 
         [Fact]
+        public void RightTemplateGridKeepsItsColumnsWhenItsTabIsShown()
+        {
+            using (frmCrossSec form = Ui.NewProjectWindow())
+            {
+                form.Show();
+                Ui.Field<TabControl>(form, "tbSelection").SelectedTab = Ui.Field<TabPage>(form, "tbRight");
+                DataGridView grid = Ui.Field<DataGridView>(form, "dgvRight");
+                Assert.False(grid.Columns["TID"].Visible);
+                Assert.Equal("Offset", grid.Columns[1].HeaderText);
+            }
+        }
+
+        [Fact]
+        public void TemplateChosenAgainKeepsARowTypedIntoItsNewRow()
+        {
+            using (frmCrossSec form = Ui.NewProjectWindow())
+            {
+                form.Show();
+                DataGridView grid = Ui.Field<DataGridView>(form, "dgvLeft");
+                NewTemplate(form, "Urban");
+                CSData.TopDefinitionRow urban = frmCrossSec.dsCSData.TopDefinition.Single();
+                frmCrossSec.dsCSData.TDL.AddTDLRow(urban, 5, "2%", "");
+                NewTemplate(form, "Rural");
+                Ui.Field<ComboBox>(form, "ddlTemplate").SelectedValue = urban.TID;
+
+                // The user steps into the new row, types an offset and goes on to the slope.
+                grid.CurrentCell = grid.Rows[grid.NewRowIndex].Cells[1];
+                grid.BeginEdit(true);
+                grid.EditingControl.Text = "7";
+                grid.CurrentCell = grid.CurrentRow.Cells[2];
+
+                Assert.Equal(new object[] { 5.0, 7.0 }, frmCrossSec.dsCSData.TDL.Where(r => (int)r["TID"] == urban.TID).Select(r => r["Length"]).ToArray());
+            }
+        }
+
+        [Fact]
         public void CtrlDFillsTheSelectedTemplateCellsDown()
         {
             using (frmCrossSec form = Ui.NewProjectWindow())
