@@ -353,6 +353,9 @@ namespace CS
             Graph();
         }
 
+        /// <summary>Mono's private flag of a grid that is adding a row; null elsewhere.</summary>
+        private static readonly System.Reflection.FieldInfo GridAddingRow = typeof(DataGridView).GetField("new_row_editing", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic);
+
         /// <summary>
         /// Under Mono the row a grid adds for the user is its last row and stands for its new row
         /// as well, so that leaving a cell of it adds one or two more rows, keeps nothing typed into
@@ -362,9 +365,9 @@ namespace CS
         private void dgvDefinitionsTemplate_UserAddedRow(object sender, DataGridViewRowEventArgs e)
         {
             DataGridView grid = (DataGridView)sender;
-            DataView view = grid == dgvLeft ? dvLeft : dvRight;
+            DataView view = (DataView)((BindingSource)grid.DataSource).List;
             int column = Math.Max(grid.CurrentCellAddress.X, 1);
-            if (view.Count == 0 || !view[view.Count - 1].IsNew || typeof(DataGridView).GetField("new_row_editing", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic) == null)
+            if (view.Count == 0 || !view[view.Count - 1].IsNew || GridAddingRow == null)
                 return;
             RebuildRows(view[view.Count - 1].Row);
             grid.CurrentCell = grid.Rows[view.Count - 1].Cells[column];
@@ -399,11 +402,10 @@ namespace CS
         /// </summary>
         private void EndRowEdits(DataRow keep = null)
         {
-            System.Reflection.FieldInfo adding = typeof(DataGridView).GetField("new_row_editing", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic);
             foreach (DataGridView grid in new DataGridView[] { dgvLeft, dgvRight })
             {
-                if (adding != null)
-                    adding.SetValue(grid, false);
+                if (GridAddingRow != null)
+                    GridAddingRow.SetValue(grid, false);
                 grid.CurrentCell = null;
                 grid.AllowUserToAddRows = false;
             }
