@@ -122,9 +122,9 @@ namespace CS
                 switch (ddlDefinition.Text)
                 {
                     case "TOP":
-                        ddlTemplate.DataSource = dsCSData.TopDefinition;
                         ddlTemplate.DisplayMember = dsCSData.TopDefinition.NameColumn.ColumnName;
                         ddlTemplate.ValueMember = dsCSData.TopDefinition.TIDColumn.ColumnName;
+                        ddlTemplate.DataSource = dsCSData.TopDefinition;
                         dvLeft = dsCSData.TDL.DefaultView;
                         dvRight = dsCSData.TDR.DefaultView;
                         tDLBindingSource.DataSource = dvLeft;
@@ -384,7 +384,8 @@ namespace CS
             try
             {
                 bool addLeft = dgvLeft.AllowUserToAddRows, addRight = dgvRight.AllowUserToAddRows;
-                EndRowEdits();
+                if (dgvLeft.DataSource != null)
+                    EndRowEdits();
                 switch (ddlDefinition.Text)
                 {
                     case "TOP":
@@ -477,9 +478,46 @@ namespace CS
             }
         }
 
+        /// <summary>
+        /// Mono's combo cell would store the picked entry's name, which its id column cannot take,
+        /// and raises this instead. The edit is ended and the picked entry's id, if any, is stored.
+        /// </summary>
         private void chinageDataGridView_DataError(object sender, DataGridViewDataErrorEventArgs e)
         {
+            ComboBox picked = chinageDataGridView.EditingControl as ComboBox;
+            if (picked == null || e.RowIndex < 0)
+                return;
+            chinageDataGridView.CancelEdit();
+            if (picked.SelectedValue != null)
+                chinageDataGridView[e.ColumnIndex, e.RowIndex].Value = picked.SelectedValue;
+        }
 
+        /// <summary>
+        /// The cells of a combo column share its list, so Mono opens a cell's list on the entry
+        /// last picked in any of them; it is set to the cell's own entry.
+        /// </summary>
+        private void chinageDataGridView_EditingControlShowing(object sender, DataGridViewEditingControlShowingEventArgs e)
+        {
+            ComboBox list = e.Control as ComboBox;
+            if (list != null)
+                list.SelectedValue = chinageDataGridView.CurrentCell.Value;
+        }
+
+        /// <summary>
+        /// Mono's combo cell shows its value, the id; the name of the column's entry with that id
+        /// is shown instead.
+        /// </summary>
+        private void chinageDataGridView_CellFormatting(object sender, DataGridViewCellFormattingEventArgs e)
+        {
+            DataGridViewComboBoxColumn column = chinageDataGridView.Columns[e.ColumnIndex] as DataGridViewComboBoxColumn;
+            if (column == null || !(e.Value is int))
+                return;
+            foreach (DataRowView item in (BindingSource)column.DataSource)
+                if (item[column.ValueMember].Equals(e.Value))
+                {
+                    e.Value = item[column.DisplayMember];
+                    e.FormattingApplied = true;
+                }
         }
 
         /// <summary>

@@ -1140,6 +1140,8 @@ namespace CS
             this.chinageDataGridView.Size = new System.Drawing.Size(438, 498);
             this.chinageDataGridView.TabIndex = 34;
             this.chinageDataGridView.DataError += new System.Windows.Forms.DataGridViewDataErrorEventHandler(this.chinageDataGridView_DataError);
+            this.chinageDataGridView.CellFormatting += new System.Windows.Forms.DataGridViewCellFormattingEventHandler(this.chinageDataGridView_CellFormatting);
+            this.chinageDataGridView.EditingControlShowing += new System.Windows.Forms.DataGridViewEditingControlShowingEventHandler(this.chinageDataGridView_EditingControlShowing);
             this.chinageDataGridView.KeyPress += new System.Windows.Forms.KeyPressEventHandler(this.chinageDataGridView_KeyPress);
             // 
             // chainageDataGridViewTextBoxColumn

@@ -261,6 +261,34 @@ namespace CS.Tests
         }
 
         [Fact]
+        public void TemplatePickedForAChainageIsStoredByItsIdAndShownByItsName()
+        {
+            using (frmCrossSec form = Ui.NewProjectWindow())
+            {
+                CSData.TopDefinitionRow a = frmCrossSec.dsCSData.TopDefinition.AddTopDefinitionRow("A");
+                CSData.TopDefinitionRow b = frmCrossSec.dsCSData.TopDefinition.AddTopDefinitionRow("B");
+                frmCrossSec.dsCSData.Chinage.AddChinageRow(0, 0, 0, a, null, null, 0, 0, 0, 0, 0, 0, 1, 1);
+                frmCrossSec.dsCSData.Chinage.AddChinageRow(20, 0, 0, a, null, null, 0, 0, 0, 0, 0, 0, 1, 1);
+                form.Show();
+                Ui.Field<TabControl>(form, "tabControl1").SelectedTab = Ui.Field<TabPage>(form, "tabPage2");
+                DataGridView grid = Ui.Field<DataGridView>(form, "chinageDataGridView");
+                Assert.Equal("A", grid.Rows[0].Cells[1].FormattedValue);
+
+                grid.CurrentCell = grid.Rows[0].Cells[1];
+                grid.BeginEdit(true);
+                ((ComboBox)grid.EditingControl).SelectedValue = b.TID;
+                grid.EndEdit();
+                Assert.Equal(b.TID, frmCrossSec.dsCSData.Chinage.FindByChainage(0).TID);
+                Assert.Equal("B", grid.Rows[0].Cells[1].FormattedValue);
+
+                // The next chainage's list opens on its own template, not on the one just picked.
+                grid.CurrentCell = grid.Rows[1].Cells[1];
+                grid.BeginEdit(true);
+                Assert.Equal("A", grid.EditingControl.Text);
+            }
+        }
+
+        [Fact]
         public void CrustLayersCancelDropsTheEdits()
         {
             using (frmCrossSec form = Ui.NewProjectWindow())
