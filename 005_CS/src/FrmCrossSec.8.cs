@@ -494,13 +494,22 @@ namespace CS
 
         /// <summary>
         /// The cells of a combo column share its list, so Mono opens a cell's list on the entry
-        /// last picked in any of them; it is set to the cell's own entry.
+        /// last picked in any of them; it is set to the cell's own entry. A pick ends the edit at
+        /// once, as Mono would otherwise keep the cell in edit until it is left twice.
         /// </summary>
         private void chinageDataGridView_EditingControlShowing(object sender, DataGridViewEditingControlShowingEventArgs e)
         {
             ComboBox list = e.Control as ComboBox;
-            if (list != null)
-                list.SelectedValue = chinageDataGridView.CurrentCell.Value;
+            if (list == null)
+                return;
+            list.SelectedValue = chinageDataGridView.CurrentCell.Value;
+            list.SelectionChangeCommitted -= chinageList_SelectionChangeCommitted;
+            list.SelectionChangeCommitted += chinageList_SelectionChangeCommitted;
+        }
+
+        private void chinageList_SelectionChangeCommitted(object sender, EventArgs e)
+        {
+            chinageDataGridView.EndEdit();
         }
 
         /// <summary>
