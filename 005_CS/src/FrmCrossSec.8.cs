@@ -117,8 +117,7 @@ namespace CS
                 // The grid columns only exist after DataSource is set, so each branch binds first
                 // and then sets up columns by name and index. Index 1 is Offset and index 2 is
                 // Slope in every template type. Each branch turns adding rows back on or off.
-                if (dgvLeft.DataSource != null)
-                    EndRowEdits();
+                EndRowEdits();
                 switch (ddlDefinition.Text)
                 {
                     case "TOP":
@@ -384,8 +383,7 @@ namespace CS
             try
             {
                 bool addLeft = dgvLeft.AllowUserToAddRows, addRight = dgvRight.AllowUserToAddRows;
-                if (dgvLeft.DataSource != null)
-                    EndRowEdits();
+                EndRowEdits();
                 switch (ddlDefinition.Text)
                 {
                     case "TOP":

@@ -398,10 +398,12 @@ namespace CS
         /// keeps any row still being added (in its binding source too, which would otherwise remove
         /// it when the grid next cancels its new row), drops the rows with only their key but for
         /// the row to keep, and turns adding off so that the next rebuild clears every row; the
-        /// caller turns it back on.
+        /// caller turns it back on. Before the grids are bound there is nothing to end.
         /// </summary>
         private void EndRowEdits(DataRow keep = null)
         {
+            if (dgvLeft.DataSource == null)
+                return;
             foreach (DataGridView grid in new DataGridView[] { dgvLeft, dgvRight })
             {
                 if (GridAddingRow != null)
