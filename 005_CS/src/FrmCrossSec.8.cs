@@ -478,7 +478,8 @@ namespace CS
 
         /// <summary>
         /// Mono's combo cell would store the picked entry's name, which its id column cannot take,
-        /// and raises this instead. The edit is ended and the picked entry's id, if any, is stored.
+        /// and raises this instead. The edit is ended and the picked entry's id, if another than the
+        /// list opened on, is stored; a cell left with no pick keeps its value, such as a Ctrl+D fill.
         /// </summary>
         private void chinageDataGridView_DataError(object sender, DataGridViewDataErrorEventArgs e)
         {
@@ -486,14 +487,14 @@ namespace CS
             if (picked == null || e.RowIndex < 0)
                 return;
             chinageDataGridView.CancelEdit();
-            if (picked.SelectedValue != null)
+            if (picked.SelectedValue != null && !picked.SelectedValue.Equals(picked.Tag))
                 chinageDataGridView[e.ColumnIndex, e.RowIndex].Value = picked.SelectedValue;
         }
 
         /// <summary>
         /// The cells of a combo column share its list, so Mono opens a cell's list on the entry
-        /// last picked in any of them; it is set to the cell's own entry. A pick ends the edit at
-        /// once, as Mono would otherwise keep the cell in edit until it is left twice.
+        /// last picked in any of them; it is set to, and remembers, the cell's own entry. A pick ends
+        /// the edit at once, as Mono would otherwise keep the cell in edit until it is left twice.
         /// </summary>
         private void chinageDataGridView_EditingControlShowing(object sender, DataGridViewEditingControlShowingEventArgs e)
         {
@@ -501,6 +502,7 @@ namespace CS
             if (list == null)
                 return;
             list.SelectedValue = chinageDataGridView.CurrentCell.Value;
+            list.Tag = list.SelectedValue;
             list.SelectionChangeCommitted -= chinageList_SelectionChangeCommitted;
             list.SelectionChangeCommitted += chinageList_SelectionChangeCommitted;
         }

@@ -249,10 +249,12 @@ namespace CS.Tests
                 form.Show();
                 Ui.Field<TabControl>(form, "tabControl1").SelectedTab = Ui.Field<TabPage>(form, "tabPage2");
                 DataGridView grid = Ui.Field<DataGridView>(form, "chinageDataGridView");
-                grid.ClearSelection();
+                grid.CurrentCell = grid.Rows[2].Cells[1];
                 for (int r = 0; r < 3; r++)
                     grid.Rows[r].Cells[1].Selected = true;
 
+                // Under Mono the key puts the current cell in edit before the fill; the cell is then left.
+                grid.BeginEdit(true);
                 Ui.Call(form, "chinageDataGridView_KeyPress", grid, new KeyPressEventArgs((char)4));
                 grid.EndEdit();
                 Ui.Field<BindingSource>(form, "chinageBindingSource").EndEdit();
