@@ -462,6 +462,7 @@ namespace Autodesk.AutoCAD.MacroRecorder
         void m_monitor_PickfirstWillStart(object sender, EventArgs e)
         {
             PickFirstNode node = new PickFirstNode();
+            m_gotPickFirst = false;
             RecordEventArgs args = new RecordEventArgs();
             args.Node = node;
             m_pickfirstNode = node;
@@ -483,8 +484,8 @@ namespace Autodesk.AutoCAD.MacroRecorder
             ed.SelectionAdded -= ed_SelectionAdded;
             ed.SelectionRemoved -= ed_SelectionRemoved;
 
-            // m_gotPickFirst is never reset in this class, so its value can carry over from an
-            // earlier pickfirst session.
+            // m_gotPickFirst is reset when each pickfirst session starts, so it reflects only
+            // this session.
             m_pickfirstNode.RecordedValidSelection = m_gotPickFirst;
 
             RecordEventArgs args = new RecordEventArgs();
