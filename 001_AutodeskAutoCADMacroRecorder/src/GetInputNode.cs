@@ -735,7 +735,7 @@ namespace Autodesk.AutoCAD.MacroRecorder
                         keywords = monitor == null ? m_keywords : ParseKeywords(monitor.CurrentInitgetKeywords);
                     }
                     // A value that is not in the table is returned unchanged, as typed.
-                    if (keywords.TryGetValue(strVal, out keyword))
+                    if (keywords != null && keywords.TryGetValue(strVal, out keyword))
                     {
                         strVal = keyword;
                         if (!bForDisplay)
