@@ -409,7 +409,8 @@ namespace Autodesk.AutoCAD.MacroRecorder
                 return;
             }
 
-            parentMacroNode.LastPausedPoint = e.Result.Value;
+            Matrix3d ucs = Application.DocumentManager.MdiActiveDocument.Editor.CurrentUserCoordinateSystem;
+            parentMacroNode.LastPausedPoint = e.Result.Value.TransformBy(ucs);
             parentMacroNode.LastPausedPointNode = this;
         }
 

@@ -877,9 +877,9 @@ namespace Autodesk.AutoCAD.MacroRecorder
 			{
 				return;
 			}
-			// Stores the point the user entered interactively and which node it belongs to on the
-			// parent macro.
-			mn.LastPausedPoint = e.Result.Value;
+			// Stores the point the user entered interactively, in world coordinates, and which node
+			// it belongs to on the parent macro.
+			mn.LastPausedPoint = e.Result.Value.TransformBy(Util.curDoc().Editor.CurrentUserCoordinateSystem);
 			mn.LastPausedPointNode = node;
 		}
 		

@@ -4,6 +4,7 @@ using System.IO;
 using System.Linq;
 using System.Text.RegularExpressions;
 using Autodesk.AutoCAD.ApplicationServices;
+using Autodesk.AutoCAD.Geometry;
 using Autodesk.AutoCAD.Internal;
 using Autodesk.AutoCAD.MacroRecorder;
 using Autodesk.AutoCAD.Runtime;
@@ -92,6 +93,23 @@ namespace MacroRecorder.Tests
             Assert.Equal(linesDrawn, DrawnAfter(played).Count);
             // Only a macro that played to its end joins the recently-used list.
             Assert.Equal(linesDrawn == 1, Macros.MRUList.Contains(name));
+        }
+
+        [Fact]
+        public void PointPickedAtAPausedPromptInAUcsIsTheBaseOfTheLaterPoints()
+        {
+            Autodesk.AutoCAD.EditorInput.Editor ed = Application.DocumentManager.MdiActiveDocument.Editor;
+            ed.CurrentUserCoordinateSystem = new Matrix3d(new double[] { 1, 0, 0, 100, 0, 1, 0, 0, 0, 0, 1, 0, 0, 0, 0, 1 });
+            Run("ACMRRECORD\nLINE\n0,0\n10,0\n\nACMRSTOP\nPAUSEDUCS\n");
+            IMacroNode macro = Macros.GetMacro("PAUSEDUCS", true);
+            ((GetPointNode)macro.Children.Single().Children[0]).Paused = true;
+            Macros.SaveMacro(macro, SaveMacroFlag.Edit);
+            long played = LastHandle;
+
+            Run("PAUSEDUCS\n2000,50\n");
+
+            ed.CurrentUserCoordinateSystem = Matrix3d.Identity;
+            Assert.Equal(new[] { "LINE layer=0 (2000,50,0) (2010,50,0)" }, DrawnAfter(played));
         }
 
         [Fact]
