@@ -199,11 +199,17 @@ namespace Autodesk.AutoCAD.MacroRecorder
 
                             proxy.StartPlayback();
 
-                            OpmInitialize(macro);
+                            InvokeStatus iRes;
+                            try
+                            {
+                                OpmInitialize(macro);
 
-                            InvokeStatus iRes = await clone.InvokeAsync();
-
-                            proxy.StopPlayback();
+                                iRes = await clone.InvokeAsync();
+                            }
+                            finally
+                            {
+                                proxy.StopPlayback();
+                            }
 
                             if (iRes != InvokeStatus.OK)
                             {
@@ -231,6 +237,7 @@ namespace Autodesk.AutoCAD.MacroRecorder
                 catch (Autodesk.AutoCAD.Runtime.Exception me)
                 {
                     ErrorStatus es = me.ErrorStatus;
+                    Autodesk.AutoCAD.ApplicationServices.Core.Application.ShowAlertDialog(me.Message);
                 }
             }
             finally

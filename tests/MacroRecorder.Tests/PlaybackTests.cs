@@ -2,7 +2,9 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using System.Runtime.Serialization;
 using System.Text.RegularExpressions;
+using System.Threading.Tasks;
 using Autodesk.AutoCAD.ApplicationServices;
 using Autodesk.AutoCAD.Geometry;
 using Autodesk.AutoCAD.Internal;
@@ -24,6 +26,20 @@ namespace MacroRecorder.Tests
         {
             if (Fail)
                 throw new InvalidOperationException("broken");
+        }
+    }
+
+    /// <summary>A macro step whose playback fails with a host error.</summary>
+    [Serializable]
+    public class FailingNode : CommonNode
+    {
+        public FailingNode() { }
+
+        protected FailingNode(SerializationInfo info, StreamingContext context) : base(info, context) { }
+
+        protected override Task<InvokeStatus> InvokeAsyncImp()
+        {
+            throw new Autodesk.AutoCAD.Runtime.Exception(ErrorStatus.NotApplicable, "broken");
         }
     }
 
@@ -93,6 +109,19 @@ namespace MacroRecorder.Tests
             Assert.Equal(linesDrawn, DrawnAfter(played).Count);
             // Only a macro that played to its end joins the recently-used list.
             Assert.Equal(linesDrawn == 1, Macros.MRUList.Contains(name));
+        }
+
+        [Fact]
+        public void MacroWhoseStepFailsWithAHostErrorLeavesPlayback()
+        {
+            IMacroNode macro = Macros.CreateNewMacro();
+            macro.Children.Add(new FailingNode());
+            Macros.GetProxy(macro).Name = "THROWS";
+            Macros.SaveMacro(macro, SaveMacroFlag.Create);
+
+            Run("THROWS\n");
+
+            Assert.Equal(MacroProxy.StatusFlag.eLoaded, Macros.GetProxy("THROWS").Status);
         }
 
         [Fact]
