@@ -702,7 +702,8 @@ namespace Autodesk.AutoCAD.MacroRecorder
                     // With entfirst as anchor the first entity itself gets offset 1, so a zero
                     // result always means no match, e.g. a selected object that predates the
                     // anchor or lies off the EntNext chain.
-                    long offset = GetEntityOffset(first, ss) + entityOffsetAddition;
+                    long offset = GetEntityOffset(first, ss);
+                    offset = (offset == 0 && ss != first) ? 0 : offset + entityOffsetAddition;
                     // A single unmatched object discards every offset, so playback never
                     // reproduces only part of the recorded selection.
                     if (offset == 0)
