@@ -127,6 +127,7 @@ namespace Autodesk.AutoCAD.MacroRecorder
 							// Playback marking is switched off only after both EXECUTETOOL and the
 							// drop point click have completed.
 							Utils.SetPropertiesInDatabaseForTPPlayback(this.Id, false);
+							DropPointRecorded = true;
 						}
 					}
 					break;
