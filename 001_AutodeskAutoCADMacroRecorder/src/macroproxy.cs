@@ -475,6 +475,12 @@ namespace Autodesk.AutoCAD.MacroRecorder
                 catch (SerializationException se)
                 {
                     DebugUtil.Assert(false, se.Message);
+                    // The stream must be closed before the partial file can be deleted.
+                    if (fileStream != null)
+                    {
+                        fileStream.Close();
+                        fileStream = null;
+                    }
                     // Passing false deletes permanently rather than to the recycle bin; DeleteFile
                     // still does nothing if the proxy has been marked read-only.
                     DeleteFile(fileName, false);
