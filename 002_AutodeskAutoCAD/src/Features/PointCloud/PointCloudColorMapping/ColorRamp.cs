@@ -167,7 +167,7 @@ namespace Autodesk.AutoCAD.Features.PointCloud.PointCloudColorMapping
             // 1. With fewer than two colors there is no gradient, so the method returns once the
             // rows are added.
             double divpoint = 1.0 / (RangeList.Count - 1);
-            if (RangeList.Count - 1 == 0)
+            if (RangeList.Count < 2)
                 return;
 
             double nextpoint = 0.0;
