@@ -375,13 +375,14 @@ namespace  Autodesk.AutoCAD.Features.PointCloud.PointCloudColorMapping {
         /// setting MinInt to 50 throws.
         /// </summary>
         private static object CoerceProp(DependencyObject d, object value, string name) {
+            if (value == null) return value;
             if ("MaxInt".Equals(name)) {
                 var min = d.getProp<int?>("MinInt");
                 if (min.HasValue) {
                     if (min.Value >= (int)value) throw new FormatException();
                 }
-                // This casts value straight to int, so a null value would throw here instead of
-                // clearing the limit.
+                // This casts value straight to int, which is safe because a null value has
+                // already been returned above.
                 if ((int)value < 0 || (int)value > 100) throw new FormatException();
             } else if ("MinInt".Equals(name)) {
                 var max = d.getProp<int?>("MaxInt");
