@@ -97,6 +97,11 @@ namespace  Autodesk.AutoCAD.Ribbon
         {
             // Try to get rid of the old window in case we moved the mouse quickly over to a new preview target
             CloseHiddenQVWindow();
+            if (mPlotReactorManager == null)
+            {
+                // A previous frame's Closed handler unhooked the events; hook them again for this frame.
+                AddAcadEventHandlers();
+            }
             mQVFrame = new QuickViewFrame(mMaxLevel);
             mQVFrame.SizeToContent = SizeToContent.Width;
             mQVFrame.WindowStyle = WindowStyle.None;
