@@ -565,7 +565,7 @@ namespace Autodesk.AutoCAD.Ribbon
             WSRibbonRoot wsRibbon = null;
             // When the customization file is newer than the saved profile, the profile's ribbon
             // layout is ignored. The workspace named by WSCURRENT is applied instead.
-            if (!ShouldLoadWorkspaceSettingsFromCUI(extendedData)) // If CUI files are newer than workspaceprofile then ignore profile
+            if (!ShouldLoadWorkspaceSettingsFromCUI(mainData)) // If CUI files are newer than workspaceprofile then ignore profile
             {
                 wsRibbon = RibbonUtil.ReadRibbonWorkspaceData();
                 if (wsRibbon != null)
@@ -1144,10 +1144,13 @@ namespace Autodesk.AutoCAD.Ribbon
             }
 
 
-            RibbonControl.ShowPanelTitleInHorizontalRibbon = ribbonWorkspace.WorkspaceRibbonRoot.ShowPanelTitleInHorizontalOrientation;
-            RibbonControl.ShowPanelTitleInVerticalRibbon = ribbonWorkspace.WorkspaceRibbonRoot.ShowPanelTitleInVerticalOrientation;
+            if (ribbonWorkspace.WorkspaceRibbonRoot != null)
+            {
+                RibbonControl.ShowPanelTitleInHorizontalRibbon = ribbonWorkspace.WorkspaceRibbonRoot.ShowPanelTitleInHorizontalOrientation;
+                RibbonControl.ShowPanelTitleInVerticalRibbon = ribbonWorkspace.WorkspaceRibbonRoot.ShowPanelTitleInVerticalOrientation;
 
-            RibbonControl.AutoHideMode = RibbonUtil.ConvertRibbonAutoHideMode(ribbonWorkspace.WorkspaceRibbonRoot.AutoHideMode);
+                RibbonControl.AutoHideMode = RibbonUtil.ConvertRibbonAutoHideMode(ribbonWorkspace.WorkspaceRibbonRoot.AutoHideMode);
+            }
 
             // The 150-wide minimum applies only when the ribbon is docked to a vertical side
             // without auto-hide. Floating, top or bottom docking, and any auto-hide mode all allow
@@ -1166,7 +1169,8 @@ namespace Autodesk.AutoCAD.Ribbon
             // mode is on and cleared when it is None, with the other style bits left unchanged.
             this.Style = this.RibbonControl.AutoHideMode != Autodesk.Internal.Windows.RibbonAutoHideMode.None ? (this.Style | Autodesk.AutoCAD.Windows.PaletteSetStyles.AutoRollUp) : (this.Style & ~Autodesk.AutoCAD.Windows.PaletteSetStyles.AutoRollUp);
 
-            RibbonControl.LockMode = RibbonUtil.ConvertRibbonLockModes(ribbonWorkspace.WorkspaceRibbonRoot.LockMode);
+            if (ribbonWorkspace.WorkspaceRibbonRoot != null)
+                RibbonControl.LockMode = RibbonUtil.ConvertRibbonLockModes(ribbonWorkspace.WorkspaceRibbonRoot.LockMode);
 
 
             // If no workspace tab was active and visible, the first tab is activated, but only
@@ -1918,7 +1922,6 @@ namespace Autodesk.AutoCAD.Ribbon
         {
             if (this.mRibbonControl != null)
             {
-                this.mRibbonControl.Loaded -= this.RibbonControl_Loaded;
                 this.mRibbonControl.Unloaded -= this.RibbonControl_Unloaded;
                 this.mRibbonControl.SizeChanged -= this.RibbonControl_SizeChanged;
                 this.mRibbonControl.AutoHideModeChanged -= this.RibbonControl_AutoHideModeChanged;
@@ -2561,6 +2564,11 @@ namespace Autodesk.AutoCAD.Ribbon
             Application.LeaveModal -= this.AcadApplication_LeaveModal;
 
             Internal.ActiveThemeColor.Instance().ColorThemeChanged -= this.ActiveThemeColor_ColorThemeChanged;
+
+            if (this.mRibbonControl != null)
+            {
+                this.mRibbonControl.Loaded -= this.RibbonControl_Loaded;
+            }
 
             mSelectionManager.Uninitialize();
         }
