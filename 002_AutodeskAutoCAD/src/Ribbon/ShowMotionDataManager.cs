@@ -35,9 +35,11 @@ namespace Autodesk.AutoCAD.Ribbon
                 // cache the whole list is rebuilt from index 0.
                 while (bRestart)
                 {
-                    // AryData is not cleared before a restart, so entries added before the break
-                    // stay in the list and appear again.
+                    // AryData is cleared before each pass, so entries added before the break
+                    // do not appear again.
                     bRestart = false;
+                    AryData.Clear();
+                    lstCat.Clear();
                     int i = 0;
                     foreach (ObjectId id in Internal.SMManager.GetSequenceIds())
                     {
@@ -154,6 +156,7 @@ namespace Autodesk.AutoCAD.Ribbon
                 while (bRestart)
                 {
                     bRestart = false;
+                    AryData.Clear();
                     int i = 0;
                     foreach (ObjectId id in AryIds)
                     {
@@ -240,6 +243,7 @@ namespace Autodesk.AutoCAD.Ribbon
                                 // Same recovery as level 0: refresh the cache and restart the shot
                                 // list.
                                 Internal.SMManager.UpdateCachedData();
+                                AryIds = Internal.SMManager.GetShotIds(ctrl.ActiveCategoryName);
                                 bRestart = true;
                                 break;
                             }
