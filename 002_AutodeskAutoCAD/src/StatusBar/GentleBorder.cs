@@ -58,7 +58,7 @@ namespace Autodesk.AutoCAD.StatusBar
 
         protected override System.Windows.Size MeasureOverride(System.Windows.Size constraint)
         {
-            if (mForceResizeTimer == null && ResizeDelay > 0 && Step > 0)
+            if (mForceResizeTimer == null && ResizeDelay > 0)
                 mForceResizeTimer = new System.Threading.Timer(new System.Threading.TimerCallback(DelayedResize), null, ResizeDelay, System.Threading.Timeout.Infinite);
 
             if (mForceResize || ResizeDelay <= 0)
