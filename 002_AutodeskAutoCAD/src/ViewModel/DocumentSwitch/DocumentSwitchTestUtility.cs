@@ -306,10 +306,9 @@ namespace Autodesk.AutoCAD.ViewModel.DocumentSwitch
                         break;
                 }
 
-                // The enum has no Flags attribute, so this OR gives a value that is not a named
-                // member. For example, a partially loaded Dxf (2) becomes 3, which equals Dwg, and
-                // Dwg (3) stays 3.
-                if (dwdData.IsDrawingPartiallyLoaded) tab |= TabType.PartiallyOpen;
+                // The enum has no Flags attribute, so a partially loaded drawing is reported as
+                // PartiallyOpen in place of its file type.
+                if (dwdData.IsDrawingPartiallyLoaded) tab = TabType.PartiallyOpen;
 
                 return tab;
             }
