@@ -180,7 +180,10 @@ namespace Autodesk.AutoCAD.ViewModel.LayoutSwitch
             {
               // Only set the value if it's changing to minimize unnecesary database changes
               if(layout.TabSelected != value)
+              {
+                layout.UpgradeOpen();
                 layout.TabSelected = value;
+              }
             }
 
             // Reached only when the layout was found, so only then is the selection flag written.
