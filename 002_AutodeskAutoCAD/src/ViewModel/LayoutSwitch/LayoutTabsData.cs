@@ -330,11 +330,10 @@ namespace Autodesk.AutoCAD.ViewModel.LayoutSwitch
         public override void DropTab(List<TabItemData> draggedWindow, int targetIndex)
         {
 
-            // A targetIndex equal to TabsCollection.Count passes this check, but
-            // TabsCollection[targetIndex] below then throws; only indexes below Count are used
-            // safely.
+            // Only indexes below TabsCollection.Count are used, since TabsCollection[targetIndex]
+            // is read below.
             if (draggedWindow == null ||
-                draggedWindow.Count == 0 || TabsCollection.Count < targetIndex)
+                draggedWindow.Count == 0 || TabsCollection.Count <= targetIndex)
             {
                 return;
             }
