@@ -23,6 +23,9 @@ namespace Autodesk.AutoCAD.ViewModel.PointCloudManager
         /// </summary>
         static ObservableCollection<PointCloudItem> cachedPointCloudItems = new ObservableCollection<PointCloudItem>();
 
+        // The drawing collection whose events already feed the shared cache.
+        static Autodesk.AutoCAD.Windows.Data.DataItemCollection subscribedData = null;
+
         public static ObservableCollection<PointCloudItem> DataItems
         {
             get
@@ -195,8 +198,8 @@ namespace Autodesk.AutoCAD.ViewModel.PointCloudManager
         }
 
         /// <summary>
-        /// Subscribes to the drawing's point cloud collection; each new accessor adds another pair
-        /// of handlers to the same source and the shared static cache.
+        /// Subscribes to the drawing's point cloud collection; a collection already subscribed by
+        /// another accessor is not subscribed again, since all accessors share the static cache.
         /// </summary>
         void Init()
         {
@@ -208,8 +211,12 @@ namespace Autodesk.AutoCAD.ViewModel.PointCloudManager
             if (source != null)
             {
                 oldData = (Autodesk.AutoCAD.Windows.Data.DataItemCollection)source.DataItems;
-                oldData.CollectionChanged += MyData_CollectionChanged;
-                oldData.ItemsChanged += MyData_ItemsChanged;
+                if (!ReferenceEquals(subscribedData, oldData))
+                {
+                    oldData.CollectionChanged += MyData_CollectionChanged;
+                    oldData.ItemsChanged += MyData_ItemsChanged;
+                    subscribedData = oldData;
+                }
                 // A synthetic Reset fills the cache with what is already loaded, since the
                 // subscriptions above only see later changes.
                 MyData_CollectionChanged(null, new NotifyCollectionChangedEventArgs(NotifyCollectionChangedAction.Reset));
