@@ -134,7 +134,14 @@ namespace GARDENIA
                 SelectedLayers = new List<double>();
                 // The active layer is read again when OK is pressed, so it reflects the drawing at
                 // that moment.
-                SelectedLayers.Add(Convert.ToDouble((GARDENIA.BIM.MenuCommands.ThisDrawing.ActiveLayer as AutoCAD.IAcadLayer).Name));
+                try
+                {
+                    SelectedLayers.Add(Convert.ToDouble((GARDENIA.BIM.MenuCommands.ThisDrawing.ActiveLayer as AutoCAD.IAcadLayer).Name));
+                }
+                catch
+                {
+                    MessageBox.Show("Active layer does not belog to Stations Layer");
+                }
             }
             else
             {
