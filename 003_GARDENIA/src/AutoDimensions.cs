@@ -526,7 +526,7 @@ namespace GARDENIA
         private void dgvPvmtLayers_CellClick(object sender, DataGridViewCellEventArgs e)
         {
             // Column 4 is the Pick button. The picked level goes into cell 2, the YOrd column.
-            if (e.ColumnIndex == 4)
+            if (e.ColumnIndex == 4 && e.RowIndex >= 0)
             {
                 // The dialog is hidden while the user picks in the drawing and shown again
                 // afterwards.
@@ -623,7 +623,7 @@ namespace GARDENIA
         {
             // Double-clicking the Y_Ord cell itself picks a point and stores the relative Y
             // rounded to three decimals.
-            if (e.ColumnIndex == 4)
+            if (e.ColumnIndex == 4 && e.RowIndex >= 0)
             {
                 this.Hide();
 
@@ -770,7 +770,8 @@ namespace GARDENIA
             List<string> skipCoOrdEntry = new List<string>() { "Stations", "QtyAllToList", "Measure SGTop", "Measure Toe-Toe" };
             // Columns 5 to 8 are X_Ord, Y_Ord, X_OrdR and Y_OrdR. A double-click on any of them
             // starts a pick.
-            if ((e.ColumnIndex == 5 || e.ColumnIndex == 6 || e.ColumnIndex == 7 || e.ColumnIndex == 8))
+            if ((e.ColumnIndex == 5 || e.ColumnIndex == 6 || e.ColumnIndex == 7 || e.ColumnIndex == 8)
+                && e.RowIndex >= 0 && dgvDataLabels.Rows[e.RowIndex].DataBoundItem != null)
             {
                 this.Hide();
 
@@ -915,9 +916,13 @@ namespace GARDENIA
             }
             catch (Exception ex)
             {
+                BIM.MenuCommands.xmlDataSet.RejectChanges();
                 MessageBox.Show(ex.Message);
+                this.DialogResult = System.Windows.Forms.DialogResult.Cancel;
+                this.Close();
+                return;
             }
-            // The dialog closes with OK even when the save failed above.
+            // The dialog closes with OK once the save above has succeeded.
             this.DialogResult = System.Windows.Forms.DialogResult.OK;
             
             this.Close();
