@@ -26,7 +26,9 @@ namespace GARDENIA.Tests
                     Assert.Equal(2, cs.On<DBPoint>(g.Layer).Count(p => CrossSectionDriver.Tag(p) == "gridCP" && p.Position.Y == g.Level));
                     Assert.Equal(g.Level, cs.On<BlockReference>(g.Layer).Single(b => b.Name == "TB").Position.Y);
                 }
-                Assert.Contains("80@-18,80", cs.Texts("100.000"));
+                // Five grid lines, five labels: 85 to 105 around the grid point at 95, none below.
+                Assert.Contains("85@-18,85", cs.Texts("100.000"));
+                Assert.DoesNotContain("80@-18,80", cs.Texts("100.000"));
                 Assert.Contains("105@18,105", cs.Texts("100.000"));
                 Assert.Contains("110@18,110", cs.Texts("140.000"));
                 Assert.Empty(cs.On<BlockReference>("0"));
@@ -50,7 +52,7 @@ namespace GARDENIA.Tests
                 cs.Type("SetTitleBlocOld", "Yes", tb, "", "0,95", "5", "Standard", "");
 
                 Assert.Equal(2, cs.On<BlockReference>("120.000").Count(b => b.Name == "TB" && b.Position.Y == 95));
-                Assert.Equal(2, cs.Texts("140.000").Count(t => t == "85@-18,85"));
+                Assert.Equal(2, cs.Texts("140.000").Count(t => t == "90@-18,90"));
             }
         }
 

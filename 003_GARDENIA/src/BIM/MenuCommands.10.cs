@@ -152,8 +152,9 @@ namespace GARDENIA.BIM
             catch { }
 
             // The measured second horizontal line is only the default. The value the user types
-            // replaces it, and text that is not a number throws here.
-            datumGridLength = double.Parse(Interaction.InputBox("Enter Graph X-Axis Length (" + datumGridLength.ToString("#0.000") + ")", "Graph X-Axis Length", datumGridLength.ToString("#0.000")));
+            // replaces it, and an empty or non-numeric entry keeps the measured length.
+            if (double.TryParse(Interaction.InputBox("Enter Graph X-Axis Length (" + datumGridLength.ToString("#0.000") + ")", "Graph X-Axis Length", datumGridLength.ToString("#0.000")), out double enteredLength))
+                datumGridLength = enteredLength;
             
             foreach (AcadLine item in verticalGrids)
             {
@@ -242,9 +243,9 @@ namespace GARDENIA.BIM
                     oPoint.SetXData(XDataType, Datum);
                     AcadBlockReference blDatum = ThisDrawing.ModelSpace.InsertBlock(TopMiddlePoint, blockRefName, 1, 1, 1, 0, Missing.Value);
                     blDatum.Layer = ly;
-                    // The left edge of the grid is the CP X value less half the X-axis length, so
-                    // the grid is centred on CP horizontally.
-                    double alignment_LeftAdjust = CP[0] - datumGridLength / 2;
+                    // The left edge of the grid is offset from the CP X value by minus half the
+                    // X-axis length, so the grid is centred on CP horizontally.
+                    double alignment_LeftAdjust = -datumGridLength / 2;
                     // constantGridLevel goes in as the snap index and nearestSnap as the spacing.
                     // The parameter names of TitleBlock_WriteDatum read differently, so the
                     // argument order must stay as it is.
@@ -278,12 +279,12 @@ namespace GARDENIA.BIM
             double gridSnaps = 0;
             AcadText textLabel = null;
             double textHeight = 0.75;
-            for (int i = 0; i < nrHorizontalGrids + 1; i++)
+            for (int i = 0; i < nrHorizontalGrids; i++)
             {
                 // Label levels are centred on nearestSnap*gridSpacing. Example: snap index 20,
-                // spacing 5 and 5 lines give 100 - 15 + 5i, so labels 90, 95, 100, 105, 110, 115
-                // (nrHorizontalGrids + 1 labels).
-                gridSnaps = nearestSnap * gridSpacing - (gridSpacing * (nrHorizontalGrids + 1) / 2) + (i * gridSpacing);
+                // spacing 5 and 5 lines give 100 - 10 + 5i, so labels 90, 95, 100, 105, 110
+                // (nrHorizontalGrids labels).
+                gridSnaps = nearestSnap * gridSpacing - (gridSpacing * (nrHorizontalGrids - 1) / 2) + (i * gridSpacing);
                 double[] locationPt = new[]{
                     CP[0] + leftGridEdgeOffset,
                     gridSnaps,
@@ -498,6 +499,7 @@ namespace GARDENIA.BIM
                         string displayTxt =temptext.Contains("#") ? (tempstart += tempincrement).ToString(temptext) : temptext; // tacks on #000
                         AcadText newText = ThisDrawing.ModelSpace.AddText(displayTxt, InsertionPoint, temptextheight);
                         newText.StyleName = temptextstyle;
+                        newText.Rotation = temprot;
                         newText.HorizontalAlignment = AcHorizontalAlignment.acHorizontalAlignmentFit;
                         newText.TextAlignmentPoint = InsertionPoint;
                         newText.Alignment = AcAlignment.acAlignmentMiddleLeft;
