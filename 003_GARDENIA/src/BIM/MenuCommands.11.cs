@@ -634,8 +634,8 @@ namespace GARDENIA.BIM
                     }
 
 
-                    // Each vertex writes its level on the level row and its raw x on the offset
-                    // row.
+                    // Each vertex writes its level on the level row and, when an offset row was
+                    // picked, its offset from the CP point on the offset row.
                     for (int i = 0; i < now.Length; i += 2)
                     {
                         // Subtracting the gap measured earlier puts this text on the row the user
@@ -646,8 +646,9 @@ namespace GARDENIA.BIM
                         acadText.Layer = Layer;
                         acadText.StyleName = style;
 
+                        if (Pt2L == null) continue;
                         double[] now1 = new double[3] { now[i], Y_CP - DiffYOff, 0.0 };
-                        acadText = doc.ModelSpace.AddText(((double)now[i]).ToString("#0.000"), now1, a);
+                        acadText = doc.ModelSpace.AddText(((double)now[i] - dMin[0]).ToString("#0.000"), now1, a);
                         acadText.Rotate(now1, Math.PI / 2);
                         acadText.Layer = Layer;
                         acadText.StyleName = style;
@@ -663,8 +664,9 @@ namespace GARDENIA.BIM
                         acadText.Layer = Layer;
                         acadText.StyleName = style;
 
+                        if (Pt2L == null) continue;
                         double[] now1 = new double[3] { now[i], Y_CP - DiffYOff, 0.0 };
-                        acadText = doc.ModelSpace.AddText(((double)now[i]).ToString("#0.000"), now1, a);
+                        acadText = doc.ModelSpace.AddText(((double)now[i] - dMin[0]).ToString("#0.000"), now1, a);
                         acadText.Rotate(now1, Math.PI / 2);
                         acadText.Layer = Layer;
                         acadText.StyleName = style;
