@@ -88,6 +88,26 @@ namespace GARDENIA.Tests
         }
 
         [Fact]
+        public void TopDefinitionEquationReadsAPolylineDrawnRightToLeftAsTheSameSection()
+        {
+            var db = Open("TopDefSections.dxf");
+            string csv = Path.Combine(NewFolder(), "equation.csv");
+            var top = (AutoCAD.AcadLWPolyline)Host.AllEntities(db).First(e => e.Layer == "TopDef").AcadObject;
+            var xy = (double[])top.Coordinates;
+            top.Coordinates = Enumerable.Range(0, xy.Length / 2).Reverse().SelectMany(i => new[] { xy[2 * i], xy[2 * i + 1] }).ToArray();
+            Type(Handle(db, "TopDef"));
+
+            Run("TopDefinitionEquation", Then(File(csv), Ok(3)));
+
+            // Every segment of the right side, the outermost too, with its slope.
+            Assert.Equal(new[]
+            {
+                "0+000,Left,2,25.000%", "0+000,Left,10,2.000%", "0+000,Left,18,-2.000%", "0+000,Left,20,-25.000%",
+                "0+000,Right,2,25.000%", "0+000,Right,10,2.000%", "0+000,Right,18,-2.000%", "0+000,Right,20,-25.000%"
+            }, Rows(csv));
+        }
+
+        [Fact]
         public void GenerateShoulderBreakPointsMarksTheDimensionPointsOverTheArcs()
         {
             var db = Open("TopDefSections.dxf");

@@ -464,11 +464,13 @@ namespace GARDENIA.BIM
                     }
                     else
                     {
-                        // Rows in this branch carry the offset only, with no slope column, and the
-                        // loop stops at id 2, so the first segment is never listed.
-                        for (var id = coords.Length - 4; id >= 2; id -= 2)
+                        // Here the last vertex has the smallest X, so offsets are measured from it
+                        // and the walk goes backwards to the first vertex.
+                        for (var id = coords.Length - 4; id >= 0; id -= 2)
                         {
-                            lstSlopeLines.Add(Station.Replace("_", ".") + ",Right," + Math.Round(coords[id] - coords[coords.Length - 2], 3) + "");
+                            lstSlopeLines.Add(Station.Replace("_", ".") + ",Right," + Math.Round(coords[id] - coords[coords.Length - 2], 3) + "," +
+                                Math.Round((coords[id + 1] - coords[id + 3]) /
+                                (coords[id] - coords[id + 2] != 0 ? coords[id] - coords[id + 2] : 0.00003), 3).ToString("#0.000%"));
                         }
                     }
                 }
