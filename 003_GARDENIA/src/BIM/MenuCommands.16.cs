@@ -268,9 +268,9 @@ namespace GARDENIA.BIM
 
             try
             {
-                // The label row is only added or updated when the table already has rows. With an
-                // empty table, the Select below finds nothing and rsX[0] throws into the catch.
-                if(xmlDataSet.DataLabels.Rows.Count > 0)
+                // The default label row is added when the table has no 'Measure SGTop' row yet,
+                // so the Select below always finds one.
+                if(xmlDataSet.DataLabels.Select("TextString ='Measure SGTop'").Length == 0)
                       AddOrUpdateDataLabels("Measure SGTop", 1, "Standard", 0, 0, 5, 0);
 
                 DataRow[] rsX = xmlDataSet.DataLabels.Select("TextString ='Measure SGTop'");
@@ -396,7 +396,7 @@ namespace GARDENIA.BIM
 
             try
             {
-                if (xmlDataSet.DataLabels.Rows.Count > 0)
+                if (xmlDataSet.DataLabels.Select("TextString ='Measure Toe-Toe'").Length == 0)
                     AddOrUpdateDataLabels("Measure Toe-Toe", 1, "Standard", 0, 0, 15, 10);
 
 

@@ -30,9 +30,9 @@ namespace GARDENIA.BIM
             bool blnErr = false;
             try
             {
-                // The default label row is only added when the table already holds rows. If the
-                // table is empty, the Select below finds nothing and no station is listed.
-                if (xmlDataSet.DataLabels.Rows.Count > 0)
+                // The default label row is added when the table has no 'QtyAllToList' row yet, so
+                // the Select below always finds one.
+                if (xmlDataSet.DataLabels.Select("TextString ='QtyAllToList'").Length == 0)
                 {
                     AddOrUpdateDataLabels("QtyAllToList", 1.5, "Standard", 0, 100, 100, 0);
                 }
@@ -254,13 +254,13 @@ namespace GARDENIA.BIM
             bool blnErr = false;
             try
             {
-                // When the label table is empty, no rows are added, result[0] throws, and the
-                // error is logged with nothing written.
-                if (xmlDataSet.DataLabels.Rows.Count > 0)
+                // The default label rows are added when the table has none yet, so result[0] and
+                // result1[0] below always exist.
+                if (xmlDataSet.DataLabels.Select("TextString ='QtyNetCut'").Length == 0)
                 {
                     AddOrUpdateDataLabels("QtyNetCut", 1.5, "Standard", 0, 0, 0, 0);
                 }
-                if (xmlDataSet.DataLabels.Rows.Count > 0)
+                if (xmlDataSet.DataLabels.Select("TextString ='QtyNetFill'").Length == 0)
                 {
                     AddOrUpdateDataLabels("QtyNetFill", 1.5, "Standard", 0, 0, 0, 0);
                 }
