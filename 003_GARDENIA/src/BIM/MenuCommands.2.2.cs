@@ -40,8 +40,8 @@ namespace GARDENIA.BIM
             string crustlayername = ThisDrawing.Layers.Item(((AcadEntity)layerpick).Layer).Name;
             System.Windows.Forms.MessageBox.Show("Crust Objects LAYER selected in the previous prompt == " + crustlayername + "\nNext prompt is for selection of LOCAL BOUNDARY");
             AcadSelectionSet rotdimselection = null;
-            // Ld and Rd are never reset between sections. Once a kerb is seen on one side, later
-            // sections also get the kerb step on that side.
+            // Ld and Rd are reset for each section, so only a kerb in that section adds the kerb
+            // step on its side.
             bool Ld = false, Rd = false;
             string lyrshoulderbreak = ""; bool IsShoulderbreak = false;
             if (System.Windows.Forms.MessageBox.Show("Click YES to Choose SHOULDER BREAK POINT", "", MessageBoxButtons.YesNo) == DialogResult.Yes)
@@ -119,10 +119,12 @@ namespace GARDENIA.BIM
                                 break;
                             }
                         }
+                        if (sectionCenterpt.Length < 3) continue;
                         List<Line3D> lines = new List<Line3D>();
                         ConvertAllObjectsToLines(filterCmEntDivLines, ref lines);
 
 
+                        Ld = false; Rd = false;
                         if (IsConcrete)
                         {
                             // Identify Position of Concrete Block Referring
