@@ -152,6 +152,14 @@ namespace GARDENIA.Tests
         }
 
         [Fact]
+        public void GardeniaCutFillAppWithoutARecordedProgramStartsNothing()
+        {
+            Assert.False(System.IO.File.Exists(Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.CommonApplicationData), "CS", "InstalledPath.txt")));
+            using (var cs = new CrossSectionDriver())
+                cs.Type("CUTFILL", "GARDENIACutFillAPP");
+        }
+
+        [Fact]
         public void GardeniaCutFillAppStartsTheProgramThatLoadToCadRecorded()
         {
             // What CS's "Load to CAD" leaves under the program data CS folder: the path of the program.

@@ -70,8 +70,9 @@ namespace GARDENIA.BIM
         public void GARDENIACutFillAPP()
         {
             string AECCUTFILLAPP = AECCUTFILL();
-            // Process.Start throws when AECCUTFILL returns an empty string.
-            System.Diagnostics.Process.Start(AECCUTFILLAPP);
+            // Nothing is started when AECCUTFILL returns an empty string.
+            if (AECCUTFILLAPP.Length > 0)
+                System.Diagnostics.Process.Start(AECCUTFILLAPP);
         }
         [CommandMethod("CUTFILL")]
         public void Load()
