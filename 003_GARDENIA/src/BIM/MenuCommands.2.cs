@@ -557,9 +557,9 @@ namespace GARDENIA.BIM
             double[] vertCoords = new double[] { ((double[])arc.StartPoint)[0], ((double[])arc.StartPoint)[1], ((double[])arc.EndPoint)[0], ((double[])arc.EndPoint)[1] };
             lw = ThisDrawing.ModelSpace.AddLightWeightPolyline(vertCoords);
 
-            // The bulge is set to a quarter of the included angle. For a 90 degree arc (PI/2) this
-            // is about 0.3927.
-            lw.SetBulge(0, arc.TotalAngle / 4);
+            // The bulge is set to the tangent of a quarter of the included angle. For a 90 degree arc (PI/2) this
+            // is about 0.4142.
+            lw.SetBulge(0, Math.Tan(arc.TotalAngle / 4));
 
             lw.Layer = arc.Layer;
             lw.Linetype = arc.Linetype;
@@ -576,15 +576,15 @@ namespace GARDENIA.BIM
                 System.Windows.Forms.MessageBox.Show("More vertices than TWO to convert!");
             }
             AcadArc a = null;
-            // Multiplying by 4 turns the bulge back into the included angle used by ArcToPolyine.
-            double varBulge = lw.GetBulge(0) * 4;
+            // Four times the arctangent of the bulge gives back the included angle used by ArcToPolyine.
+            double varBulge = Math.Atan(lw.GetBulge(0)) * 4;
 
             double[] pt1 = new double[3] { ((double[])lw.get_Coordinate(0))[0], ((double[])lw.get_Coordinate(0))[1], 0 }; //arc.StartPoint
             double[] pt2 = new double[3] { ((double[])lw.get_Coordinate(1))[0], ((double[])lw.get_Coordinate(1))[1], 0 };//arc.EndPoint
             double[] ptM = new double[3] { (pt1[0] + pt2[0]) / 2, ((pt1[1] + pt2[1]) / 2), 0 };
             double ang = MathFunctions.GetAngleinRadiansOfLine2D(pt1, pt2);
 
-            double varRad = MathFunctions.GetArcRadius(MathFunctions.GetDistanceBetweenTwo3DPoints(pt1, pt2), lw.GetBulge(0) * 4);
+            double varRad = MathFunctions.GetArcRadius(MathFunctions.GetDistanceBetweenTwo3DPoints(pt1, pt2), varBulge);
             // The centre lies at distance varRad from pt1, turned from the chord bearing by PI/2
             // minus half the included angle. For pt1 (0,0), pt2 (10,0), angle PI and a radius of
             // 5, the direction is 0 and the centre is (5,0).
