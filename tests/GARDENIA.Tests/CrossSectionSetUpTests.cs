@@ -57,6 +57,21 @@ namespace GARDENIA.Tests
         }
 
         [Fact]
+        public void LayersObjectWiseLeavesTheDrawingAsItIsForAnUnlistedObjectType()
+        {
+            using (var cs = new CrossSectionDriver())
+            {
+                var circle = new AcadApplicationClass().ActiveDocument.ModelSpace.AddCircle(new double[] { 0, 0, 0 }, 1);
+                var layers = CadHost.Host.AllEntities(cs.Db).Select(e => e.Layer).ToList();
+
+                // A circle is none of the types the command groups by, so nothing is asked or moved.
+                cs.Type("CUTFILL", "LayersObjectWise", circle.Handle, "", "MOVED");
+
+                Assert.Equal(layers, CadHost.Host.AllEntities(cs.Db).Select(e => e.Layer));
+            }
+        }
+
+        [Fact]
         public void LayersBlocksAndTextsMoveAndComeBack()
         {
             using (var cs = new CrossSectionDriver())

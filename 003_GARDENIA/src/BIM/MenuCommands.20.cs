@@ -24,8 +24,7 @@ namespace GARDENIA.BIM
             AutoCAD.AcadSelectionSet ssLW = null;
 
             // Group code 0 with "*" matches every entity type. If the picked object falls through
-            // every case below, these values are kept and the second selection takes every object
-            // in the drawing.
+            // every case below, the command ends without a second selection.
             short[] gp = { 0 };
             object[] value = { "*" };
 
@@ -176,6 +175,10 @@ namespace GARDENIA.BIM
                     value = new object[] { ObjName };
 
                     break;
+
+                default:
+
+                    return;
 
             }
 
@@ -338,7 +341,7 @@ namespace GARDENIA.BIM
 
                     case "DIMENSION":
 
-                        Autodesk.AutoCAD.DatabaseServices.RotatedDimension dimObj = (Autodesk.AutoCAD.DatabaseServices.RotatedDimension)tgtEntity;
+                        Autodesk.AutoCAD.DatabaseServices.Dimension dimObj = (Autodesk.AutoCAD.DatabaseServices.Dimension)tgtEntity;
 
                         gpCode = new int[] { 0, 8 };
                         dataValue = new object[] { ObjName, "*" };
