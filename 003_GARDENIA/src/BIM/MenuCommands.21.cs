@@ -427,9 +427,11 @@ namespace GARDENIA.BIM
             FilterType[3] = 0; // Entity Corrosponding to Line
             FilterData[3] = "LINE";
 
-            // Unlike the text filter, this one does not zoom, so only lines visible in the current
-            // view inside the window are selected.
+            // As in the text filter, the view is zoomed out first and then restored, so lines
+            // outside the current view but inside the window are also selected.
+            ThisDrawing.Application.ZoomAll();
             ssl.Select(AcSelect.acSelectionSetWindow, LLEFT, URIGHT, FilterType, FilterData);
+            ThisDrawing.Application.ZoomPrevious();
         }
 
         /// <summary>
@@ -567,12 +569,14 @@ namespace GARDENIA.BIM
                 SFD.Filter = "Comma-separated values(*.CSV)|*.csv";
                 SFD.FileName = Path;
                 if (SFD.ShowDialog() == DialogResult.OK)
-                    Path = SFD.FileName;
-                // Whether or not the dialog was confirmed, the file at Path is created or cut to
-                // zero length here. This fails if Path is empty or names a locked file.
-                using (StreamWriter sw = new StreamWriter(Path, false))
                 {
-                    sw.Write("");
+                    Path = SFD.FileName;
+                    // Once the dialog is confirmed, the file at Path is created or cut to
+                    // zero length here. This fails if Path is empty or names a locked file.
+                    using (StreamWriter sw = new StreamWriter(Path, false))
+                    {
+                        sw.Write("");
+                    }
                 }
             }
             return Path;
@@ -750,8 +754,8 @@ namespace GARDENIA.BIM
             double[] MP = new double[3];
             MP[0] = (double)(Cen[0] + ((AcadArc)ae).Radius * Math.Cos(MidAng));
             MP[1] = (double)(Cen[1] + ((AcadArc)ae).Radius * Math.Sin(MidAng));
-            // The middle point's Z is always 0, while the start and end points keep their own Z.
-            MP[2] = (double)0.0;
+            // The middle point takes the centre's Z, matching the arc's elevation.
+            MP[2] = Cen[2];
 
             ConvertedLines.Add(new Line3D(SP, MP));
             ConvertedLines.Add(new Line3D(MP, EP));
@@ -833,7 +837,7 @@ namespace GARDENIA.BIM
             double[] bk_orig = (double[])ThisDrawing.Blocks.Item(brName).Origin;
             // Mirror takes two points that define the mirror line. This array is the second point,
             // and bk_orig is the first.
-            double[] normal = { 0, 1, 0 };
+            double[] normal = { bk_orig[0], bk_orig[1] + 1, bk_orig[2] };
             // Of these factors, only an X factor of exactly -1 is checked below. Other scale
             // values and the reference's rotation leave the copies unchanged.
             double[] scales = {
@@ -891,7 +895,17 @@ namespace GARDENIA.BIM
                 {
                     // Nested references are read from their definitions through the recursive
                     // call, with their own insertion point and origin.
+                    int first = AE.Count;
                     ExtractObjectsFromBlock((AcadBlockReference)e, ref AE, ref TempObs);
+                    for (int i = first; i < AE.Count; i++)
+                    {
+                        if (scales[0] == -1)
+                        {
+                            AE[i] = (AcadEntity)AE[i].Mirror(bk_orig, normal);
+                            TempObs.Add(AE[i]);
+                        }
+                        AE[i].Move(bk_orig, inPt);
+                    }
                 }
             }
         }
