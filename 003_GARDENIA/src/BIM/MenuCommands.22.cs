@@ -211,6 +211,7 @@ namespace GARDENIA.BIM
 
             if (sstd.Count == 0)
             {
+                bool copied = false;
                 foreach (AcadBlockReference ABRitem in ssBrefs)
                 {
                     AcadBlock ThisBlock = ThisDrawing.Blocks.Item(ABRitem.Name);
@@ -230,11 +231,14 @@ namespace GARDENIA.BIM
                             double[] objOrigin = (double[])ABRitem.InsertionPoint;
                             double[] blockOrigin = (double[])ThisDrawing.Blocks.Item(ABRitem.Name).Origin;
                             L.Move(blockOrigin, objOrigin);
-                            // Only the first CL line of each block is copied. The outer loop
-                            // continues, so every later reference with a CL line overwrites L.
+                            // Only the first CL line of the first matching block is copied.
+                            copied = true;
                             break;
                         }
                     }
+
+                    if (copied)
+                        break;
                 }
             }
             else
@@ -320,19 +324,23 @@ namespace GARDENIA.BIM
                     return;
                 }
 
-                // double.Parse uses the current culture and throws on empty or non-numeric input,
-                // including when the input box is cancelled.
-                scanRadius = double.Parse(Microsoft.VisualBasic.Interaction.InputBox("Enter Approximate safe intersecting scan Radius from the SBP text to nearest Rotated Dimension", "", "1.000"));
+                // The inputs are read in the current culture. The command ends on empty or
+                // non-numeric input, including when an input box is cancelled.
+                if (!double.TryParse(Microsoft.VisualBasic.Interaction.InputBox("Enter Approximate safe intersecting scan Radius from the SBP text to nearest Rotated Dimension", "", "1.000"), out scanRadius))
+                    return;
 
-                xOrdLeftVerge = double.Parse(Microsoft.VisualBasic.Interaction.InputBox("Enter LEFT VERGE Length (X-Ord)", "", "1.000"));
-                // The default text contains a percent sign, so accepting it unchanged makes
-                // double.Parse throw. The user has to remove the percent sign first.
-                slopeLeftVerge = double.Parse(Microsoft.VisualBasic.Interaction.InputBox("Enter LEFT VERGE SLOPE (+/- %)", "",
-                                              System.Convert.ToString("0.000%")));
+                if (!double.TryParse(Microsoft.VisualBasic.Interaction.InputBox("Enter LEFT VERGE Length (X-Ord)", "", "1.000"), out xOrdLeftVerge))
+                    return;
+                // The slope is entered as a plain number of percent, without a percent sign.
+                if (!double.TryParse(Microsoft.VisualBasic.Interaction.InputBox("Enter LEFT VERGE SLOPE (+/- %)", "",
+                                              System.Convert.ToString("0.000")), out slopeLeftVerge))
+                    return;
 
-                xOrdRightVerge = double.Parse(Microsoft.VisualBasic.Interaction.InputBox("Enter RIGHT VERGE Length (X-Ord)", "", "1.485"));
-                slopeRightVerge = double.Parse(Microsoft.VisualBasic.Interaction.InputBox("Enter RIGHT VERGE SLOPE (+/- %)", "",
-                                               System.Convert.ToString("-6.000%")));
+                if (!double.TryParse(Microsoft.VisualBasic.Interaction.InputBox("Enter RIGHT VERGE Length (X-Ord)", "", "1.485"), out xOrdRightVerge))
+                    return;
+                if (!double.TryParse(Microsoft.VisualBasic.Interaction.InputBox("Enter RIGHT VERGE SLOPE (+/- %)", "",
+                                               System.Convert.ToString("-6.000")), out slopeRightVerge))
+                    return;
             }
             else
             {
@@ -355,7 +363,7 @@ namespace GARDENIA.BIM
                     AcadSelectionSet tempSSD = null;
 
                     string layerName = "*";
-                    string objectName = "DimensionRotated";
+                    string objectName = "DIMENSION";
 
                     // The set name SSRO is reused on every pass, so each iteration deletes the
                     // previous result. Only the set from the last boundary remains in the drawing.
