@@ -291,7 +291,7 @@ namespace GARDENIA.BIM
             gpCode[1] = -4; dataValue[1] = "<Or";
             // Block references are matched by subclass marker (code 100) instead of entity type
             // (code 0).
-            if (ObjectName[0] == "INSERT") { gpCode[2] = 100; dataValue[2] = ObjectName[0]; } else { gpCode[2] = 0; dataValue[2] = ObjectName[0]; }
+            if (ObjectName[0] == "INSERT") { gpCode[2] = 100; dataValue[2] = "AcDbBlockReference"; } else { gpCode[2] = 0; dataValue[2] = ObjectName[0]; }
             gpCode[3] = 0; dataValue[3] = ObjectName[1];
             gpCode[4] = -4; dataValue[4] = "Or>";
             gp = gpCode; dv = dataValue;
@@ -358,7 +358,7 @@ namespace GARDENIA.BIM
             object[] dataValue = new object[5];
             gpCode[0] = 8; dataValue[0] = LayerName;
             gpCode[1] = -4; dataValue[1] = "<Or";
-            if (ObjectName[0] == "INSERT") { gpCode[2] = 100; dataValue[2] = ObjectName[0]; } else { gpCode[2] = 0; dataValue[2] = ObjectName[0]; }
+            if (ObjectName[0] == "INSERT") { gpCode[2] = 100; dataValue[2] = "AcDbBlockReference"; } else { gpCode[2] = 0; dataValue[2] = ObjectName[0]; }
             gpCode[3] = 0; dataValue[3] = ObjectName[1];
             gpCode[4] = -4; dataValue[4] = "Or>";
             object VBgp = gpCode;
@@ -616,7 +616,7 @@ namespace GARDENIA.BIM
             double[] PL1;
             // The sign of a small offset tells the winding: if offsetting by -0.01 gives a larger
             // area, the vertices are reversed pairwise so X,Y order stays intact.
-            AutoCAD.AcadLWPolyline[] inpl = (AutoCAD.AcadLWPolyline[])(object)InObjPoly.Offset(-0.01);
+            AutoCAD.AcadLWPolyline[] inpl = Array.ConvertAll<object, AutoCAD.AcadLWPolyline>((object[])(object)InObjPoly.Offset(-0.01), o => (AutoCAD.AcadLWPolyline)o);
             int g = 0;
             PL1 = (double[])InObjPoly.Coordinates;
             if ((double)inpl[0].Area > (double)InObjPoly.Area)
@@ -629,10 +629,9 @@ namespace GARDENIA.BIM
                     pts1[g] = PL1[(int)(PL1.Length - 1 - 1 - g)];
                     pts1[g + 1] = PL1[(int)(PL1.Length - 1 - g)];
                 }
-                // The reversed polyline is a new entity; the caller's reference is not updated
-                // because the parameter is passed by value.
-                InObjPoly.Delete();
-                InObjPoly = (AutoCAD.AcadLWPolyline)(object)ThisDrawing.ModelSpace.AddLightWeightPolyline(pts1);
+                // The reversed vertices are written back into the same entity, so the caller's
+                // reference and layer stay valid.
+                InObjPoly.Coordinates = pts1;
                 InObjPoly.Closed = true;
             }
             inpl[0].Delete();
