@@ -216,7 +216,14 @@ namespace GARDENIA.BIM
             {
                 if (Obj.Name == BlockName)
                 {
-                    Obj.Delete();
+                    try
+                    {
+                        Obj.Delete();
+                    }
+                    catch
+                    {
+                        MessageBox.Show("Block NOT deleted");
+                    }
                     if (Information.Err().Number != 0)
                         MessageBox.Show("Block NOT deleted");
                     break;
@@ -225,14 +232,14 @@ namespace GARDENIA.BIM
         }
 
         /// <summary>
-        /// Clears the contents of every block definition except the two layout spaces. PurgeAll
+        /// Clears the contents of every block definition except the layout spaces. PurgeAll
         /// then removes the definitions that are now empty and unused.
         /// </summary>
         public void RemoveOBjectsFromBlocks()
         {
             foreach (AcadBlock objBlockRef in ((AcadDocument)ThisDrawing).Blocks)
             {
-                if ((objBlockRef.Name != "*Model_Space") && (objBlockRef.Name != "*Paper_Space"))
+                if ((objBlockRef.Name != "*Model_Space") && (objBlockRef.Name != "*Paper_Space") && !objBlockRef.IsLayout)
                     foreach (AcadEntity Obj in objBlockRef)
                         Obj.Delete();
             }
