@@ -49,5 +49,24 @@ namespace GARDENIA.Tests
                 Assert.Equal(256, cs.Tagged<Polyline>("SGTopR", "140.000").ColorIndex);
             }
         }
+
+        [Fact]
+        public void PrintingOverALeftOverSectionLayoutKeepsTheOtherLayouts()
+        {
+            using (var cs = new CrossSectionDriver())
+            {
+                var layouts = new AcadApplicationClass().ActiveDocument.Layouts;
+                layouts.Add("Sheet A");
+                layouts.Add("120_000");
+
+                cs.Type("CUTFILL",
+                    "SetTitleBlock", "Yes", "A0", "GRID", "60,92", "", "5", "", "Standard", "",
+                    "PrintCS", "DWF6 ePlot.pc3", "ISO_A3", "", cs.Folder, ".plt", "", "", "TB", "");
+
+                // The left-over 120_000 is made afresh and plotted; the user's layout stays.
+                Assert.StartsWith("Plot of layout 120_000", File.ReadAllText(Path.Combine(cs.Folder, "120_000.plt")));
+                Assert.Contains("Sheet A", layouts.Cast<AcadLayout>().Select(l => l.Name));
+            }
+        }
     }
 }

@@ -108,15 +108,16 @@ namespace GARDENIA.BIM
                     double[] min = (double[])minpt.Clone();
                     double[] max = (double[])maxpt.Clone();
                     double[] brefpt = (double[])BRef.InsertionPoint;
-                    min[0] += brefpt[0];
-                    min[1] += brefpt[1];
-                    max[0] += brefpt[0];
-                    max[1] += brefpt[1];
+                    min[0] = min[0] * BRef.XScaleFactor + brefpt[0];
+                    min[1] = min[1] * BRef.YScaleFactor + brefpt[1];
+                    max[0] = max[0] * BRef.XScaleFactor + brefpt[0];
+                    max[1] = max[1] * BRef.YScaleFactor + brefpt[1];
                     // Layout names use "_" instead of ".", e.g. "12.500" becomes "12_500"; the
                     // layer filter below turns it back.
                     layoutname = layer.Name.Replace(".", "_");
                     // While devlay is unset, the first successful Add ends the scan; when Add
-                    // throws, the layout in hand is deleted and the next one is tried.
+                    // throws, a layout already bearing the section's name is deleted and added
+                    // afresh when the scan reaches it.
                     foreach (AcadLayout l in objACAD.ActiveDocument.Layouts)
                     {
                         if (devlay != null)
@@ -149,7 +150,12 @@ namespace GARDENIA.BIM
                             }
                             try
                             {
-                                l.Delete();
+                                if (l.Name == layoutname)
+                                {
+                                    l.Delete();
+                                    objACAD.ActiveDocument.Layouts.Add(layoutname);
+                                    break;
+                                }
                             }
                             catch { }
                         }
@@ -231,7 +237,10 @@ namespace GARDENIA.BIM
 
                 }
             }
-            catch { }
+            catch (System.Exception ex)
+            {
+                MessageBox.Show("Printing stopped: " + ex.Message);
+            }
         }
 
         private void SetPaperSize(string str, Object MinPt, Object MaxPt)
