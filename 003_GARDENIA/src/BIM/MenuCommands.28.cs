@@ -166,6 +166,7 @@ namespace GARDENIA.BIM
                 if (midPt[1]>height2)
                 {
                     height2 = Convert.ToDouble(midPt[1]);
+                    if (lineCrownRightNew != null) lineCrownLeftNew = lineCrownRightNew;
                     lineCrownRightNew = lineNow;
                 }
                 else
@@ -363,9 +364,10 @@ namespace GARDENIA.BIM
             double Angle2 =Math.Atan(Scba);
             double w1=w*Scba;
 
-            // InputBox returns an empty string when cancelled. Parsing that empty entry then
-            // throws, and nothing in this method catches it.
+            // InputBox returns an empty string when cancelled, and the method then returns
+            // without drawing anything.
             string str = Interaction.InputBox("Enter Comma Separated values! \n Thickness comma Edge Slope comma Offset", "Pavement Layers", "0.05, 45, 0.00; 0.15, 45, 0.15; 0.20, 45, 0.20; 0.30, 45, 0.30", -1, -1);
+            if (str == "") return;
             double[] BPoint = new double[2];
             BPoint[0] = FPoint[0];
             BPoint[1] = FPoint[1];
