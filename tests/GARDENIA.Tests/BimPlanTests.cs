@@ -161,6 +161,32 @@ namespace GARDENIA.Tests
         }
 
         [Fact]
+        public void ObjectsToBlockRunAgainMakesTheLayersBlockAfreshOfItsObjects()
+        {
+            Open("bim-columns.dxf");
+
+            Type("BIM", "CLAYER", "Columns", "OBJECTS_To_BLOCK", "Yes", "", "Yes", "OBJECTS_To_BLOCK", "Yes", "Yes");
+
+            // The second run takes the old block apart and makes it again of the same eight columns.
+            var block = (BlockTableRecord)On<BlockReference>("Columns").Single().BlockTableRecord.GetObject(OpenMode.ForRead);
+            Assert.Equal(new[] { "Polyline" }, block.Cast<ObjectId>().Select(id => id.GetObject(OpenMode.ForRead).GetType().Name).Distinct());
+            Assert.Equal(8, block.Cast<ObjectId>().Count());
+            Assert.Empty(On<Polyline>("Columns"));
+        }
+
+        [Fact]
+        public void ObjectsToBlockKeepsWhatItCannotCopyWhenTheOriginalsStay()
+        {
+            Open("bim-cleanup.dxf");
+
+            Type("BIM", "CLAYER", "Columns", "OBJECTS_To_BLOCK", "Yes", "", "No");
+
+            // The block has no copy of the ellipse; No keeps every original.
+            Assert.Single(On<Ellipse>("Columns"));
+            Assert.Equal(2, On<Circle>("Columns").Count());
+        }
+
+        [Fact]
         public void ReferenceLinesThroughCentroidsFollowTwoPickedOrientationLines()
         {
             Open("bim-columns.dxf");

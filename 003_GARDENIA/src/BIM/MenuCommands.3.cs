@@ -282,16 +282,21 @@ namespace GARDENIA.BIM
             // The block name comes from the layer, so running again on the same layer finds the
             // old block under the same name.
             BlockName = ThisDrawing.ActiveLayer.Name + "+Block";
-            // Delete throws when the block is still referenced; the empty catch swallows it, and
-            // the Err check below is what notices the failed delete or an existing block.
-            try { ((AutoCAD.AcadBlock)ThisDrawing.Blocks.Item(BlockName)).Delete(); } catch { }
-            // When this branch runs, the old block and its references are removed but no new block
-            // is made, so InsertBlock below uses a name that is no longer defined.
-            if (Information.Err().Number != 0) //if it already existed
+            // Delete throws when the block is still referenced; the catch records that failed
+            // delete, and the check below acts on it.
+            AutoCAD.AcadBlock oldBlock = null;
+            try { oldBlock = (AutoCAD.AcadBlock)ThisDrawing.Blocks.Item(BlockName); } catch { }
+            bool deleteFailed = false;
+            if (oldBlock != null) { try { oldBlock.Delete(); } catch { deleteFailed = true; } }
+            // When this branch runs, the old block and its references are removed (the first
+            // reference exploded back into objects) and the block is made again from the layer.
+            if (deleteFailed) //if it already existed
             {
                 BlockReferencesDelete(BlockName);
                 Block_Objects_Delete(BlockName);
                 Block_Delete(BlockName);
+                QuickFilter1("*", ThisDrawing.ActiveLayer.Name, ref acadSelectionSet1);
+                ModelObjects2Block(ref acadSelectionSet1, BlockName);
             }
             else
             {
@@ -352,7 +357,7 @@ namespace GARDENIA.BIM
                     // source had.
                     AutoCAD.AcadBlockReference InsertBlk = Blk.InsertBlock(((AutoCAD.AcadBlockReference)Ent).InsertionPoint, ((AutoCAD.AcadBlockReference)Ent).Name, 1, 1, 1, 0);
                 }
-                else { Ent.Delete(); }
+                else if (EraseOriginalObjectsFlag) { Ent.Delete(); }
                 if (EraseOriginalObjectsFlag)
                 {
                     // The try covers objects that were already deleted in the else branch above,
