@@ -68,6 +68,21 @@ namespace GARDENIA.Tests
         }
 
         [Fact]
+        public void SubgradeTopInCutGoesOnPastAStationWithoutASubgradeTop()
+        {
+            using (var cs = new CrossSectionDriver())
+            {
+                string csv = Path.Combine(cs.Folder, "sgtop.csv");
+                cs.Tagged<Autodesk.AutoCAD.DatabaseServices.Polyline>("SGTopL", "100.000").Erase();
+
+                cs.Type("CUTFILL", "SGTopLenInCut", "OK", csv, "");
+
+                // Station 100 has nothing to measure on its left; the cut region of 120 is still reported.
+                Assert.StartsWith("120.000,Right,2.85", File.ReadAllLines(csv)[1]);
+            }
+        }
+
+        [Fact]
         public void NetCutAndFillOfADrawingThatCSWrote()
         {
             // CS: level ground at 100, the finished level 101.8 at chainage 0 over a 0.5 m median,

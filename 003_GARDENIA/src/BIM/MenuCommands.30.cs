@@ -195,9 +195,9 @@ namespace GARDENIA.BIM
                         ss = FilterXDataEntities("AECCUTFILL", "SGTopL", strLyr);
                         // SGTopL is the reference subgrade top line for this station. Only the
                         // vertices of each cut region that lie on it are kept.
-                        AutoCAD.AcadLWPolyline pl = (AutoCAD.AcadLWPolyline)ss.Item(0);
+                        AutoCAD.AcadLWPolyline pl = ss.Count > 0 ? (AutoCAD.AcadLWPolyline)ss.Item(0) : null;
                         ss1 = FilterXDataEntities("AECCUTFILL", "CUTREGL", strLyr);
-                        if (ss1.Count > 0)
+                        if (pl != null && ss1.Count > 0)
                         {
                             foreach (AutoCAD.AcadLWPolyline sub in ss1)
                             {
@@ -243,9 +243,9 @@ namespace GARDENIA.BIM
                         strHdr = strLyr + ",Right";
                         written = false;
                         ss = FilterXDataEntities("AECCUTFILL", "SGTopR", strLyr);
-                        pl = (AutoCAD.AcadLWPolyline)ss.Item(0);
+                        pl = ss.Count > 0 ? (AutoCAD.AcadLWPolyline)ss.Item(0) : null;
                         ss1 = FilterXDataEntities("AECCUTFILL", "CUTREGR", strLyr);
-                        if (ss1.Count > 0)
+                        if (pl != null && ss1.Count > 0)
                         {
                             foreach (AutoCAD.AcadLWPolyline sub in ss1)
                             {
