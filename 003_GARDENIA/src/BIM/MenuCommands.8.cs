@@ -118,6 +118,7 @@ namespace GARDENIA.BIM
             // temp is |cos| of the angle between the two line normals. If either line has zero
             // length, the denominator is 0 and temp becomes NaN.
             temp = System.Math.Abs((C1 * C4 + C2 * C5) / (System.Convert.ToDouble(System.Math.Sqrt((System.Math.Pow(C1, 2) + System.Math.Pow(C2, 2)) * (System.Math.Pow(C4, 2) + System.Math.Pow(C5, 2))))));
+            if (temp > 1) temp = 1;
 
             // This is acos(temp) written as atan(-t/sqrt(1-t^2)) + pi/2, since 2*atan(1) equals
             // pi/2. With t = 1 (parallel lines) the division gives -Infinity and the result is 0.
@@ -457,9 +458,9 @@ namespace GARDENIA.BIM
                         // least one intersection point.
                         if (prt.Length > 2)
                         {
-                            // Dictionary.Add throws when two enclosing objects carry the same
-                            // station text.
-                            pckvalPair.Add(((AcadText)stationCH.Item(0)).TextString.ToString(), PLText.TextString.ToString());
+                            // When two enclosing objects carry the same station text, the later
+                            // one replaces the earlier entry.
+                            pckvalPair[((AcadText)stationCH.Item(0)).TextString.ToString()] = PLText.TextString.ToString();
                             break;
                         }
                     }
