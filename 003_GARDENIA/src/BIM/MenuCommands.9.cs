@@ -104,9 +104,14 @@ namespace GARDENIA.BIM
             ThisDrawing.Application.Update();
 
             double[] CENTER = PointfromEditor("Get grid center");
-            // The user's answer overrides yspacing. A non-numeric entry makes double.Parse throw
-            // and ends the command.
-            double vertical_grid_spacing = double.Parse(Microsoft.VisualBasic.Interaction.InputBox("Enter Graph Grid contains " + no_horz_line + " lines with Spacing", "AEC CutFill", yspacing.ToString()));
+            // The user's answer overrides yspacing. A non-numeric or empty entry restores the
+            // block origin and ends the command.
+            double vertical_grid_spacing;
+            if (!double.TryParse(Microsoft.VisualBasic.Interaction.InputBox("Enter Graph Grid contains " + no_horz_line + " lines with Spacing", "AEC CutFill", yspacing.ToString()), out vertical_grid_spacing))
+            {
+                ((AcadBlock)ThisDrawing.Blocks.Item(block1.Name)).Origin = BLOCKORIGIN;
+                return;
+            }
 
             List<double> StationList = StationLayersSortedList();
             double[] currsectioncentre = new double[3]; double[] currbound = new double[3]; double rem, remainder;
