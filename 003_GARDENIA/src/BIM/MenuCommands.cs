@@ -90,7 +90,7 @@ namespace GARDENIA.BIM
 
                 using (Transaction trans = acCurDb.TransactionManager.StartTransaction())
                 {
-                    BlockTable blockTable = trans.GetObject(acCurDb.BlockTableId, OpenMode.ForWrite) as BlockTable;
+                    BlockTable blockTable = trans.GetObject(acCurDb.BlockTableId, OpenMode.ForRead) as BlockTable;
                     BlockTableRecord blockTableRecord = trans.GetObject(blockTable[BlockTableRecord.ModelSpace], OpenMode.ForWrite) as BlockTableRecord;
 
                     //add a station line block
