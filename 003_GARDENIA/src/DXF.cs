@@ -40,6 +40,7 @@ namespace GARDENIA
             foreach (AutoCAD.AcadEntity ent_loopVariable in ss)
             {
                 ent = ent_loopVariable;
+                layer = ent.Layer;
                 {
                     //Block User Start 
                     DXFBlocksUser(layer, ref output);
