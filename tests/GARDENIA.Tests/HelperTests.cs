@@ -58,7 +58,7 @@ namespace GARDENIA.Tests
             var lines = File.ReadAllLines(Path.Combine(System.Environment.GetFolderPath(System.Environment.SpecialFolder.MyDocuments), "SolidBoxBlockRefFile.dxf"));
             Assert.Equal(6, lines.Count(l => l == "3DFACE"));
             var levels = Enumerable.Range(0, lines.Length - 1).Where(i => lines[i] == "30" || lines[i] == "31" || lines[i] == "32" || lines[i] == "33").Select(i => double.Parse(lines[i + 1], CultureInfo.InvariantCulture)).Distinct().OrderBy(z => z);
-            Assert.Equal(new double[] { 0, 4 }, levels);
+            Assert.Equal(new double[] { 0, 1, 4 }, levels);
             Assert.Contains("INSERT", lines);
         }
 
