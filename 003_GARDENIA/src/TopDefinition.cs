@@ -63,7 +63,8 @@ namespace GARDENIA
                             // Only segments lying wholly at or left of the current outline end are
                             // candidates, so the trace never turns back toward the origin.
                             if (curr.StartPoint[0] <= LeftCords[LeftCords.Count - 2]
-                                && curr.EndPoint[0] <= LeftCords[LeftCords.Count - 2])
+                                && curr.EndPoint[0] <= LeftCords[LeftCords.Count - 2]
+                                && !ReferenceEquals(curr, previous))
                             {
                                 plines.Add(curr);
                             }
@@ -74,6 +75,7 @@ namespace GARDENIA
                     IntersectedLinesL = new Dictionary<double, Line3D>(); ;
                     // A vertical probe through the current end point; when several segments meet
                     // there, the one whose intersection is highest wins.
+                    previous = last;
                     CenterLine = new Line3D(new double[3] { LeftCords[LeftCords.Count - 2], int.MaxValue, 0 }, new double[3] { LeftCords[LeftCords.Count - 2], -int.MaxValue, 0 });
                     
                     // With a single candidate no probe is needed; with none, the trace on this
@@ -160,7 +162,8 @@ namespace GARDENIA
                             
                             // Candidates must lie wholly at or right of the current outline end.
                             if (curr.StartPoint[0] >= RightCords[RightCords.Count - 2]
-                                && curr.EndPoint[0] >= RightCords[RightCords.Count - 2])
+                                && curr.EndPoint[0] >= RightCords[RightCords.Count - 2]
+                                && !ReferenceEquals(curr, previous))
                             {
                                 plines.Add(curr);
                             }
@@ -169,6 +172,7 @@ namespace GARDENIA
 
                     IntersectedPointsL = new Dictionary<double, double[]>();
                     IntersectedLinesL = new Dictionary<double, Line3D>(); ;
+                    previous = last;
                     CenterLine = new Line3D(new double[3] { RightCords[RightCords.Count - 2], int.MaxValue, 0 }, new double[3] { RightCords[RightCords.Count - 2], -int.MaxValue, 0 });
                     if (plines.Count > 1)
                     {

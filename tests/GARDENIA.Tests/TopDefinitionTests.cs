@@ -108,6 +108,27 @@ namespace GARDENIA.Tests
         }
 
         [Fact]
+        public void TopDefinitionsFollowTwoVerticalSegmentsEndToEndAndStop()
+        {
+            // The left side steps down a kerb face drawn as two vertical segments.
+            var lines = new System.Collections.Generic.List<Line3D>
+            {
+                new Line3D(new double[] { 0, 10, 0 }, new double[] { -5, 10, 0 }),
+                new Line3D(new double[] { -5, 9, 0 }, new double[] { -5, 10, 0 }),
+                new Line3D(new double[] { -5, 8, 0 }, new double[] { -5, 9, 0 }),
+                new Line3D(new double[] { 0, 10, 0 }, new double[] { 5, 10, 0 })
+            };
+            var left = new System.Collections.Generic.List<double>();
+            var right = new System.Collections.Generic.List<double>();
+
+            var run = System.Threading.Tasks.Task.Run(() => TopDefinition.GetTopDefinitions(new double[] { 0, 20, 0 }, lines, ref left, ref right));
+
+            Assert.True(run.Wait(10000));
+            Assert.Equal(new double[] { 0, 10, -5, 10, -5, 9, -5, 8 }, left);
+            Assert.Equal(new double[] { 0, 10, 5, 10 }, right);
+        }
+
+        [Fact]
         public void GenerateShoulderBreakPointsMarksTheDimensionPointsOverTheArcs()
         {
             var db = Open("TopDefSections.dxf");
