@@ -77,6 +77,8 @@ namespace CS
                 // Each branch below sets its own Scale, so this value is not used by the drawings.
                 Scale = 25.0;
 
+                if (gr != null)
+                    gr.Dispose();
                 gr = pnlVal.CreateGraphics();
 
                 gr.Clear(Color.Black);
@@ -232,7 +234,7 @@ namespace CS
                         // downward. It is scaled from the current y position, not from the segment
                         // width. A slope that is not a number after the replacement throws and
                         // stops the drawing.
-                        W = (float)LASTH * (float)(Convert.ToDecimal(dr.Slope.Replace("%", "0")) / 100) / 2;
+                        W = (float)LASTH * (float)(Convert.ToDecimal(dr.Slope.Replace("%", "")) / 100) / 2;
                         // Segment width is this row's cumulative Length minus the total of the
                         // rows already drawn.
                         X11 = (float)dr.Length - (float)LASTWIDTH;
@@ -301,7 +303,7 @@ namespace CS
                     foreach (DataRowView drv in dvRight)
                     {
                         CSData.TDRRow dr = (CSData.TDRRow)drv.Row;
-                        W = (float)LASTH * (float)(Convert.ToDecimal(dr.Slope.Replace("%", "0")) / 100) / 2;
+                        W = (float)LASTH * (float)(Convert.ToDecimal(dr.Slope.Replace("%", "")) / 100) / 2;
                         X11 = (float)dr.Length - (float)LASTWIDTH;
 
 
@@ -482,7 +484,7 @@ namespace CS
                         CSData.DDLRow dr = (CSData.DDLRow)drv.Row;
                         // The rise is divided by 20 instead of 2, so a drain slope is drawn a
                         // tenth as steep as the same value in TOP.
-                        W = (float)LASTH * (float)(Convert.ToDecimal(dr.Slope.Replace("%", "0")) / 100) / 20;
+                        W = (float)LASTH * (float)(Convert.ToDecimal(dr.Slope.Replace("%", "")) / 100) / 20;
                         X11 = (float)dr.Length - (float)LASTWIDTH;
 
                         gr.DrawLine(penl1, lastX, LASTH, Convert.ToInt32(lastX - X11 * Scale), LASTH - W);
@@ -521,7 +523,7 @@ namespace CS
                     foreach (DataRowView drv in dvRight)
                     {
                         CSData.DDRRow dr = (CSData.DDRRow)drv.Row;
-                        W = (float)LASTH * (float)(Convert.ToDecimal(dr.Slope.Replace("%", "0")) / 100) / 20;
+                        W = (float)LASTH * (float)(Convert.ToDecimal(dr.Slope.Replace("%", "")) / 100) / 20;
                         X11 = (float)dr.Length - (float)LASTWIDTH;
 
                         gr.DrawLine(penl1, lastX1, LASTH, Convert.ToInt32(lastX1 + X11 * Scale), LASTH - W);

@@ -365,6 +365,8 @@ namespace CS
             {
                 // Graph draws straight onto the panel surface, so anything it paints is lost when
                 // the panel next repaints.
+                if (gr != null)
+                    gr.Dispose();
                 gr = pnlGrp.CreateGraphics();
                 gr.Clear(Color.Black);
 
