@@ -110,7 +110,7 @@ namespace ProESTPlus
 
         public void GSEllipse(Graphics gr, Pen Pn, float X,float Y, float W, float H)
         {
-            gr.DrawEllipse(Pn, (X + OX) / ScaleX, (-Y + OY) / ScaleY, W / ScaleX, 
+            gr.DrawEllipse(Pn, OX + X / ScaleX, OY - Y / ScaleY, W / ScaleX, 
             H / ScaleY);
         }//GSEllipse()
 
@@ -189,13 +189,13 @@ namespace ProESTPlus
 
         public void GSEllipseFill(Graphics gr, Brush Br, float X,float Y, float W, float H)
         {
-        gr.FillEllipse(Br, (X + OX) / ScaleX, (-Y + OY) / ScaleY, W / ScaleX, H / ScaleY);
+        gr.FillEllipse(Br, OX + X / ScaleX, OY - Y / ScaleY, W / ScaleX, H / ScaleY);
         }//GSEllipseFill()
 
         public void GSPieFill(Graphics gr,Brush Br,float X,float Y,float W ,float H,
         float STA,float SWA)
         {
-	        gr.FillPie(Br,OX+X/ScaleX,OY-Y/ScaleY,W/ScaleX,H/ScaleY,360f-STA,360f-SWA);
+	        gr.FillPie(Br,OX+X/ScaleX,OY-Y/ScaleY,W/ScaleX,H/ScaleY,STA,SWA);
         }//GSPieFill()
         public void GSClosedCurveFill(Graphics gr, Brush Br, PointF[] Points)
         {
