@@ -186,6 +186,7 @@ namespace CS
 
                 if (OP.ShowDialog() == DialogResult.OK)
                 {
+                    DataSet backup = dsCSData.Copy();
                     try
                     {
                         // Left and right rows are cleared and every chainage's TID link is nulled
@@ -285,10 +286,14 @@ namespace CS
                     catch (Exception ex)
                     {
                         ErrorSystem.TraceService(ex.ToString() + ", Time: " + DateTime.Now);
+                        dsCSData.Clear();
+                        dsCSData.Merge(backup);
+                        ddlDefinition_SelectedIndexChanged(ddlDefinition, e);
+                        BL.iMsgBox(ex.Message);
+                        return;
                     }
 
-                    // The view is refreshed even when parsing failed part way, so it shows
-                    // whatever rows were imported.
+                    // The view is refreshed so it shows the imported rows.
                     ddlDefinition_SelectedIndexChanged(ddlDefinition, e);
 
                     MessageBox.Show("Top Definition Levels imported! \n Set Templates for TOP, SLOPE and DRAIN definitions before giving command RUN to draw CROSS SECTIONS ", AppName, MessageBoxButtons.OK, MessageBoxIcon.Information);

@@ -118,6 +118,25 @@ namespace CS.Tests
         }
 
         [Fact]
+        public void TopDefinitionsImportThatFailsKeepsTheDefinitionsItHad()
+        {
+            using (frmCrossSec form = Ui.NewProjectWindow())
+            {
+                string good = Csv(frmCrossSec.ProjectLocation, "td.csv", "1+250,Left,3.5,2%", "1+250,Right,3.5,2%");
+                string bad = Csv(frmCrossSec.ProjectLocation, "bad.csv", "2+000,Left,3.5,2%", "2+000,Right,wide,2%");
+                Ui.Answering(() => Menu(form, "topDefinitionsToolStripMenuItem").PerformClick(), Ui.File(good), Ui.Click("OK"));
+                Ui.Answering(() => Menu(form, "topDefinitionsToolStripMenuItem").PerformClick(), Ui.File(bad), Ui.Click("OK"));
+
+                CSData.TopDefinitionRow td = frmCrossSec.dsCSData.TopDefinition.Single();
+                Assert.Equal("TD@1+250", td.Name);
+                Assert.Equal(td.TID, frmCrossSec.dsCSData.Chinage.FindByChainage(1.25).TID);
+                Assert.Null(frmCrossSec.dsCSData.Chinage.FindByChainage(2));
+                Assert.Single(frmCrossSec.dsCSData.TDL);
+                Assert.Single(frmCrossSec.dsCSData.TDR);
+            }
+        }
+
+        [Fact]
         public void ImportedDataIsShownAndDeletedByGroup()
         {
             using (frmCrossSec form = Ui.NewProjectWindow())
