@@ -857,7 +857,7 @@ namespace CS
 					// 0. The ±1 padding makes the vertical span cover both levels. The result
 					// becomes a shared new centre vertex on both sides, so the two formation lines
 					// meet at one point.
-					double[] intNegL = MathFunctions.GetIntersectPointTwoLines2D(intPosL, intPosR, new[] { 0, intPosL[1] > intPosL[2] ? intPosL[1] + 1 : intPosL[1] - 1 }, new[] { 0, intPosL[1] > intPosL[2] ? intPosL[2] - 1 : intPosL[2] + 1 }, true);
+					double[] intNegL = MathFunctions.GetIntersectPointTwoLines2D(intPosL, intPosR, new[] { 0, intPosL[1] > intPosR[1] ? intPosL[1] + 1 : intPosL[1] - 1 }, new[] { 0, intPosL[1] > intPosR[1] ? intPosR[1] - 1 : intPosR[1] + 1 }, true);
 
 					Fline_TDLCrds[0] = intPosL[0];
 					Fline_TDLCrds[1] = intPosL[1];
