@@ -182,6 +182,7 @@ namespace CS
                             vdtoe = Math.Abs(Fline_TDRCrds[Fline_TDRCrds.Length - 1] - int1[1]);
                         }
                         RightX = Math.Abs(Fline_TDRCrds[Fline_TDRCrds.Length - 2] - int1[0]);
+                        RightY = Math.Abs(Fline_TDRCrds[Fline_TDRCrds.Length - 1] - int1[1]);
                         #region walk thru slop definition to see what slope we need
                         // A row is accepted only if the height it produces falls in its own DF to
                         // DT range. This stops a tall-range slope from being used for a short
