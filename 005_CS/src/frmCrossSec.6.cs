@@ -27,10 +27,10 @@ namespace CS
             BreaklineRegionsFillL = new ArrayList();
             BreaklineRegionsFillR = new ArrayList();
 
-            ArrayList tempArrayListcutL = new ArrayList();
-            ArrayList tempArrayListfillL = new ArrayList();
-            ArrayList tempArrayListcutR = new ArrayList();
-            ArrayList tempArrayListfillR = new ArrayList();
+            ArrayList tempArrayListcutL = drProj.LeftBreaklineOffset != 0 ? new ArrayList() : new ArrayList(RegionsArrayListCutL);
+            ArrayList tempArrayListfillL = drProj.LeftBreaklineOffset != 0 ? new ArrayList() : new ArrayList(RegionsArrayListFillL);
+            ArrayList tempArrayListcutR = drProj.RightBreakineOffset != 0 ? new ArrayList() : new ArrayList(RegionsArrayListCutR);
+            ArrayList tempArrayListfillR = drProj.RightBreakineOffset != 0 ? new ArrayList() : new ArrayList(RegionsArrayListFillR);
 
             #region LEFT
             try

@@ -83,6 +83,27 @@ namespace CS.Tests
         }
 
         [Fact]
+        public void BreaklinesAtTheCentreLineKeepTheCutAndFillRegions()
+        {
+            using (frmCrossSec form = Project(new double[] { 0, 100, 101 }, new double[] { 20, 102, 101 }))
+            {
+                // Add Breakline ticked with both offsets left at 0, as the settings seed them.
+                frmCrossSec.drProj.AddBreakline = true;
+                string[] csv = Ui.StartProcess(form, f =>
+                {
+                    Ui.Field<RadioButton>(f, "radioBtn_GLFL").Checked = true;
+                    Ui.Field<CheckBox>(f, "chkTopDefinition").Checked = false;
+                });
+
+                Assert.Equal("0.000,0.000,6.000,0.000,6.000", csv[1]);
+                Assert.Equal("20.000,5.500,0.000,5.500,0.000", csv[2]);
+                string dxf = File.ReadAllText(Path.Combine(frmCrossSec.ProjectLocation, "road.dxf"));
+                foreach (string tag in new[] { "FILLREGL", "FILLREGR", "CUTREGL", "CUTREGR" })
+                    Assert.Contains(tag, dxf);
+            }
+        }
+
+        [Fact]
         public void CrustTopGivesTheSubgradeLayersDitchesAndQuantities()
         {
             using (frmCrossSec form = Project(new double[] { 0, 100, 101 }, new double[] { 20, 102, 101 }))
