@@ -693,7 +693,7 @@ namespace CS
                             // In replace mode, only the first coordinate at this chainage in the
                             // group is overwritten. Any extra rows in the file for the same
                             // chainage are written onto that same record.
-                            DataRow[] drPR = dsCSData.Coords.Select("Ch_ID='" + drChinageRow.Chainage + "' and Type='" + drCoordsGroup.GroupName + "'");
+                            DataRow[] drPR = dsCSData.Coords.Select("Ch_ID='" + drChinageRow.Chainage + "' and Type='" + drCoordsGroup.Type + "'");
                             if (drPR.Length > 0)
                             {
                                 drPR[0]["offset"] = Convert.ToDouble(lineText[1]).ToString();
@@ -874,9 +874,8 @@ namespace CS
                                 pt1[0] = Convert.ToDouble(drCS[0]["Offset"]);
                                 pt1[1] = Convert.ToDouble(drCS[0]["RL"]);
                             }
-                            if (drCS.Length > 0)
+                            if (drCS.Length > 0 && (drCS = dsCSData.Coords.Select("CH_ID='" + drCh.Chainage + "' and Type=1 and Offset<0", "Offset desc")).Length > 0)
                             {
-                                drCS = dsCSData.Coords.Select("CH_ID='" + drCh.Chainage + "' and Type=1 and Offset<0", "Offset desc");
                                 pt2[0] = Convert.ToDouble(drCS[0]["Offset"]);
                                 pt2[1] = Convert.ToDouble(drCS[0]["RL"]);
                                 // The second line is vertical at offset 0, from 1 below to 1 above

@@ -73,6 +73,22 @@ namespace CS.Tests
         }
 
         [Fact]
+        public void GroundLevelsImportGoesOnPastAChainageWithLevelsOnOneSideOnly()
+        {
+            using (frmCrossSec form = Ui.NewProjectWindow())
+            {
+                string csv = Csv(frmCrossSec.ProjectLocation, "ogl.csv", "0,-5,10", "0,5,12", "20,5,11", "20,10,12", "40,-5,1", "40,5,3");
+                Ui.Answering(() => Menu(form, "groundLevelsOGLsToolStripMenuItem").PerformClick(), Ui.File(csv), Ui.Click("OK"));
+
+                // Chainage 20 has no level left of the centre line, so it gets no centre point;
+                // the chainages before and after it do.
+                Assert.Empty(frmCrossSec.dsCSData.Coords.Select("Ch_ID=20 and Offset=0"));
+                Assert.Equal(11.0, (double)frmCrossSec.dsCSData.Coords.Select("Ch_ID=0 and Offset=0").Single()["RL"], 6);
+                Assert.Equal(2.0, (double)frmCrossSec.dsCSData.Coords.Select("Ch_ID=40 and Offset=0").Single()["RL"], 6);
+            }
+        }
+
+        [Fact]
         public void FinishedLevelsImportKeepsTheCentreLineCoordinates()
         {
             using (frmCrossSec form = Ui.NewProjectWindow())
