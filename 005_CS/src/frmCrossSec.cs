@@ -113,8 +113,8 @@ namespace CS
                 lastTopLine[0] = drl[0];
                 lastTopLine[1] = drl[1];
 
-                lastTopLine[2] += (drCL.IsSOffNull() ? 0 : drCL.SOff) * Math.Cos(theta);
-                lastTopLine[3] += (drCL.IsSOffNull() ? 0 : drCL.SOff) * Math.Sin(theta);
+                lastTopLine[2] += (drCL.IsEOffNull() ? 0 : drCL.EOff) * Math.Cos(theta);
+                lastTopLine[3] += (drCL.IsEOffNull() ? 0 : drCL.EOff) * Math.Sin(theta);
                 SL2[0] = lastTopLine[2] + 1 * Dir;
                 SL2[1] = lastTopLine[3] - (drCL.IsESNull() ? 0 : drCL.ES);
 
@@ -146,7 +146,7 @@ namespace CS
 
                 // Each bottom corner is where a short segment along theta, through PR1 or PR2,
                 // meets the extended outline.
-                drl = TerrainLib.MathFunctions.GetIntersection_PolylineAndLine(CL.ToArray(), new double[3] { PR1[0] + 10 * Math.Cos(theta), PR1[1] + 10 * Math.Sin(theta), 0 }, PR1, false);
+                drl = TerrainLib.MathFunctions.GetIntersection_PolylineAndLine(CL.ToArray(), new double[3] { PR1[0] - 10 * Math.Cos(theta), PR1[1] - 10 * Math.Sin(theta), 0 }, PR1, false);
                 AT1 = (double[])drl.Clone();
 
                 drl = TerrainLib.MathFunctions.GetIntersection_PolylineAndLine(CL.ToArray(), PR2, new double[3] { PR2[0] + 10 * Math.Cos(theta), PR2[1] + 10 * Math.Sin(theta), 0 }, false);

@@ -138,6 +138,34 @@ namespace CS.Tests
         }
 
         [Fact]
+        public void CrustLayersOfOptionsThreeAndFourReachTheirEnds()
+        {
+            // Layers 0.2 and 0.3 thick, outer slopes 1:1, on the fill section of the test above.
+            // Option 3 starts at the centre line and is widened at its end by the end offset:
+            // 0.2 * (4.4 + 4.6) / 2 + 0.3 * (5 + 5.3) / 2 a side. Option 4 runs from the centre
+            // line to the outline's 2:1 slope: 0.2 * (5 + 5.4) / 2 + 0.3 * (5.4 + 6) / 2 a side.
+            foreach (double[] layer in new[] { new double[] { 3, 0, 0.4, 4.89 }, new double[] { 4, 0, 0, 5.5 } })
+            {
+                using (frmCrossSec form = Project(new double[] { 0, 100, 101 }))
+                {
+                    frmCrossSec.dsCSData.CrustLayer.Rows.Add((int)layer[0], 0.2, layer[1], layer[2], 1, 1);
+                    frmCrossSec.dsCSData.CrustLayer.Rows.Add((int)layer[0], 0.3, layer[1], layer[2], 1, 1);
+                    string[] csv = Ui.StartProcess(form, f =>
+                    {
+                        Ui.Field<RadioButton>(f, "radioBtn_GLFL").Checked = true;
+                        Ui.Field<CheckBox>(f, "chkTopDefinition").Checked = true;
+                        Ui.Field<TextBox>(f, "txtCrustThickness").Text = "0.5";
+                        Ui.Field<CheckBox>(f, "chkverticalThickness").Checked = true;
+                        Ui.Field<CheckBox>(f, "chkbxSGThnkness").Checked = true;
+                    });
+
+                    Assert.Equal("0.000,0.000,3.250,0.000,3.250", csv[1]);
+                    Assert.Equal(layer[3], frmCrossSec.dsCSData.Chinage.FindByChainage(0).Subgrade, 9);
+                }
+            }
+        }
+
+        [Fact]
         public void TwoLevelModesCompareTheGroupsAsTheyAre()
         {
             using (frmCrossSec form = Project(new double[] { 0, 100, 101 }))
