@@ -108,8 +108,8 @@ namespace TerrainLib
                 }
                 while (Closed1);
                 // After the strip, exactly one closing vertex is appended, so
-                // TerrainBoundaryPoints always ends where it starts. The bulge loop and
-                // nxtBoundaryPoints further down rely on that.
+                // TerrainBoundaryPoints always ends where it starts. nxtBoundaryPoints further
+                // down relies on that.
                 CheckClosedBoundaryPt.Add(TerrainBoundaryPoints[0]);
                 CheckClosedBoundaryPt.Add(TerrainBoundaryPoints[1]);
                 TerrainBoundaryPoints = CheckClosedBoundaryPt.ToArray();
@@ -167,9 +167,10 @@ namespace TerrainLib
                         // pairs (0-1, 2-3, ...) then give the inside spans of the boundary. A span
                         // is only paired if an even number of crossings exists; an odd count drops
                         // the last one.
+                        if (hash.ContainsKey(DownLine1[Intvl] + DownLine1[Intvl + 1])) continue;
                         iList.Add(DownLine1[Intvl] + DownLine1[Intvl + 1]);
-                        // Two crossings with the same x+y make Hashtable.Add throw, which aborts
-                        // the whole method through the outer rethrow.
+                        // A crossing with the same x+y as an earlier one is skipped, so each
+                        // crossing is kept once.
                         hash.Add(DownLine1[Intvl] + DownLine1[Intvl + 1], new double[3] { DownLine1[Intvl], DownLine1[Intvl + 1], DownLine1[Intvl + 2] });
                     }
                     iList.Sort();
@@ -205,11 +206,12 @@ namespace TerrainLib
 
                         padpoly = new List<double>();
 
-                        // The span is sampled every CSIntervels. The +2 allowance and the clamp at
-                        // d >= LineLength make sure the far end point is sampled even when the
-                        // length is not a multiple of the interval. For example, a length of 23
-                        // with interval 10 samples d = 0, 10, 20 and then 23 (at d = 30, clamped).
-                        for (double d = 0; d <= LineLength + 2; d = d + CSIntervels)
+                        // The span is sampled every CSIntervels. Running up to one interval past
+                        // the end, with the clamp at d >= LineLength, makes sure the far end point
+                        // is sampled even when the length is not a multiple of the interval. For
+                        // example, a length of 23 with interval 10 samples d = 0, 10, 20 and then
+                        // 23 (at d = 30, clamped).
+                        for (double d = 0; d < LineLength + CSIntervels; d = d + CSIntervels)
                         {
                             if (d >= LineLength)
                             {
@@ -623,7 +625,7 @@ namespace TerrainLib
                     List<double> BoundaryBulgeList = new List<double>();
                     List<double> TempPointList = new List<double>();
                     TempPointList.AddRange((double[])plTerrainBoundary.Coordinates);
-                    for (int i = 0; i < TerrainBoundaryPoints.Length / 2; i++)
+                    for (int i = 0; i < TempPointList.Count / 2; i++)
                     {
                         BoundaryBulgeList.Add(plTerrainBoundary.GetBulge(i));
                     }

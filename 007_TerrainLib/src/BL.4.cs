@@ -196,10 +196,11 @@ namespace TerrainLib
                     Hashtable hs = new Hashtable();
                     List<double> sortedList = new List<double>();
                     // Intersections come back as x,y,z triples. Every point on this line shares
-                    // the same y, so sorting by x+y orders them by x. Hashtable.Add throws on a
-                    // repeated key, and that exception ends the run through the outer catch.
+                    // the same y, so sorting by x+y orders them by x. A crossing with the same
+                    // x+y as an earlier one is skipped, so each crossing is kept once.
                     for (int i = 0; i < intersectpoints.Length - 2; i = i + 3)
                     {
+                        if (hs.ContainsKey(intersectpoints[i] + intersectpoints[i + 1])) continue;
                         sortedList.Add(intersectpoints[i] + intersectpoints[i + 1]);
                         hs.Add(intersectpoints[i] + intersectpoints[i + 1], new double[3] { intersectpoints[i], intersectpoints[i + 1], intersectpoints[i + 2] });
                     }
