@@ -106,8 +106,7 @@ namespace TerrainLib
                 if (j == 0)
                 {
                     // The block name is made from the current time down to the second with no
-                    // separators, so two profiles drawn in the same second get the same name and
-                    // CreateBlockIfNone is given a name that already exists.
+                    // separators, followed by a unique suffix, so each profile gets its own block.
                     try
                     {
                         Profblkname += System.DateTime.Now.Day.ToString();
@@ -116,6 +115,7 @@ namespace TerrainLib
                         Profblkname += System.DateTime.Now.Hour.ToString();
                         Profblkname += System.DateTime.Now.Minute.ToString();
                         Profblkname += System.DateTime.Now.Second.ToString();
+                        Profblkname += Guid.NewGuid().ToString("N");
                     }
                     catch { }
 
