@@ -631,7 +631,7 @@ namespace TerrainLib
                 else
                 {
                     // A sample off the surface repeats the previous elevation, or 0 before any
-                    // hit. Its file row is written with MinLevel instead.
+                    // hit, in the drawing and in its file row alike.
                     if (allElevations.Count != 0)
                         point1[2] = allElevations[allElevations.Count - 1];
 
@@ -644,7 +644,7 @@ namespace TerrainLib
 
                     if (FirstPointRead)
                     {
-                        WriteFile(CoordinatesFilePath, c.ToString() + "," + (point1[1]).ToString() + "," + point1[0] + "," + (MinLevel) + "," +
+                        WriteFile(CoordinatesFilePath, c.ToString() + "," + (point1[1]).ToString() + "," + point1[0] + "," + (point1[2]) + "," +
                             (StartingChainage + (Direction * yChainages[i])).ToString("#0.000"));
                         c++;
                     }

@@ -166,7 +166,7 @@ namespace TerrainLib
                         WriteFile(CoordinatesFilePath, (BFCount.ToString()
                                                         + ("," + query[1].ToString("#0.000"))
                                                         + ("," + query[0].ToString("#0.000"))
-                                                        + ("," + MinLevel.ToString("#0.000"))
+                                                        + ("," + query[2].ToString("#0.000"))
                                                         + ("," + (StartingChainage + Direction * ChainagesArray[i]).ToString("#0.000"))));
 
                         BFCount += 1;

@@ -311,9 +311,10 @@ namespace TerrainLib
                     // sample that is off the surface throws here.
                     dpoints.Add(dpoints[dpoints.Count - 2]);
                     dpoints.Add(dpoints[dpoints.Count - 2]);
-                    // The level list gets InitialChainage for a missing sample so that dpoints1
-                    // stays index-aligned with ChainAge when labels are written.
-                    dpoints1.Add(InitialChainage);
+                    // The level list repeats the last level for a missing sample, as the drawn
+                    // vertex does, so that dpoints1 stays index-aligned with ChainAge when labels
+                    // are written.
+                    dpoints1.Add(dpoints1[dpoints1.Count - 1]);
                     if (MinLevel < YDatum)
                         YDatum = MinLevel;
                 }

@@ -195,6 +195,31 @@ namespace TerrainLib.Tests
             Assert.Equal(new[] { 0.0, 30, 60, 90 }, CadHost.Host.AllEntities(db).OfType<Line>().Where(l => l.StartPoint.X == l.EndPoint.X).Select(l => Math.Round(l.StartPoint.X, 6)));
         }
 
+        [Theory]
+        [InlineData(1)]
+        [InlineData(2)]
+        [InlineData(3)]
+        public void ProfileFileCarriesTheLastLevelPastTheEndOfTheSurface(int job)
+        {
+            Ground(0.1);
+            // The line runs on past the surface, which ends at x = 100.
+            AcadLWPolyline line = Poly(false, 5, 15, 125, 15);
+            BL.dsTerrainData.ProfilesBoundary.Rows.Add("P1", line.Handle, 30.0, 100.0, 2.0, 1.0, "Nodes & Interval");
+            Answer("0,-50");
+            AcadBlock block = null;
+
+            if (job == 1)
+                BL.GetProfiles(worker, File("profile.csv"));
+            else if (job == 2)
+                BL.GetProfiles2(worker, File("profile.csv"));
+            else
+                BL.GetProfiles_Mod(worker, File("profile.csv"), ref block, "Profiles", new double[] { 0, -50, 0 }, "P1");
+
+            var rows = System.IO.File.ReadAllLines(File("profile.csv")).Select(l => string.Join(",", Row(l)));
+            Assert.Contains("4,15,95,99.5,190", rows);
+            Assert.Contains("5,15,125,99.5,220", rows);
+        }
+
         [Fact]
         public void CrossSectionsAlongAPathListTheGroundAcrossEachStation()
         {
