@@ -120,6 +120,7 @@ namespace TerrainLib
             System.Collections.Generic.List<double[]> BermPts1 = new System.Collections.Generic.List<double[]>();
             System.Collections.Generic.List<double[]> BermPts2 = new System.Collections.Generic.List<double[]>();
             System.Collections.Generic.List<double[]> BermPts3 = new System.Collections.Generic.List<double[]>();
+            System.Collections.Generic.List<int> BermCounts = new System.Collections.Generic.List<int>();
 
             double[] PointArray = new double[6];
             #endregion
@@ -129,9 +130,9 @@ namespace TerrainLib
                 AcadSelectionSet SS = null;
 
                 int cnt = 0;
-                // Rows spread over 60 progress points. Example: 30 foundations give 0.5 per
+                // Rows spread over 60 progress points. Example: 30 foundations give 2 per
                 // foundation, so the reported value climbs from 10 toward 70.
-                double progrsnperid = dsTerrainData.FoundationBoundary.Rows.Count / 60.0;
+                double progrsnperid = 60.0 / dsTerrainData.FoundationBoundary.Rows.Count;
                 int pgrsCounter = 10;
 
                 AcadLWPolyline item = null;
@@ -233,6 +234,8 @@ namespace TerrainLib
 
                     j = 0;
 
+                    var bermStart = BermPts1.Count;
+
                     // Ordered list of berm points
                     double[] StartPt1 = null;
                     double[] StartPt2 = null;
@@ -328,7 +331,8 @@ namespace TerrainLib
                         var pt22 = new double[] { pt21[0] + SlopeOfMN * 1000, pt21[1] + x * 1000, 0 };
 
                         // The false argument is passed through unchanged. A null result means no
-                        // intersection was found, and then this corner adds no slope points.
+                        // intersection was found, and then this corner adds no slope line and its
+                        // daylight point is the ground point at the corner.
                         var data = MathFunctions.GetIntersectPointTwoLines2D(pt11, pt12, pt21, pt22, false);
 
                         if (data != null)
@@ -376,6 +380,12 @@ namespace TerrainLib
                                     break;
                             }
                         }
+                        else
+                        {
+                            Points1[j - 3] = Point_A[0];
+                            Points1[j - 2] = Point_A[1];
+                            Points1[j - 1] = Point_A[2];
+                        }
                     }
                     #endregion
 
@@ -400,6 +410,7 @@ namespace TerrainLib
                     // perimeter pass below reads them by the same index.
                     BermPts2.Add(Points1);
                     BermPts3.Add(SubFoundaionCoords);
+                    BermCounts.Add(BermPts1.Count - bermStart);
 
                     // The same argument is passed to every Triangulate call in this file.
                     LowPointTriangles = fndTriangulationZMax.Triangulate(LPoints, "202019042007");
@@ -549,33 +560,17 @@ namespace TerrainLib
 
                     BreakLines(arrTemp, ref TriangleList, true, ref PointsList);
 
-                    // idx advances four times per foundation over BermPts1. This assumes every
-                    // foundation added exactly four slope segments. A foundation with a different
-                    // corner count, or a failed intersection, shifts the segments that later
-                    // foundations read.
-                    arr = BermPts1[idx++];
+                    // idx advances over BermPts1 by the number of slope segments this foundation
+                    // added, as recorded in BermCounts.
+                    var bermEnd = idx + BermCounts[BermPtsCount];
+                    while (idx < bermEnd)
+                    {
+                        arr = BermPts1[idx++];
 
-                    objACAD.ActiveDocument.ModelSpace.Add3DPoly(arr).TrueColor = GetAcadAcCmColor(0, 255, 0);
+                        objACAD.ActiveDocument.ModelSpace.Add3DPoly(arr).TrueColor = GetAcadAcCmColor(0, 255, 0);
 
-                    BreakLines(arr, ref TriangleList, true, ref PointsList);
-
-                    arr = BermPts1[idx++];
-
-                    objACAD.ActiveDocument.ModelSpace.Add3DPoly(arr).TrueColor = GetAcadAcCmColor(0, 255, 0);
-
-                    BreakLines(arr, ref TriangleList, true, ref PointsList);
-
-                    arr = BermPts1[idx++];
-
-                    objACAD.ActiveDocument.ModelSpace.Add3DPoly(arr).TrueColor = GetAcadAcCmColor(0, 255, 0);
-
-                    BreakLines(arr, ref TriangleList, true, ref PointsList);
-
-                    arr = BermPts1[idx++];
-
-                    objACAD.ActiveDocument.ModelSpace.Add3DPoly(arr).TrueColor = GetAcadAcCmColor(0, 255, 0);
-
-                    BreakLines(arr, ref TriangleList, true, ref PointsList);
+                        BreakLines(arr, ref TriangleList, true, ref PointsList);
+                    }
 
                     arr = BermPts2[BermPtsCount];
 

@@ -173,6 +173,20 @@ namespace TerrainLib.Tests
             Assert.Contains(CadHost.Host.AllEntities(db).OfType<DBText>(), t => t.TextString == "Vol: " + row.Vol.ToString("0.000"));
         }
 
+        [Fact]
+        public void FootingExcavationOfAThreeCornerFootingWritesThePitVolume()
+        {
+            Ground(0);
+            AcadLWPolyline footing = Poly(true, 72, 22, 78, 22, 75, 28);
+            BL.dsTerrainData.FoundationBoundary.Rows.Add("F1", footing.Handle, 90.0, 1.5, 0.5, 0.0);
+
+            BL.FootingExcavation1(worker);
+
+            var row = (TerrainData.FoundationBoundaryRow)BL.dsTerrainData.FoundationBoundary.Rows[0];
+            Assert.True(row.Vol > 0);
+            Assert.Contains(CadHost.Host.AllEntities(db).OfType<DBText>(), t => t.TextString == "Vol: " + row.Vol.ToString("0.000"));
+        }
+
         [Theory]
         [InlineData(false)]
         [InlineData(true)]
