@@ -95,6 +95,8 @@ namespace TerrainLib
                             if (!MathFunctions.GetPlaneInnerPoint(ref IsPointValid, TriangleList, ScanRadius))
                             {
                                 MessageBox.Show("Level pad boundary is out of the Terrain boundary. Retry!" + Environment.NewLine + "Probably your Scan Radius is not enough to identify Level pad vertex." + Environment.NewLine + "You may retry by setting Scan Radius on the 'Terrain Tab' to a higher value.", App_Name, MessageBoxButtons.OK, MessageBoxIcon.Warning);
+                                htBoundaries.Remove(Boundary.Handle);
+                                Boundary.Coordinates = coords;
                                 return;
                             }
 
@@ -109,18 +111,19 @@ namespace TerrainLib
 
                         
                         
-                        // Retry loop: if adding the row or writing XData throws, the counter is
-                        // bumped and the next name is tried. The loop ends only when both steps
-                        // succeed, so an error that persists for every name never ends it.
+                        // Retry loop: if adding the row throws, the counter is bumped and the
+                        // next name is tried. If writing XData throws, the row is kept and the
+                        // loop ends.
                         bool Repeat = false;
                         do
                         {
                             Repeat = false;
+                            TerrainData.BoundaryRow Bound = null;
                             try
                             {
                                 // MinZ is passed twice, so the third height column starts at the
                                 // lowest ground point.
-                                TerrainData.BoundaryRow Bound = dsTerrainData.Boundary.AddBoundaryRow(("B" + cnt.ToString()), Boundary.Handle, MinZ, MaxZ, MinZ, 1, 2, Boundary.Area);
+                                Bound = dsTerrainData.Boundary.AddBoundaryRow(("B" + cnt.ToString()), Boundary.Handle, MinZ, MaxZ, MinZ, 1, 2, Boundary.Area);
                                 short[] codes = new short[2];
                                 object[] values = new object[2];
                                 // Group code 1001 carries the registered application name, here
@@ -134,8 +137,11 @@ namespace TerrainLib
                             }
                             catch
                             {
-                                Repeat = true;
-                                cnt += 1;
+                                if (Bound == null)
+                                {
+                                    Repeat = true;
+                                    cnt += 1;
+                                }
                             }
                         } while (Repeat);
                         
