@@ -249,12 +249,16 @@ namespace TerrainLib
                         {
                             GroundLinePoints = padpoly.ToArray();
                             ALCSInformation = new System.Collections.ArrayList();
-                            // The cut and fill areas come back through the out parameters. The
-                            // returned list holds the closed outline of each cut or fill region.
-                            CutsFillsandMaxCut = MathFunctions.CrossSectionsOfTwoLines_Mod(GroundLinePoints, PadLinePoints, 0, 0, 0, 0, 3, out CutArea, out FillArea, MathFunctions.CutandFillSlopes.Both, out cCutLineDistanceAdjustment, out cFillLineDistanceAdjustment);
+                            // The span's cut and fill areas come back through the out parameters
+                            // and are added to the section's. The returned list holds the closed
+                            // outline of each cut or fill region.
+                            double SpanCutArea, SpanFillArea;
+                            CutsFillsandMaxCut = MathFunctions.CrossSectionsOfTwoLines_Mod(GroundLinePoints, PadLinePoints, 0, 0, 0, 0, 3, out SpanCutArea, out SpanFillArea, MathFunctions.CutandFillSlopes.Both, out cCutLineDistanceAdjustment, out cFillLineDistanceAdjustment);
+                            CutArea = CutArea + SpanCutArea;
+                            FillArea = FillArea + SpanFillArea;
                             ALCSInformation.Add("CS " + LineInc);
-                            ALCSInformation.Add(CutArea);
-                            ALCSInformation.Add(FillArea);
+                            ALCSInformation.Add(SpanCutArea);
+                            ALCSInformation.Add(SpanFillArea);
                             arCSsInformation = new System.Collections.ArrayList[2];
                             arCSsInformation[0] = ALCSInformation;
                             arCSsInformation[1] = CutsFillsandMaxCut;
@@ -274,9 +278,8 @@ namespace TerrainLib
 
                     try
                     {
-                        // One row is written per section line, and it holds only the areas of the
-                        // last span computed. If a line crosses the pad in several spans, the
-                        // earlier spans' areas are replaced and not summed.
+                        // One row is written per section line, and it holds the areas of all its
+                        // spans added up.
                         dsTerrainData.CrossSection.AddCrossSectionRow(
                             drBoundary,
                             "CS " + LineInc.ToString(), CutArea.ToString("#,#0.000"), FillArea.ToString("#,#0.000"));

@@ -253,9 +253,9 @@ namespace TerrainLib
                         double currDist;
 
                         // The line is sampled every CSIntervels. Samples past the end are clamped
-                        // onto it, so the far end is included when the step overshoots by at most
-                        // 2. With Length 19 and interval 10, samples fall at 0, 10 and 19.
-                        for (double currLength = 0; currLength <= Length+2; currLength = currLength + CSIntervels)
+                        // onto it, so the far end is always included. With Length 19 and interval
+                        // 10, samples fall at 0, 10 and 19.
+                        for (double currLength = 0; currLength < Length + CSIntervels; currLength = currLength + CSIntervels)
                         {
                             if (currLength >= Length)
                             {
@@ -318,13 +318,17 @@ namespace TerrainLib
 
                             CrossSections = new System.Collections.ArrayList();
 
-                            // CA and FA are overwritten for each pair. The table row written after
-                            // this loop therefore holds the values of the last pair only.
+                            // CA and FA add up the areas of every pair. The table row written after
+                            // this loop therefore holds the total for the whole section.
+                            double pairCA = 0;
+                            double pairFA = 0;
                             CrossSections = MathFunctions.CrossSectionsOfTwoLines((double[])plTerrainProfile.Coordinates,
                                                                                   (double[])plTerrainSlopes.Coordinates,
-                                                                                  0, 0, 3, out  CA, out FA,
+                                                                                  0, 0, 3, out  pairCA, out pairFA,
                                                                                   MathFunctions.CutandFillSlopes.Both);
-                            allCrossSections.Add(new System.Collections.ArrayList[2] { new ArrayList { ("CS " + CS_Update.ToString()), CA, FA }, CrossSections });
+                            CA = CA + pairCA;
+                            FA = FA + pairFA;
+                            allCrossSections.Add(new System.Collections.ArrayList[2] { new ArrayList { ("CS " + CS_Update.ToString()), pairCA, pairFA }, CrossSections });
 
 
                             if(DrawCSsonCAD)
@@ -381,6 +385,8 @@ namespace TerrainLib
 
                 AutoCAD.AcadLWPolyline tmpBoundary = null;
                 object[] obj = null;
+                var pointsBeforePad = PointsList.GetRange(0, PointsList.Count);
+                var trianglesBeforePad = TriangleList;
                 //Code for Level Pad SLOPES
                 try
                 {
@@ -899,7 +905,11 @@ namespace TerrainLib
                     tmpBoundary.Delete();
 
                 }
-                catch { }
+                catch
+                {
+                    PointsList = pointsBeforePad;
+                    TriangleList = trianglesBeforePad;
+                }
 
             }
             catch { }

@@ -35,6 +35,7 @@ namespace TerrainLib.Tests
             db = CadHost.Host.Open(null).Database;
             BL.LoadACAD();
             BL.dsTerrainData = new TerrainData();
+            BL.htBoundaries.Clear();
             boxes.Tick += (s, e) =>
             {
                 Form box = Application.OpenForms.Cast<Form>().LastOrDefault(f => f.Modal && f.Visible);
@@ -155,6 +156,29 @@ namespace TerrainLib.Tests
             // to x = 46, cut beyond it.
             var first = BL.dsTerrainData.CrossSection.Rows[0];
             Assert.Equal(new object[] { "B1", "CS 0", "12.800", "3.200" }, first.ItemArray);
+        }
+
+        [Fact]
+        public void LevelPadAddsUpTheSpansOfASectionAndReachesItsFarEnd()
+        {
+            Ground(0.1);
+            // A U-shaped pad 21.4 wide, open to the north between x = 44 and 56 above y = 44.
+            AcadLWPolyline pad = Poly(true, 38, 38, 59.4, 38, 59.4, 58, 56, 58, 56, 44, 44, 44, 44, 58, 38, 58);
+            pad.Layer = "TAEC_Boundary";
+            BL.objACAD.ActiveDocument.Layers.Add("CrossSections");
+            Answer(pad.Handle);
+
+            BL.SelectBoundaries();
+            TerrainData.BoundaryRow boundary = (TerrainData.BoundaryRow)BL.dsTerrainData.Boundary.Rows[0];
+            boundary.Level = 94.6;
+            BL.CutBoundaries(ref pad, boundary, false);
+
+            // At the level 94.6 the ground is in fill up to x = 46 and in cut beyond it. Across
+            // the bottom the section runs to x = 59.4; at y = 50 it crosses both arms, 38 to 44
+            // (fill) and 56 to 59.4 (cut).
+            var rows = BL.dsTerrainData.CrossSection.Rows.Cast<System.Data.DataRow>().Select(r => string.Join(",", r.ItemArray)).ToList();
+            Assert.Contains("B1,CS 0,8.978,3.200", rows);
+            Assert.Contains("B1,CS 4,3.978,3.000", rows);
         }
 
         [Fact]
