@@ -539,7 +539,7 @@ namespace TerrainLib
 
             // CrossectionIntervel is shared state. Clamping it here changes it for every later
             // section.
-            if (CrossectionIntervel > offset) CrossectionIntervel = offset;
+            if (CrossectionIntervel > offset && offset > 0) CrossectionIntervel = offset;
             // For a near-zero length, the run is set from the larger level difference times the
             // slope, plus 1. With Level 100, MaxLevel 104, MinLevel 98 and Slope 2 this gives 4 ×
             // 2 + 1 = 9.

@@ -696,7 +696,9 @@ namespace TerrainLib
                 double[] Max = null;
                 object Min1 = null;
                 object Max1 = null;
-                objACAD.ActiveDocument.ModelSpace.Add3DPoly(Coordinates).GetBoundingBox(out Min1, out Max1);
+                Acad3DPolyline FencePoly = objACAD.ActiveDocument.ModelSpace.Add3DPoly(Coordinates);
+                FencePoly.GetBoundingBox(out Min1, out Max1);
+                FencePoly.Delete();
                 Min = (double[])Min1;
                 Max = (double[])Max1;
                 // The zoom window is padded by 1 unit up and down so the fence and the regions
@@ -732,6 +734,13 @@ namespace TerrainLib
                 {
                     objLine.Delete();
                 }
+                if (varRegions != null)
+                {
+                    foreach (object objReg in (object[])varRegions)
+                    {
+                        ((AcadRegion)objReg).Delete();
+                    }
+                }
 
                 ActLineObjList.Clear();
                 Gline.Delete();
@@ -758,7 +767,7 @@ namespace TerrainLib
             double GLineLength = MathFunctions.GetDistTwoPts2D(Point1, Point2);
             // The shared sampling interval is clamped to the line length, so even a short line
             // gets more than one sample.
-            if (CrossectionIntervel > GLineLength) CrossectionIntervel = GLineLength;
+            if (CrossectionIntervel > GLineLength && GLineLength > 0) CrossectionIntervel = GLineLength;
             // A line shorter than 1 unit is lengthened to the larger level gap times Slope plus 1,
             // so the samples can still reach the terrain.
             if (GLineLength < 1)

@@ -62,8 +62,9 @@ namespace TerrainLib.Tests
             // above it on the right.
             Assert.Equal(18.75, fill, 6);
             Assert.Equal(3.75, cut, 6);
-            Assert.Equal(2, Drawn().OfType<Region>().Count());
+            Assert.Empty(Drawn().OfType<Region>());
             Assert.Empty(Drawn().OfType<Line>());
+            Assert.Empty(Drawn().OfType<Polyline3d>());
         }
 
         [Fact]
