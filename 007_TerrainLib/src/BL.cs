@@ -310,7 +310,7 @@ namespace TerrainLib
                     {
                         // If the row is missing or a value cannot be converted, the indices from
                         // the previous file stay in force.
-                        DataRow dr = dt.Rows[prog];
+                        DataRow dr = dt.Rows[prog++];
                         // A P of 0 maps to index 3, while an N or E of 0 maps to index 0 and a D
                         // of 0 maps to 5, meaning no description.
                         if (Convert.ToInt32(dr["P"]) == 0) iP = 3; else iP = Convert.ToInt32(dr["P"]) - 1;
@@ -318,7 +318,6 @@ namespace TerrainLib
                         if (Convert.ToInt32(dr["E"]) == 0) iE = 0; else iE = Convert.ToInt32(dr["E"]) - 1;
                         if (Convert.ToInt32(dr["Z"]) == 0) iZ = 0; else iZ = Convert.ToInt32(dr["Z"]) - 1;
                         if (Convert.ToInt32(dr["D"]) == 0) iDesc = 5; else iDesc = Convert.ToInt32(dr["D"]) - 1;
-                        prog++;
                     }
                     catch { }
                     StreamReader textIn = null;

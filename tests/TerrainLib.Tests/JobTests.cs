@@ -108,6 +108,24 @@ namespace TerrainLib.Tests
         }
 
         [Fact]
+        public void ImportPointsTakesEachFileItsOwnLayoutRowAfterARowWithAnEmptyColumn()
+        {
+            System.IO.File.WriteAllLines(File("a.txt"), new[] { "1,100,200,5" });
+            System.IO.File.WriteAllLines(File("b.txt"), new[] { "200,110,6,TREE" });
+            var layouts = new System.Data.DataTable();
+            foreach (string column in new[] { "P", "N", "E", "Z", "D" })
+                layouts.Columns.Add(column, typeof(int));
+            // The first file has no description column, left empty in its row.
+            layouts.Rows.Add(1, 2, 3, 4, DBNull.Value);
+            layouts.Rows.Add(0, 2, 1, 3, 4);
+            var groups = new ArrayList();
+
+            BL.ImportPoints(ref groups, "PNEZD", ',', new[] { File("a.txt"), File("b.txt") }, worker, layouts);
+
+            Assert.Equal(new[] { "200,100,5", "200,110,6" }, BL.PointsListOrderRetained.Select(p => p.X + "," + p.Y + "," + p.Z));
+        }
+
+        [Fact]
         public void PointsFileWithNumbersHasAHeaderAndOneRowPerNumber()
         {
             var points = new List<Point> { new Point(200, 100, 5, "GROUND"), new Point(210.5, 101, 6.25, "TREE") };
