@@ -6,6 +6,8 @@ namespace Autodesk.AutoCAD.ApplicationServices.Core
     {
         public static DocumentCollection DocumentManager { get { return ApplicationServices.Application.DocumentManager; } }
 
+        public static void ShowAlertDialog(string message) { ApplicationServices.Application.ShowAlertDialog(message); }
+
         /// <summary>The screen is not drawn: nothing to update.</summary>
         public static void UpdateScreen() { }
     }
