@@ -27,6 +27,12 @@ namespace AutoCAD
             set { Record.Origin = ToPoint(value); }
         }
 
+        /// <summary>True for the model space and paper layout blocks (*Model_Space, *Paper_Space, *Paper_Space0...).</summary>
+        public bool IsLayout
+        {
+            get { return Name.StartsWith(BlockTableRecord.ModelSpace, StringComparison.OrdinalIgnoreCase) || Name.StartsWith(BlockTableRecord.PaperSpace, StringComparison.OrdinalIgnoreCase); }
+        }
+
         public int Count { get { return Record.Entities.Count(e => !e.IsErased); } }
 
         public AcadEntity Item(object index)
