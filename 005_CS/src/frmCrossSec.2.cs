@@ -349,7 +349,7 @@ namespace CS
 									intersectCnt += 1;
 									// Stops at the first drain segment that meets the ground, so
 									// later rows are never applied.
-									break; // #28
+									break;
 								}
 							}
 							WasShoulderDrain = true;
@@ -714,7 +714,7 @@ namespace CS
 									CrustLinesRight.Add(intersection[0]);
 									CrustLinesRight.Add(intersection[1]);
 								    intersectCnt += 1;
-									break; // #28
+									break;
 								}
 							}
 							IsShoulderDrainMatch = true;
