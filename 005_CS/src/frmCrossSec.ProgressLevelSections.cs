@@ -261,80 +261,80 @@ namespace CS
 
                 //Calculate the max and min x and y of the drawing
                 grMinY = double.MaxValue;
-                var _Tft1 = null as double[];
-                var _Tft2 = null as double[];
+                var minPnt = null as double[];
+                var maxPnt = null as double[];
 
                 foreach (object __pts1 in pts1)
                 {
                     double[] __cntpts = (double[])__pts1;
                     double[] __scl = TerrainLib.MathFunctions.ScalingPoints(__cntpts, p_0, hSca, hSca * hRatio, 1, false);
-                    TerrainLib.MathFunctions.GetBoundingBox(__scl, false, out _Tft1, out _Tft2);
-                    if (grMinY > _Tft1[1])
-                        grMinY = _Tft1[1];
-                    if (maxY < _Tft2[1])
-                        maxY = _Tft2[1];
-                    if (minX > _Tft1[0])
-                        minX = _Tft1[0];
-                    if (maxX < _Tft2[0])
-                        maxX = _Tft2[0];
+                    TerrainLib.MathFunctions.GetBoundingBox(__scl, false, out minPnt, out maxPnt);
+                    if (grMinY > minPnt[1])
+                        grMinY = minPnt[1];
+                    if (maxY < maxPnt[1])
+                        maxY = maxPnt[1];
+                    if (minX > minPnt[0])
+                        minX = minPnt[0];
+                    if (maxX < maxPnt[0])
+                        maxX = maxPnt[0];
                 }
 
                 foreach (object p in pts2)
                 {
                     double[] __cntpts = (double[])p;
                     double[] __scl = TerrainLib.MathFunctions.ScalingPoints(__cntpts, p_0, hSca, hSca * hRatio, 1, false);
-                    TerrainLib.MathFunctions.GetBoundingBox(__scl, false, out _Tft1, out _Tft2);
-                    if (grMinY > _Tft1[1])
-                        grMinY = _Tft1[1];
-                    if (maxY < _Tft2[1])
-                        maxY = _Tft2[1];
-                    if (minX > _Tft1[0])
-                        minX = _Tft1[0];
-                    if (maxX < _Tft2[0])
-                        maxX = _Tft2[0];
+                    TerrainLib.MathFunctions.GetBoundingBox(__scl, false, out minPnt, out maxPnt);
+                    if (grMinY > minPnt[1])
+                        grMinY = minPnt[1];
+                    if (maxY < maxPnt[1])
+                        maxY = maxPnt[1];
+                    if (minX > minPnt[0])
+                        minX = minPnt[0];
+                    if (maxX < maxPnt[0])
+                        maxX = maxPnt[0];
                 }
 
                 double[] __PL1Pts = TerrainLib.MathFunctions.ScalingPoints(PL1_LeftConst, p_0, hSca, hSca * hRatio, 1, false);
-                TerrainLib.MathFunctions.GetBoundingBox(__PL1Pts, false, out _Tft1, out _Tft2);
-                if (grMinY > _Tft1[1])
-                    grMinY = _Tft1[1];
-                if (maxY < _Tft2[1])
-                    maxY = _Tft2[1];
-                if (minX > _Tft1[0])
-                    minX = _Tft1[0];
-                if (maxX < _Tft2[0])
-                    maxX = _Tft2[0];
+                TerrainLib.MathFunctions.GetBoundingBox(__PL1Pts, false, out minPnt, out maxPnt);
+                if (grMinY > minPnt[1])
+                    grMinY = minPnt[1];
+                if (maxY < maxPnt[1])
+                    maxY = maxPnt[1];
+                if (minX > minPnt[0])
+                    minX = minPnt[0];
+                if (maxX < maxPnt[0])
+                    maxX = maxPnt[0];
                 double[] __PL1PtsR = TerrainLib.MathFunctions.ScalingPoints(PL1_RightConst, p_0, hSca, hSca * hRatio, 1, false);
-                TerrainLib.MathFunctions.GetBoundingBox(__PL1PtsR, false, out _Tft1, out _Tft2);
-                if (grMinY > _Tft1[1])
-                    grMinY = _Tft1[1];
-                if (maxY < _Tft2[1])
-                    maxY = _Tft2[1];
-                if (minX > _Tft1[0])
-                    minX = _Tft1[0];
-                if (maxX < _Tft2[0])
-                    maxX = _Tft2[0];
+                TerrainLib.MathFunctions.GetBoundingBox(__PL1PtsR, false, out minPnt, out maxPnt);
+                if (grMinY > minPnt[1])
+                    grMinY = minPnt[1];
+                if (maxY < maxPnt[1])
+                    maxY = maxPnt[1];
+                if (minX > minPnt[0])
+                    minX = minPnt[0];
+                if (maxX < maxPnt[0])
+                    maxX = maxPnt[0];
 
                 double[] __PL2Pts = TerrainLib.MathFunctions.ScalingPoints(PL2_LeftConsts, p_0, hSca, hSca * hRatio, 1, false);
-                TerrainLib.MathFunctions.GetBoundingBox(__PL2Pts, false, out _Tft1, out _Tft2);
-                if (grMinY > _Tft1[1])
-                    grMinY = _Tft1[1];
-                if (maxY < _Tft2[1])
-                    maxY = _Tft2[1];
-                if (minX > _Tft1[0])
-                    minX = _Tft1[0];
-                if (maxX < _Tft2[0])
-                    maxX = _Tft2[0];
+                TerrainLib.MathFunctions.GetBoundingBox(__PL2Pts, false, out minPnt, out maxPnt);
+                if (grMinY > minPnt[1])
+                    grMinY = minPnt[1];
+                if (maxY < maxPnt[1])
+                    maxY = maxPnt[1];
+                if (minX > minPnt[0])
+                    minX = minPnt[0];
+                if (maxX < maxPnt[0])
+                    maxX = maxPnt[0];
                 double[] __PL2PtsR = TerrainLib.MathFunctions.ScalingPoints(PL2_rightConts, p_0, hSca, hSca * hRatio, 1, false);
-                TerrainLib.MathFunctions.GetBoundingBox(__PL2PtsR, false, out _Tft1, out _Tft2);
-                if (grMinY > _Tft1[1])
-                    grMinY = _Tft1[1];
-                if (maxY < _Tft2[1])
-                    maxY = _Tft2[1];
-                if (minX > _Tft1[0])
-                    minX = _Tft1[0];
-                if (maxX < _Tft2[0])
-                    maxX = _Tft2[0];
+                TerrainLib.MathFunctions.GetBoundingBox(__PL2PtsR, false, out minPnt, out maxPnt);
+                if (grMinY > minPnt[1])
+                    grMinY = minPnt[1];
+                if (maxY < maxPnt[1])
+                    maxY = maxPnt[1];
+                if (minX > minPnt[0])
+                    minX = minPnt[0];
+                if (maxX < maxPnt[0])
+                    maxX = maxPnt[0];
 
                 // The datum is the whole level one unit below the lowest point. For example a
                 // lowest level of 101.7 gives int(101.7) - 1 = 100. The formula unscales the
