@@ -746,10 +746,10 @@ namespace CS
             {
                 // Group names are reset from their Type before the lookup, so a project saved with
                 // other names still matches the standard descriptions.
-                foreach (CSData.CoordsGroupRow drProj in dsCSData.CoordsGroup)
+                foreach (CSData.CoordsGroupRow drGroup in dsCSData.CoordsGroup)
                 {
-                    if (drProj.Type == 2) drProj.GroupName = "Finished Reduced Levels (FRL)";
-                    else if (drProj.Type == 1) drProj.GroupName = "Original Ground Levels (OGL)";
+                    if (drGroup.Type == 2) drGroup.GroupName = "Finished Reduced Levels (FRL)";
+                    else if (drGroup.Type == 1) drGroup.GroupName = "Original Ground Levels (OGL)";
                 }
                 drGroups = dsCSData.CoordsGroup.Select("GroupName='" + LineDescription + "'");
                 cRow = dsCSData.Coords.Select("Type='" + LineType + "'");
