@@ -18,7 +18,7 @@ namespace CS
         {
             // Vertical exaggeration applied on top of the horizontal scale. For example XScale 1
             // and YScale 10 give 10, so a 1.000 level step is drawn 10 units tall.
-            double hRatio = (double)YScale / (double)XScale;
+            double hRatio = YScale / XScale;
 
             double hSca = XScale;
 

@@ -318,10 +318,10 @@ namespace CS
             // adds both of its ends, so shared vertices appear twice in a row in the pieces.
             for (int i = 0; i < SourceRegionCoordinates.Length / 2 - 1; i++)
             {
-                double[] P1 = { (double)(SourceRegionCoordinates[2 * i]), SourceRegionCoordinates[2 * i + 1], 0 };
-                double[] P2 = { (double)(SourceRegionCoordinates[2 * i + 2]), SourceRegionCoordinates[2 * i + 3], 0 };
-                double[] P3 = { (double)(SeperationLineCoordinates[0]), SeperationLineCoordinates[1], 0 };
-                double[] P4 = { (double)(SeperationLineCoordinates[2]), SeperationLineCoordinates[3], 0 };
+                double[] P1 = { SourceRegionCoordinates[2 * i], SourceRegionCoordinates[2 * i + 1], 0 };
+                double[] P2 = { SourceRegionCoordinates[2 * i + 2], SourceRegionCoordinates[2 * i + 3], 0 };
+                double[] P3 = { SeperationLineCoordinates[0], SeperationLineCoordinates[1], 0 };
+                double[] P4 = { SeperationLineCoordinates[2], SeperationLineCoordinates[3], 0 };
                 Pnt = MathFunctions.GetIntersectPointTwoLines2D(P1, P2, P3, P4, false);
                 if (Pnt != null)
                 {
@@ -335,7 +335,7 @@ namespace CS
                         {
                             // First hit: the edge is cut. Its start and the hit end RLeft's
                             // stretch, and the hit and the edge's end open RRight.
-                            RLeft.AddRange(new double[] { (double)(SourceRegionCoordinates[2 * i]), SourceRegionCoordinates[2 * i + 1] });
+                            RLeft.AddRange(new double[] { SourceRegionCoordinates[2 * i], SourceRegionCoordinates[2 * i + 1] });
                             RLeft.AddRange(new double[] { Pnt[0], Pnt[1] });
                             RRight.AddRange(new double[] { Pnt[0], Pnt[1] });
                             RRight.AddRange(new double[] { SourceRegionCoordinates[2 * i + 2], SourceRegionCoordinates[2 * i + 3] });
@@ -343,7 +343,7 @@ namespace CS
                         else if (pl2d.Count() == 2)
                         {
                             // Second hit: RRight ends at the hit and RLeft resumes from it.
-                            RRight.AddRange(new double[] { (double)(SourceRegionCoordinates[2 * i]), SourceRegionCoordinates[2 * i + 1] });
+                            RRight.AddRange(new double[] { SourceRegionCoordinates[2 * i], SourceRegionCoordinates[2 * i + 1] });
                             RRight.AddRange(new double[] { Pnt[0], Pnt[1] });
                             RLeft.AddRange(new double[] { Pnt[0], Pnt[1] });
                             RLeft.AddRange(new double[] { SourceRegionCoordinates[2 * i + 2], SourceRegionCoordinates[2 * i + 3] });
@@ -353,15 +353,15 @@ namespace CS
                     {
                         if (pl2d.Count() == 0)
                         {
-                            RLeft.AddRange(new double[] { (double)(SourceRegionCoordinates[2 * i]), SourceRegionCoordinates[2 * i + 1], (double)SourceRegionCoordinates[2 * i + 2], SourceRegionCoordinates[2 * i + 3] });
+                            RLeft.AddRange(new double[] { SourceRegionCoordinates[2 * i], SourceRegionCoordinates[2 * i + 1], SourceRegionCoordinates[2 * i + 2], SourceRegionCoordinates[2 * i + 3] });
                         }
                         else if (pl2d.Count() == 1)
                         {
-                            RRight.AddRange(new double[] { (double)(SourceRegionCoordinates[2 * i]), SourceRegionCoordinates[2 * i + 1], (double)SourceRegionCoordinates[2 * i + 2], SourceRegionCoordinates[2 * i + 3] });
+                            RRight.AddRange(new double[] { SourceRegionCoordinates[2 * i], SourceRegionCoordinates[2 * i + 1], SourceRegionCoordinates[2 * i + 2], SourceRegionCoordinates[2 * i + 3] });
                         }
                         else if (pl2d.Count() == 2)
                         {
-                            RLeft.AddRange(new double[] { (double)(SourceRegionCoordinates[2 * i]), SourceRegionCoordinates[2 * i + 1], (double)SourceRegionCoordinates[2 * i + 2], SourceRegionCoordinates[2 * i + 3] });
+                            RLeft.AddRange(new double[] { SourceRegionCoordinates[2 * i], SourceRegionCoordinates[2 * i + 1], SourceRegionCoordinates[2 * i + 2], SourceRegionCoordinates[2 * i + 3] });
                         }
                     }
                 }/////(Pnt!=null)
@@ -369,7 +369,7 @@ namespace CS
                 {
                     if (pl2d.Count() == 0)////////all earlier attempts are of intersection point===null
                     {
-                        RLeft.AddRange(new double[] { (double)(SourceRegionCoordinates[2 * i]), SourceRegionCoordinates[2 * i + 1], (double)SourceRegionCoordinates[2 * i + 2], SourceRegionCoordinates[2 * i + 3] });
+                        RLeft.AddRange(new double[] { SourceRegionCoordinates[2 * i], SourceRegionCoordinates[2 * i + 1], SourceRegionCoordinates[2 * i + 2], SourceRegionCoordinates[2 * i + 3] });
                     }
                     else if (pl2d.Count() == 1)
                     {
@@ -394,8 +394,8 @@ namespace CS
             if (Math.Round(MathFunctions.GetDistTwoPts2D(new double[] { pl2d[0][0], pl2d[0][1], 0 }, new double[] { pl2d[1][0], pl2d[1][1], 0 }), 4) == 0)
                 throw new Exception("Invalid Source Region.");
             //////////////checking right region with sequence
-            double[] Tempr_Line1 = { (double)(SeperationLineCoordinates[0]), SeperationLineCoordinates[1], 0 };
-            double[] Tempr_Line3 = {(double)(SeperationLineCoordinates[2]), SeperationLineCoordinates[3], 0 };//line which will give concious about seperation line
+            double[] Tempr_Line1 = { SeperationLineCoordinates[0], SeperationLineCoordinates[1], 0 };
+            double[] Tempr_Line3 = {SeperationLineCoordinates[2], SeperationLineCoordinates[3], 0 };//line which will give concious about seperation line
             double SepLineAngle = MathFunctions.GetAngleinRadiansOfLine2D(Tempr_Line1, Tempr_Line3);
             double[] Line1 = {RRight[0], RRight[1], 0 };
             double[] Line3 = {RRight[RRight.Count-2], RRight[RRight.Count-1], 0 };//line which will give concious about the first and last point in right region
