@@ -311,7 +311,7 @@ namespace CS
             {
                 foreach (CSData.CoordsGroupRow r in dsCSData.CoordsGroup.Rows)
                 {
-                    if (r.Type == 1)
+                    if (r.Type == (int)CoordsGrpType.GL)
                     {
                         runToolStripMenuItem.Enabled = true;
                         break;

@@ -453,7 +453,7 @@ namespace CS
                 OpenFileDialog ofdTopoData = new OpenFileDialog();
                 ofdTopoData.Filter = "Comma Seperated Values(*.csv)|*.csv";                
                 ofdTopoData.Title = "Open a CSV file for importing Original Ground Levels (OGL) Data";
-                LnType = 1;
+                LnType = (short)CoordsGrpType.GL;
                 LvlDesc = "Original Ground Levels (OGL)";
 
                 if (ofdTopoData.ShowDialog() == DialogResult.OK)
@@ -482,7 +482,7 @@ namespace CS
             if (dsCSData.CoordsGroup.Rows.Count > 1)
             {
 
-                CSData.CoordsGroupRow dr = dsCSData.CoordsGroup.FindByType(1);
+                CSData.CoordsGroupRow dr = dsCSData.CoordsGroup.FindByType((int)CoordsGrpType.GL);
                 // FindByType returns null when there is no group of Type 1. That throws here,
                 // outside the try block.
                 if (dr.GroupName != null)
@@ -503,7 +503,7 @@ namespace CS
                 OpenFileDialog ofdformationdata = new OpenFileDialog();
                 ofdformationdata.Filter = "Comma Seperated Values(*.csv)|*.csv";
                 ofdformationdata.Title = "Open a CSV file for importing Finished Reduced Levels (FRL) Data";
-                LnType = 2;
+                LnType = (short)CoordsGrpType.FL;
                 LvlDesc = "Finished Reduced Levels (FRL)";
                 if (ofdformationdata.ShowDialog() == DialogResult.OK)
                 {
@@ -531,7 +531,7 @@ namespace CS
                 // disabled, and that is then overridden.
                 foreach (CSData.CoordsGroupRow dr in dsCSData.CoordsGroup.Rows)
                 {
-                    if (dr.Type == 1)
+                    if (dr.Type == (int)CoordsGrpType.GL)
                     {
                         runToolStripMenuItem.Enabled = true;
                         break;
@@ -601,7 +601,7 @@ namespace CS
             {
                 foreach (CSData.CoordsGroupRow dr in dsCSData.CoordsGroup.Rows)
                 {
-                    if (dr.Type == 1)
+                    if (dr.Type == (int)CoordsGrpType.GL)
                     {
                         runToolStripMenuItem.Enabled = true;
                         break;

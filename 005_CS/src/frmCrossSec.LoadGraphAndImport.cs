@@ -211,7 +211,7 @@ namespace CS
             // coordinate group exists.
             if (dsCSData.CoordsGroup.Rows.Count > 1)
             {
-                CSData.CoordsGroupRow drCoordGroup = dsCSData.CoordsGroup.FindByType(1);
+                CSData.CoordsGroupRow drCoordGroup = dsCSData.CoordsGroup.FindByType((int)CoordsGrpType.GL);
                 if (drCoordGroup.GroupName != null)
                     runToolStripMenuItem.Enabled = true;
                 else
@@ -223,7 +223,7 @@ namespace CS
             {
                 foreach (CSData.CoordsGroupRow drCGR in dsCSData.CoordsGroup.Rows)
                 {
-                    if (drCGR.Type == 1)
+                    if (drCGR.Type == (int)CoordsGrpType.GL)
                     {
                         runToolStripMenuItem.Enabled = true;
                         break;
@@ -632,7 +632,7 @@ namespace CS
             string sLType = "L";
             // LineType 1 selects the ground-level group name and 2 the finished-level group name.
             // Any other value keeps the name "L".
-            if (LineType == 1) sLType = "Original Ground Levels (OGL)"; else if (LineType == 2) sLType = "Finished Reduced Levels (FRL)";
+            if (LineType == (short)CoordsGrpType.GL) sLType = "Original Ground Levels (OGL)"; else if (LineType == (short)CoordsGrpType.FL) sLType = "Finished Reduced Levels (FRL)";
             DataRow[] drGroups = dsCSData.CoordsGroup.Select("GroupName='" + sLType + "'");
             bool Addnew = true;
             if (drGroups.Length > 0)
@@ -748,8 +748,8 @@ namespace CS
                 // other names still matches the standard descriptions.
                 foreach (CSData.CoordsGroupRow drGroup in dsCSData.CoordsGroup)
                 {
-                    if (drGroup.Type == 2) drGroup.GroupName = "Finished Reduced Levels (FRL)";
-                    else if (drGroup.Type == 1) drGroup.GroupName = "Original Ground Levels (OGL)";
+                    if (drGroup.Type == (int)CoordsGrpType.FL) drGroup.GroupName = "Finished Reduced Levels (FRL)";
+                    else if (drGroup.Type == (int)CoordsGrpType.GL) drGroup.GroupName = "Original Ground Levels (OGL)";
                 }
                 drGroups = dsCSData.CoordsGroup.Select("GroupName='" + LineDescription + "'");
                 cRow = dsCSData.Coords.Select("Type='" + LineType + "'");
@@ -855,7 +855,7 @@ namespace CS
                 }
                 // This step only runs when a Type 1 group exists. It adds a centre-line point to
                 // each chainage that has no point at offset 0.
-                drCoordsGroup = dsCSData.CoordsGroup.FindByType(1);
+                drCoordsGroup = dsCSData.CoordsGroup.FindByType((int)CoordsGrpType.GL);
                 if (drCoordsGroup != null)
                 {
                     DataRow[] drCS;

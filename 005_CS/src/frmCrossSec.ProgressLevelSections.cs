@@ -526,7 +526,7 @@ namespace CS
                     poly = new DXFLibrary.DXF2dPolylineClass(__PL1Pts);
                     poly.LayerName = chain;
                     // Type 1 uses the ground colour. Level 2 lines always use the progress colour.
-                    if (Level1_Type == 1)
+                    if (Level1_Type == (short)CoordsGrpType.GL)
                         poly.ACIColorIndex = GLACIColor;
                     else
                         poly.ACIColorIndex = PLACIColor;
@@ -560,7 +560,7 @@ namespace CS
 
                     poly = new DXFLibrary.DXF2dPolylineClass(__PL1PtsR);
                     poly.LayerName = chain;
-                    if (Level1_Type == 1)
+                    if (Level1_Type == (short)CoordsGrpType.GL)
                         poly.ACIColorIndex = GLACIColor;
                     else
                         poly.ACIColorIndex = PLACIColor;
