@@ -79,8 +79,7 @@ namespace DXFLibrary
                         List<string> lst_text = (List<string>)obj;
                         foreach (string str1 in lst_text)
                         {
-                            string content = str1;
-                            strwtr.WriteLine(content);
+                            strwtr.WriteLine(str1);
                         }
                     }
                     
@@ -90,8 +89,7 @@ namespace DXFLibrary
                         List<string> lst_text = (List<string>)obj;
                         foreach (string str1 in lst_text)
                         {
-                            string content = str1;
-                            strwtr.WriteLine(content);
+                            strwtr.WriteLine(str1);
                         }
                     }
 
@@ -117,8 +115,7 @@ namespace DXFLibrary
                         List<string> lst_text = (List<string>)obj;
                         foreach (string str1 in lst_text)
                         {
-                            string content = str1;
-                            strwtr.WriteLine(content);
+                            strwtr.WriteLine(str1);
                         }
                     }
                     
@@ -133,8 +130,7 @@ namespace DXFLibrary
                         List<string> lst_text = (List<string>)obj;
                         foreach (string str1 in lst_text)
                         {
-                            string content = str1;
-                            strwtr.WriteLine(content);
+                            strwtr.WriteLine(str1);
                         }
                     }
 
@@ -184,8 +180,7 @@ namespace DXFLibrary
                         List<string> lst_text = (List<string>)obj;
                         foreach (string str1 in lst_text)
                         {
-                            string content = str1;
-                            strwtr.WriteLine(content);
+                            strwtr.WriteLine(str1);
                         }
                     }
 
@@ -195,8 +190,7 @@ namespace DXFLibrary
                         List<string> lst_text = (List<string>)obj;
                         foreach (string str1 in lst_text)
                         {
-                            string content = str1;
-                            strwtr.WriteLine(content);
+                            strwtr.WriteLine(str1);
                         }
                     }
 
