@@ -42,7 +42,7 @@ namespace CS
 
 				// Probes straight up and down at the x of the outer right formation point to read
 				// the ground level there.
-				double[] intPt = MathFunctions.GetIntersection_PolylineAndLine(tmpCrds, new[] { Fline_TDRCrds[(Fline_TDRCrds.Length - 2)], -2147483647 }, new[] { Fline_TDRCrds[(Fline_TDRCrds.Length - 2)], 2147483647 });
+				double[] intPt = MathFunctions.GetIntersection_PolylineAndLine(tmpCrds, new[] { Fline_TDRCrds[(Fline_TDRCrds.Length - 2)], -int.MaxValue }, new[] { Fline_TDRCrds[(Fline_TDRCrds.Length - 2)], int.MaxValue });
 				// The side counts as cut when the ground lies above the formation edge, or when it
 				// lies below by no more than the crust thickness. For example, with a crust of
 				// 0.5, an edge at 100.0 and ground at 99.6, the drop of 0.4 is within 0.5, so the
@@ -60,7 +60,7 @@ namespace CS
 				lst.Add(GlineCoordsL[(GlineCoordsL.Length - 2)] - 1000); // Adding an existing vertex at end of vertices has no affect
 				lst.Add(GlineCoordsL[(GlineCoordsL.Length - 1)]);
 				tmpCrds = lst.ToArray();
-				intPt = MathFunctions.GetIntersection_PolylineAndLine(tmpCrds, new[] { Fline_TDLCrds[(Fline_TDLCrds.Length - 2)], -2147483647 }, new[] { Fline_TDLCrds[(Fline_TDLCrds.Length - 2)], 2147483647 });
+				intPt = MathFunctions.GetIntersection_PolylineAndLine(tmpCrds, new[] { Fline_TDLCrds[(Fline_TDLCrds.Length - 2)], -int.MaxValue }, new[] { Fline_TDLCrds[(Fline_TDLCrds.Length - 2)], int.MaxValue });
 				if (intPt[1] > Fline_TDLCrds[(Fline_TDLCrds.Length - 1)] || (Fline_TDLCrds[(Fline_TDLCrds.Length - 1)] - intPt[1]) <= CrustThickness) {
 					LeftCut = true;
 				}
@@ -85,7 +85,7 @@ namespace CS
 					lstTop.Add(Fline_TDLCrds[0]);
 					// The first vertex is a vertical drop from the centre point at y =
 					// -2147483647, so the crust line also meets a segment at the centre.
-					lstTop.Add(-2147483647);
+					lstTop.Add(-int.MaxValue);
 					lstTop.Add(Fline_TDLCrds[0]);
 					lstTop.Add(Fline_TDLCrds[1]);
 
@@ -150,7 +150,7 @@ namespace CS
 					// lst still holds the padded right ground line at this point. This matches how
 					// the right side uses the same list.
 					double[] tmpPts = lst.ToArray();
-					intPt = MathFunctions.GetIntersection_PolylineAndLine(tmpPts, new[] { intEndX, -2147483647 }, new[] { intEndX, 2147483647 });
+					intPt = MathFunctions.GetIntersection_PolylineAndLine(tmpPts, new[] { intEndX, -int.MaxValue }, new[] { intEndX, int.MaxValue });
 
 					// When the cut/fill test is true, the toe vertex appended above is dropped.
 					// Because of the || LeftCut clause, every cut side drops it. A fill side drops
@@ -488,7 +488,7 @@ namespace CS
 					lstTop = new List<double>();
 
 					lstTop.Add(Fline_TDRCrds[0]);
-					lstTop.Add(-2147483647);
+					lstTop.Add(-int.MaxValue);
 					lstTop.Add(Fline_TDRCrds[0]);
 					lstTop.Add(Fline_TDRCrds[1]);
 
@@ -544,7 +544,7 @@ namespace CS
 					}
 
 					double[] tmpPts = lst.ToArray();
-					intPt = MathFunctions.GetIntersection_PolylineAndLine(tmpPts, new[] { intEndX, -2147483647 }, new[] { intEndX, 2147483647 });
+					intPt = MathFunctions.GetIntersection_PolylineAndLine(tmpPts, new[] { intEndX, -int.MaxValue }, new[] { intEndX, int.MaxValue });
 
 					bool a2 = false;
 					if (intPt[1] > intEndY && !RightCut) {
