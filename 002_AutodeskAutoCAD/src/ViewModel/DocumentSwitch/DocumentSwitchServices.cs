@@ -440,12 +440,12 @@ namespace Autodesk.AutoCAD.ViewModel.DocumentSwitch
             // once the CLSV is on it always show up the PaletteSet Size too small and vice versa.
             // The test reveals that mDocumentSwitchPaletteSet.SizeChanged {} gets called when CLSV is going off BUT not CLSV going on.
             // Now I make the changes to make the width remain the same when going off or on, while adjust the height large enough when CLSV is in use.
-            Size blah = mDocumentSwitchPaletteSet.DeviceIndependentSize;
+            Size size = mDocumentSwitchPaletteSet.DeviceIndependentSize;
             
             // Get the DocumentSwitch Control desired height here, we do need this code to reproduce OSD9155523.
             int iHeight = (int) (GetInstance().Height);
-            blah.Height = iHeight;
-            mDocumentSwitchPaletteSet.DeviceIndependentSize = blah;            
+            size.Height = iHeight;
+            mDocumentSwitchPaletteSet.DeviceIndependentSize = size;            
         }
 
         /// <summary>

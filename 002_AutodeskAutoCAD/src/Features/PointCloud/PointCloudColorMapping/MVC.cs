@@ -23,8 +23,8 @@ namespace  Autodesk.AutoCAD.Features.PointCloud.PointCloudColorMapping {
             // the first value is not an enumerable of objects.
             var v = values[0] as IEnumerable<object>;
             if (v == null) return null;
-            var fff = (bool)values[1];
-            if (fff) {
+            var filter = (bool)values[1];
+            if (filter) {
                 // When the flag is set, only items whose Index is below 13 are shown. The filter
                 // is put on the shared default view, so every other binding to the same collection
                 // sees it too.
@@ -62,8 +62,8 @@ namespace  Autodesk.AutoCAD.Features.PointCloud.PointCloudColorMapping {
             if (input.HasValue) {
                 v.Color = Autodesk.AutoCAD.Colors.Color.FromColor(input.Value);
             }
-            var hhh = Autodesk.AutoCAD.Windows.ColorDialog.ColorTabs.ACITab | Autodesk.AutoCAD.Windows.ColorDialog.ColorTabs.TrueColorTab;
-            v.SetDialogTabs(hhh);
+            var tabs = Autodesk.AutoCAD.Windows.ColorDialog.ColorTabs.ACITab | Autodesk.AutoCAD.Windows.ColorDialog.ColorTabs.TrueColorTab;
+            v.SetDialogTabs(tabs);
             var b = v.ShowModal();
             // ShowModal returns a nullable result, and only true counts as a chosen colour.
             // Cancelling gives null back to the caller.
