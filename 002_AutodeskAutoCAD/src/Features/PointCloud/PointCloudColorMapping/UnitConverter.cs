@@ -11,23 +11,23 @@ namespace Autodesk.AutoCAD.Features.PointCloud.PointCloudColorMapping
   {
     public object Convert(object value, Type targetType, object parameter, CultureInfo culture)
     {
-      if ((object) value == null)
-        return (object) null;
-      return (object) UnitUtils.DoubleToString((double) value);
+      if (value == null)
+        return null;
+      return UnitUtils.DoubleToString((double) value);
     }
 
     public object ConvertBack(object value, Type targetType, object parameter, CultureInfo culture)
     {
-      if ((object) value == null)
-        return (object) null;
+      if (value == null)
+        return null;
       try
       {
-        return (object) UnitUtils.StringToDouble((string) value);
+        return UnitUtils.StringToDouble((string) value);
       }
       catch (Exception ex)
       {
         // A parse failure returns a failed result instead of a number.
-        return new ValidationResult(false, (object) ex);
+        return new ValidationResult(false, ex);
       }
     }
 
@@ -38,11 +38,11 @@ namespace Autodesk.AutoCAD.Features.PointCloud.PointCloudColorMapping
         // Values are {lowest elevation, highest elevation, band count}; the step is (high - low) /
         // count, e.g. (120 - 20) / 4 = 25. Any cast failure or zero count throws and shows an
         // empty string.
-        return (object) UnitUtils.DoubleToString(((double) values[1] - (double) values[0]) / (double) (int) values[2]);
+        return UnitUtils.DoubleToString(((double) values[1] - (double) values[0]) / (double) (int) values[2]);
       }
       catch (Exception)
       {
-        return (object) string.Empty;
+        return string.Empty;
       }
     }
 
@@ -58,13 +58,13 @@ namespace Autodesk.AutoCAD.Features.PointCloud.PointCloudColorMapping
         double num = UnitUtils.StringToDouble((string) value);
         return new object[3]
         {
-          (object) obj3.MinEle,
-          (object) (obj3.MinEle + num * obj2.Num),
-          (object) obj2.Num
+          obj3.MinEle,
+          obj3.MinEle + num * obj2.Num,
+          obj2.Num
         };
       }
       // With no scheme or point cloud there is nothing to write back.
-      return (object[]) null;
+      return null;
     }
 
     public override ValidationResult Validate(object value, CultureInfo cultureInfo)
@@ -82,14 +82,14 @@ namespace Autodesk.AutoCAD.Features.PointCloud.PointCloudColorMapping
           // A finite step can still push the highest elevation to infinity when multiplied by the
           // band count.
           if (obj2 != null && obj3 != null && double.IsInfinity(obj3.MinEle + num * obj2.Num))
-            return new ValidationResult(false, (object) null);
-          return new ValidationResult(true, (object) null);
+            return new ValidationResult(false, null);
+          return new ValidationResult(true, null);
         }
-        return new ValidationResult(false, (object) null);
+        return new ValidationResult(false, null);
       }
       catch (Exception ex)
       {
-        return new ValidationResult(false, (object) ex);
+        return new ValidationResult(false, ex);
       }
     }
   }
