@@ -685,7 +685,7 @@ namespace Autodesk.AutoCAD.ViewModel.DocumentSwitch
                 return;
 
             // The unboxing cast needs NEWTABMODE to be a short; any other type throws.
-            if (((short)(object)Autodesk.AutoCAD.ApplicationServices.Core.Application.GetSystemVariable("NEWTABMODE")) == 1)
+            if (((short)Autodesk.AutoCAD.ApplicationServices.Core.Application.GetSystemVariable("NEWTABMODE")) == 1)
             {
                 Document doc = Autodesk.AutoCAD.ApplicationServices.Core.Application.DocumentManager.MdiActiveDocument;
                 // With no active document, or when the new-tab command is not allowed, a blank tab

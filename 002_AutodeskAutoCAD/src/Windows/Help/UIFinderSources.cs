@@ -487,8 +487,8 @@ namespace Autodesk.AutoCAD.Windows.Help
 
             Collection<RibbonTab> tabs = new Collection<RibbonTab>();
             foreach (RibbonTab tab in ComponentManager.Ribbon.Tabs)
-                if (((RibbonTab)tab).IsVisible)
-                    tabs.Add((RibbonTab)tab);
+                if (tab.IsVisible)
+                    tabs.Add(tab);
             LoadTab(ComponentManager.Ribbon, tabs);
         }
 
