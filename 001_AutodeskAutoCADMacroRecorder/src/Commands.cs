@@ -21,7 +21,7 @@ namespace Autodesk.AutoCAD.MacroRecorder
 
 		public static SelectionSet selectObjectsWorker()
 		{
-			if ((Document)Util.curDoc() == null)
+			if (Util.curDoc() == null)
 				return null;
 			PromptSelectionOptions pso = new PromptSelectionOptions();
 			pso.AllowSubSelections = true;
@@ -109,16 +109,16 @@ namespace Autodesk.AutoCAD.MacroRecorder
 					newPFN = pfn;
 				}
 				else
-					newPFN.Parent.Children.Remove((INode)newPFN);
+					newPFN.Parent.Children.Remove(newPFN);
 
 				if (newPFN is SelectObjectsNode)
 					((SelectObjectsNode)newPFN).RecordedValidSelection = true;
 
 				// The new node replaces the old one at the same index to keep the playback order.
-				int index = m_reselectNode.Parent.Children.IndexOf((INode)m_reselectNode);
+				int index = m_reselectNode.Parent.Children.IndexOf(m_reselectNode);
 				INode parent = m_reselectNode.Parent;
 				parent.Children.RemoveAt(index);
-				parent.Children.Insert(index, (INode)newPFN);
+				parent.Children.Insert(index, newPFN);
 
 				// The root macro is saved, because the replaced node may be deeply nested in it.
 				rs.Macros.SaveMacro(rootMacroNode, SaveMacroFlag.Edit);
@@ -274,10 +274,10 @@ namespace Autodesk.AutoCAD.MacroRecorder
 				return;
 			Editor ed = Util.curDoc().Editor;
 			List<ISelectObjectsNode> found = new List<ISelectObjectsNode>();
-			for (ISelectObjectsNode n = Util.FindChildNode<ISelectObjectsNode>(macro); n != null; n = Util.FindNextRecordedNode<ISelectObjectsNode>((INode)n))
+			for (ISelectObjectsNode n = Util.FindChildNode<ISelectObjectsNode>(macro); n != null; n = Util.FindNextRecordedNode<ISelectObjectsNode>(n))
 			{
 				found.Add(n);
-				ed.WriteMessage(found.Count + ": selection of " + Util.GetNodeCommandNameDisplay(((INode)n).Parent) + "\n");
+				ed.WriteMessage(found.Count + ": selection of " + Util.GetNodeCommandNameDisplay(n.Parent) + "\n");
 			}
 			if (found.Count == 0)
 				return;
@@ -293,7 +293,7 @@ namespace Autodesk.AutoCAD.MacroRecorder
 		public static void InvokeBasePoint()
 		{
 			Document doc = AcadApp.DocumentManager.MdiActiveDocument;
-			if (!DebugUtil.Verify((Document)doc != null))
+			if (!DebugUtil.Verify(doc != null))
 				return;
 
 			Editor ed = doc.Editor;

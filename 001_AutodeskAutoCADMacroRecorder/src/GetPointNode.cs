@@ -148,7 +148,7 @@ namespace Autodesk.AutoCAD.MacroRecorder
         internal bool PreviousPointNodeIsBasePointNode(out IGetBasePointNode basePointNode)
         {
             basePointNode = null;
-            IGetPointNode ptNode = (IGetPointNode)this;
+            IGetPointNode ptNode = this;
             do
             {
                 ptNode = Util.FindPreviousRecordedNode<IGetPointNode>(ptNode);
@@ -182,7 +182,7 @@ namespace Autodesk.AutoCAD.MacroRecorder
             }
 
             // get the last node that wasn't GetPoints(@, @) 
-            INode node = (INode)this;
+            INode node = this;
             GetPointNode ptNode;
             while (true)
             {

@@ -185,7 +185,7 @@ namespace Autodesk.AutoCAD.MacroRecorder
                         throw new System.InvalidOperationException("Macro not found");
                     }
 
-                    IMacroNode macro = (IMacroNode)mgr.GetMacro(cmdName, true);
+                    IMacroNode macro = mgr.GetMacro(cmdName, true);
 
                     if (macro != null)
                     {

@@ -37,12 +37,12 @@ namespace Autodesk.AutoCAD.MacroRecorder
         {
 		    InvokeStatus invokestatus = this.CheckCanInvoke();
 		    if (invokestatus != InvokeStatus.OK)
-			    return (InvokeStatus)invokestatus;
+			    return invokestatus;
 		    // Children only run while objects are selected; with an empty selection playback of
 		    // this node is cancelled.
 		    if (!Utils.ImpliedSelectionIsActive)
 			    return InvokeStatus.Cancel;
-		    return (InvokeStatus)await base.InvokeChildrenAsync();
+		    return await base.InvokeChildrenAsync();
         }
 
         #region IOPMObjectFilterNode

@@ -407,7 +407,7 @@ namespace Autodesk.AutoCAD.MacroRecorder
                 throw new NullReferenceException("null node parameter");
 
             int index = m_nodesList.Count - 1;
-            INode topNode = DebugUtil.Verify(index >= 0) ? (INode)m_nodesList[index] : (INode)null;
+            INode topNode = DebugUtil.Verify(index >= 0) ? m_nodesList[index] : null;
 
             topNode.Children.Add(node);
         }
