@@ -782,20 +782,20 @@ namespace TerrainLib
                     // The pad outline is lifted to 3D at drBoundary.Level. Boundary3d was closed
                     // above, so this ring is closed as well.
                     double[] newcoordinates = new double[Boundary3d.Length * 3 / 2];
-                    int thj_ = 0;
-                    for (int thj = 0; thj < Boundary3d.Length; thj = thj + 2)
+                    int xyzIndex = 0;
+                    for (int xyIndex = 0; xyIndex < Boundary3d.Length; xyIndex = xyIndex + 2)
                     {
-                        newcoordinates[thj_++] = Boundary3d[thj];
-                        newcoordinates[thj_++] = Boundary3d[thj + 1];
-                        newcoordinates[thj_++] =  drBoundary.Level;
+                        newcoordinates[xyzIndex++] = Boundary3d[xyIndex];
+                        newcoordinates[xyzIndex++] = Boundary3d[xyIndex + 1];
+                        newcoordinates[xyzIndex++] =  drBoundary.Level;
                     }
 
                     // Densified outline points are added at the design level so the pad edge
                     // becomes part of the new surface.
-                    for (int thj = 0; thj < tmpCoordinates.Length; thj = thj + 2)
+                    for (int xyIndex = 0; xyIndex < tmpCoordinates.Length; xyIndex = xyIndex + 2)
                     {
 
-                        tmpDeluancyPoint = new AEC.DelaunayTriangulator.Point(tmpCoordinates[thj], tmpCoordinates[thj + 1], drBoundary.Level,
+                        tmpDeluancyPoint = new AEC.DelaunayTriangulator.Point(tmpCoordinates[xyIndex], tmpCoordinates[xyIndex + 1], drBoundary.Level,
                                                                                                         drBoundary.Boundary);
 
                         if (!PointsList.Contains(tmpDeluancyPoint))

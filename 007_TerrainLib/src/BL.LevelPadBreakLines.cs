@@ -312,9 +312,9 @@ namespace TerrainLib
                 List<double> SegBulges = new List<double>();
                 // One bulge is read per vertex. The list is later scanned to decide whether the
                 // breakline needs arc segmentation.
-                for (int bLgs = 0; bLgs < BoundaryPoints.Length / 2; bLgs++)
+                for (int vertexIndex = 0; vertexIndex < BoundaryPoints.Length / 2; vertexIndex++)
                 {
-                    SegBulges.Add(plTerrainBoundary.GetBulge(bLgs));
+                    SegBulges.Add(plTerrainBoundary.GetBulge(vertexIndex));
                 }
                 // Reg[0] is the densified x,y node list at CSIntervels spacing. Reg[2] holds the
                 // indexes of the original corners within that list, and these are compared with pp

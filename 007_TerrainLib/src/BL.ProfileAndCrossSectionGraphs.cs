@@ -20,7 +20,7 @@ namespace TerrainLib
         {
             #region "Variable Definitions"
 
-            double[] test = null;
+            double[] PolylineCoords = null;
 
             double[] query = new double[3]; //X, Y, Z Coords of Ground Level at a Given Profile Point
 
@@ -38,12 +38,12 @@ namespace TerrainLib
             List<double> BulgeFactorsArray = new List<double>();
             #endregion "Variable Definitions"
 
-            test = (double[])poly.Coordinates;
+            PolylineCoords = (double[])poly.Coordinates;
 
 
             // Coordinates hold x,y pairs, so a polyline of n vertices has n-1 segments and one
             // bulge each. For example, 4 vertices give 8 values and (8-2)/2 = 3 bulges.
-            for (int i = 0; i < (test.Length - 2) / 2; i++)
+            for (int i = 0; i < (PolylineCoords.Length - 2) / 2; i++)
             {
                 BulgeFactorsArray.Add(poly.GetBulge(i));
             }
@@ -52,7 +52,7 @@ namespace TerrainLib
             // The result holds three lists: [0] the flat x,y list of the sampled points, [1] the
             // chainage along the polyline of each point, and [2] the node indexes. The absolute
             // interval is used, so a negative Interval samples the same points.
-            List<object> Results = LWPolylineSegmentation(test, BulgeFactorsArray.ToArray(), Math.Abs(Interval),
+            List<object> Results = LWPolylineSegmentation(PolylineCoords, BulgeFactorsArray.ToArray(), Math.Abs(Interval),
                 PMode);
 
             if (BgW.WorkerReportsProgress)
@@ -244,7 +244,7 @@ namespace TerrainLib
             Results.Clear();
             // The polyline is sampled again in Interval mode, so only points on exact interval
             // marks get a vertical line and labels, whatever PMode drew the profile.
-            Results = LWPolylineSegmentation(test, BulgeFactorsArray.ToArray(), Math.Abs(Interval),
+            Results = LWPolylineSegmentation(PolylineCoords, BulgeFactorsArray.ToArray(), Math.Abs(Interval),
                 MathFunctions.PointsMode.Interval);
             List<double> IntervalChainagesArray = (List<double>)Results[1];
 
