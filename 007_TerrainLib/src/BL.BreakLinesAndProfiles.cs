@@ -712,7 +712,7 @@ namespace TerrainLib
 
                 AutoCAD.AcadText text = (AutoCAD.AcadText)((AutoCAD.AcadModelSpace)((AutoCAD.AcadDocument)((AutoCAD.AcadApplication)objACAD).ActiveDocument).ModelSpace).
                     AddText(Math.Round(maxElev + MathFunctions.GetDistTwoPts2D(lCorner, point1) / (VerticalFactor * ScaleFactor), 2).ToString(), point1, TextHeight);
-                text.Rotate((object)point1, 0);
+                text.Rotate(point1, 0);
             }
 
             lineStart[0] = lCorner[0] - 5 * TextHeight;

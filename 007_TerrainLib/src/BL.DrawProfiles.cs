@@ -342,7 +342,7 @@ namespace TerrainLib
             fractional = fractional * VerticalFactor * ScaleFactor;
             lowerleftDrawAx[1] = lowerleftDrawAx[1] - fractional;
 
-            upperrightDrawAx[1] = lowerleftDrawAx[1] + ((int)(NoofRows)) * (RowSpan * VerticalFactor * ScaleFactor) + 0 * (RowSpan * VerticalFactor * ScaleFactor);
+            upperrightDrawAx[1] = lowerleftDrawAx[1] + NoofRows * (RowSpan * VerticalFactor * ScaleFactor) + 0 * (RowSpan * VerticalFactor * ScaleFactor);
 
             // The override is applied after the grid has been placed from the real minimum, so it
             // changes only the label values.

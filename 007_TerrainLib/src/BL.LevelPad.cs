@@ -230,9 +230,9 @@ namespace TerrainLib
 
                         tmpCoordinates = new double[4]{
                                       0+ base_pt[0],
-                                      ((double)ExcavationLevel) + base_pt[1] + CS_Update * CSSpacing, 
+                                      ExcavationLevel + base_pt[1] + CS_Update * CSSpacing, 
                                       MathFunctions.GetDistTwoPts2D(point1,point2) + base_pt[0],
-                                      ((double)ExcavationLevel) + base_pt[1] + CS_Update * CSSpacing };
+                                      ExcavationLevel + base_pt[1] + CS_Update * CSSpacing };
 
                         plTerrainSlopes = (AutoCAD.AcadLWPolyline)objACAD.ActiveDocument.ModelSpace.AddLightWeightPolyline(tmpCoordinates);
                         plTerrainSlopes.Elevation = ExcavationLevel;
@@ -259,13 +259,13 @@ namespace TerrainLib
                         {
                             if (currLength >= Length)
                             {
-                                temppoint[0] = point1[0] + Length * (Math.Cos((double)Angle));
-                                temppoint[1] = point1[1] + Length * (Math.Sin((double)Angle));
+                                temppoint[0] = point1[0] + Length * (Math.Cos(Angle));
+                                temppoint[1] = point1[1] + Length * (Math.Sin(Angle));
                             }
                             else
                             {
-                                temppoint[0] = point1[0] + currLength * (Math.Cos((double)Angle));
-                                temppoint[1] = point1[1] + currLength * (Math.Sin((double)Angle));
+                                temppoint[0] = point1[0] + currLength * (Math.Cos(Angle));
+                                temppoint[1] = point1[1] + currLength * (Math.Sin(Angle));
                             }
                             temppoint[2] = ExcavationLevel;
 
@@ -539,7 +539,7 @@ namespace TerrainLib
                             if (m2 < m1)
                                 m2 = m2 + 360;
 
-                            halfAngle = (double)((m2 - m1) / 2) * Math.PI / 180;
+                            halfAngle = ((m2 - m1) / 2) * Math.PI / 180;
 
                             GlineBasePoint[0] = tmpCoordinates[i];
                             GlineBasePoint[1] = tmpCoordinates[i + 1];
@@ -548,8 +548,8 @@ namespace TerrainLib
                             // The guide line is 20 units long along the bisector. This must reach
                             // past where the slope meets the terrain for the profile to catch the
                             // daylight point.
-                            Lineextentpoint[0] = GlineBasePoint[0] + 20 * (double)Math.Cos(Az);
-                            Lineextentpoint[1] = GlineBasePoint[1] + 20 * (double)Math.Sin(Az);
+                            Lineextentpoint[0] = GlineBasePoint[0] + 20 * Math.Cos(Az);
+                            Lineextentpoint[1] = GlineBasePoint[1] + 20 * Math.Sin(Az);
                             Lineextentpoint[2] = ExcavationLevel;
 
                             Length = MathFunctions.GetDistTwoPts2D(GlineBasePoint, Lineextentpoint);
@@ -585,9 +585,9 @@ namespace TerrainLib
                                     // at pad level. Only its first x,y pair is passed to the area
                                     // routine.
                                     basenewcoordinates = new double[4]{tmpx[0],
-                                                                       (((double)ExcavationLevel) + base_pt[1] + CS_Update * CSSpacing),
+                                                                       (ExcavationLevel + base_pt[1] + CS_Update * CSSpacing),
                                                                        tmpx[0],
-                                                                        ((double)ExcavationLevel) + base_pt[1] + CS_Update * CSSpacing};
+                                                                        ExcavationLevel + base_pt[1] + CS_Update * CSSpacing};
 
 
                                     tmpx = (double[])Vline.Coordinates;

@@ -37,12 +37,12 @@ namespace TerrainLib
             // every index below.
             if (is3D)
             {
-                NoOfPointsInPolyline = (int)Coordinates.Length / 3;
+                NoOfPointsInPolyline = Coordinates.Length / 3;
                 StepSize = 3;
             }
             else // input is in 2d
             {
-                NoOfPointsInPolyline = (int)Coordinates.Length / 2;
+                NoOfPointsInPolyline = Coordinates.Length / 2;
                 StepSize = 2;
             }
 

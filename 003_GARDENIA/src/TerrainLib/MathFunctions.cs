@@ -1126,7 +1126,7 @@ namespace TerrainLib
         {
             double x;
             double y;
-            arc_angle = MathFunctions.GetArcAngle((double)Bulge[index1 / 2]);
+            arc_angle = MathFunctions.GetArcAngle(Bulge[index1 / 2]);
             arc_radius = MathFunctions.GetArcRadius(Dist, arc_angle);
             Dist = MathFunctions.GetArcLength(arc_radius, arc_angle);
             // The centre lies from Pt1 in the chord direction plus 90 degrees minus half the arc
@@ -1200,7 +1200,7 @@ namespace TerrainLib
         {
             double x;
             double y;
-            arc_angle = MathFunctions.GetArcAngle((double)Bulge[index1 / 2]);
+            arc_angle = MathFunctions.GetArcAngle(Bulge[index1 / 2]);
             arc_radius = MathFunctions.GetArcRadius(Dist, arc_angle);
             Dist = MathFunctions.GetArcLength(arc_radius, arc_angle);
             arc_centerpnt[0] = Pt1[0] + arc_radius * Math.Cos((Angle + ((Math.PI / 2) - (arc_angle / 2))));
@@ -1283,7 +1283,7 @@ namespace TerrainLib
             arc_radius = MathFunctions.GetArcRadius(Dist, arc_angle);
             Dist = MathFunctions.GetArcLength(arc_radius, arc_angle);
 
-            if ((double)Bulge[index] > 0 && index != 0)
+            if (Bulge[index] > 0 && index != 0)
             {
                 arc_centerpnt = new double[3] { Pt1[0] + arc_radius * Math.Cos(Angle + ((Math.PI / 2) - (arc_angle / 2))),
                                                 Pt1[1] + arc_radius * Math.Sin(Angle + ((Math.PI / 2) - (arc_angle / 2))),
@@ -1291,7 +1291,7 @@ namespace TerrainLib
                 StartAngle = MathFunctions.GetAngleinRadiansOfLine2D(arc_centerpnt, Pt2);
                 EndAngle = MathFunctions.GetAngleinRadiansOfLine2D(arc_centerpnt, Pt1);
             }
-            else if ((double)Bulge[index] < 0 && index == 0)
+            else if (Bulge[index] < 0 && index == 0)
             {
                 arc_centerpnt = new double[3] { Pt1[0] + arc_radius * Math.Cos(Angle + ((Math.PI / 2) - (arc_angle / 2))), 
                                                 Pt1[1] + arc_radius * Math.Sin(Angle + ((Math.PI / 2) - (arc_angle / 2))), 
@@ -1327,7 +1327,7 @@ namespace TerrainLib
             }
             else
             {
-                arc_angle = MathFunctions.GetArcAngle((double)Bulge);
+                arc_angle = MathFunctions.GetArcAngle(Bulge);
                 arc_radius = MathFunctions.GetArcRadius(Dist, arc_angle);
                 Dist = MathFunctions.GetArcLength(arc_radius, arc_angle);
                 TotalDist = Math.Round(TotalDist, 3);
@@ -1437,8 +1437,8 @@ namespace TerrainLib
         public static double[] CentriodOfTriangle(double[] p1, double[] p2, double[] p3)
         {
             double[] point = new double[3];
-            point[0] = (double)(p1[0] + p2[0] + p3[0]) / 3;
-            point[1] = (double)(p1[1] + p2[1] + p3[1]) / 3;
+            point[0] = (p1[0] + p2[0] + p3[0]) / 3;
+            point[1] = (p1[1] + p2[1] + p3[1]) / 3;
             return point;
         }
 
@@ -4652,7 +4652,7 @@ namespace TerrainLib
                 foreach (double dBDist in BaseDistances)
                 {
                     // Same mitre as Offset2DPolyline, scaled by each profile point's X distance.
-                    double bdist = ((double)dBDist) / (Math.Cos(bslp));
+                    double bdist = dBDist / (Math.Cos(bslp));
                     try
                     {
                         Temp.Add(pnt1[0] - bdist * Math.Cos(bslp + (slp3 * Math.PI / 180) + Math.PI / 2));
