@@ -426,13 +426,13 @@ namespace TerrainLib
                             iMsgBox("Pick up profile draw position.");
                             // GetPoint blocks until the user picks a point in AutoCAD. Each row
                             // asks for its own draw position.
-                            profile_dp = ((AutoCAD.AcadUtility)((AutoCAD.AcadDocument)((AutoCAD.AcadApplication)objACAD).ActiveDocument).Utility).GetPoint(
+                            profile_dp = objACAD.ActiveDocument.Utility.GetPoint(
                                     ProfileDrawPoint, "Pick up Profile draw position");
                             ProfileDrawPoint = (double[])profile_dp;
 
                             // dr.H is the handle of the polyline to profile. A row whose handle no
                             // longer resolves fails inside this try and is skipped.
-                            AutoCAD.AcadLWPolyline poly = (AutoCAD.AcadLWPolyline)((AutoCAD.AcadDocument)((AutoCAD.AcadApplication)objACAD).ActiveDocument).HandleToObject(dr.H);
+                            AutoCAD.AcadLWPolyline poly = (AutoCAD.AcadLWPolyline)objACAD.ActiveDocument.HandleToObject(dr.H);
                             objArr = new object[2];
                             objArr = DrawProfile2(poly, Interval, PMode, StartingChainage, Direction, VerticalFactor, ScaleFactor,
                                 ProfileDrawPoint, CoordinatesFilePath);
@@ -515,7 +515,7 @@ namespace TerrainLib
                         {
                             precesseddrawpt = (double[])pt;
                             AcBlk = CreateBlockIfNone(precesseddrawpt, BlkName);
-                            AutoCAD.AcadLWPolyline poly = (AutoCAD.AcadLWPolyline)((AutoCAD.AcadDocument)((AutoCAD.AcadApplication)objACAD).ActiveDocument).HandleToObject(dr.H);
+                            AutoCAD.AcadLWPolyline poly = (AutoCAD.AcadLWPolyline)objACAD.ActiveDocument.HandleToObject(dr.H);
                             objArr = new object[4];
                             objArr = DrawProfile_Mod(poly, Interval, PMode, StartingChainage, Direction, VerticalFactor, ScaleFactor,
                                 precesseddrawpt, CoordinatesFilePath, ref AcBlk, bw, ProfileLabel);
@@ -663,7 +663,7 @@ namespace TerrainLib
                 }
             }
 
-            AutoCAD.AcadLWPolyline polyline = (AutoCAD.AcadLWPolyline)((AutoCAD.AcadModelSpace)((AutoCAD.AcadDocument)((AutoCAD.AcadApplication)objACAD).ActiveDocument).ModelSpace).AddLightWeightPolyline(profileElevations.ToArray());
+            AutoCAD.AcadLWPolyline polyline = objACAD.ActiveDocument.ModelSpace.AddLightWeightPolyline(profileElevations.ToArray());
             
             polyline.color = AutoCAD.ACAD_COLOR.acYellow;
 
@@ -707,10 +707,10 @@ namespace TerrainLib
                 lineStart[1] = point1[1] - (RowSpan * VerticalFactor * ScaleFactor) - 10;
                 lineStart[2] = point1[2];
 
-                AutoCAD.AcadLine line = (AutoCAD.AcadLine)((AutoCAD.AcadModelSpace)((AutoCAD.AcadDocument)((AutoCAD.AcadApplication)objACAD).ActiveDocument).ModelSpace).AddLine(point1, point2);
+                AutoCAD.AcadLine line = objACAD.ActiveDocument.ModelSpace.AddLine(point1, point2);
                 line.color = AutoCAD.ACAD_COLOR.acBlue;
 
-                AutoCAD.AcadText text = (AutoCAD.AcadText)((AutoCAD.AcadModelSpace)((AutoCAD.AcadDocument)((AutoCAD.AcadApplication)objACAD).ActiveDocument).ModelSpace).
+                AutoCAD.AcadText text = objACAD.ActiveDocument.ModelSpace.
                     AddText(Math.Round(maxElev + MathFunctions.GetDistTwoPts2D(lCorner, point1) / (VerticalFactor * ScaleFactor), 2).ToString(), point1, TextHeight);
                 text.Rotate(point1, 0);
             }
@@ -719,12 +719,12 @@ namespace TerrainLib
             lineStart[2] = 0;
 
             lineStart[1] = lCorner[1] - 20 * TextHeight;
-            AutoCAD.AcadText txt = (AutoCAD.AcadText)((AutoCAD.AcadModelSpace)((AutoCAD.AcadDocument)((AutoCAD.AcadApplication)objACAD).ActiveDocument).ModelSpace).
+            AutoCAD.AcadText txt = objACAD.ActiveDocument.ModelSpace.
                     AddText("Chainage", lineStart, TextHeight);
             txt.Rotate(lineStart, System.Math.PI / 2);
 
             lineStart[1] = lCorner[1] - 10 * TextHeight;
-            txt = (AutoCAD.AcadText)((AutoCAD.AcadModelSpace)((AutoCAD.AcadDocument)((AutoCAD.AcadApplication)objACAD).ActiveDocument).ModelSpace).
+            txt = objACAD.ActiveDocument.ModelSpace.
                     AddText("Level", lineStart, TextHeight);
             txt.Rotate(lineStart, System.Math.PI / 2);
 
@@ -752,10 +752,10 @@ namespace TerrainLib
                 lineStart[0] = point1[0];
                 lineStart[2] = point1[2];
 
-                AutoCAD.AcadLine line = (AutoCAD.AcadLine)((AutoCAD.AcadModelSpace)((AutoCAD.AcadDocument)((AutoCAD.AcadApplication)objACAD).ActiveDocument).ModelSpace).AddLine(point1, point2);
+                AutoCAD.AcadLine line = objACAD.ActiveDocument.ModelSpace.AddLine(point1, point2);
                 line.color = AutoCAD.ACAD_COLOR.acBlue;
 
-                txt = (AutoCAD.AcadText)((AutoCAD.AcadModelSpace)((AutoCAD.AcadDocument)((AutoCAD.AcadApplication)objACAD).ActiveDocument).ModelSpace).
+                txt = objACAD.ActiveDocument.ModelSpace.
                     AddText((StartingChainage + (Direction * yChainages[i])).ToString("#0.000"), lineStart, TextHeight);
                 txt.Rotate(lineStart, System.Math.PI / 2);
 
@@ -764,7 +764,7 @@ namespace TerrainLib
                 {
                     // A label that cannot be created here is skipped, and the loop moves on to the
                     // next chainage.
-                    txt = (AutoCAD.AcadText)((AutoCAD.AcadModelSpace)((AutoCAD.AcadDocument)((AutoCAD.AcadApplication)objACAD).ActiveDocument).ModelSpace).
+                    txt = objACAD.ActiveDocument.ModelSpace.
                     AddText(Convert.ToDouble(allElevations[i]).ToString("#0.000"), lineStart, TextHeight);
                     txt.Rotate(lineStart, System.Math.PI / 2);
                 }

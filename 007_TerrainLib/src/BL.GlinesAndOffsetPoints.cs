@@ -611,7 +611,7 @@ namespace TerrainLib
             for (int i = 0; i <= NoofRows; i++)
             {
                 ptEnd[1] = ptStart[1] = InsertPt[1] + (i * YInterval * YScale);
-                ((AcadLine)block.AddLine(ptStart, ptEnd)).TrueColor = GridColor;
+                block.AddLine(ptStart, ptEnd).TrueColor = GridColor;
             }
 
             ptStart_1[1] = InsertPt[1];
@@ -624,7 +624,7 @@ namespace TerrainLib
                 ptStart_1[0] = InsertPt[0] + (i * XInterval * XScale);
                 ptEnd_1[0] = ptStart_1[0];
                 //Grid line
-                ((AcadLine)block.AddLine(ptStart_1, ptEnd_1)).TrueColor = GridColor;
+                block.AddLine(ptStart_1, ptEnd_1).TrueColor = GridColor;
 
                 //Add text
                 bPt = new double[] { ptStart_1[0], ptStart_1[1] - TextHeight, ptStart_1[2] };

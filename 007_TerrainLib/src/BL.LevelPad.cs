@@ -181,7 +181,7 @@ namespace TerrainLib
 
                     // A temporary infinite line at height inter is used only to find where it
                     // crosses the outline. It is deleted immediately.
-                    AutoCAD.AcadXline tmpXLine = (AutoCAD.AcadXline)objACAD.ActiveDocument.ModelSpace.AddXline(point1, point2);
+                    AutoCAD.AcadXline tmpXLine = objACAD.ActiveDocument.ModelSpace.AddXline(point1, point2);
                     xLinex = (double[])plTerrainBoundary.IntersectWith(tmpXLine, AutoCAD.AcExtendOption.acExtendNone);
                     tmpXLine.Delete();
 
@@ -219,10 +219,10 @@ namespace TerrainLib
                         if (DrawCSsonCAD)
                         {
                             //Draw Cross-Sections
-                            AutoCAD.AcadLine tmpArc = (AutoCAD.AcadLine)objACAD.ActiveDocument.ModelSpace.AddLine(point1, point2);
-                            AutoCAD.AcadText tmpTextCS = ((AutoCAD.AcadText)(objACAD.ActiveDocument.ModelSpace.AddText("CS " + CS_Update.ToString(),
+                            AutoCAD.AcadLine tmpArc = objACAD.ActiveDocument.ModelSpace.AddLine(point1, point2);
+                            AutoCAD.AcadText tmpTextCS = objACAD.ActiveDocument.ModelSpace.AddText("CS " + CS_Update.ToString(),
                                                        point1,
-                                                       TextHeight)));
+                                                       TextHeight);
                             tmpTextCS.Rotate(point1, tmpArc.Angle);
                         }
 
@@ -234,7 +234,7 @@ namespace TerrainLib
                                       MathFunctions.GetDistTwoPts2D(point1,point2) + base_pt[0],
                                       ExcavationLevel + base_pt[1] + CS_Update * CSSpacing };
 
-                        plTerrainSlopes = (AutoCAD.AcadLWPolyline)objACAD.ActiveDocument.ModelSpace.AddLightWeightPolyline(tmpCoordinates);
+                        plTerrainSlopes = objACAD.ActiveDocument.ModelSpace.AddLightWeightPolyline(tmpCoordinates);
                         plTerrainSlopes.Elevation = ExcavationLevel;
 
                         
@@ -310,7 +310,7 @@ namespace TerrainLib
                         {
 
                             actualpoints = listTmpPointGeoPi.ToArray();
-                            plTerrainProfile = (AutoCAD.AcadLWPolyline)objACAD.ActiveDocument.ModelSpace.AddLightWeightPolyline(actualpoints);
+                            plTerrainProfile = objACAD.ActiveDocument.ModelSpace.AddLightWeightPolyline(actualpoints);
                            
                             double[] plTerrainBoundaries = (double[])plTerrainProfile.Coordinates;
                             double[] plSlope = (double[])plTerrainSlopes.Coordinates;
@@ -337,7 +337,7 @@ namespace TerrainLib
                                 foreach (object tmpCS in CrossSections)
                                 {
                                     tmpCrossSections = (double[])tmpCS;
-                                    AutoCAD.AcadLWPolyline plCStmp = (AutoCAD.AcadLWPolyline)objACAD.ActiveDocument.ModelSpace.AddLightWeightPolyline(tmpCrossSections);
+                                    AutoCAD.AcadLWPolyline plCStmp = objACAD.ActiveDocument.ModelSpace.AddLightWeightPolyline(tmpCrossSections);
                                     plCStmp.Closed = true;
                                 }
                             }
@@ -442,7 +442,7 @@ namespace TerrainLib
                     double Az = 0;
 
                     tmpBoundary.Delete();
-                    tmpBoundary = (AutoCAD.AcadLWPolyline)objACAD.ActiveDocument.ModelSpace.AddLightWeightPolyline(tmpCoordinates);
+                    tmpBoundary = objACAD.ActiveDocument.ModelSpace.AddLightWeightPolyline(tmpCoordinates);
 
                     obj = (object[])tmpBoundary.Offset(0.2);
                     tmpBoundary.Delete();
@@ -623,7 +623,7 @@ namespace TerrainLib
 
                                         plTerrainSlopes.Delete();
 
-                                        plTerrainSlopes = (AutoCAD.AcadLWPolyline)objACAD.ActiveDocument.ModelSpace.AddLightWeightPolyline(basenewcoordinates);
+                                        plTerrainSlopes = objACAD.ActiveDocument.ModelSpace.AddLightWeightPolyline(basenewcoordinates);
 
                                         objACAD.Update();
 
@@ -655,7 +655,7 @@ namespace TerrainLib
                                             foreach (object tmpCS in CrossSections)
                                             {
                                                 tmpCrossSections = (double[])tmpCS;
-                                                AutoCAD.AcadLWPolyline plCStmp = (AutoCAD.AcadLWPolyline)objACAD.ActiveDocument.ModelSpace.AddLightWeightPolyline(tmpCrossSections);
+                                                AutoCAD.AcadLWPolyline plCStmp = objACAD.ActiveDocument.ModelSpace.AddLightWeightPolyline(tmpCrossSections);
                                                 plCStmp.Closed = true;
 
                                             }
@@ -745,7 +745,7 @@ namespace TerrainLib
                     // temppointH is a flat list of x,y,z triples collected by GetSlopedLine and by
                     // the level-vertex branch. This 3D polyline is the toe of the slopes.
                     double[] basepolypoints = temppointH.ToArray();
-                    AutoCAD.Acad3DPolyline plFinalBase = (AutoCAD.Acad3DPolyline)objACAD.ActiveDocument.ModelSpace.Add3DPoly(basepolypoints);
+                    AutoCAD.Acad3DPolyline plFinalBase = objACAD.ActiveDocument.ModelSpace.Add3DPoly(basepolypoints);
                     plFinalBase.color = AutoCAD.ACAD_COLOR.acRed;
 
                     // Terrain points inside the toe are removed before the pad, toe and slope
@@ -883,7 +883,7 @@ namespace TerrainLib
                     foreach (Object ojt in alteraionlConputation)
                     {
                         tmpDeluancyPointslope = (double[])ojt;
-                        AutoCAD.Acad3DPolyline ordPline_slope = (AutoCAD.Acad3DPolyline)objACAD.ActiveDocument.ModelSpace.Add3DPoly(tmpDeluancyPointslope);
+                        AutoCAD.Acad3DPolyline ordPline_slope = objACAD.ActiveDocument.ModelSpace.Add3DPoly(tmpDeluancyPointslope);
                         ordPline_slope.TrueColor = GetAcadAcCmColor(0, 255, 0);
 
                         BreakLines(tmpDeluancyPointslope, ref PointsList, false, drBoundary.Boundary);
@@ -892,7 +892,7 @@ namespace TerrainLib
                     foreach (Object ojt in alteraionlConputation)
                     {
                         tmpDeluancyPointslope = (double[])ojt;
-                        AutoCAD.Acad3DPolyline ordPline_slope = (AutoCAD.Acad3DPolyline)objACAD.ActiveDocument.ModelSpace.Add3DPoly(tmpDeluancyPointslope);
+                        AutoCAD.Acad3DPolyline ordPline_slope = objACAD.ActiveDocument.ModelSpace.Add3DPoly(tmpDeluancyPointslope);
                         ordPline_slope.TrueColor = GetAcadAcCmColor(0, 255, 0);
 
                         BreakLines(tmpDeluancyPointslope, ref PointsList, false, drBoundary.Boundary);

@@ -210,7 +210,7 @@ namespace TerrainLib
 
             // The profile polyline joins every sampled point, including back-filled and repeated
             // ones.
-            AcadLWPolyline ProfileLWPolyline = (AcadLWPolyline)ObjBlk.AddLightWeightPolyline(LevelPointsArray.ToArray());
+            AcadLWPolyline ProfileLWPolyline = ObjBlk.AddLightWeightPolyline(LevelPointsArray.ToArray());
             ProfileLWPolyline.color = AutoCAD.ACAD_COLOR.acYellow;
 
             object MinBound, MaxBound;

@@ -72,7 +72,7 @@ namespace TerrainLib
                             if (!NewTeraainPts.Contains(tmpDeluancyPoint))
                                 NewTeraainPts.Add(new Point(IntersectPoint[0], IntersectPoint[1], IntersectPoint[2], PointDesc));
                             if(InsertPointOnCAD)
-                                ((AcadDocument)objACAD.ActiveDocument).ModelSpace.AddPoint(IntersectPoint).Layer = "0";
+                                objACAD.ActiveDocument.ModelSpace.AddPoint(IntersectPoint).Layer = "0";
                         }
 
                         IntersectPoint = MathFunctions.GetIntersectPointTwoLines2D(p2, p3, P1, P2, false);
@@ -85,7 +85,7 @@ namespace TerrainLib
                             if (!NewTeraainPts.Contains(tmpDeluancyPoint))
                                 NewTeraainPts.Add(new Point(IntersectPoint[0], IntersectPoint[1], IntersectPoint[2], PointDesc));
                             if (InsertPointOnCAD)
-                                ((AcadDocument)objACAD.ActiveDocument).ModelSpace.AddPoint(IntersectPoint).Layer = "0";
+                                objACAD.ActiveDocument.ModelSpace.AddPoint(IntersectPoint).Layer = "0";
                         }
 
                         IntersectPoint = MathFunctions.GetIntersectPointTwoLines2D(p3, p1, P1, P2, false);
@@ -98,7 +98,7 @@ namespace TerrainLib
                             if (!NewTeraainPts.Contains(tmpDeluancyPoint))
                                 NewTeraainPts.Add(new Point(IntersectPoint[0], IntersectPoint[1], IntersectPoint[2], PointDesc));
                             if (InsertPointOnCAD)
-                                ((AcadDocument)objACAD.ActiveDocument).ModelSpace.AddPoint(IntersectPoint).Layer = "0";
+                                objACAD.ActiveDocument.ModelSpace.AddPoint(IntersectPoint).Layer = "0";
                         }
                     }
                 }
@@ -223,7 +223,7 @@ namespace TerrainLib
                         try
                         {
                             iMsgBox("Pick up profile draw position.");
-                            UCSDelPoint = ((AcadDocument)BL.objACAD.ActiveDocument).Utility.GetPoint(point, "Pick up Profile draw position");
+                            UCSDelPoint = BL.objACAD.ActiveDocument.Utility.GetPoint(point, "Pick up Profile draw position");
                             ProfileDrawPoint = ((double[])UCSDelPoint);
                             AcadLWPolyline Poly = (AcadLWPolyline)(BL.objACAD.ActiveDocument.HandleToObject(row.H));
                             obj = DrawProfile(Poly, Interval, PMode, StartingChainage, Direction, VerticalFactor, ScaleFactor, ProfileDrawPoint, CoordinatesFilePath);
@@ -322,7 +322,7 @@ namespace TerrainLib
                 flg++;
             }
 
-            AcadLWPolyline objPolyLine = ((AcadDocument)objACAD.ActiveDocument).ModelSpace.AddLightWeightPolyline(dpoints.ToArray());
+            AcadLWPolyline objPolyLine = objACAD.ActiveDocument.ModelSpace.AddLightWeightPolyline(dpoints.ToArray());
             objPolyLine.color = ACAD_COLOR.acYellow;
 
             object botl = null;
@@ -371,22 +371,22 @@ namespace TerrainLib
                 textPoint[1] = MinPoint[1] - RowSpan -10;
                 textPoint[2] = MinPoint[2];
 
-                ((AcadDocument)objACAD.ActiveDocument).ModelSpace.AddLine(MinPoint, MaxPoint).color = ACAD_COLOR.acBlue;
+                objACAD.ActiveDocument.ModelSpace.AddLine(MinPoint, MaxPoint).color = ACAD_COLOR.acBlue;
 
                 // The label reads back the level from the drawn height: datum plus the vertical
                 // offset divided by the same VerticalFactor * ScaleFactor used to draw the
                 // profile.
-                AcadText txt = (AcadText)((AcadDocument)objACAD.ActiveDocument).ModelSpace.AddText(Math.Round(YDatum + (MathFunctions.GetDistTwoPts2D(_topL, MinPoint) / (VerticalFactor * ScaleFactor)), 2).ToString() , MinPoint, TextHeight);
+                AcadText txt = objACAD.ActiveDocument.ModelSpace.AddText(Math.Round(YDatum + (MathFunctions.GetDistTwoPts2D(_topL, MinPoint) / (VerticalFactor * ScaleFactor)), 2).ToString() , MinPoint, TextHeight);
                 txt.Rotate(MinPoint, 0);
             }
 
             textPoint[0] = _topL[0] - 5 * TextHeight;
             textPoint[2] = 0;
             textPoint[1] = _topL[1] - 20 * TextHeight;
-            ((AcadText)((AcadDocument)objACAD.ActiveDocument).ModelSpace.AddText("Chainage", textPoint, TextHeight)).Rotate(textPoint, Math.PI / 2);
+            objACAD.ActiveDocument.ModelSpace.AddText("Chainage", textPoint, TextHeight).Rotate(textPoint, Math.PI / 2);
 
             textPoint[1] = _topL[1] - 10 * TextHeight;
-            ((AcadText)((AcadDocument)objACAD.ActiveDocument).ModelSpace.AddText("Level", textPoint, TextHeight)).Rotate(textPoint, Math.PI / 2);
+            objACAD.ActiveDocument.ModelSpace.AddText("Level", textPoint, TextHeight).Rotate(textPoint, Math.PI / 2);
 
             for (int n = 0; n < ChainAge.Count; n++)
             {
@@ -416,12 +416,12 @@ namespace TerrainLib
                 textPoint[0] = point1[0];
                 textPoint[2] = point1[2];
 
-                ((AcadDocument)objACAD.ActiveDocument).ModelSpace.AddLine(point1, point2).color = ACAD_COLOR.acBlue;
-                ((AcadText)((AcadDocument)objACAD.ActiveDocument).ModelSpace.AddText((StartingChainage + Direction * ChainAge[n]).ToString("#0.000"), textPoint, TextHeight)).Rotate(textPoint, Math.PI / 2);
+                objACAD.ActiveDocument.ModelSpace.AddLine(point1, point2).color = ACAD_COLOR.acBlue;
+                objACAD.ActiveDocument.ModelSpace.AddText((StartingChainage + Direction * ChainAge[n]).ToString("#0.000"), textPoint, TextHeight).Rotate(textPoint, Math.PI / 2);
                 textPoint[1] = _topL[1] - 10 * TextHeight;
                 try
                 {
-                    AcadText txt = ((AcadText)((AcadDocument)objACAD.ActiveDocument).ModelSpace.AddText(Convert.ToDouble(dpoints1[n]).ToString("#0.000"), textPoint, TextHeight));
+                    AcadText txt = objACAD.ActiveDocument.ModelSpace.AddText(Convert.ToDouble(dpoints1[n]).ToString("#0.000"), textPoint, TextHeight);
                     txt.Rotate(textPoint, Math.PI / 2);
                 }
                 catch { }

@@ -220,7 +220,7 @@ namespace TerrainLib
                                 
                                 // Each point is also drawn as an AutoCAD point on the layer named
                                 // after its description.
-                                AcadPoint point = (AcadPoint)objACAD.ActiveDocument.ModelSpace.AddPoint(arCoords);
+                                AcadPoint point = objACAD.ActiveDocument.ModelSpace.AddPoint(arCoords);
                                 point.Layer = temppnt;
                              
 
@@ -386,7 +386,7 @@ namespace TerrainLib
                                 PointsList.Add(new Point(Convert.ToDouble(strVertex[iE]), Convert.ToDouble(strVertex[iN]), Convert.ToDouble(strVertex[iZ]), temppnt));
                                 PointsListOrderRetained.Add(new Point(Convert.ToDouble(strVertex[iE]), Convert.ToDouble(strVertex[iN]), Convert.ToDouble(strVertex[iZ]), temppnt));
 
-                                AcadPoint point = (AcadPoint)objACAD.ActiveDocument.ModelSpace.AddPoint(arCoords);
+                                AcadPoint point = objACAD.ActiveDocument.ModelSpace.AddPoint(arCoords);
                                 point.Layer = temppnt;
 
 
