@@ -211,10 +211,10 @@ namespace TerrainLib
         public static void MakeCrossLineBlock(double[] InsertionPoint, double Length, double Rotation, AcadAcCmColor AcCmColor)
         {
             AutoCAD.AcadEntity entity = null;
-            AcadModelSpace AcadEntity = objACAD.ActiveDocument.ModelSpace; double[] startpt = null; double[] endpt = null;
+            AcadModelSpace modelSpace = objACAD.ActiveDocument.ModelSpace; double[] startpt = null; double[] endpt = null;
             startpt = new double[3] { -Length / 2, 0, 0 };
             endpt = new double[3] { Length / 2, 0, 0 };
-            entity = AcadEntity.AddLine(startpt, endpt);
+            entity = modelSpace.AddLine(startpt, endpt);
             entity.Rotate(new double[] { 0, 0, 0 }, Rotation);
             entity.Move(new double[] { 0, 0, 0 }, InsertionPoint);
             entity.TrueColor = AcCmColor;
@@ -222,19 +222,19 @@ namespace TerrainLib
         public static void MakeCrossMarkBlock(double[] InsertionPoint, double Length, double Rotation, AcadAcCmColor AcCmColor)
         {
             AutoCAD.AcadEntity entity = null;
-            AcadModelSpace AcadEntity = objACAD.ActiveDocument.ModelSpace; double[] startpt = null; double[] endpt = null;
+            AcadModelSpace modelSpace = objACAD.ActiveDocument.ModelSpace; double[] startpt = null; double[] endpt = null;
             startpt = new double[3] { -Length / 2, -Length / 2, 0 };
             endpt = new double[3] { Length / 2, Length / 2, 0 };
-            entity = AcadEntity.AddLine(startpt, endpt);
+            entity = modelSpace.AddLine(startpt, endpt);
             entity.Rotate(new double[] { 0, 0, 0 }, Rotation);
             entity.Move(new double[] { 0, 0, 0 }, InsertionPoint);
             entity.TrueColor = AcCmColor;
 
 
-            AcadEntity = objACAD.ActiveDocument.ModelSpace;
+            modelSpace = objACAD.ActiveDocument.ModelSpace;
             startpt = new double[3] { -Length / 2, Length / 2, 0 };
             endpt = new double[3] { Length / 2, -Length / 2, 0 };
-            entity = AcadEntity.AddLine(startpt, endpt);
+            entity = modelSpace.AddLine(startpt, endpt);
             entity.Rotate(new double[] { 0, 0, 0 }, Rotation);
             entity.Move(new double[] { 0, 0, 0 }, InsertionPoint);
             entity.TrueColor = AcCmColor;
@@ -247,54 +247,54 @@ namespace TerrainLib
         public static void MakeCulvertBlock(double[] InsertionPoint, double Length, double Width, double Rotation, AcadAcCmColor AcCmColor)
         {
             AutoCAD.AcadEntity entity = null;
-            AcadModelSpace AcadEntity = objACAD.ActiveDocument.ModelSpace; double[] startpt = null; double[] endpt = null;
+            AcadModelSpace modelSpace = objACAD.ActiveDocument.ModelSpace; double[] startpt = null; double[] endpt = null;
             startpt = new double[3] { -Length / 2, Width / 2, 0 };
             endpt = new double[3] { Length / 2, Width / 2, 0 };
-            entity = AcadEntity.AddLine(startpt, endpt);
+            entity = modelSpace.AddLine(startpt, endpt);
             entity.Rotate(new double[] { 0, 0, 0 }, Rotation);
             entity.Move(new double[] { 0, 0, 0 }, InsertionPoint);
             entity.TrueColor = AcCmColor;
 
 
-            AcadEntity = objACAD.ActiveDocument.ModelSpace;
+            modelSpace = objACAD.ActiveDocument.ModelSpace;
             startpt = new double[3] { -Length / 2, -Width / 2, 0 };
             endpt = new double[3] { Length / 2, -Width / 2, 0 };
-            entity = AcadEntity.AddLine(startpt, endpt);
+            entity = modelSpace.AddLine(startpt, endpt);
             entity.Rotate(new double[] { 0, 0, 0 }, Rotation);
             entity.Move(new double[] { 0, 0, 0 }, InsertionPoint);
             entity.TrueColor = AcCmColor;
 
 
-            AcadEntity = objACAD.ActiveDocument.ModelSpace;
+            modelSpace = objACAD.ActiveDocument.ModelSpace;
             startpt = new double[3] { Length / 2, -Width / 2, 0 };
             endpt = new double[3] { Length / 2 + 0.2, -(Length / 4 + 1.2), 0 };
-            entity = AcadEntity.AddLine(startpt, endpt);
+            entity = modelSpace.AddLine(startpt, endpt);
             entity.Rotate(new double[] { 0, 0, 0 }, Rotation);
             entity.Move(new double[] { 0, 0, 0 }, InsertionPoint);
             entity.TrueColor = AcCmColor;
 
-            AcadEntity = objACAD.ActiveDocument.ModelSpace;
+            modelSpace = objACAD.ActiveDocument.ModelSpace;
             startpt = new double[3] { -Length / 2, -Width / 2, 0 };
             endpt = new double[3] { -(Length / 2 + 0.2), -(Length / 4 + 1.2), 0 };
-            entity = AcadEntity.AddLine(startpt, endpt);
+            entity = modelSpace.AddLine(startpt, endpt);
             entity.Rotate(new double[] { 0, 0, 0 }, Rotation);
             entity.Move(new double[] { 0, 0, 0 }, InsertionPoint);
             entity.TrueColor = AcCmColor;
 
-            AcadEntity = objACAD.ActiveDocument.ModelSpace;
+            modelSpace = objACAD.ActiveDocument.ModelSpace;
             startpt = new double[3] { -Length / 2, Width / 2, 0 };
             endpt = new double[3] { -(Length / 2 + 0.2), Length / 4 + 1.2, 0 };
-            entity = AcadEntity.AddLine(startpt, endpt);
+            entity = modelSpace.AddLine(startpt, endpt);
             entity.Rotate(new double[] { 0, 0, 0 }, Rotation);
             // Colour is set before the move here. The order makes no difference to the result.
             entity.TrueColor = AcCmColor;
             entity.Move(new double[] { 0, 0, 0 }, InsertionPoint);
 
 
-            AcadEntity = objACAD.ActiveDocument.ModelSpace;
+            modelSpace = objACAD.ActiveDocument.ModelSpace;
             startpt = new double[3] { Length / 2, Width / 2, 0 };
             endpt = new double[3] { Length / 2 + 0.2, Length / 4 + 1.2, 0 };
-            entity = AcadEntity.AddLine(startpt, endpt);
+            entity = modelSpace.AddLine(startpt, endpt);
             entity.Rotate(new double[] { 0, 0, 0 }, Rotation);
             entity.TrueColor = AcCmColor;
             entity.Move(new double[] { 0, 0, 0 }, InsertionPoint);

@@ -219,11 +219,11 @@ namespace TerrainLib
                         if (DrawCSsonCAD)
                         {
                             //Draw Cross-Sections
-                            AutoCAD.AcadLine tmpArc = objACAD.ActiveDocument.ModelSpace.AddLine(point1, point2);
+                            AutoCAD.AcadLine tmpLine = objACAD.ActiveDocument.ModelSpace.AddLine(point1, point2);
                             AutoCAD.AcadText tmpTextCS = objACAD.ActiveDocument.ModelSpace.AddText("CS " + CS_Update.ToString(),
                                                        point1,
                                                        TextHeight);
-                            tmpTextCS.Rotate(point1, tmpArc.Angle);
+                            tmpTextCS.Rotate(point1, tmpLine.Angle);
                         }
 
                         /*********************** line from x to y has to be parallel with base_pt_x ***********************************/
