@@ -547,10 +547,8 @@ namespace TerrainLib
 
         public static Point getConturLine(Triangle AECTriangle, double[] Point1, double[] Point2, double Level, double ConvexRadius)
         {
-            Point objline = new Point(0, 0, 0, Level.ToString());
             double[] dividepoint = MathFunctions.GetPointDividing_TwoPoints_in_MN_Ratio3D(Point1, Point2, (Level - Point1[2]) / (Point2[2] - Point1[2]));
-            objline = new Point(dividepoint[0], dividepoint[1], dividepoint[2], Level.ToString());
-            return objline;
+            return new Point(dividepoint[0], dividepoint[1], dividepoint[2], Level.ToString());
         }
 
         /// <summary>

@@ -636,15 +636,13 @@ namespace TerrainLib
         /// </summary>
         public static double GetAreaofTriangle3D(double[] Vertex1, double[] Vertex2, double[] Vertex3)
         {
-            double Area = 0;
             double Side1 = 0, Side2 = 0, Side3 = 0, SemiPerimeter = 0;
 
             Side1 = GetDistanceBetweenTwo3DPoints(Vertex1, Vertex2);
             Side2 = GetDistanceBetweenTwo3DPoints(Vertex2, Vertex3);
             Side3 = GetDistanceBetweenTwo3DPoints(Vertex3, Vertex1);
             SemiPerimeter = (Side1 + Side2 + Side3) * 0.5;
-            Area = Math.Sqrt(SemiPerimeter * (SemiPerimeter - Side1) * (SemiPerimeter - Side2) * (SemiPerimeter - Side3));
-            return Area;
+            return Math.Sqrt(SemiPerimeter * (SemiPerimeter - Side1) * (SemiPerimeter - Side2) * (SemiPerimeter - Side3));
         }
 
         /// <summary>
@@ -1363,9 +1361,7 @@ namespace TerrainLib
             // Half the chord divided by the sine of half the angle. Example: chord 10 with angle
             // PI / 2 gives 5 / 0.7071 ≈ 7.071. A zero angle divides by zero and gives infinity, so
             // callers use this only for bulged segments.
-            double r = 0;
-            r = (StraightDistance) / 2 * (1) / Math.Sin(arc_angle / 2);
-            return r;
+            return (StraightDistance) / 2 * (1) / Math.Sin(arc_angle / 2);
         }
 
         /// <summary>
@@ -1377,9 +1373,7 @@ namespace TerrainLib
         {
             // Included angle of a bulged segment, where bulge = tan(angle / 4). Example: bulge 1
             // gives PI, a half circle. The sign carries the turning direction.
-            double A = 0;
-            A = 4 * Math.Atan(dBulge);
-            return A;
+            return 4 * Math.Atan(dBulge);
         }
 
         /// <summary>
@@ -1851,7 +1845,6 @@ namespace TerrainLib
         public static double GetAreaOfPolygon2D(double[] Coordinates)
         {
             double areaValue = 0;
-            double area = 0;
 
             for (int j = 0; j < Coordinates.Length - 1; j += 2)
             {
@@ -1860,8 +1853,7 @@ namespace TerrainLib
                 else
                     areaValue = areaValue + (Coordinates[j] * Coordinates[1] - Coordinates[j + 1] * Coordinates[0]);
             }
-            area = Math.Abs(areaValue) / 2;
-            return area;
+            return Math.Abs(areaValue) / 2;
         }
 
         /// <summary>
