@@ -72,11 +72,11 @@ namespace GARDENIA.BIM
 
         public void SystemVariables()
         {
-            ((AcadDocument)ThisDrawing).SetVariable("LTSCALE", 1);
+            ThisDrawing.SetVariable("LTSCALE", 1);
             // The unit and dimension settings are applied before the regen so the redraw reflects
             // them.
             SystemVariables_Units();
-            ((AcadDocument)ThisDrawing).Regen(AcRegenType.acActiveViewport);
+            ThisDrawing.Regen(AcRegenType.acActiveViewport);
         }
 
         /// <summary>
@@ -84,18 +84,18 @@ namespace GARDENIA.BIM
         /// </summary>
         public void SystemVariables_Units()
         {
-            ((AcadDocument)ThisDrawing).SetVariable("DIMDEC", 3d);
-            ((AcadDocument)ThisDrawing).SetVariable("DIMLUNIT", 3d);
-            ((AcadDocument)ThisDrawing).SetVariable("TEXTSIZE", 1d);
-            ((AcadDocument)ThisDrawing).SetVariable("DIMLUNIT", 2d);
-            ((AcadDocument)ThisDrawing).SetVariable("DIMDSEP", ".");
-            ((AcadDocument)ThisDrawing).SetVariable("DIMLFAC", 1.0);
-            ((AcadDocument)ThisDrawing).SetVariable("DIMZIN", 1d);
-            ((AcadDocument)ThisDrawing).SetVariable("DIMASZ", 0.25);
-            ((AcadDocument)ThisDrawing).SetVariable("DIMTXT", 1);
-            ((AcadDocument)ThisDrawing).SetVariable("DIMJUST", 0);
-            ((AcadDocument)ThisDrawing).SetVariable("DIMTAD", 0);
-            ((AcadDocument)ThisDrawing).SetVariable("DIMGAP", 0.1);
+            ThisDrawing.SetVariable("DIMDEC", 3d);
+            ThisDrawing.SetVariable("DIMLUNIT", 3d);
+            ThisDrawing.SetVariable("TEXTSIZE", 1d);
+            ThisDrawing.SetVariable("DIMLUNIT", 2d);
+            ThisDrawing.SetVariable("DIMDSEP", ".");
+            ThisDrawing.SetVariable("DIMLFAC", 1.0);
+            ThisDrawing.SetVariable("DIMZIN", 1d);
+            ThisDrawing.SetVariable("DIMASZ", 0.25);
+            ThisDrawing.SetVariable("DIMTXT", 1);
+            ThisDrawing.SetVariable("DIMJUST", 0);
+            ThisDrawing.SetVariable("DIMTAD", 0);
+            ThisDrawing.SetVariable("DIMGAP", 0.1);
         }
 
         public void CONVERT_LINES_TO_POLIES()
@@ -108,9 +108,9 @@ namespace GARDENIA.BIM
                 // Answering No here joins without closing. Yes adds _close. The value 0.001 is the
                 // join fuzz distance, so endpoints closer than that are merged.
                 if (MessageBox.Show("Click YES to CLOSE the PLs", "", MessageBoxButtons.YesNo) == System.Windows.Forms.DialogResult.No)
-                    ((AcadDocument)ThisDrawing).SendCommand("_pedit\r_multiple\r_previous\r\r_yes\r_join\r0.001\r\r");
+                    ThisDrawing.SendCommand("_pedit\r_multiple\r_previous\r\r_yes\r_join\r0.001\r\r");
                 else
-                    ((AcadDocument)ThisDrawing).SendCommand("_pedit\r_multiple\r_previous\r\r_yes\r_join\r0.001\r_close\r\r");
+                    ThisDrawing.SendCommand("_pedit\r_multiple\r_previous\r\r_yes\r_join\r0.001\r_close\r\r");
             }
         }
 
@@ -129,13 +129,13 @@ namespace GARDENIA.BIM
             if (GetValidatedEditorInput_GetEntity_AcadLWPoly(prompt, ref ssetObj) == null)
                 return;
 
-            ((AcadDocument)ThisDrawing).SendCommand("Join ");
+            ThisDrawing.SendCommand("Join ");
 
             prompt = "Select second Adjoining Polyline";
             if (GetValidatedEditorInput_GetEntity_AcadLWPoly(prompt, ref ssetObj) == null)
                 return;
 
-            ((AcadDocument)ThisDrawing).SendCommand(" ");
+            ThisDrawing.SendCommand(" ");
         }
 
         /// <summary>
@@ -145,7 +145,7 @@ namespace GARDENIA.BIM
         public void Open_Closed_PLs_If_Null_Area()
         {
             AcadLWPolyline TestPl;
-            foreach (AcadEntity Ent in (AcadModelSpace)((AcadDocument)ThisDrawing).ModelSpace)
+            foreach (AcadEntity Ent in (AcadModelSpace)ThisDrawing.ModelSpace)
             {
                 if (Ent.ObjectName == "AcDbPolyline")
                 {
@@ -176,7 +176,7 @@ namespace GARDENIA.BIM
                 double VolRadius = Convert.ToDouble(Math.Sqrt(((Obj.Area) / (Math.Atan(1) * 4))));
 
                 Obj.Delete();
-                ((AcadModelSpace)((AcadDocument)ThisDrawing).ModelSpace).AddCircle(TextLoc, VolRadius);
+                ((AcadModelSpace)ThisDrawing.ModelSpace).AddCircle(TextLoc, VolRadius);
             }
         }
 
@@ -187,7 +187,7 @@ namespace GARDENIA.BIM
         public void BlockReferencesDelete(string BlockName)
         {
             int i = 0;
-            foreach (AcadEntity Obj in (AcadModelSpace)((AcadDocument)ThisDrawing).ModelSpace)
+            foreach (AcadEntity Obj in (AcadModelSpace)ThisDrawing.ModelSpace)
             {
                 if (Obj.ObjectName == "AcDbBlockReference")
                 {
@@ -206,13 +206,13 @@ namespace GARDENIA.BIM
         {
             // Empties the block definition but keeps the definition itself, so existing references
             // show nothing.
-            foreach (AcadEntity Obj in ((AcadBlock)((AcadDocument)ThisDrawing).Blocks.Item(BlockName)))
+            foreach (AcadEntity Obj in ((AcadBlock)ThisDrawing.Blocks.Item(BlockName)))
                 Obj.Delete();
         }
 
         public void Block_Delete(string BlockName)
         {
-            foreach (AcadBlock Obj in ((AcadDocument)ThisDrawing).Blocks)
+            foreach (AcadBlock Obj in ThisDrawing.Blocks)
             {
                 if (Obj.Name == BlockName)
                 {
@@ -237,14 +237,14 @@ namespace GARDENIA.BIM
         /// </summary>
         public void RemoveOBjectsFromBlocks()
         {
-            foreach (AcadBlock objBlockRef in ((AcadDocument)ThisDrawing).Blocks)
+            foreach (AcadBlock objBlockRef in ThisDrawing.Blocks)
             {
                 if ((objBlockRef.Name != "*Model_Space") && (objBlockRef.Name != "*Paper_Space") && !objBlockRef.IsLayout)
                     foreach (AcadEntity Obj in objBlockRef)
                         Obj.Delete();
             }
-            ((AcadDocument)ThisDrawing).PurgeAll();
-            ((AcadDocument)ThisDrawing).Regen(AcRegenType.acActiveViewport);
+            ThisDrawing.PurgeAll();
+            ThisDrawing.Regen(AcRegenType.acActiveViewport);
         }
 
         /// <summary>
@@ -257,7 +257,7 @@ namespace GARDENIA.BIM
             bool P = false;
             int i = 0;
 
-            foreach (AcadEntity Obj in (AcadModelSpace)((AcadDocument)ThisDrawing).ModelSpace)
+            foreach (AcadEntity Obj in (AcadModelSpace)ThisDrawing.ModelSpace)
             {
                 if (!C)
                 {
@@ -387,16 +387,16 @@ namespace GARDENIA.BIM
                 // Add does not clash. A missing group throws, and the empty catch ignores it.
                 try
                 {
-                    ((AcadGroup)((AcadDocument)ThisDrawing).Groups.Item(GpStr + Convert.ToString(n + 1))).Delete();
+                    ((AcadGroup)ThisDrawing.Groups.Item(GpStr + Convert.ToString(n + 1))).Delete();
                 }
                 catch
                 {
 
                 }
-                AcadGroup acadgpnew = ((AcadDocument)ThisDrawing).Groups.Add(GpStr + Convert.ToString(n + 1));
+                AcadGroup acadgpnew = ThisDrawing.Groups.Add(GpStr + Convert.ToString(n + 1));
                 for (L = 0; L < G.Length; L++)
                 {
-                    var h = (AcadEntity)((AcadDocument)ThisDrawing).HandleToObject(G[L]);
+                    var h = (AcadEntity)ThisDrawing.HandleToObject(G[L]);
                     AcadEntity[] adc = new AcadEntity[1];
                     // Every member gets its own label, so a group of five shapes produces five
                     // texts.
@@ -408,7 +408,7 @@ namespace GARDENIA.BIM
             }
 
             MessageBox.Show("There are " + Convert.ToString(j + 1) + " groups of polylines/circles in the drawing.");
-            ((AcadDocument)ThisDrawing).Regen(AcRegenType.acActiveViewport);
+            ThisDrawing.Regen(AcRegenType.acActiveViewport);
         }
 
         /// <summary>
@@ -427,7 +427,7 @@ namespace GARDENIA.BIM
             else
                 HT = (((double[])ptmax)[0] - ((double[])ptmin)[0] );
 
-            AcadText TextObj1 = ((AcadModelSpace)((AcadDocument)ThisDrawing).ModelSpace).AddText(GpStr1,
+            AcadText TextObj1 = ((AcadModelSpace)ThisDrawing.ModelSpace).AddText(GpStr1,
                 ((double[])ptmax), HT);
         }
 
@@ -496,8 +496,8 @@ namespace GARDENIA.BIM
                 // Creating a new AcadApplication starts a separate AutoCAD instance, and
                 // ThisDrawing then points at that instance's active document.
                 objACAD = new AcadApplication();
-                ((AcadApplication)objACAD).Visible = true;
-                ThisDrawing = ((AcadApplication)objACAD).ActiveDocument;
+                objACAD.Visible = true;
+                ThisDrawing = objACAD.ActiveDocument;
 
                 return;
             }
@@ -559,7 +559,7 @@ namespace GARDENIA.BIM
         {
             // This binds to the running AutoCAD session instead of starting one, unlike LoadCAD.
             objACAD = (AcadApplication)Autodesk.AutoCAD.ApplicationServices.Application.AcadApplication;
-            ThisDrawing = ((AcadApplication)objACAD).ActiveDocument;
+            ThisDrawing = objACAD.ActiveDocument;
 
 
             // Layer choices are passed to the form as numbers, taken from the station layer list.
@@ -576,7 +576,7 @@ namespace GARDENIA.BIM
                 MessageBox.Show("Print Canceled!");
             }
 
-            ((AcadDocument)((AcadApplication)objACAD).ActiveDocument).ActiveSpace = AcActiveSpace.acModelSpace;
+            ((AcadDocument)objACAD.ActiveDocument).ActiveSpace = AcActiveSpace.acModelSpace;
         }
     }
 }
