@@ -387,7 +387,7 @@ namespace GARDENIA.BIM
                         double[] now = new double[3] { nowOGLL[i], Y_CP + yOffFRL, 0.0 };
                         // The level is the raw y of the vertex. This assumes the section is drawn
                         // at a vertical scale of 1 to the level datum.
-                        acadText1 = doc.ModelSpace.AddText(((double)nowOGLL[i + 1]).ToString("#0.000"), now, a);
+                        acadText1 = doc.ModelSpace.AddText(nowOGLL[i + 1].ToString("#0.000"), now, a);
                         acadText1.Rotate(now, Math.PI / 2);
                         acadText1.Layer = Layer;
                         acadText1.StyleName = style;
@@ -403,7 +403,7 @@ namespace GARDENIA.BIM
                         acadText.StyleName = style;
 
                         double[] now = new double[3] { nowOGLL[i], Y_CP + yOffFRL, 0.0 };
-                        acadText1 = doc.ModelSpace.AddText(((double)nowOGLL[i + 1]).ToString("#0.000"), now, a);
+                        acadText1 = doc.ModelSpace.AddText(nowOGLL[i + 1].ToString("#0.000"), now, a);
                         acadText1.Rotate(now, Math.PI / 2);
                         acadText1.Layer = Layer;
                         acadText1.StyleName = style;
@@ -641,14 +641,14 @@ namespace GARDENIA.BIM
                         // Subtracting the gap measured earlier puts this text on the row the user
                         // picked, within this station's grid.
                         double[] now11 = new double[3] { now[i], Y_CP - DiffYLvl, 0.0 };
-                        acadText = doc.ModelSpace.AddText(((double)now[i + 1]).ToString("#0.000"), now11, a);
+                        acadText = doc.ModelSpace.AddText(now[i + 1].ToString("#0.000"), now11, a);
                         acadText.Rotate(now11, Math.PI / 2);
                         acadText.Layer = Layer;
                         acadText.StyleName = style;
 
                         if (Pt2L == null) continue;
                         double[] now1 = new double[3] { now[i], Y_CP - DiffYOff, 0.0 };
-                        acadText = doc.ModelSpace.AddText(((double)now[i] - dMin[0]).ToString("#0.000"), now1, a);
+                        acadText = doc.ModelSpace.AddText((now[i] - dMin[0]).ToString("#0.000"), now1, a);
                         acadText.Rotate(now1, Math.PI / 2);
                         acadText.Layer = Layer;
                         acadText.StyleName = style;
@@ -659,14 +659,14 @@ namespace GARDENIA.BIM
                     for (int i = 0; i < now.Length; i += 2)
                     {
                         double[] now11 = new double[3] { now[i], Y_CP - DiffYLvl, 0.0 };
-                        acadText = doc.ModelSpace.AddText(((double)now[i + 1]).ToString("#0.000"), now11, a);
+                        acadText = doc.ModelSpace.AddText(now[i + 1].ToString("#0.000"), now11, a);
                         acadText.Rotate(now11, Math.PI / 2);
                         acadText.Layer = Layer;
                         acadText.StyleName = style;
 
                         if (Pt2L == null) continue;
                         double[] now1 = new double[3] { now[i], Y_CP - DiffYOff, 0.0 };
-                        acadText = doc.ModelSpace.AddText(((double)now[i] - dMin[0]).ToString("#0.000"), now1, a);
+                        acadText = doc.ModelSpace.AddText((now[i] - dMin[0]).ToString("#0.000"), now1, a);
                         acadText.Rotate(now1, Math.PI / 2);
                         acadText.Layer = Layer;
                         acadText.StyleName = style;

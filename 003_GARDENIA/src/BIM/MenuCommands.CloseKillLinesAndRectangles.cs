@@ -105,8 +105,8 @@ namespace GARDENIA.BIM
                 TmpEP[1] = EP[1];
                 Len = System.Convert.ToDouble(PL[0].Length);
                 Ang = System.Convert.ToDouble(PL[0].Angle);
-                Pt1[0] = ((double)TmpSP[0] + TmpEP[0]) / 2;
-                Pt1[1] = ((double)TmpSP[1] + TmpEP[1]) / 2;
+                Pt1[0] = (TmpSP[0] + TmpEP[0]) / 2;
+                Pt1[1] = (TmpSP[1] + TmpEP[1]) / 2;
                 Pt1[2] = 0;
 
                 // Builds a scan fence centred on the base line's midpoint and perpendicular to it,
@@ -651,9 +651,9 @@ namespace GARDENIA.BIM
                     Ang = Convert.ToDouble(PL.Angle);
                     PtB = (double[])PL.StartPoint;
                     PtE = (double[])PL.EndPoint;
-                    Pt1[0] = ((double)PtE[0] + PtB[0]) / 2;
-                    Pt1[1] = ((double)PtE[1] + PtB[1]) / 2;
-                    Pt1[2] = ((double)PtE[2] + PtB[2]) / 2;
+                    Pt1[0] = (PtE[0] + PtB[0]) / 2;
+                    Pt1[1] = (PtE[1] + PtB[1]) / 2;
+                    Pt1[2] = (PtE[2] + PtB[2]) / 2;
 
                     // The line is rotated about its midpoint to horizontal. The width can then be
                     // applied as a pure Y offset.

@@ -475,7 +475,7 @@ namespace GARDENIA.BIM
 
                             ssl = FilterXDataEntities("AECCUTFILL", "CrustTopL", skey);
 
-                            double[] leftcoords = (double[])((AcadLWPolyline)(AcadLWPolyline)ssl.Item(0)).Coordinates;
+                            double[] leftcoords = (double[])((AcadLWPolyline)ssl.Item(0)).Coordinates;
 
                             int numOfNodesintheObject = leftcoords.Length / 2;
 
@@ -508,7 +508,7 @@ namespace GARDENIA.BIM
 
                             ssr = FilterXDataEntities("AECCUTFILL", "CrustTopR", skey);
 
-                            double[] rightcoords = (double[])((AcadLWPolyline)(AcadLWPolyline)ssr.Item(0)).Coordinates;
+                            double[] rightcoords = (double[])((AcadLWPolyline)ssr.Item(0)).Coordinates;
 
                             numOfNodesintheObject = rightcoords.Length / 2;
 
@@ -536,7 +536,7 @@ namespace GARDENIA.BIM
                         case "BOTH":
                             ssl = FilterXDataEntities("AECCUTFILL", "CrustTopL", skey);
 
-                            leftcoords = (double[])((AcadLWPolyline)(AcadLWPolyline)ssl.Item(0)).Coordinates;
+                            leftcoords = (double[])((AcadLWPolyline)ssl.Item(0)).Coordinates;
 
                             numOfNodesintheObject = leftcoords.Length / 2;
 

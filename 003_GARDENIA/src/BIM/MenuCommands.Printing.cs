@@ -509,7 +509,7 @@ namespace GARDENIA.BIM
                 {
                     if (hlpins[i] == 1000)
                     {
-                        strxdata = (string)hlpinspoint[i].ToString();
+                        strxdata = hlpinspoint[i].ToString();
                         break;
                     }
                 }

@@ -326,7 +326,7 @@ namespace GARDENIA.BIM
                     // A temporary line between the extension-line origins stands in for the
                     // dimension's span in the intersection test. It is deleted on every path
                     // through the loop.
-                    LineBlank = (AcadLine)ThisDrawing.ModelSpace.AddLine((double[])ArrayStorageDouble, (double[])P2);
+                    LineBlank = (AcadLine)ThisDrawing.ModelSpace.AddLine(ArrayStorageDouble, P2);
 
                     ArrayDouble = (double[])PLRebar.IntersectWith(LineBlank, AcExtendOption.acExtendNone);
 
@@ -444,7 +444,7 @@ namespace GARDENIA.BIM
 
                         double[] P2 = (double[])RebarDimensionFinal.ExtLine2Point;
 
-                        LineBlank = (AcadLine)ThisDrawing.ModelSpace.AddLine((double[])ArrayStorageDouble, (double[])P2);
+                        LineBlank = (AcadLine)ThisDrawing.ModelSpace.AddLine(ArrayStorageDouble, P2);
 
                         // The polyline is lifted to the dimension's Z so it and the temporary line
                         // are coplanar before they are intersected.

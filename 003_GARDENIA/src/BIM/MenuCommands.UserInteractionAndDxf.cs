@@ -752,8 +752,8 @@ namespace GARDENIA.BIM
             // TotalAngle always lies on the arc.
             double MidAng = ((AcadArc)ae).StartAngle + ((AcadArc)ae).TotalAngle / 2.0; ;
             double[] MP = new double[3];
-            MP[0] = (double)(Cen[0] + ((AcadArc)ae).Radius * Math.Cos(MidAng));
-            MP[1] = (double)(Cen[1] + ((AcadArc)ae).Radius * Math.Sin(MidAng));
+            MP[0] = Cen[0] + ((AcadArc)ae).Radius * Math.Cos(MidAng);
+            MP[1] = Cen[1] + ((AcadArc)ae).Radius * Math.Sin(MidAng);
             // The middle point takes the centre's Z, matching the arc's elevation.
             MP[2] = Cen[2];
 
