@@ -482,9 +482,9 @@ namespace GARDENIA
             lines.Add("40");
             lines.Add(((double)drgLines.Radius).ToString());
             lines.Add("50");
-            lines.Add(((double)drgLines.StartAngle * 180 / 3.141592653589793).ToString());
+            lines.Add(((double)drgLines.StartAngle * 180 / Math.PI).ToString());
             lines.Add("51");
-            lines.Add(((double)drgLines.EndAngle * 180 / 3.141592653589793).ToString());
+            lines.Add(((double)drgLines.EndAngle * 180 / Math.PI).ToString());
 
         }
 
