@@ -145,8 +145,8 @@ namespace GARDENIA.BIM
                     INSERTPOINT = new double[3] { currsectioncentre[0], Math.Round(currbound[1], 4) - remainder, 0 };
                     AcadBlockReference newblk = (AcadBlockReference)ThisDrawing.ModelSpace.InsertBlock(INSERTPOINT, BLOCKNAME, 1.0, 1.0, 1.0, 0.0, System.Reflection.Missing.Value);
                     newblk.Layer = currlayername;
-                    double sectionboundaryradius = currsectioncentre[0] - horz_spacing / 2;
-                    TitleBlock_WriteDatum(currbound, currlayername, rem, no_horz_line, vertical_grid_spacing, horz_spacing, sectionboundaryradius, true, txtstylename);
+                    double sectionboundaryradius = -horz_spacing / 2;
+                    TitleBlock_WriteDatum(currsectioncentre, currlayername, rem, no_horz_line, vertical_grid_spacing, horz_spacing, sectionboundaryradius, true, txtstylename);
                     ThisDrawing.Layers.Item(currlayername).LayerOn = IsOn;
                 }
                 catch (System.Exception ex)
