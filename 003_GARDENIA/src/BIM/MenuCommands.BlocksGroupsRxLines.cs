@@ -463,7 +463,8 @@ namespace GARDENIA.BIM
 			// The suggested gap is the distance between the first two lines in the set, rounded to
 			// 3 decimals. This needs at least two lines on the active layer.
 			double DistanceSk = Math.Round(DistanceBetweenParellelLines((double[])((AcadLine)ssetObj.Item(0)).StartPoint, (double[])((AcadLine)ssetObj.Item(0)).EndPoint, (double[])((AcadLine)ssetObj.Item(1)).StartPoint, (double[])((AcadLine)ssetObj.Item(1)).EndPoint), 3);
-			GAPThickness = double.Parse(Microsoft.VisualBasic.Interaction.InputBox("Enter WALL THICKNESS that you wish to Handle", "", Convert.ToString(DistanceSk), -1, -1)) ;
+			if (!double.TryParse(Microsoft.VisualBasic.Interaction.InputBox("Enter WALL THICKNESS that you wish to Handle", "", Convert.ToString(DistanceSk), -1, -1), out GAPThickness))
+				return;
 			if (ssetObj.Count != 0)
 			{
 				// Counter stays 0, so each pass takes whatever line is now first. The loop ends
@@ -561,7 +562,8 @@ namespace GARDENIA.BIM
 			// filter.
 			FilterOnScreen1(ref ssetObj,groups1,values1) ;
 			double DistanceSk = Math.Round(DistanceBetweenParellelLines((double[])((AcadLine)ssetObj.Item(0)).StartPoint, (double[])((AcadLine)ssetObj.Item(0)).EndPoint, (double[])((AcadLine)ssetObj.Item(1)).StartPoint, (double[])((AcadLine)ssetObj.Item(1)).EndPoint), 3);
-			GAPThickness = double.Parse(Microsoft.VisualBasic.Interaction.InputBox("Enter WALL THICKNESS that you wish to Handle", "", Convert.ToString(DistanceSk), -1, -1)) ;
+			if (!double.TryParse(Microsoft.VisualBasic.Interaction.InputBox("Enter WALL THICKNESS that you wish to Handle", "", Convert.ToString(DistanceSk), -1, -1), out GAPThickness))
+				return;
 			if (ssetObj.Count != 0)
 			{
 				while (ssetObj.Count != 0)

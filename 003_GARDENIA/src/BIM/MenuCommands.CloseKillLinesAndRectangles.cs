@@ -55,7 +55,8 @@ namespace GARDENIA.BIM
             BoundaryCheck();
             Kill_Zero_Length_Lines(false);
             Enty = "AcDbLine";
-            Dist = double.Parse(Microsoft.VisualBasic.Interaction.InputBox("Enter SCAN Radius Distance to remove objects falling within radius of this value", "", System.Convert.ToString(0.1), -1, -1));
+            if (!double.TryParse(Microsoft.VisualBasic.Interaction.InputBox("Enter SCAN Radius Distance to remove objects falling within radius of this value", "", System.Convert.ToString(0.1), -1, -1), out Dist))
+                return;
             QuickFilter1("LINE", OldLayer.Name, ref TmpSSN1, Opt);
             foreach (AcadLine Enty1 in TmpSSN1)
             {
@@ -221,7 +222,8 @@ namespace GARDENIA.BIM
             long[] IDL = null;
 
             Enty = "AcDbXline";
-            Dist = double.Parse(Microsoft.VisualBasic.Interaction.InputBox("Enter SCAN Radius Distance to remove objects falling within radius of this value", "", Convert.ToString(2), -1, -1));
+            if (!double.TryParse(Microsoft.VisualBasic.Interaction.InputBox("Enter SCAN Radius Distance to remove objects falling within radius of this value", "", Convert.ToString(2), -1, -1), out Dist))
+                return;
 
 
             BoundaryCheck();
@@ -470,7 +472,8 @@ namespace GARDENIA.BIM
             double CutOff = 0;
             // Trimming can leave short slivers where columns nearly touch. Lines shorter than
             // CutOff, and then zero-length lines, are removed.
-            CutOff = double.Parse(Microsoft.VisualBasic.Interaction.InputBox("Enter CutOFF Length of LINES below which program deletes them", "", Convert.ToString(0.5), -1, -1));
+            if (!double.TryParse(Microsoft.VisualBasic.Interaction.InputBox("Enter CutOFF Length of LINES below which program deletes them", "", Convert.ToString(0.5), -1, -1), out CutOff))
+                CutOff = 0.5;
             RemoveTinyObjects("Line", CutOff, ThisDrawing.ActiveLayer.Name);
             Kill_Zero_Length_Lines(false);
             MessageBox.Show("ONLY LINES crossing two or more Columns are trimmed. For SINGLE Column corssings, manual methods are suggested.");

@@ -178,8 +178,11 @@ namespace GARDENIA.BIM
             // level with equal lines above and below.
             nrHorizontalGrids = horizLines % 2 == 0 ? horizLines + 1 : horizLines;
             // The default offered is always 5, not the computed spacing shown in the prompt.
-            double nearestSnap = double.Parse(Interaction.InputBox("Enter Grid Spacing (" + gridSpacing.ToString() + ")", "GARDENIA CutFill", "5"));
-            nrHorizontalGrids = int.Parse(Interaction.InputBox("ENTER Number of lines parallel to X-Axis ( " + nrHorizontalGrids + ")", "GARDENIA CutFill", nrHorizontalGrids.ToString()));
+            // An empty or non-numeric entry keeps the value offered, as for the X-axis length.
+            if (!double.TryParse(Interaction.InputBox("Enter Grid Spacing (" + gridSpacing.ToString() + ")", "GARDENIA CutFill", "5"), out double nearestSnap))
+                nearestSnap = 5;
+            if (int.TryParse(Interaction.InputBox("ENTER Number of lines parallel to X-Axis ( " + nrHorizontalGrids + ")", "GARDENIA CutFill", nrHorizontalGrids.ToString()), out int enteredLines))
+                nrHorizontalGrids = enteredLines;
 
             
 
