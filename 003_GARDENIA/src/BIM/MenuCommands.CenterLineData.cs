@@ -559,7 +559,7 @@ namespace GARDENIA.BIM
 
             // The bulge is set to the tangent of a quarter of the included angle. For a 90 degree arc (PI/2) this
             // is about 0.4142.
-            lw.SetBulge(0, Math.Tan(arc.TotalAngle / 4));
+            lw.SetBulge(0, MathFunctions.ArcToBulge(arc.TotalAngle));
 
             lw.Layer = arc.Layer;
             lw.Linetype = arc.Linetype;
@@ -577,7 +577,7 @@ namespace GARDENIA.BIM
             }
             AcadArc a = null;
             // Four times the arctangent of the bulge gives back the included angle used by ArcToPolyine.
-            double varBulge = Math.Atan(lw.GetBulge(0)) * 4;
+            double varBulge = MathFunctions.GetArcAngle(lw.GetBulge(0));
 
             double[] pt1 = new double[3] { ((double[])lw.get_Coordinate(0))[0], ((double[])lw.get_Coordinate(0))[1], 0 }; //arc.StartPoint
             double[] pt2 = new double[3] { ((double[])lw.get_Coordinate(1))[0], ((double[])lw.get_Coordinate(1))[1], 0 };//arc.EndPoint
