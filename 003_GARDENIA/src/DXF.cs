@@ -10,8 +10,8 @@ namespace GARDENIA
     public static class DXF
     {
         /// <summary>
-        /// Builds one BLOCK definition per selected entity, then one INSERT per recorded block, and
-        /// writes the result to D:\ProcessFile.dxf.
+        /// Builds one BLOCK definition per layer of the entities picked on screen, then one INSERT
+        /// per recorded block, and writes the result to ProcessFile.dxf in My Documents.
         /// </summary>
         public static void ProcessSteps_BlockObjectstoDXF()
         {
@@ -34,21 +34,25 @@ namespace GARDENIA
             //Block Start
             DXFBlocksStart(ref output);
 
-            AcadSelectionSet ss = null;
+            // The entities are picked on screen into a set of this name, made afresh each run.
+            try { BIM.MenuCommands.ThisDrawing.SelectionSets.Item(ProcessFile).Delete(); } catch { }
+            AcadSelectionSet ss = BIM.MenuCommands.ThisDrawing.SelectionSets.Add(ProcessFile);
+            ss.SelectOnScreen();
 
             //Generate Block
             foreach (AutoCAD.AcadEntity ent_loopVariable in ss)
             {
                 ent = ent_loopVariable;
                 layer = ent.Layer;
+                if (!blocks.ContainsKey(layer))
                 {
                     //Block User Start 
                     DXFBlocksUser(layer, ref output);
 
                     DXFBlockName(layer, BlockBasePoint, ref output);
 
-                    // Dictionary.Add throws ArgumentException when the key is already present, so
-                    // each block name (the layer) may appear only once per run.
+                    // Each block name (the layer) is written once per run: a later entity on the
+                    // same layer adds no second block.
                     blocks.Add(layer, BlockBasePoint);
                     //Block End
                     DXFBlockEnd(ref output);
@@ -79,8 +83,9 @@ namespace GARDENIA
         }
 
         /// <summary>
-        /// Writes each list entry as one line to D:\&lt;FileName&gt;.dxf. StreamWriter replaces any
-        /// existing file of that name, and the writer is disposed even if a write throws.
+        /// Writes each list entry as one line to &lt;FileName&gt;.dxf in My Documents. StreamWriter
+        /// replaces any existing file of that name, and the writer is disposed even if a write
+        /// throws.
         /// </summary>
         public static void DXFCreateOutPutFile(string FileName, ref List<string> lines)
         {

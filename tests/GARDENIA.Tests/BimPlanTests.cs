@@ -228,7 +228,10 @@ namespace GARDENIA.Tests
 
             // The base line stays; its parallel twin 0.05 away is killed, the one 3 away is not.
             Assert.Equal(new[] { "0,10 10,10", "0,13 10,13" }, On<Line>("Ref").Select(Ends));
-            Assert.Equal(new[] { "y=20", "y=25" }, On<Xline>("Grid").Select(Across));
+            // Of the grid xlines within 2 of each other, one is killed: level ones and upright ones.
+            // The last twin killed ends the scan, and the survivors are drawn as centre lines.
+            Assert.Equal(new[] { "y=20", "y=25", "x=5" }, On<Xline>("Grid").Select(Across));
+            Assert.All(On<Xline>("Grid"), x => Assert.Equal("CENTER", x.Linetype));
             // The wall's centre line, found twice, is kept once.
             Assert.Equal(new[] { "x=12.1", "y=0.1", "y=6.1" }, Sorted(On<Xline>("Walls").Select(Across)));
         }

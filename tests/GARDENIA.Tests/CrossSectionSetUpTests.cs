@@ -96,6 +96,8 @@ namespace GARDENIA.Tests
                 Assert.Equal(7, cs.On<Polyline>("140.000").Count(p => p.Closed == false));
                 var blockLayers = drawing.Blocks.Item("TB").Cast<AcadEntity>().Select(e => e.Layer).Distinct().ToList();
                 Assert.Equal(new[] { "0" }, blockLayers);
+                // A stored layer that has gone from the drawing is made again under its own name.
+                drawing.Layers.Item("GRID").Name = "GRID_OLD";
 
                 cs.Type("BlockBackToOriginalLayers", "A0",
                     "DeleteCSTextObjects", "117", "Yes",
@@ -104,6 +106,7 @@ namespace GARDENIA.Tests
                     "CL_LineToCL_Layer", "", "", "116", "", "");
 
                 Assert.Equal(new[] { "GRID", "TB_BORDER" }, drawing.Blocks.Item("TB").Cast<AcadEntity>().Select(e => e.Layer).Distinct().OrderBy(l => l).ToArray());
+                Assert.Equal("GRID", drawing.Layers.Item("GRID").Name);
                 Assert.DoesNotContain(cs.Texts("120.000"), t => t.StartsWith("FILL"));
                 Assert.All(new[] { "Boundary", "StationText", "CenterLine", "CrustObjects", "TitleBlock", "PGL_Text" }, l => Assert.Equal(l, drawing.Layers.Item(l).Name));
                 Assert.Equal(new[] { "CH: 0+100.000@-2,103", "CH: 0+120.000@-2,103.5", "CH: 0+140.000@-2,104" }, cs.Texts("StationText"));

@@ -97,6 +97,24 @@ namespace GARDENIA.Tests
             Assert.Equal(before, Host.AllEntities(db).Select(Host.Describe));
         }
         [Fact]
+        public void BlockObjectsToDXFWritesOneBlockAndOneInsertForEachLayerPicked()
+        {
+            Open("bim-walls.dxf");
+            string dxf = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.MyDocuments), "ProcessFile.dxf");
+            System.IO.File.Delete(dxf);
+            Type("all");
+
+            DXF.ProcessSteps_BlockObjectstoDXF();
+
+            string text = string.Join("|", System.IO.File.ReadAllLines(dxf).Select(l => l.Trim()));
+            // Walls, Ref and Grid each have several entities picked: one block and one insert each.
+            var blocks = text.Split(new[] { "0|BLOCK|8|" }, StringSplitOptions.None).Skip(1).Select(b => b.Split('|')[0]);
+            Assert.Equal(new[] { "Boundary", "Walls", "Ref", "Grid" }, blocks);
+            Assert.Contains("ENTITIES|0|INSERT|8|Boundary|2|Boundary|10|0|20|0|30|0|", text);
+            Assert.Equal(4, text.Split(new[] { "|INSERT|" }, StringSplitOptions.None).Length - 1);
+        }
+
+        [Fact]
         public void CrustProfileToTextFileWritesTheAssembliesAboutThePickedCentre()
         {
             var db = Open("TopDefSections.dxf");

@@ -48,7 +48,7 @@ namespace GARDENIA.BIM
 					byte R = (byte)item2.TrueColor.Red;
 					byte G = (byte)item2.TrueColor.Green;
 					byte B = (byte)item2.TrueColor.Blue;
-					CreateLayer("TITLE_BLOCK", (AcadAcCmColorLib.FromRgb(R,G,B)), "CONTINUOUS");
+					CreateLayer(AsBuildtLayer, (AcadAcCmColorLib.FromRgb(R,G,B)), "CONTINUOUS");
 				}
 				item2.Layer = AsBuildtLayer;
 				item2.Linetype = item2.Linetype;

@@ -244,6 +244,9 @@ namespace GARDENIA.BIM
                 }
                 if (Count == 0)
                 {
+                    // After a pass that killed the last twin, every xline left has been a base:
+                    // the scan is done.
+                    if (PL[0] != null) break;
                     MessageBox.Show("There are no XLINES in the drawing with color <> RED since RED color is reserved for code copmarison to perform oprations.");
                     return;
                 }
@@ -257,9 +260,10 @@ namespace GARDENIA.BIM
                 Pt2 = (double[])PL[0].DirectionVector;
                 Pt3 = (double[])PL[0].BasePoint;
                 // Each xline is reduced to the slope/intercept form y = M*x + B through its base
-                // point.
-                M1 = Pt2[1] / Pt2[0];
-                B1 = System.Convert.ToDouble(Pt3[1] - M1 * Pt3[0]);
+                // point; a vertical one, which has no such form, to x = B (M 0).
+                bool Vertical1 = Pt2[0] == 0;
+                M1 = Vertical1 ? 0 : Pt2[1] / Pt2[0];
+                B1 = System.Convert.ToDouble(Vertical1 ? Pt3[0] : Pt3[1] - M1 * Pt3[0]);
                 for (i = 1; i < ln.Length; i++)
                 {
                     Pt2 = (double[])ln[i].IntersectWith((object)ByPL, AcExtendOption.acExtendNone);
@@ -267,11 +271,12 @@ namespace GARDENIA.BIM
                     ThisDrawing.Application.Update();
                     Pt3 = (double[])ln[i].DirectionVector;
                     Pt4 = (double[])ln[i].BasePoint;
-                    M2 = Pt3[1] / Pt3[0];
-                    B2 = System.Convert.ToDouble(Pt4[1] - M2 * Pt4[0]);
+                    bool Vertical2 = Pt3[0] == 0;
+                    M2 = Vertical2 ? 0 : Pt3[1] / Pt3[0];
+                    B2 = System.Convert.ToDouble(Vertical2 ? Pt4[0] : Pt4[1] - M2 * Pt4[0]);
                     // Slopes are compared at three decimals, so nearly parallel xlines are treated
-                    // as parallel.
-                    if (Math.Round(M1, 3) == Math.Round(M2, 3))
+                    // as parallel; a vertical xline is parallel only to another vertical one.
+                    if (Vertical1 == Vertical2 && Math.Round(M1, 3) == Math.Round(M2, 3))
                     {
                         // For parallel lines, the perpendicular gap is |B2-B1|/sqrt(M1^2+1).
                         // Example: M 1, B1 0 and B2 2 give 1.414, which is below Dist 2, so that
