@@ -342,8 +342,8 @@ namespace TerrainLib
             double iterations = ChainAge.Count + 2;
 
             // ExtraVal is the fractional part of the lowest level, e.g. 101.37 gives 0.37. Taking
-            // it off both the datum and the grid top makes the first grid line fall on a whole
-            // level.
+            // it off the datum, and off the grid top as drawn (scaled as the heights are), makes
+            // the first grid line fall on a whole level.
             double ExtraVal = YDatum - (int)YDatum;
 
             double[] MinPoint = new double[3];
@@ -351,7 +351,7 @@ namespace TerrainLib
 
             YDatum = YDatum - ExtraVal;
 
-            _topL[1] = _topL[1] - ExtraVal;
+            _topL[1] = _topL[1] - ExtraVal * VerticalFactor * ScaleFactor;
             // The grid bottom is rebuilt from the shifted top so that it lies on an exact multiple
             // of RowSpan.
             _botR[1] = _topL[1] + (int)Rows * RowSpan;

@@ -249,6 +249,11 @@ namespace TerrainLib.Tests
             Assert.Equal(new[] { "1,15,5,90.5,100", "2,15,35,93.5,130", "3,15,65,96.5,160", "4,15,95,99.5,190" }, lines.Skip(2).Select(l => string.Join(",", Row(l))));
             // The chainage lines stand at the draw point plus chainage times the scale factor.
             Assert.Equal(new[] { 0.0, 30, 60, 90 }, CadHost.Host.AllEntities(db).OfType<Line>().Where(l => l.StartPoint.X == l.EndPoint.X).Select(l => Math.Round(l.StartPoint.X, 6)));
+            // The level lines are scaled as the profile's heights are: 90, the whole level under
+            // the first, 90.5, at the draw point, is twice 0.5 below it, and 100 is 19 above it.
+            var labels = CadHost.Host.AllEntities(db).OfType<DBText>().Select(t => t.TextString + "@" + Math.Round(t.Position.Y, 6)).ToList();
+            Assert.Contains("90@-51", labels);
+            Assert.Contains("100@-31", labels);
         }
 
         [Theory]

@@ -1,6 +1,8 @@
 using System;
 using System.Collections;
+using System.Collections.Generic;
 using System.Linq;
+using AEC.DelaunayTriangulator;
 using TerrainLib;
 using Xunit;
 
@@ -110,6 +112,42 @@ namespace TerrainLib.Tests
             var e = Assert.Throws<InvalidOperationException>(() => MathFunctions.CrossSectionsOfTwoLines_Mod(new double[] { -20, 5000, 20, 5000 }, new double[] { -5, 1, 5, 1 }, 1, 2, 1, 2, 3, out cut, out fill, MathFunctions.CutandFillSlopes.Both));
 
             Assert.Contains("Left Edge", e.Message);
+        }
+
+        /// <summary>A design triangle given by its corners' x, y and rise above the ground.</summary>
+        static Triangle Face(params double[] v)
+        {
+            Func<int, Point> corner = i => new Point(v[i], v[i + 1], 0.1 * (v[i] + v[i + 1]) + v[i + 2]);
+            return new Triangle(corner(0), corner(3), corner(6));
+        }
+
+        static double[] Volumes(double scanRadius, params Triangle[] design)
+        {
+            // The ground: the plane z = 0.1 (x + y) over the square 0..10.
+            var ground = new List<Triangle>
+            {
+                new Triangle(new Point(0, 0, 0), new Point(10, 0, 1), new Point(10, 10, 2)),
+                new Triangle(new Point(0, 0, 0), new Point(10, 10, 2), new Point(0, 10, 1))
+            };
+            var surface = design.ToList();
+            double cut, fill;
+            MathFunctions.GetVolumebetweenTwoTerrains(ref ground, ref surface, scanRadius, out cut, out fill);
+            return new[] { Math.Round(cut, 3), Math.Round(fill, 3) };
+        }
+
+        [Fact]
+        public void VolumeBetweenTwoSurfacesSplitsACrossingTriangleIntoCutAndFill()
+        {
+            // Up 1 at one corner and down 1 at the other two: a pyramid of fill over the corner's
+            // 0.5 and cut under the rest, 1.5 * (0 + 0 + 1 + 1) / 4.
+            Assert.Equal(new[] { 0.75, 0.167 }, Volumes(100, Face(1, 1, 1, 3, 1, -1, 1, 3, -1)));
+            // Down 1 at one corner: a pyramid of cut, and fill of 0.75 over the rest, not rounded.
+            Assert.Equal(new[] { 0.167, 0.75 }, Volumes(100, Face(1, 1, 1, 3, 1, -1, 3, 3, 1)));
+            // A corner past the ground's edge adds no depth, whatever the triangle before had:
+            // 2 * 3 / 3 under the first, 2 * 1 / 3 under the second.
+            Assert.Equal(new[] { 2.667, 0.0 }, Volumes(100, Face(1, 1, -1, 3, 1, -1, 1, 3, -1), Face(9, 9, -1, 11, 9, -1, 9, 11, -1)));
+            // Ground triangles with a side over the scan radius are passed over at every corner.
+            Assert.Equal(new[] { 0.0, 0.0 }, Volumes(5, Face(1, 1, -1, 3, 1, -1, 1, 3, -1)));
         }
 
         [Fact]

@@ -1899,6 +1899,7 @@ namespace TerrainLib
 
             foreach (Triangle triangle in NewTriangles)
             {
+                ExitsL1 = ExitsL2 = ExitsL3 = 0;
                 NPVertex1[0] = triangle.Vertex1.X;
                 NPVertex1[1] = triangle.Vertex1.Y;
                 NPVertex1[2] = triangle.Vertex1.Z;
@@ -1908,7 +1909,7 @@ namespace TerrainLib
            
                 // The existing vertex starts as a copy of the new one, so a vertex outside the
                 // existing surface keeps an equal Z and adds no depth.
-                if (MathFunctions.GetPlaneInnerPoint(ref EPVertex1, ExistingTriangles, 10000))
+                if (MathFunctions.GetPlaneInnerPoint(ref EPVertex1, ExistingTriangles, ScanRadius))
                 {
                     ExitsL1 = Math.Round((EPVertex1[2] - NPVertex1[2]), 3);
                 }
@@ -2010,7 +2011,7 @@ namespace TerrainLib
                         {
                             Volume = Area * (ExitsL1 + ExitsL2 + ExitsL3) / 4;
                             if ((Volume).ToString() != "NaN")
-                                FillVolume = FillVolume + Math.Round(Volume);
+                                FillVolume = FillVolume + Math.Round(Volume, 3);
                         }
 
                     }
@@ -2076,8 +2077,8 @@ namespace TerrainLib
                         double[] Pts = new double[8] { EPVertex2[0], EPVertex2[1], NV1[0], NV1[1], NV3[0], NV3[1], EPVertex3[0], EPVertex3[1] };
                         Area = Math.Round(MathFunctions.GetAreaOfPolygon2D(Pts), 3);
                         ExitsL1 = 0;
-                        ExitsL2 = Math.Round(MathFunctions.GetDistanceBetweenTwo3DPoints(EPVertex2, EPVertex2), 3);
-                        ExitsL3 = Math.Round(MathFunctions.GetDistanceBetweenTwo3DPoints(EPVertex3, EPVertex3), 3);
+                        ExitsL2 = Math.Round(MathFunctions.GetDistanceBetweenTwo3DPoints(EPVertex2, NPVertex2), 3);
+                        ExitsL3 = Math.Round(MathFunctions.GetDistanceBetweenTwo3DPoints(EPVertex3, NPVertex3), 3);
 
                         if (Math.Round(NPVertex1[2], 3) >= Math.Round(EPVertex1[2], 3))
                         {
