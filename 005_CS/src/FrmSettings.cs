@@ -559,10 +559,10 @@ namespace CS
         }
 
         /// <summary>
-        /// The grid reuses one editing TextBox across cells, so the key filter is removed before it
-        /// is added. This prevents the same handler from attaching twice. Column 2 (Slope) allows a
-        /// sign and a percent sign; column 1 (Offset) allows unsigned numbers; any other column
-        /// clears both filters.
+        /// The grid reuses one editing TextBox across cells, so both key filters are removed before
+        /// the column's own is added. This prevents a handler from attaching twice or staying on
+        /// from another column. Column 2 (Slope) allows a sign and a percent sign; column 1
+        /// (Offset) allows unsigned numbers; any other column clears both filters.
         /// </summary>
         private void dgvShoulderDrain_EditingControlShowing(object sender, DataGridViewEditingControlShowingEventArgs e)
         {
@@ -572,6 +572,8 @@ namespace CS
             try
             {
                 DataGridView dgv = sender as DataGridView;
+                e.Control.KeyPress -= txtUnsignedDouble_KeyPress;
+                e.Control.KeyPress -= txtDoubleWithPercent_KeyPress;
 
                 if (cols3.Contains(dgv.CurrentCell.ColumnIndex))
                 {
@@ -756,7 +758,8 @@ namespace CS
 
         /// <summary>
         /// Column 3 (Slope) takes signed numbers with a percent sign; columns 1, 2 and 4 take
-        /// unsigned numbers.
+        /// unsigned numbers. The grid reuses one editing TextBox, so both filters are removed
+        /// before the column's own is added.
         /// </summary>
         private void dgvSlopeDef_EditingControlShowing(object sender, DataGridViewEditingControlShowingEventArgs e)
         {
@@ -766,6 +769,8 @@ namespace CS
             try
             {
                 DataGridView dgv = sender as DataGridView;
+                e.Control.KeyPress -= txtUnsignedDouble_KeyPress;
+                e.Control.KeyPress -= txtDoubleWithPercent_KeyPress;
 
                 if (cols2.Contains(dgv.CurrentCell.ColumnIndex))
                 {

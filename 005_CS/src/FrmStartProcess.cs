@@ -103,52 +103,60 @@ namespace CS
         /// <summary>
         /// Copies every option into both RunOptions[0] and the matching static field on frmCrossSec
         /// before the level choice is checked, so those values are stored even when the dialog
-        /// stays open. Convert calls on the text boxes throw on empty or unparsable text, such as a
-        /// lone ".", and nothing here catches them.
+        /// stays open. A number box left empty or unparsable, such as a lone ".", is reported and
+        /// the dialog stays open, with the options before it stored.
         /// </summary>
         private void btnStart_Click(object sender, EventArgs e)
         {
             frmCrossSec.dsCSData.RunOptions[0].SBPRounding = frmCrossSec.isSBPRoundRequired = chkSBPRoundingRequired.Checked;       
-            frmCrossSec.dsCSData.RunOptions[0].SmoothJoiningSubGrade = frmCrossSec.trimSubGradeAtSuperElevation = Convert.ToDouble(txtTrimAtSubGrade.Text);
-            frmCrossSec.dsCSData.RunOptions[0].OffsetSBPShoulder = frmCrossSec.RPOffetOnShoulder = Convert.ToDouble(txtRPOffetOnShoulder.Text);            
-            frmCrossSec.dsCSData.RunOptions[0].ExTDLStartSegment = frmCrossSec.FistSegFromFirstNode =  Convert.ToInt32(txtFSFFN.Text);
-            frmCrossSec.dsCSData.RunOptions[0].ExTDLEndSegment = frmCrossSec.LastSegFromLastNode = Convert.ToInt32(txtLSFLN.Text);
-            frmCrossSec.dsCSData.RunOptions[0].OffSetSBPSlope = frmCrossSec.RPOffetOnSlope = Convert.ToDouble(txtRPOffetOnSlope.Text);
-            // The fallback slope enum is one-based while the combo index is zero-based: index 0
-            // (Steeper Slopes) maps to value 1, and index 2 (Match Previous Slope) to value 3. An
-            // index of -1 would give 0.
-            frmCrossSec.defaultSlopeType = (DefaultSlopeTypes)(cmbDefaultSlopes.SelectedIndex + 1); 
-            this.txtCrustThickness.Enabled = chkTopDefinition.Checked;
-            frmCrossSec.dsCSData.RunOptions[0].ChainagesModeInKM = chkChainageMode.Checked;
-            frmCrossSec.dsCSData.RunOptions[0].TDLFromCrust = frmCrossSec.TopDefSetToCrustTOP = chkTopDefinition.Checked;
-            frmCrossSec.dsCSData.RunOptions[0].VerticleThickness = frmCrossSec.haveVerticalThickness = chkverticalThickness.Checked;
-            frmCrossSec.dsCSData.RunOptions[0].AppendDrains = frmCrossSec.bAppendDrains = chkAppendDrains.Checked;
-            GenerateSubgrade = chkbxSGThnkness.Checked;
-            
-            // Cut, fill and fallback choices are saved by list position, not by SoilTypeID, so
-            // reordering the SplSlope table changes which slope a saved run picks up.
-            frmCrossSec.dsCSData.RunOptions[0].SDforCut =ddlSlopeTypeforCUT.SelectedIndex;
-            frmCrossSec.dsCSData.RunOptions[0].SDforFill = ddlSlopeTypeforFill.SelectedIndex;
-            frmCrossSec.dsCSData.RunOptions[0].DefaultSlopeOnError = cmbDefaultSlopes.SelectedIndex;
-            frmCrossSec.bSpecialSlope = true;
-            // KMtoMeters scales chainages: 1.25 entered in km becomes 1250 m, while in metre mode
-            // the factor is 1.
-            if (chkChainageMode.Checked)
-                frmCrossSec.KMtoMeters = 1000;
-            else
-                frmCrossSec.KMtoMeters = 1;
-            // With no selection, SelectedValue is null and Convert.ToInt32 returns 0. Any other
-            // conversion error is swallowed, and the soil type IDs keep their previous values.
             try
             {
-                frmCrossSec.SoilTypeID4CUT = Convert.ToInt32(this.ddlSlopeTypeforCUT.SelectedValue);
-                frmCrossSec.SoilTypeID4FILL = Convert.ToInt32(this.ddlSlopeTypeforFill.SelectedValue);
+                frmCrossSec.dsCSData.RunOptions[0].SmoothJoiningSubGrade = frmCrossSec.trimSubGradeAtSuperElevation = Convert.ToDouble(txtTrimAtSubGrade.Text);
+                frmCrossSec.dsCSData.RunOptions[0].OffsetSBPShoulder = frmCrossSec.RPOffetOnShoulder = Convert.ToDouble(txtRPOffetOnShoulder.Text);            
+                frmCrossSec.dsCSData.RunOptions[0].ExTDLStartSegment = frmCrossSec.FistSegFromFirstNode =  Convert.ToInt32(txtFSFFN.Text);
+                frmCrossSec.dsCSData.RunOptions[0].ExTDLEndSegment = frmCrossSec.LastSegFromLastNode = Convert.ToInt32(txtLSFLN.Text);
+                frmCrossSec.dsCSData.RunOptions[0].OffSetSBPSlope = frmCrossSec.RPOffetOnSlope = Convert.ToDouble(txtRPOffetOnSlope.Text);
+                // The fallback slope enum is one-based while the combo index is zero-based: index 0
+                // (Steeper Slopes) maps to value 1, and index 2 (Match Previous Slope) to value 3. An
+                // index of -1 would give 0.
+                frmCrossSec.defaultSlopeType = (DefaultSlopeTypes)(cmbDefaultSlopes.SelectedIndex + 1); 
+                this.txtCrustThickness.Enabled = chkTopDefinition.Checked;
+                frmCrossSec.dsCSData.RunOptions[0].ChainagesModeInKM = chkChainageMode.Checked;
+                frmCrossSec.dsCSData.RunOptions[0].TDLFromCrust = frmCrossSec.TopDefSetToCrustTOP = chkTopDefinition.Checked;
+                frmCrossSec.dsCSData.RunOptions[0].VerticleThickness = frmCrossSec.haveVerticalThickness = chkverticalThickness.Checked;
+                frmCrossSec.dsCSData.RunOptions[0].AppendDrains = frmCrossSec.bAppendDrains = chkAppendDrains.Checked;
+                GenerateSubgrade = chkbxSGThnkness.Checked;
+            
+                // Cut, fill and fallback choices are saved by list position, not by SoilTypeID, so
+                // reordering the SplSlope table changes which slope a saved run picks up.
+                frmCrossSec.dsCSData.RunOptions[0].SDforCut =ddlSlopeTypeforCUT.SelectedIndex;
+                frmCrossSec.dsCSData.RunOptions[0].SDforFill = ddlSlopeTypeforFill.SelectedIndex;
+                frmCrossSec.dsCSData.RunOptions[0].DefaultSlopeOnError = cmbDefaultSlopes.SelectedIndex;
+                frmCrossSec.bSpecialSlope = true;
+                // KMtoMeters scales chainages: 1.25 entered in km becomes 1250 m, while in metre mode
+                // the factor is 1.
+                if (chkChainageMode.Checked)
+                    frmCrossSec.KMtoMeters = 1000;
+                else
+                    frmCrossSec.KMtoMeters = 1;
+                // With no selection, SelectedValue is null and Convert.ToInt32 returns 0. Any other
+                // conversion error is swallowed, and the soil type IDs keep their previous values.
+                try
+                {
+                    frmCrossSec.SoilTypeID4CUT = Convert.ToInt32(this.ddlSlopeTypeforCUT.SelectedValue);
+                    frmCrossSec.SoilTypeID4FILL = Convert.ToInt32(this.ddlSlopeTypeforFill.SelectedValue);
+                }
+                catch
+                { }
+                // An empty crust thickness counts as 0, and only that case is handled; other text is
+                // parsed as a double.
+                frmCrossSec.CrustThickness = (txtCrustThickness.Text.Trim() == "")? 0: Convert.ToDouble(txtCrustThickness.Text.Trim());
             }
-            catch
-            { }
-            // An empty crust thickness counts as 0, and only that case is handled; other text is
-            // parsed as a double.
-            frmCrossSec.CrustThickness = (txtCrustThickness.Text.Trim() == "")? 0: Convert.ToDouble(txtCrustThickness.Text.Trim());
+            catch (FormatException)
+            {
+                TerrainLib.BL.eMsgBox("Invalid data.\nEnter real number.");
+                return;
+            }
             // The dialog closes with OK only in the branches below. If a required combo has no
             // selection, Start does nothing and the dialog stays open with no message.
             if (radioBtn_PL1PL2.Checked)

@@ -840,20 +840,22 @@ namespace CS
             {
                 // Recent projects are kept in the application settings. They are cleared from the
                 // project data before saving, so the .pcs file does not carry them. AcceptChanges
-                // makes HasChanges false after the save.
+                // makes HasChanges false once the file is written; a failed write keeps the
+                // changes, so the user is asked again to save them.
                 dsCSData.RecentProjects.Clear();
-                dsCSData.AcceptChanges();
                 // Adds a trailing backslash, so joining the path and name always gives a valid
                 // file name. An empty ProjectLocation throws an IndexOutOfRangeException, which is
                 // caught below.
                 if (ProjectLocation[ProjectLocation.Length - 1] != '\\')
                     ProjectLocation += '\\';
                 PCSSerialize(ProjectLocation + ProjectName + ".pcs", dsCSData);
+                dsCSData.AcceptChanges();
                 RecentProjectsData();
             }
             catch (Exception ex)
             {
                 ErrorSystem.TraceService(ex.ToString() + ", Time: " + System.DateTime.Now);
+                MessageBox.Show("The project could not be saved.\n" + ex.Message, AppName, MessageBoxButtons.OK, MessageBoxIcon.Error);
             }
         }
         protected internal static void RecentProjectsData()

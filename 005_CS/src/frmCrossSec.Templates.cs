@@ -583,15 +583,19 @@ namespace CS
         }
 
         /// <summary>
-        /// The grid reuses one editing TextBox, so the handler is removed before it is added.
-        /// Without that, each edit would attach it again and fire it several times. Column 2 takes
-        /// slope values with a percent sign, and column 1 takes unsigned numbers.
+        /// The grid reuses one editing TextBox, so both key filters are removed before the
+        /// column's own is added. Without that, each edit would attach it again and fire it
+        /// several times, and a filter added for one column would stay on in the others. Column 2
+        /// takes slope values with a percent sign, column 1 takes unsigned numbers, and the others
+        /// take any key.
         /// </summary>
         private void dgvRight_EditingControlShowing(object sender, DataGridViewEditingControlShowingEventArgs e)
         {
             try
             {
                 DataGridView dgvSlopeDef = sender as DataGridView;
+                e.Control.KeyPress -= new KeyPressEventHandler(txtDoubleWithPercent_KeyPress);
+                e.Control.KeyPress -= new KeyPressEventHandler(txtUnsignedDouble_KeyPress);
                 if (dgvSlopeDef.CurrentCell.ColumnIndex == 2)
                 {
                     if (e.Control is TextBox)

@@ -273,6 +273,35 @@ namespace CS.Tests
         }
 
         [Fact]
+        public void TemplateGridEditingBoxTakesTheKeysOfTheColumnItEdits()
+        {
+            using (frmCrossSec form = Ui.NewProjectWindow())
+            {
+                // A template grid's columns: its key, offset, slope and name.
+                DataGridView grid = new DataGridView { ColumnCount = 4 };
+                form.Controls.Add(grid);
+                form.Show();
+                // The grid hands one editing box to every cell that it edits in turn.
+                TextBox box = new TextBox();
+                Func<int, char, bool> takes = (column, key) =>
+                {
+                    grid.CurrentCell = grid.Rows[0].Cells[column];
+                    Ui.Call(form, "dgvRight_EditingControlShowing", grid, new DataGridViewEditingControlShowingEventArgs(box, grid.DefaultCellStyle));
+                    box.Text = "2";
+                    box.SelectionStart = 1;
+                    KeyPressEventArgs press = new KeyPressEventArgs(key);
+                    Ui.Call(box, "OnKeyPress", press);
+                    return !press.Handled;
+                };
+
+                Assert.False(takes(1, '%'));
+                Assert.True(takes(2, '%'));
+                Assert.False(takes(2, 'a'));
+                Assert.True(takes(3, 'a'));
+            }
+        }
+
+        [Fact]
         public void CtrlDFillsTheSelectedTemplateCellsDown()
         {
             using (frmCrossSec form = Ui.NewProjectWindow())
@@ -464,6 +493,20 @@ namespace CS.Tests
             CSData.RecentProjectsRow recent = frmCrossSec.dsApplicationSettings.RecentProjects.Single();
             Assert.Equal("road", recent.ProjectName);
             Assert.Equal(path, Path.GetFullPath(recent.ProjectLocation.Replace('\\', '/')));
+        }
+
+        [Fact]
+        public void SaveThatCannotWriteTheFileSaysSoAndKeepsTheChanges()
+        {
+            using (frmCrossSec form = Ui.NewProjectWindow())
+            {
+                frmCrossSec.dsCSData.TopDefinition.AddTopDefinitionRow("Urban");
+                frmCrossSec.ProjectLocation = Path.Combine(Ui.NewFolder(), "gone");
+
+                Ui.Answering(() => Menu(form, "saveToolStripMenuItem").PerformClick(), Ui.Click("OK"));
+
+                Assert.True(frmCrossSec.dsCSData.HasChanges());
+            }
         }
 
         [Fact]

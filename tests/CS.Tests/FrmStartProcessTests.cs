@@ -53,5 +53,30 @@ namespace CS.Tests
                 Assert.True(frmCrossSec.bAppendDrains);
             }
         }
+
+        [Fact]
+        public void StartWithAnEmptyNumberBoxSaysSoAndStaysOpen()
+        {
+            using (frmCrossSec form = Ui.NewProjectWindow())
+            {
+                frmCrossSec.dsCSData.CoordsGroup.AddCoordsGroupRow("Original Ground Levels (OGL)", 1);
+                using (FrmStartProcess start = new FrmStartProcess())
+                {
+                    bool stayedOpen = false;
+                    start.Shown += (s, e) =>
+                    {
+                        Ui.Field<RadioButton>(start, "radioBtn_GLFL").Checked = true;
+                        Ui.Field<TextBox>(start, "txtFSFFN").Text = "";
+                        Ui.Field<Button>(start, "btnStart").PerformClick();
+                        stayedOpen = start.DialogResult == DialogResult.None;
+                        Ui.Field<TextBox>(start, "txtFSFFN").Text = "2";
+                        Ui.Field<Button>(start, "btnStart").PerformClick();
+                    };
+                    Ui.Answering(() => Assert.Equal(DialogResult.OK, start.ShowDialog(form)), Ui.Click("OK"));
+                    Assert.True(stayedOpen);
+                }
+                Assert.Equal(2, frmCrossSec.dsCSData.RunOptions[0].ExTDLStartSegment);
+            }
+        }
     }
 }
