@@ -65,8 +65,12 @@ namespace DXFLibrary
 
         public void CreateFile(string filepath)
         {
+            // DXF numbers take a decimal point whatever the user's culture, so the file is written
+            // in the invariant culture and the caller's culture is given back after.
+            System.Globalization.CultureInfo culture = System.Threading.Thread.CurrentThread.CurrentCulture;
             try
             {
+                System.Threading.Thread.CurrentThread.CurrentCulture = System.Globalization.CultureInfo.InvariantCulture;
                 // The extension is always appended, so a path that already ends in ".dxf" becomes
                 // "name.dxf.dxf". StreamWriter overwrites an existing file at that path.
                 filepath += ".dxf";
@@ -201,6 +205,10 @@ namespace DXFLibrary
             catch
             {
                 throw;
+            }
+            finally
+            {
+                System.Threading.Thread.CurrentThread.CurrentCulture = culture;
             }
         }
 

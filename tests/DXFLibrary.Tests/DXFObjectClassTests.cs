@@ -82,6 +82,23 @@ namespace DXFLibrary.Tests
         }
 
         [Fact]
+        public void NumbersTakeADecimalPointInACultureWithADecimalComma()
+        {
+            Thread.CurrentThread.CurrentCulture = new CultureInfo("de-DE");
+            var dxf = new DXFObjectClass();
+            var line = new DXFLineClass(new double[] { 1.5, 2, 0 }, new double[] { 4, 5.25, 0 });
+            line.XData.Add(0.5);
+            dxf.AddEntity(line);
+
+            Assert.Equal(
+                "0|LINE|100|AcDbLine|8|0|62|256|10|1.5|20|2|30|0|11|4|21|5.25|31|0|" +
+                "1001|AECCutFILL|1002|{|1040|0.5|1002|}|",
+                Entities(dxf));
+            // The caller's culture is given back.
+            Assert.Equal("de-DE", Thread.CurrentThread.CurrentCulture.Name);
+        }
+
+        [Fact]
         public void LeftAlignedTextWritesNoAlignmentGroups()
         {
             var dxf = new DXFObjectClass();
