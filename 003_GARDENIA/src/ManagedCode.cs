@@ -690,9 +690,9 @@ namespace GARDENIA
 	        AcadLWPolyline acPoly=null;
             double xleft = promptResult1.Value.X ;
             double yleft = promptResult1.Value.Y ;
-            // Builds the "x,y" text typed at the boundary prompt. For example, a pick at (10.5, 3)
-            // gives "10.5,3".
-            string leftcorner = xleft.ToString() + "," + yleft.ToString();
+            // Builds the "x,y" text typed at the boundary prompt, with a decimal point in any
+            // culture. For example, a pick at (10.5, 3) gives "10.5,3".
+            string leftcorner = xleft.ToString(System.Globalization.CultureInfo.InvariantCulture) + "," + yleft.ToString(System.Globalization.CultureInfo.InvariantCulture);
 
             Database acCurDb = doc.Database;
 

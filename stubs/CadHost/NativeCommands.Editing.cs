@@ -1,5 +1,5 @@
 // Stand-in for the CAD host: its own editing commands that plug-ins send to the command line
-// (PEDIT with Multiple/Join/Close, JOIN, EXPLODE, BLOCKEDITLOCK, LAYWALK, -BOUNDARY), each done
+// (PEDIT with Multiple/Join/Close, JOIN, EXPLODE, UNGROUP, BLOCKEDITLOCK, LAYWALK, -BOUNDARY), each done
 // for real on the in-memory drawing, with its prompts answered from the input lines.
 using System;
 using System.Collections.Generic;
@@ -20,6 +20,7 @@ namespace CadHost
             AddNative("PEDIT", Pedit);
             AddNative("JOIN", JoinCommand);
             AddNative("EXPLODE", ExplodeCommand);
+            AddNative("UNGROUP", UngroupCommand);
             Commands["JOIN"].TakesPickfirst = Commands["EXPLODE"].TakesPickfirst = true;
             AddNative("BLOCKEDITLOCK", () => SetVariableCommand("BLOCKEDITLOCK", 0));
             AddNative("LAYWALK", LayWalk);
@@ -215,6 +216,17 @@ namespace CadHost
         }
 
         // ---- EXPLODE
+
+        /// <summary>Removes every group that holds a picked object; the objects stay.</summary>
+        static void UngroupCommand()
+        {
+            var chosen = ReadSelection("Select group: ");
+            if (chosen == null)
+                return;
+            foreach (AcadGroup g in AcadApplication.Instance.ActiveDocument.Groups)
+                if (g.Cast<AcadEntity>().Any(e => chosen.Contains(e.Target)))
+                    g.Delete();
+        }
 
         static void ExplodeCommand()
         {

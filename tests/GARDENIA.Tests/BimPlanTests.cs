@@ -144,19 +144,27 @@ namespace GARDENIA.Tests
             Assert.Equal(6, On<DBText>("Columns").Count(t => t.TextString == "Gp-1"));
             Assert.Empty(On<DBText>("Columns").Where(t => t.TextString == "Gp-2"));
 
-            said = Type("RX_LINES_THRU_CENTROIDS", "Yes", "No",
+            // The menu's Ungroup removes the group of the picked square and keeps its objects.
+            var groupMenu = new AcadApplicationClass().MenuBar.Cast<AcadPopupMenu>().Single(m => m.Name == "AEC_&BIM")
+                .Cast<AcadPopupMenuItem>().Single(i => i.Label == "&Group Objects").SubMenu;
+            Type(groupMenu.Cast<AcadPopupMenuItem>().Single(i => i.Label == "Ungroup").Macro.Trim(), "102", "");
+            Assert.Empty(groups);
+            Assert.Equal(6, On<Polyline>("Columns").Count());
+
+            said = Type("CIRCLE", "12,6", "0.3", "RX_LINES_THRU_CENTROIDS", "Yes", "No",
                 "LAY_WALK", "Boundary", "",
                 "OBJECTS_To_BLOCK", "Yes", "Yes");
 
-            // One reference line through each row and column of centroids; duplicates are erased.
-            Assert.Equal(new[] { "x=0", "x=10", "x=5", "y=0", "y=5" }, Sorted(On<Xline>("Columns").Select(Across)));
+            // One reference line through each row and column of centroids, and upright and level
+            // ones through the circle's centre; duplicates are erased.
+            Assert.Equal(new[] { "x=0", "x=10", "x=12", "x=5", "y=0", "y=5", "y=6" }, Sorted(On<Xline>("Columns").Select(Across)));
             // LAYWALK showed the boundary alone, then put the layers back on.
             Assert.Contains("LWPOLYLINE 101 layer=Boundary", said);
             Assert.All(((LayerTable)db.LayerTableId.GetObject(OpenMode.ForRead)).Cast<ObjectId>(), id => Assert.False(((LayerTableRecord)id.GetObject(OpenMode.ForRead)).IsOff));
             // The columns and their labels went into a block inserted where they were.
             var insert = On<BlockReference>("Columns").Single();
             Assert.Equal("Columns+Block", insert.Name);
-            Assert.Equal(12, ((BlockTableRecord)insert.BlockTableRecord.GetObject(OpenMode.ForRead)).Cast<ObjectId>().Count());
+            Assert.Equal(13, ((BlockTableRecord)insert.BlockTableRecord.GetObject(OpenMode.ForRead)).Cast<ObjectId>().Count());
             Assert.Empty(On<Polyline>("Columns"));
         }
 
@@ -332,7 +340,10 @@ namespace GARDENIA.Tests
         public void RebarCommandsDistributeTheBarOverItsDimensionAndWriteTheSchedule()
         {
             Open("bim-rebar.dxf");
-            Type("BIM", "CLAYER", "Rebar", "RebarOverRange_SingleSet", "Yes", "101", "OK", "102 103 104", "OK");
+            // A pick without the label is turned away; with all three the bars are drawn.
+            string said = Type("BIM", "CLAYER", "Rebar", "RebarOverRange_SingleSet", "Yes", "101", "OK", "102 103", "OK", "OK",
+                "RebarOverRange_SingleSet", "Yes", "OK", "102 103 104", "OK");
+            Assert.Contains("Selection does not contain matching fields", said);
 
             // 3.000 / 0.150 = 20 bars from one end of the dimension to the other.
             var bars = On<BlockReference>("Rebar").ToList();
@@ -343,7 +354,7 @@ namespace GARDENIA.Tests
             Assert.Equal(new[] { header, "12\t2.000\t0.000\t5.600\t3.000\t150\t20\t0.888\t99.435\t12_5.600_2.000_0.000\t" }, Lines("AEC_Rebar_.txt"));
 
             Open("bim-rebar.dxf");
-            string said = Type("BIM", "CLAYER", "Rebar", "RebarOverRange_Multiple", "Yes", "101", "OK");
+            said = Type("BIM", "CLAYER", "Rebar", "RebarOverRange_Multiple", "Yes", "101", "OK");
 
             // The bar with neither range nor label is left without bars and marked magenta.
             Assert.Contains("does not contain both Dimension AND Text Objects", said);
@@ -377,6 +388,19 @@ namespace GARDENIA.Tests
             Assert.Equal(15, ((AcadRegion)On<Region>("0").Single().AcadObject).Area, 9);
             Assert.Equal(34 * 34, Host.AllEntities(db).OfType<DBPoint>().Count());
             Assert.Equal(34, db.Pdmode);
+
+            // Under a decimal comma the pick still reaches -boundary as "2.5,4", inside the room.
+            Thread.CurrentThread.CurrentCulture = new CultureInfo("de-DE");
+            try
+            {
+                Host.SetInput(new StringReader("2.5,4\n"));
+                Host.Execute("BoundaryCommandLine");
+            }
+            finally
+            {
+                Thread.CurrentThread.CurrentCulture = CultureInfo.InvariantCulture;
+            }
+            Assert.Equal(new[] { "0,0 5,0 5,5 0,5", "0,0 5,0 5,5 0,5" }, On<Polyline>("0").Select(Outline));
         }
     }
 }

@@ -53,6 +53,8 @@ namespace GARDENIA.Tests
                 Assert.Equal(6, assemblies.Count);
                 Assert.StartsWith("-4,101.4 -5,101.4 -8.8,99.5", CrossSectionDriver.Vertices(assemblies[2]));
                 Assert.EndsWith("-4,100.9", CrossSectionDriver.Vertices(assemblies[2]));
+                // The second, from the subgrade point along the 1 m end leg and down its thickness.
+                Assert.StartsWith("-8.8,99.5 -7.8,99.5 -7.8,99 ", CrossSectionDriver.Vertices(assemblies[3]));
             }
         }
     }

@@ -78,6 +78,10 @@ namespace GARDENIA.Tests
             var db = Open("TopDefSections.dxf");
             string dxf = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.MyDocuments), "RoadCrustProfileFile.dxf");
             System.IO.File.Delete(dxf);
+            // A crust block of one unit line, inserted at (25,5) turned 90 degrees and scaled 2.
+            var doc = new AcadApplicationClass().ActiveDocument;
+            doc.Blocks.Add(new double[3], "Kerb").AddLine(new double[3], new double[] { 1, 0, 0 });
+            doc.ModelSpace.InsertBlock(new double[] { 25, 5, 0 }, "Kerb", 2, 2, 2, Math.PI / 2).Layer = "Crust";
             var before = Host.AllEntities(db).Select(Host.Describe).ToList();
             Type("", Handle(db, "Crust"), Handle(db, "Frame"), "");
 
@@ -92,6 +96,7 @@ namespace GARDENIA.Tests
             Assert.Contains("0|LINE|100|AcdbLine|8|0_100|62|256|10|0|20|0|30|0|11|-8|21|-0.16|31|0", text);
             Assert.Contains("0|LINE|100|AcdbLine|8|0_100|62|256|10|8|20|-0.16|30|0|11|10|21|-0.66|31|0", text);
             Assert.Contains("0|ARC|100|AcdbArc|8|0_100|62|256|10|-8|20|-1.5|30|0|40|1|50|45|51|135", text);
+            Assert.Contains("0|LINE|100|AcdbLine|8|0_100|62|256|10|5|20|-5|30|0|11|5|21|-3|31|0", text);
             Assert.Contains("ENTITIES|0|INSERT|8|0_100|2|0_100|10|0|20|0|30|0", text);
             // Everything moved back.
             Assert.Equal(before, Host.AllEntities(db).Select(Host.Describe));

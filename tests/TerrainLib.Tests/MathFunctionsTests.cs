@@ -95,6 +95,23 @@ namespace TerrainLib.Tests
         }
 
         [Fact]
+        public void GroundLineIsCarriedOnLevelPastEachOfItsEnds()
+        {
+            double cut, fill;
+
+            // The ground rises from (-10,0) to (5,15). The right cut slope meets it only on its
+            // level run past that end, at (8,15); the left fill slope meets it at (-23,0).
+            MathFunctions.CrossSectionsOfTwoLines(new double[] { -10, 0, 5, 15 }, new double[] { -3, 10, 3, 10 }, 1, 2, 3, out cut, out fill, MathFunctions.CutandFillSlopes.Both);
+
+            Assert.Equal(15, cut);
+            Assert.Equal(80, fill);
+            // At x = 8 the level run is at 15, above a formation end at 14.98: the right side is cut.
+            int left, right;
+            MathFunctions.CheckIfIsCutORFill(new double[] { -10, 0, 5, 15 }, new double[] { -3, 10, 8, 14.98 }, 3, out left, out right);
+            Assert.Equal(-1, right);
+        }
+
+        [Fact]
         public void WithoutSideSlopesTheSidesAreVertical()
         {
             double cut, fill;

@@ -105,8 +105,8 @@ namespace GARDENIA.BIM
             AcadPopupMenu newMenu6 = newMenu.AddSubMenu(newMenu.Count + 1, "&Group Objects");
             newMenu6.AddMenuItem(newMenu.Count + 1, "Create", "GROUP_OBJECTS ").HelpString = "To CREATE GROUPS of closed Polylines / Circles to assign properties from text files / data";
             newMenu6.AddMenuItem(newMenu.Count + 1, "Delete", "DELETE_GROUPED_OBJECTS ").HelpString = "To DELETE UNWANTED Groups and Objects associated with the Group!";
-            // Ungroup sends the same macro as Delete, so both items run the same command.
-            newMenu6.AddMenuItem(newMenu.Count + 1, "Ungroup", "DELETE_GROUPED_OBJECTS ").HelpString = "To UNGROUP selected Group and Objects associated with the Group!";
+            // Ungroup runs the host's own UNGROUP, which removes the picked groups and keeps their objects.
+            newMenu6.AddMenuItem(newMenu.Count + 1, "Ungroup", "UNGROUP ").HelpString = "To UNGROUP selected Group and Objects associated with the Group!";
             sep1 = newMenu.AddSeparator("__________");
 
             AcadPopupMenu newMenu7 = newMenu.AddSubMenu(newMenu.Count + 1, "Ref &X Lines Thru");

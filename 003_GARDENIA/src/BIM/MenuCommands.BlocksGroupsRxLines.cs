@@ -378,9 +378,10 @@ namespace GARDENIA.BIM
 					if (OrientationIsDefined == false)
 					{
 						// With no orientation lines, the two xlines follow the first and second
-						// segments of the polyline's own outline.
-						myXline.Rotate(points, SegmentAngleOfPolyline(Coordinates, false));
-						myXline_2.Rotate(points, SegmentAngleOfPolyline(Coordinates, true));
+						// segments of the polyline's own outline; a circle has none, so its two
+						// run in Y and X, as the fallback orientation lines do.
+						myXline.Rotate(points, Coordinates == null ? Math.PI / 2 : SegmentAngleOfPolyline(Coordinates, false));
+						myXline_2.Rotate(points, Coordinates == null ? 0 : SegmentAngleOfPolyline(Coordinates, true));
 					}
 					else
 					{

@@ -477,9 +477,10 @@ namespace GARDENIA.BIM
                     xline = (AutoCAD.AcadXline)((object[])xline.Offset(depth))[0];
                     double[] vrt3 = (double[])line.IntersectWith(xline, AutoCAD.AcExtendOption.acExtendBoth);
 
-                    // The end leg is measured back in -X from vrt3 at the subgrade level.
+                    // The end leg is measured back in -X from vrt3 at the subgrade level, and its
+                    // thickness goes down from there.
                     double[] pntSubGdStrtH = new double[] { vrt3[0] - endLen, SubGradeLeftPoint[1], 0 };
-                    double[] pntSubGdStrtV = new double[] { pntSubGdStrtH[0], pntSubGdStrtH[1], 0 };
+                    double[] pntSubGdStrtV = new double[] { pntSubGdStrtH[0], pntSubGdStrtH[1] - thck, 0 };
                     xline = (AutoCAD.AcadXline)((object[])xline.Offset(thck))[0];
                     double[] vrt4 = (double[])pl.IntersectWith(xline, AutoCAD.AcExtendOption.acExtendBoth);
                     double[] rightSlope = new double[]{

@@ -481,7 +481,7 @@ namespace GARDENIA.BIM
             ThisDrawing.ActiveLayer = ThisDrawing.Layers.Item("tempLayerAECUtility");
             // Coordinates are rounded to 2 decimals for the command line. Each "\r" stands for
             // Enter, and the final pair confirms the point and ends the command.
-            ThisDrawing.SendCommand(string.Concat(new object[] { "-Boundary\r", Math.Round(tmpSta[0], 2), ",", Math.Round(tmpSta[1], 2), "\r\r" }));
+            ThisDrawing.SendCommand(string.Concat(new object[] { "-Boundary\r", Math.Round(tmpSta[0], 2).ToString(System.Globalization.CultureInfo.InvariantCulture), ",", Math.Round(tmpSta[1], 2).ToString(System.Globalization.CultureInfo.InvariantCulture), "\r\r" }));
             int[] AutoCadPrimaryMask = { (int)DxfCode.Start, 8 };
             object[] AutoCadPrimaryTypeValue = { "LWPOLYLINE", "tempLayerAECUtility" };
             // First get all the same line style and same layer LWPolylines

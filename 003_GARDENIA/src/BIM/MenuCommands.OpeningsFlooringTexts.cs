@@ -352,7 +352,7 @@ namespace GARDENIA.BIM
                     // Each text insertion point is sent as the pick point, rounded to 2 decimals.
                     // The first CR answers the point prompt, and the last two end the pick loop
                     // and the command.
-                    ThisDrawing.SendCommand("-Boundary" + '\r' + (System.Math.Round(insP[0], 2) + "," + Math.Round(insP[1], 2)) + '\r' + '\r');
+                    ThisDrawing.SendCommand("-Boundary" + '\r' + (System.Math.Round(insP[0], 2).ToString(System.Globalization.CultureInfo.InvariantCulture) + "," + Math.Round(insP[1], 2).ToString(System.Globalization.CultureInfo.InvariantCulture)) + '\r' + '\r');
                 }
                 QuickFilter1("LWPolyline", "Flooring", ref ssP);
                 for (i = 0; i <= ssP.Count - 1; i++)

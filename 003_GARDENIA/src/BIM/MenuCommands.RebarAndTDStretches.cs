@@ -60,9 +60,9 @@ namespace GARDENIA.BIM
             strFilter[2] = "MTEXT";
             QuickFilterMultipleEntities(strFilter, Convert.ToString(ThisDrawing.ActiveLayer.Name), ref SSSelectedObjects);
 
-            // Only the first three selected items are examined, one per entity type in the filter.
-            // The loop bound comes from the filter array, not from the selection size.
-            for (i = 0; i <= strFilter.Length - 1; i++)
+            // Only the first three selected items are examined, one per entity type in the filter,
+            // or fewer when fewer are selected.
+            for (i = 0; i <= Math.Min(strFilter.Length, SSSelectedObjects.Count) - 1; i++)
             {
                 if (SSSelectedObjects.Item(i).ObjectName == "AcDbPolyline")
                 {
@@ -81,6 +81,11 @@ namespace GARDENIA.BIM
                 {
                     MessageBox.Show("Selection does not contain matching fields");
                 }
+            }
+            if (PLRebar == null || RebarDimension == null || TextRebar == null)
+            {
+                MessageBox.Show("Selection does not contain matching fields");
+                return;
             }
 
             // The label is read as "T<dia>-<spacing>". The part before "-" with "T" removed goes

@@ -838,8 +838,8 @@ namespace GARDENIA.BIM
             // Mirror takes two points that define the mirror line. This array is the second point,
             // and bk_orig is the first.
             double[] normal = { bk_orig[0], bk_orig[1] + 1, bk_orig[2] };
-            // Of these factors, only an X factor of exactly -1 is checked below. Other scale
-            // values and the reference's rotation leave the copies unchanged.
+            // An X factor of exactly -1 mirrors the copies. Each copy is then scaled by the X
+            // factor's size and turned by the reference's rotation about the block origin.
             double[] scales = {
                 (double)br.XScaleFactor,
                 (double)br.YScaleFactor,
@@ -859,6 +859,8 @@ namespace GARDENIA.BIM
                     L = ThisDrawing.ModelSpace.AddLine(((AcadLine)e).StartPoint, ((AcadLine)e).EndPoint);
                     if (scales[0] == -1)
                         L = (AcadLine)L.Mirror(bk_orig, normal);
+                    L.ScaleEntity(bk_orig, Math.Abs(scales[0]));
+                    L.Rotate(bk_orig, br.Rotation);
 
                     // This shifts the copy by (insertion point − block origin). Example: origin
                     // (0,0,0) and insertion (200,300,0) move (5,5) to (205,305).
@@ -873,6 +875,8 @@ namespace GARDENIA.BIM
 
                     if (scales[0] == -1)
                         pl = (AcadLWPolyline)pl.Mirror(bk_orig, normal);
+                    pl.ScaleEntity(bk_orig, Math.Abs(scales[0]));
+                    pl.Rotate(bk_orig, br.Rotation);
 
                     pl.Move(bk_orig, inPt);
                     TempObs.Add((AcadEntity)pl);
@@ -886,6 +890,8 @@ namespace GARDENIA.BIM
 
                     if (scales[0] == -1)
                         arc = (AcadArc)arc.Mirror(bk_orig, normal);
+                    arc.ScaleEntity(bk_orig, Math.Abs(scales[0]));
+                    arc.Rotate(bk_orig, br.Rotation);
 
                     arc.Move(bk_orig, inPt);
                     TempObs.Add((AcadEntity)arc);
@@ -904,6 +910,8 @@ namespace GARDENIA.BIM
                             AE[i] = (AcadEntity)AE[i].Mirror(bk_orig, normal);
                             TempObs.Add(AE[i]);
                         }
+                        AE[i].ScaleEntity(bk_orig, Math.Abs(scales[0]));
+                        AE[i].Rotate(bk_orig, br.Rotation);
                         AE[i].Move(bk_orig, inPt);
                     }
                 }

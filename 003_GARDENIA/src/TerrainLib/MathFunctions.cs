@@ -2137,7 +2137,7 @@ namespace TerrainLib
                 // Gline is extended 1000 units level at both ends so that a side slope always has
                 // something to meet.
                 Gpath.Insert(0, new double[2] { Gpath[0][0] - 1000, Gpath[0][1] });
-                Gpath.Add(new double[2] { Gpath[Gpath.Count - 1][0] + 1000, Gpath[0][1] });
+                Gpath.Add(new double[2] { Gpath[Gpath.Count - 1][0] + 1000, Gpath[Gpath.Count - 1][1] });
                 List<double[]> Gpathnew = new List<double[]>();
                 for (int i = 0; i < Gpath.Count - 1; i++)
                 {
@@ -3051,7 +3051,7 @@ namespace TerrainLib
             }
 
             Gpath.Insert(0, new double[2] { Gpath[0][0] - 1000, Gpath[0][1] });
-            Gpath.Add(new double[2] { Gpath[Gpath.Count-1][0] + 1000, Gpath[0][1] });
+            Gpath.Add(new double[2] { Gpath[Gpath.Count-1][0] + 1000, Gpath[Gpath.Count-1][1] });
 
             List<double[]> Gpathnew = new List<double[]>();
             for (int i = 0; i < Gpath.Count - 1; i++)

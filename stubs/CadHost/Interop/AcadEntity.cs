@@ -91,6 +91,12 @@ namespace AutoCAD
             ComGeometry.Transform(Entity, ComGeometry.Rotation(ToPoint(basePoint), rotationAngle), rotationAngle, false, 1);
         }
 
+        public void ScaleEntity(object basePoint, double scaleFactor)
+        {
+            var b = ToPoint(basePoint);
+            ComGeometry.Transform(Entity, p => b + (p - b) * scaleFactor, 0, false, scaleFactor);
+        }
+
         /// <summary>A mirrored copy, added beside the original.</summary>
         public AcadEntity Mirror(object point1, object point2)
         {
