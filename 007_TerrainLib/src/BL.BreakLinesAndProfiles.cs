@@ -184,13 +184,20 @@ namespace TerrainLib
                     breakPointEnd[1] = BreakLineCrds[i + 4];
                     breakPointEnd[2] = BreakLineCrds[i + 5];
 
-                    // Every segment is tested against the original list, not against triangles
-                    // already split by an earlier segment.
-                    for (int j = 0; j < OriginalTriangleList.Count; j++)
+                    // Every segment is tested against the original triangles that no earlier
+                    // segment split, then against the pieces of those it did: a piece this
+                    // segment crosses is split again, the others are kept as they are.
+                    List<Triangle> pieces = tempList;
+                    HashSet<int> split = new HashSet<int>(RemoveTrianglesIndices);
+                    tempList = new List<Triangle>();
+                    for (int j = 0; j < OriginalTriangleList.Count + pieces.Count; j++)
                     {
-                        double[] pointInTriangle1 = new double[3] { OriginalTriangleList[j].Vertex1.X, OriginalTriangleList[j].Vertex1.Y, OriginalTriangleList[j].Vertex1.Z };
-                        double[] pointInTriangle2 = new double[3] { OriginalTriangleList[j].Vertex2.X, OriginalTriangleList[j].Vertex2.Y, OriginalTriangleList[j].Vertex2.Z };
-                        double[] pointInTriangle3 = new double[3] { OriginalTriangleList[j].Vertex3.X, OriginalTriangleList[j].Vertex3.Y, OriginalTriangleList[j].Vertex3.Z };
+                        if (split.Contains(j))
+                            continue;
+                        Triangle triangle = j < OriginalTriangleList.Count ? OriginalTriangleList[j] : pieces[j - OriginalTriangleList.Count];
+                        double[] pointInTriangle1 = new double[3] { triangle.Vertex1.X, triangle.Vertex1.Y, triangle.Vertex1.Z };
+                        double[] pointInTriangle2 = new double[3] { triangle.Vertex2.X, triangle.Vertex2.Y, triangle.Vertex2.Z };
+                        double[] pointInTriangle3 = new double[3] { triangle.Vertex3.X, triangle.Vertex3.Y, triangle.Vertex3.Z };
 
                         tmpCrds = MathFunctions.GetIntersectPointTwoLines2D(pointInTriangle1, pointInTriangle2, breakPointStart, breakPointEnd, false);
                         tmpCrds1 = MathFunctions.GetIntersectPointTwoLines2D(pointInTriangle2, pointInTriangle3, breakPointStart, breakPointEnd, false);
@@ -214,7 +221,7 @@ namespace TerrainLib
                                 // segment's endpoints, so added points take their position from
                                 // the break line.
                                 tmpCrds = MathFunctions.GetInterSected3DPoint(breakPointStart, breakPointEnd, tmpCrds);
-                                if (!RemoveTrianglesIndices.Contains(j))
+                                if (j < OriginalTriangleList.Count && !RemoveTrianglesIndices.Contains(j))
                                     RemoveTrianglesIndices.Add(j);
                             }
                         }
@@ -231,7 +238,7 @@ namespace TerrainLib
                             else
                             {
                                 tmpCrds1 = MathFunctions.GetInterSected3DPoint(breakPointStart, breakPointEnd, tmpCrds1);
-                                if (!RemoveTrianglesIndices.Contains(j))
+                                if (j < OriginalTriangleList.Count && !RemoveTrianglesIndices.Contains(j))
                                     RemoveTrianglesIndices.Add(j);
                             }
                         }
@@ -248,7 +255,7 @@ namespace TerrainLib
                             else
                             {
                                 tmpCrds2 = MathFunctions.GetInterSected3DPoint(breakPointStart, breakPointEnd, tmpCrds2);
-                                if (!RemoveTrianglesIndices.Contains(j))
+                                if (j < OriginalTriangleList.Count && !RemoveTrianglesIndices.Contains(j))
                                     RemoveTrianglesIndices.Add(j);
                             }
                         }
@@ -297,6 +304,8 @@ namespace TerrainLib
 
                             AddedPoints.Add(new Point(tmpCrds2[0], tmpCrds2[1], tmpCrds2[2], ""));
                         }
+                        else if (j >= OriginalTriangleList.Count)
+                            tempList.Add(triangle);
                     }
                 }
                 catch { }

@@ -373,7 +373,9 @@ namespace TerrainLib
                         catch (Exception ex)
                         { }
 
-                        if (SoftIntervalDist != 0)
+                        // The first segment's section stands at its start, so all of it is
+                        // carried on when it is shorter than the interval.
+                        if (SoftIntervalDist != 0 || i == 0)
                             IntervalDist = Distance - SoftIntervalDist;
                         else
                         {

@@ -438,19 +438,19 @@ namespace TerrainLib
                     break;
 
 
-                // The 2D formats still read Z from the third column. A line with only two values
-                // throws on aline[Z] and is skipped.
+                // The 2D formats have no level column: a Z of 5 marks it absent, and their points
+                // take level 0.
                 case "NE":
                     X = 0;
                     Y = 1;
-                    Z = 2;
+                    Z = 5;
                     Next_N = 3;
                     break;
 
                 case "EN":
                     X = 1;
                     Y = 0;
-                    Z = 2;
+                    Z = 5;
                     Next_N = 3;
                     break;
 
@@ -458,7 +458,7 @@ namespace TerrainLib
                     PName = 0;
                     X = 1;
                     Y = 2;
-                    Z = 3;
+                    Z = 5;
                     Next_N = 4;
                     break;
 
@@ -466,7 +466,7 @@ namespace TerrainLib
                     PName = 0;
                     X = 2;
                     Y = 1;
-                    Z = 3;
+                    Z = 5;
                     Next_N = 4;
                     break;
 
@@ -525,12 +525,13 @@ namespace TerrainLib
                         // and shifts the later columns left.
                         aline = sline.Split(new Char[] { Delimator }, StringSplitOptions.RemoveEmptyEntries);
 
-                        if (Min_Level > Convert.ToDouble(aline[Z]))
-                            Min_Level = Convert.ToDouble(aline[Z]);
-                        if (Max_Level < Convert.ToDouble(aline[Z]))
-                            Max_Level = Convert.ToDouble(aline[Z]);
+                        double Level = Z < 5 ? Convert.ToDouble(aline[Z]) : 0;
+                        if (Min_Level > Level)
+                            Min_Level = Level;
+                        if (Max_Level < Level)
+                            Max_Level = Level;
 
-                        pt.Add(new AEC.DelaunayTriangulator.Point(Convert.ToDouble(aline[Y]), Convert.ToDouble(aline[X]), Convert.ToDouble(aline[Z])));
+                        pt.Add(new AEC.DelaunayTriangulator.Point(Convert.ToDouble(aline[Y]), Convert.ToDouble(aline[X]), Level));
 
                     }
                     catch { }

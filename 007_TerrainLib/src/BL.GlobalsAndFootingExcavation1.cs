@@ -685,7 +685,8 @@ namespace TerrainLib
             var eastIdx = 1;
             var levelIdx = 2;
             // Index 5 means there is no description column, so all points go to the "Points" layer
-            // unless the format sets descIdx below 5.
+            // unless the format sets descIdx below 5. A levelIdx of 5 likewise means there is no
+            // level column, and the points take level 0.
             var etc = 3;
             var descIdx = 5;
 
@@ -735,28 +736,24 @@ namespace TerrainLib
                 case "NE":
                     northIdx = 0;
                     eastIdx = 1;
-                    levelIdx = 2;
-                    descIdx = 3;
+                    levelIdx = 5;
                     break;
                 case "EN":
                     northIdx = 1;
                     eastIdx = 0;
-                    levelIdx = 2;
-                    descIdx = 3;
+                    levelIdx = 5;
                     break;
                 case "PNE":
                     etc = 0;
                     northIdx = 1;
                     eastIdx = 2;
-                    levelIdx = 3;
-                    descIdx = 4;
+                    levelIdx = 5;
                     break;
                 case "PEN":
                     etc = 0;
                     northIdx = 2;
                     eastIdx = 1;
-                    levelIdx = 3;
-                    descIdx = 4;
+                    levelIdx = 5;
                     break;
                 case "PENZD":
                     etc = 0;
@@ -847,10 +844,11 @@ namespace TerrainLib
                                 layerName = pointParts[descIdx];
                             }
 
-                            if (MinLevel > Convert.ToDouble(pointParts[levelIdx]))
-                                MinLevel = Convert.ToDouble(pointParts[levelIdx]);
-                            if (MaxLevel < Convert.ToDouble(pointParts[levelIdx]))
-                                MaxLevel = Convert.ToDouble(pointParts[levelIdx]);
+                            var level = levelIdx < 5 ? Convert.ToDouble(pointParts[levelIdx]) : 0;
+                            if (MinLevel > level)
+                                MinLevel = level;
+                            if (MaxLevel < level)
+                                MaxLevel = level;
                             try
                             {
 
@@ -874,7 +872,7 @@ namespace TerrainLib
                             // order in the file.
                             TriPoint[0] = Convert.ToDouble(pointParts[eastIdx]);
                             TriPoint[1] = Convert.ToDouble(pointParts[northIdx]);
-                            TriPoint[2] = Convert.ToDouble(pointParts[levelIdx]);
+                            TriPoint[2] = level;
 
                             // Drawing poitns
                             AutoCAD.AcadPoint objAcadPoint = objACAD.ActiveDocument.ModelSpace.AddPoint(TriPoint);

@@ -487,12 +487,16 @@ namespace TerrainLib
             SelSet.SelectOnScreen(iArr, pArr);
 
             int cnt = 0;
-            List<Point> PntsList = new List<Point>();
-            // Points inside each boundary are gathered one polyline at a time. A point that lies
-            // within two boundaries can appear twice.
+            // A crop gathers the points inside each boundary one polyline at a time, so a point
+            // that lies within two boundaries can appear twice. A delete takes each boundary's
+            // points out of what the boundaries before it left.
+            List<Point> PntsList = IsDelete ? new List<Point>(PointsList) : new List<Point>();
             foreach (AcadLWPolyline ObjectAcadEntity in SelSet)
             {
-                PntsList.AddRange(RemovePointsOnSelectedArea(PointsList, (double[])ObjectAcadEntity.Coordinates, false, IsDelete).ToArray());
+                if (IsDelete)
+                    PntsList = RemovePointsOnSelectedArea(PntsList, (double[])ObjectAcadEntity.Coordinates, false, true);
+                else
+                    PntsList.AddRange(RemovePointsOnSelectedArea(PointsList, (double[])ObjectAcadEntity.Coordinates, false, false).ToArray());
             }
             
             // The file is written only when something was selected, even if no points fell inside.
@@ -531,13 +535,14 @@ namespace TerrainLib
             PntsTmp.AddRange(PointsListOrderRetained.ToArray());
 
             int[] PointNos = null;
+            SortedSet<int> EditedNos = new SortedSet<int>();
 
             foreach (AcadLWPolyline ObjectAcadEntity in SelSet)
             {
                 if (IsSetToConstantLevel)
                 {
-                    // PntsPD and PointNos are overwritten for every boundary, so when only edited
-                    // points are saved, only the last boundary's edits are written.
+                    // PntsPD and PointNos hold this boundary's edits. The numbers of every
+                    // boundary's edits are gathered in EditedNos.
                     PntsNew.AddRange(SetConstantElevationsToPointsOnSelectedArea(PntsTmp, (double[])ObjectAcadEntity.Coordinates, false, ConstantLevel, out PntsPD, out PointNos).ToArray());
                 }
                 else
@@ -547,7 +552,12 @@ namespace TerrainLib
                 PntsTmp.Clear();
                 PntsTmp.AddRange(PntsNew.ToArray());
                 PntsNew.Clear();
+                EditedNos.UnionWith(PointNos);
             }
+            // The points that any boundary edited, in list order, as the last boundary left them.
+            PointNos = new int[EditedNos.Count];
+            EditedNos.CopyTo(PointNos);
+            PntsPD = new List<Point>(Array.ConvertAll(PointNos, No => PntsTmp[No - 1]));
 
             if (SelSet.Count > 0)
             {
@@ -592,6 +602,7 @@ namespace TerrainLib
             PntsTmp.AddRange(PointsListOrderRetained.ToArray());
 
             int[] PointNos = null;
+            SortedSet<int> EditedNos = new SortedSet<int>();
 
             foreach (AcadLWPolyline ObjectAcadEntity in SelSet)
             {
@@ -606,7 +617,12 @@ namespace TerrainLib
                 PntsTmp.Clear();
                 PntsTmp.AddRange(PntsNew.ToArray());
                 PntsNew.Clear();
+                EditedNos.UnionWith(PointNos);
             }
+            // The points that any boundary edited, in list order, as the last boundary left them.
+            PointNos = new int[EditedNos.Count];
+            EditedNos.CopyTo(PointNos);
+            PntsPD = new List<Point>(Array.ConvertAll(PointNos, No => PntsTmp[No - 1]));
             int[] NumsArr = new int[PntsTmp.Count];
             for (int PntCnt = 0; PntCnt < NumsArr.Length; PntCnt++)
                 NumsArr[PntCnt] = PntCnt + 1;

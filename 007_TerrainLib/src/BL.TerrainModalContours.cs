@@ -691,9 +691,9 @@ namespace TerrainLib
         }
 
         /// <summary>
-        /// This retries until AutoCAD starts, with no limit and no delay, so it blocks forever if
-        /// AutoCAD cannot be created. The surface colours are made after startup because
-        /// GetAcadAcCmColor needs objACAD.
+        /// When AutoCAD cannot be created, the user is asked to retry or to cancel, which returns
+        /// without it. The surface colours are made after startup because GetAcadAcCmColor needs
+        /// objACAD.
         /// </summary>
         public static void LoadACAD()
         {
@@ -710,7 +710,11 @@ namespace TerrainLib
                     FoundationsSurface = GetAcadAcCmColor(220, 177, 048);
                     LevelPadSurface = GetAcadAcCmColor(199, 117, 092);
                 }
-                catch { }
+                catch
+                {
+                    if (blnFlag)
+                        blnFlag = MessageBox.Show("AutoCAD could not be started. please start it and retry", App_Name, MessageBoxButtons.RetryCancel, MessageBoxIcon.Error) == DialogResult.Retry;
+                }
             }
             while (blnFlag);
         }

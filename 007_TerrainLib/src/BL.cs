@@ -71,15 +71,15 @@ namespace TerrainLib
                 
 
                 // These defaults are the NEZ column order. An iDesc of 5 means "no description
-                // column", and then every point falls into the single "Points" group.
+                // column", and then every point falls into the single "Points" group. An iZ of 5
+                // likewise means "no level column", and the points take level 0.
                 int iP = 3;
                 int iN = 0;
                 int iE = 1;
                 int iZ = 2;
                 int iDesc = 5; //description is taken bellow
 
-                // An unrecognised format string matches no case and keeps the defaults above. The
-                // NE/EN variants still read Z from column 2 and a description from column 3.
+                // An unrecognised format string matches no case and keeps the defaults above.
                 switch (PointFormat)
                 { 
                     case "NEZ":
@@ -104,16 +104,16 @@ namespace TerrainLib
                         iN = 1; iE = 0; iZ = 2; iDesc = 3;
                         break;
                     case "NE":
-                        iN = 0; iE = 1; iZ = 2; iDesc = 3;
+                        iN = 0; iE = 1; iZ = 5;
                         break;
                     case "EN":
-                        iN = 1; iE = 0; iZ = 2; iDesc = 3;
+                        iN = 1; iE = 0; iZ = 5;
                         break;
                     case "PNE":
-                        iP = 0;iN = 1; iE = 2; iZ = 3; iDesc = 4;
+                        iP = 0;iN = 1; iE = 2; iZ = 5;
                         break;
                     case "PEN":
-                        iP = 0; iN = 2; iE = 1; iZ = 3; iDesc = 4;
+                        iP = 0; iN = 2; iE = 1; iZ = 5;
                         break;
                     case "PENZD":
                         iP = 0; iN = 2; iE = 1; iZ = 3; iDesc = 4;
@@ -184,8 +184,9 @@ namespace TerrainLib
                                 // A line whose Z cannot be parsed, or that has too few fields,
                                 // throws here and is skipped as a whole. A line that fails later
                                 // on E or N has already widened the level range.
-                                if (MinLevel > Convert.ToDouble(strVertex[iZ])) MinLevel = Convert.ToDouble(strVertex[iZ]);
-                                if (MaxLevel < Convert.ToDouble(strVertex[iZ])) MaxLevel = Convert.ToDouble(strVertex[iZ]);
+                                double Level = iZ < 5 ? Convert.ToDouble(strVertex[iZ]) : 0;
+                                if (MinLevel > Level) MinLevel = Level;
+                                if (MaxLevel < Level) MaxLevel = Level;
                                 try
                                 {
                                     // The first point of each new description creates its group,
@@ -194,14 +195,14 @@ namespace TerrainLib
                                     if (!htPointsGroup.Contains(temppnt))
                                     {
                                         tmpList = new List<Point>(); alPointGroups.Add(temppnt);
-                                        tmpList.Add(new Point(Convert.ToDouble(strVertex[iE]), Convert.ToDouble(strVertex[iN]), Convert.ToDouble(strVertex[iZ]), temppnt));
+                                        tmpList.Add(new Point(Convert.ToDouble(strVertex[iE]), Convert.ToDouble(strVertex[iN]), Level, temppnt));
                                         htPointsGroup.Add(temppnt, tmpList);
                                         objACAD.ActiveDocument.Layers.Add(temppnt);
                                     }
                                     else
                                     {
                                         tmpList = (List<Point>)htPointsGroup[temppnt];
-                                        tmpList.Add(new Point(Convert.ToDouble(strVertex[iE]), Convert.ToDouble(strVertex[iN]), Convert.ToDouble(strVertex[iZ]), temppnt));
+                                        tmpList.Add(new Point(Convert.ToDouble(strVertex[iE]), Convert.ToDouble(strVertex[iN]), Level, temppnt));
                                     }
                                 }
                                 catch { }
@@ -210,13 +211,13 @@ namespace TerrainLib
                                 double[] arCoords = new double[3];
                                 arCoords[0] = Convert.ToDouble(strVertex[iE]);
                                 arCoords[1] = Convert.ToDouble(strVertex[iN]);
-                                arCoords[2] = Convert.ToDouble(strVertex[iZ]);
+                                arCoords[2] = Level;
 
                                 // PointsList is cleared and rebuilt from the selected groups when
                                 // the terrain is generated. PointsListOrderRetained keeps every
                                 // imported point in file order.
-                                PointsList.Add(new Point(Convert.ToDouble(strVertex[iE]), Convert.ToDouble(strVertex[iN]), Convert.ToDouble(strVertex[iZ]), temppnt));
-                                PointsListOrderRetained.Add(new Point(Convert.ToDouble(strVertex[iE]), Convert.ToDouble(strVertex[iN]), Convert.ToDouble(strVertex[iZ]), temppnt));
+                                PointsList.Add(new Point(Convert.ToDouble(strVertex[iE]), Convert.ToDouble(strVertex[iN]), Level, temppnt));
+                                PointsListOrderRetained.Add(new Point(Convert.ToDouble(strVertex[iE]), Convert.ToDouble(strVertex[iN]), Level, temppnt));
                                 
                                 // Each point is also drawn as an AutoCAD point on the layer named
                                 // after its description.

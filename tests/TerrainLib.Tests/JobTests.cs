@@ -126,6 +126,25 @@ namespace TerrainLib.Tests
         }
 
         [Fact]
+        public void ImportPointsOfATwoColumnFormatGivesThemLevelZero()
+        {
+            System.IO.File.WriteAllLines(File("plan.txt"), new[] { "100,200", "110,200", "100,210" });
+            var groups = new ArrayList();
+            double min, max;
+
+            var read = BL.ImportPointsFromFile(File("plan.txt"), "NE", ',', worker, out min, out max);
+            BL.ImportPoints(ref groups, "NE", new[] { File("plan.txt") }, worker);
+            var imported = BL.PointsList.ToList();
+            BL.ImportPoints(ref groups, "NE", ',', new[] { File("plan.txt") }, worker);
+
+            var expected = new[] { "200,100,0,Points", "200,110,0,Points", "210,100,0,Points" };
+            Assert.Equal(new[] { "200,100,0,", "200,110,0,", "210,100,0," }, read.Select(p => p.X + "," + p.Y + "," + p.Z + "," + p.Desc));
+            Assert.Equal(expected, imported.Select(p => p.X + "," + p.Y + "," + p.Z + "," + p.Desc));
+            Assert.Equal(expected, BL.PointsList.Select(p => p.X + "," + p.Y + "," + p.Z + "," + p.Desc));
+            Assert.Equal(new[] { 0.0, 0, 0, 0 }, new[] { min, max, BL.MinLevel, BL.MaxLevel });
+        }
+
+        [Fact]
         public void PointsFileWithNumbersHasAHeaderAndOneRowPerNumber()
         {
             var points = new List<Point> { new Point(200, 100, 5, "GROUND"), new Point(210.5, 101, 6.25, "TREE") };
@@ -142,6 +161,8 @@ namespace TerrainLib.Tests
             BL.htPointsGroup = new Hashtable { { "GROUND", BL.PointsList.ToList() } };
             var groups = new ArrayList { "GROUND" };
             BL.dsTerrainData.BreakLines.Rows.Add("BL1", "20,50,92,80,50,98", false);
+            // A short bent one whose two segments both cross the triangle the bend lies in.
+            BL.dsTerrainData.BreakLines.Rows.Add("BL2", "53,60.5,95.3,55.3,56.4,95.53,59,54,95.9", false);
 
             BL.GenerateTerrain(ref groups, true, BL.ExistingSuface, "Terrain", 2, worker);
 
@@ -153,6 +174,8 @@ namespace TerrainLib.Tests
             Assert.Equal(levels, CadHost.Host.AllEntities(db).OfType<BlockReference>().Select(b => b.Layer).Distinct().OrderBy(l => l));
             Assert.Equal(new[] { 32.0, 44, 56, 68 }, BL.PointsList.Where(p => p.Desc == "BL1").Select(p => Math.Round(p.X, 6)).OrderBy(x => x));
             Assert.Equal(BL.TriangleList.Count, CadHost.Host.AllEntities(db).OfType<Face>().Count(f => f.Layer == "Terrain"));
+            // The triangles cover the 100 x 100 survey once, without overlaps.
+            Assert.Equal(10000, BL.TriangleList.Sum(t => Math.Abs((t.Vertex2.X - t.Vertex1.X) * (t.Vertex3.Y - t.Vertex1.Y) - (t.Vertex3.X - t.Vertex1.X) * (t.Vertex2.Y - t.Vertex1.Y)) / 2), 6);
         }
 
         [Fact]
@@ -318,8 +341,9 @@ namespace TerrainLib.Tests
             BL.CorssSectionsAlongthePath(BL.objACAD.ActiveDocument.ModelSpace.Add3DPoly(new double[] { 0, 20, 0, 5, 20, 0, 30, 20, 0 }), edges, 10, 10, 1, 1, File("short.csv"));
             BL.CorssSectionsAlongthePath(BL.objACAD.ActiveDocument.ModelSpace.Add3DPoly(new double[] { 0, 20, 0, 15, 20, 0, 32, 20, 0 }), edges, 10, 10, 1, 1, File("long.csv"));
 
-            // Each section is the ditch's triangle, 6 wide and 1 deep: area 3.
-            Assert.Equal(new[] { "0,3,6", "5,3,6", "15,3,6", "25,3,6", "30,3,6" }, System.IO.File.ReadAllLines(File("short.csv")).Skip(1).Select(l => string.Join(",", Row(l))));
+            // Each section is the ditch's triangle, 6 wide and 1 deep: area 3. The first segment,
+            // shorter than the interval, counts towards the next station.
+            Assert.Equal(new[] { "0,3,6", "10,3,6", "20,3,6", "30,3,6" }, System.IO.File.ReadAllLines(File("short.csv")).Skip(1).Select(l => string.Join(",", Row(l))));
             Assert.Equal(new[] { 0.0, 10, 20, 30, 32 }, System.IO.File.ReadAllLines(File("long.csv")).Skip(1).Select(l => Row(l)[0]));
         }
 
@@ -349,27 +373,34 @@ namespace TerrainLib.Tests
             Assert.Equal(new[] { "0,1,2,3,4" }, joined);
         }
 
-        [Fact]
-        public void CropWritesThePointsInsideTheSelectedBoundary()
+        [Theory]
+        [InlineData(false)]
+        [InlineData(true)]
+        public void CropWritesThePointsInsideTheSelectedBoundariesAndDeleteTheOthers(bool delete)
         {
             Ground(0.1);
-            Answer(Poly(true, 8, 8, 32, 8, 32, 30, 8, 30).Handle);
+            Answer(Poly(true, 8, 8, 32, 8, 32, 30, 8, 30).Handle + " " + Poly(true, 58, 58, 82, 58, 82, 80, 58, 80).Handle);
 
-            BL.CropOrDeletePoints(false, File("crop.nez"));
+            BL.CropOrDeletePoints(delete, File("crop.nez"));
 
-            var inside = BL.PointsList.Where(p => p.X > 8 && p.X < 32 && p.Y > 8 && p.Y < 30).Select(p => string.Join(",", Row(p.Y + "," + p.X + "," + p.Z)));
-            Assert.Equal(inside.OrderBy(s => s), System.IO.File.ReadAllLines(File("crop.nez")).Select(l => string.Join(",", Row(l))).OrderBy(s => s));
+            var inside = BL.PointsList.Where(p => (p.X > 8 && p.X < 32 && p.Y > 8 && p.Y < 30 || p.X > 58 && p.X < 82 && p.Y > 58 && p.Y < 80) != delete).Select(p => p.Y.ToString("0.0000") + "," + p.X.ToString("0.0000") + "," + p.Z.ToString("0.0000"));
+            Assert.Equal(inside.OrderBy(s => s), System.IO.File.ReadAllLines(File("crop.nez")).OrderBy(s => s));
         }
 
-        [Fact]
-        public void EditElevationsSetsTheLevelOfThePointsInsideAndNumbersThem()
+        [Theory]
+        [InlineData(false)]
+        [InlineData(true)]
+        public void EditElevationsSetsTheLevelOfThePointsInsideAndNumbersThem(bool grouped)
         {
             Ground(0.1);
-            Answer(Poly(true, 8, 8, 32, 8, 32, 30, 8, 30).Handle);
+            Answer(Poly(true, 8, 8, 32, 8, 32, 30, 8, 30).Handle + " " + Poly(true, 58, 58, 82, 58, 82, 80, 58, 80).Handle);
 
-            BL.EditElevations(0, 0, 0, 95, true, true, File("edited.csv"));
+            if (grouped)
+                BL.EditElevations(0, 0, 0, 95, true, true, File("edited.csv"), new ArrayList { "GROUND" });
+            else
+                BL.EditElevations(0, 0, 0, 95, true, true, File("edited.csv"));
 
-            var inside = BL.PointsListOrderRetained.Select((p, i) => new { p, n = i + 1 }).Where(q => q.p.X > 8 && q.p.X < 32 && q.p.Y > 8 && q.p.Y < 30);
+            var inside = BL.PointsListOrderRetained.Select((p, i) => new { p, n = i + 1 }).Where(q => q.p.X > 8 && q.p.X < 32 && q.p.Y > 8 && q.p.Y < 30 || q.p.X > 58 && q.p.X < 82 && q.p.Y > 58 && q.p.Y < 80);
             Assert.Equal(inside.Select(q => string.Join(",", Row(q.n + "," + q.p.Y + "," + q.p.X + ",95"))), System.IO.File.ReadAllLines(File("edited.csv")).Skip(1).Select(l => string.Join(",", Row(l))));
         }
 
