@@ -215,7 +215,7 @@ namespace CadHost
             Console.WriteLine(before + " objects converted to " + after + " polyline(s)");
         }
 
-        // ---- EXPLODE
+        // ---- UNGROUP
 
         /// <summary>Removes every group that holds a picked object; the objects stay.</summary>
         static void UngroupCommand()
@@ -227,6 +227,8 @@ namespace CadHost
                 if (g.Cast<AcadEntity>().Any(e => chosen.Contains(e.Target)))
                     g.Delete();
         }
+
+        // ---- EXPLODE
 
         static void ExplodeCommand()
         {
