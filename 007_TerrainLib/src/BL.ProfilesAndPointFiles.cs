@@ -289,7 +289,9 @@ namespace TerrainLib
                 point1[0] = AlignedPoints[n * 2];
                 point1[1] = AlignedPoints[n * 2 + 1];
                 point = point1;
-                if (MathFunctions.GetPlaneInnerPoint(ref point, TriangleList, ScanRadius))
+                // A first sample off the surface has no vertex before it to repeat: it is drawn
+                // here with level 0 (no data), at the height of the first level found later.
+                if (MathFunctions.GetPlaneInnerPoint(ref point, TriangleList, ScanRadius) || dpoints.Count == 0)
                 {
                     // InitialChainage holds the first nonzero surface level and is the base for
                     // the profile heights. A level of exactly 0 counts as unset, so a later sample
@@ -307,8 +309,7 @@ namespace TerrainLib
                 else
                 {
                     // A sample off the surface repeats the last drawn vertex, so the polyline
-                    // keeps one vertex per chainage. This needs a point before it, so a first
-                    // sample that is off the surface throws here.
+                    // keeps one vertex per chainage.
                     dpoints.Add(dpoints[dpoints.Count - 2]);
                     dpoints.Add(dpoints[dpoints.Count - 2]);
                     // The level list repeats the last level for a missing sample, as the drawn

@@ -283,11 +283,11 @@ namespace TerrainLib.Tests
         [InlineData(1)]
         [InlineData(2)]
         [InlineData(3)]
-        public void ProfileFileCarriesTheLastLevelPastTheEndOfTheSurface(int job)
+        public void ProfileFileCarriesTheLevelsPastTheEndsOfTheSurface(int job)
         {
             Ground(0.1);
-            // The line runs on past the surface, which ends at x = 100.
-            AcadLWPolyline line = Poly(false, 5, 15, 125, 15);
+            // The line starts before the surface and runs on past it, which ends at x = 100.
+            AcadLWPolyline line = Poly(false, -25, 15, 125, 15);
             BL.dsTerrainData.ProfilesBoundary.Rows.Add("P1", line.Handle, 30.0, 100.0, 2.0, 1.0, "Nodes & Interval");
             Answer("0,-50");
             AcadBlock block = null;
@@ -300,8 +300,9 @@ namespace TerrainLib.Tests
                 BL.GetProfiles_Mod(worker, File("profile.csv"), ref block, "Profiles", new double[] { 0, -50, 0 }, "P1");
 
             var rows = System.IO.File.ReadAllLines(File("profile.csv")).Select(l => string.Join(",", Row(l)));
-            Assert.Contains("4,15,95,99.5,190", rows);
-            Assert.Contains("5,15,125,99.5,220", rows);
+            Assert.Contains(rows, r => r.StartsWith("1,15,-25,"));
+            Assert.Contains("5,15,95,99.5,220", rows);
+            Assert.Contains("6,15,125,99.5,250", rows);
         }
 
         [Fact]

@@ -48,6 +48,32 @@ namespace TerrainLib.Tests
         }
 
         [Fact]
+        public void ClosingEdgeIsCrossedAtAnyAngleAndAnUncrossedArcLeavesNoPoint()
+        {
+            var square = new double[] { 0, 0, 10, 0, 10, 10, 0, 10 };
+
+            // The line runs at about 169 degrees: it crosses the closing edge and the right edge.
+            var points = MathFunctions.GetMultiIntersection_PolylineAndLine(square, new double[] { 20, 0 }, new double[] { -20, 8 }, false);
+            Assert.Equal(new[] { "0,4", "10,2" }, points.Select(p => Math.Round(p[0], 6) + "," + Math.Round(p[1], 6)));
+
+            // The closing edge, bulged by the first bulge, is not crossed: the right edge is.
+            var p1 = MathFunctions.GetIntersection_PolylineAndLine(square, new double[] { 0.5, 0, 0, 0 }, new double[] { 20, 5 }, new double[] { 5, 5 }, true);
+            Assert.Equal(new double[] { 10, 5 }, p1.Take(2).Select(v => Math.Round(v, 6)));
+        }
+
+        [Fact]
+        public void VerticalLinesCrossCirclesAndArcs()
+        {
+            // The circle through (2,0), (8,0), (10,2)... meets each side of the square twice.
+            var points = MathFunctions.IntersectionPointsOfPolylineAndCircle(new double[] { 5, 5 }, Math.Sqrt(34), new double[] { 0, 0, 10, 0, 10, 10, 0, 10 });
+            Assert.Equal(new[] { "0,2", "0,8", "10,2", "10,8", "2,0", "2,10", "8,0", "8,10" }, points.Select(p => Math.Round(p[0], 6) + "," + Math.Round(p[1], 6)).OrderBy(t => t, StringComparer.Ordinal));
+
+            // The half circle of bulge 1 over (0,0)-(10,0) is crossed at its middle.
+            var p1 = MathFunctions.GetIntersection_PolylineAndLine(new double[] { 0, 0, 10, 0 }, new double[] { 1, 0 }, new double[] { 5, -10 }, new double[] { 5, 10 }, false);
+            Assert.Equal(new double[] { 5, -5 }, p1.Take(2).Select(v => Math.Round(v, 6)));
+        }
+
+        [Fact]
         public void PolylinesCrossingsAreListedAsTriples()
         {
             var p = MathFunctions.PointOfInterSectionOfTwoLWPolylines(new double[] { -5, 5, 15, 5 }, 3, new double[] { 0, 0, 10, 0, 10, 10, 0, 10, 0, 0 }, 0);

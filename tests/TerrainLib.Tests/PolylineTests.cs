@@ -52,6 +52,51 @@ namespace TerrainLib.Tests
         }
 
         [Fact]
+        public void RoundedSegmentationStationsEverySegmentFromTheFirst()
+        {
+            var result = MathFunctions.DPolylineSegmentation(10, 0, new List<double> { 0, 0, 0 }, MathFunctions.PointsMode.Interval, new double[] { 0, 0, 25, 0, 25, 20 });
+
+            // Every 10 along the run, carried round the corner, and the end at 45.
+            Assert.Equal(new double[] { 0, 0, 10, 0, 20, 0, 25, 5, 25, 15, 25, 20 }, (List<double>)result[0]);
+            Assert.Equal(new double[] { 0, 10, 20, 30, 40, 45 }, (List<double>)result[1]);
+
+            // A first segment that is an arc: the half circle under (0,0)-(10,0), 5 * PI long.
+            result = MathFunctions.DPolylineSegmentation(5, 0, new List<double> { 1, 0 }, MathFunctions.PointsMode.Interval, new double[] { 0, 0, 10, 0 });
+            Assert.Equal(new double[] { 0, 5, 10, 15, 15.708 }, (List<double>)result[1]);
+        }
+
+        [Fact]
+        public void RepeatedVerticesAreDroppedWithTheBulgeOfEachSegmentKept()
+        {
+            // (10,0) stands twice: the arc of bulge 0.5 leaves the second one.
+            var coords = new double[] { 0, 0, 10, 0, 10, 0, 20, 0, 20, 10 };
+            var bulges = new double[] { 0.1, 0, 0.5, 0.2, 0 };
+
+            MathFunctions.RemovingDuplicateVrtex(ref coords, ref bulges, false, 4);
+
+            Assert.Equal(new double[] { 0, 0, 10, 0, 20, 0, 20, 10 }, coords);
+            Assert.Equal(new[] { 0.1, 0.5, 0.2, 0 }, bulges);
+
+            // The extrusion hands back its path as swept, without the repeated vertex.
+            var path = new double[] { 0, 0, 0, 10, 0, 0, 10, 0, 0, 10, 10, 0 };
+            var rings = MathFunctions.ExturdeAlongthePathin3D(ref path, new double[] { 0, 0, 0, 1, 0, 0 }, new double[] { 0, 0, 0 }, false);
+            Assert.Equal(new double[] { 0, 0, 0, 10, 0, 0, 10, 10, 0 }, path);
+            Assert.Equal(3, rings.Count);
+        }
+
+        [Fact]
+        public void RoadEdgesLieEitherSideOfTheCentreLine()
+        {
+            List<double> left, right;
+
+            MathFunctions.GetRoadPoints(new List<double> { 0, 0, 10, 0, 20, 0 }, 3, out left, 4, out right);
+
+            // Eastward, the right edge is 4 to the south of the middle vertex, the left 3 to the north.
+            Assert.Equal(new double[] { 10, -4 }, right.Skip(2).Take(2).Select(v => Math.Round(v, 9)));
+            Assert.Equal(new double[] { 10, 3 }, left.Skip(2).Take(2).Select(v => Math.Round(v, 9)));
+        }
+
+        [Fact]
         public void OffsetPointsMovesEachVertexAlongTheBisector()
         {
             var result = BL.OffsetPoints(new double[] { 0, 0, 5, 10, 0, 5, 10, 10, 5 }, true, BL.CarriagewaySide.both, 2);

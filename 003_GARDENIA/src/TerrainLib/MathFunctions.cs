@@ -185,7 +185,7 @@ namespace TerrainLib
                     StartPoint[1] = PolylineCoords[i + 1];
                     EndPoint[0] = PolylineCoords[PolylineCoords.Length - 2];
                     EndPoint[1] = PolylineCoords[PolylineCoords.Length - 1];
-                    if ((GetAngleinDegreesOfLine2D(StartPoint, EndPoint) - (GetAngleinDegreesOfLine2D(Point1, Point2) % 180)) > 45)
+                    if (Math.Abs(GetAngleinDegreesOfLine2D(StartPoint, EndPoint) - (GetAngleinDegreesOfLine2D(Point1, Point2) % 180)) > 45)
                     {
                         InntersectPoint = GetIntersectPointTwoLines2D(StartPoint, EndPoint, Point1, Point2, IsExtend, 3);
                     }
@@ -889,7 +889,9 @@ namespace TerrainLib
                                         x = Math.Round(Pt1[0] + Dist1 * Math.Cos(slope), 2);
                                         y = Math.Round(Pt1[1] + Dist1 * Math.Sin(slope), 2);
 
-                                        if ((Math.Round(NewCoords[NewCoords.Count - 2], 2) != Math.Round(x, 2)) && (Math.Round(NewCoords[NewCoords.Count - 1], 2) != Math.Round(y, 2)))
+                                        // A station is added unless it repeats the last point in both X and Y;
+                                        // the first station has no point before it.
+                                        if (NewCoords.Count == 0 || (Math.Round(NewCoords[NewCoords.Count - 2], 2) != Math.Round(x, 2)) || (Math.Round(NewCoords[NewCoords.Count - 1], 2) != Math.Round(y, 2)))
                                         {
                                            
                                             NewCoords.Add(x);
@@ -1156,7 +1158,8 @@ namespace TerrainLib
                             x = arc_centerpnt[0] + (Math.Abs(arc_radius) * (Math.Cos(Theta1 + (Dist1 / arc_radius))));
                             y = arc_centerpnt[1] + (Math.Abs(arc_radius) * (Math.Sin(Theta1 + (Dist1 / arc_radius))));
 
-                            if ((Math.Round(NewCoords[NewCoords.Count - 2], 4) != Math.Round(x, 4)) && (Math.Round(NewCoords[NewCoords.Count - 1], 4) != Math.Round(y, 4)))
+                            // The first station has no point before it to compare with, so it is always added.
+                            if (NewCoords.Count == 0 || ((Math.Round(NewCoords[NewCoords.Count - 2], 4) != Math.Round(x, 4)) && (Math.Round(NewCoords[NewCoords.Count - 1], 4) != Math.Round(y, 4))))
                             {
                                 NewCoords.Add(x);
                                 NewCoords.Add(y);
@@ -3279,9 +3282,11 @@ namespace TerrainLib
 
                 BAngle = GetBisectionAngleofTwoLines(Slope2D1 * Math.PI / 180, Slope2D2 * Math.PI / 180);
 
+                // The bisector points to the right of the centre line: the right edge lies
+                // RightCamber along it and the left edge LeftCamber against it.
                 RightLineCoords.Add(CenterLineCoords[i] + RightCamber * Math.Cos(BAngle));
-                LeftLineCoords.Add(CenterLineCoords[i] + RightCamber * Math.Cos(BAngle));
-                RightLineCoords.Add(CenterLineCoords[i + 1] - LeftCamber * Math.Sin(BAngle));
+                LeftLineCoords.Add(CenterLineCoords[i] - LeftCamber * Math.Cos(BAngle));
+                RightLineCoords.Add(CenterLineCoords[i + 1] + RightCamber * Math.Sin(BAngle));
                 LeftLineCoords.Add(CenterLineCoords[i + 1] - LeftCamber * Math.Sin(BAngle));
             }
         }
@@ -3472,7 +3477,6 @@ namespace TerrainLib
 
         /// <summary>
         /// Same removal as RemovingDuplicatePoints, applied in place, with Bulge trimmed alongside.
-        /// The first segment's bulge is always kept.
         /// </summary>
         public static void RemovingDuplicateVrtex(ref double[] Coordinates, ref double[] Bulge, bool Is3D, int DecimalPrecision)
         {
@@ -3527,14 +3531,19 @@ namespace TerrainLib
                     outBulge.Add(Bulge[0]);
                 }
 
+                // Bulge i belongs to the segment from vertex i. A dropped vertex hands the bulge of
+                // the segment leaving it to the kept vertex before it.
                 if (Math.Round(GetDistTwoPts2D(cpnt, npnt), DecimalPrecision) == 0)
+                {
+                    outBulge[outBulge.Count - 1] = Bulge[i + 1];
                     continue;
+                }
 
                 outCords.Add(npnt[0]);
                 outCords.Add(npnt[1]);
                 if (Is3D)
                     outCords.Add(npnt[2]);
-                outBulge.Add(Bulge[i / inc + 1]);
+                outBulge.Add(Bulge[i + 1]);
             }
 
             Coordinates = outCords.ToArray();
@@ -4017,7 +4026,8 @@ namespace TerrainLib
         /// </summary>
         public static double[] GetIntersection_PolylineAndLine(double[] PolylineCoords, double[] Bulge, double[] Point1, double[] Point2, bool isClosed)
         {
-            double[] InntersectPoint = new double[3];
+            // Null until a crossing is found: an arc that is not crossed leaves no point behind.
+            double[] InntersectPoint = null;
             double[] StartPoint = new double[2];
             double[] EndPoint = new double[2];
             double arc_bulge;
@@ -4593,7 +4603,8 @@ namespace TerrainLib
             PolyLine3DToCounterClockWise(ref ExtPathCords);
             RemovingDuplicateVrtex(ref ExtPathCords, ref dBulge, true, 6);
 
-            List<double> NCoords = new List<double>();
+            // The caller gets back the path as swept: counterclockwise, without repeated vertices.
+            List<double> NCoords = new List<double>(ExtPathCords);
             List<double> ModBulge = new List<double>();
             double[] pnt1 = new double[2];
             double[] pnt2 = new double[2];
@@ -4833,14 +4844,18 @@ namespace TerrainLib
             double cons = Math.Pow(arc_center[1], 2) - radius * radius + arc_center[0] * arc_center[0] - 2 * c * arc_center[1] + c * c;
 
 
-            if ((Math.Pow(b, 2) - 4 * a * cons) < 0)//no intersection
+            if (LineEP[0] != LineSP[0] && (Math.Pow(b, 2) - 4 * a * cons) < 0)//no intersection
             {
                 return IntersetPoints;
             }
             else
             {
                 double[] point3d;
-                if ((Math.Pow(b, 2) - 4 * a * cons) > 0)//intersecting points are two 
+                // A vertical line has no slope form: its crossings with the arc's circle are
+                // taken from the circle test.
+                if (LineEP[0] == LineSP[0])
+                    IntersetPoints = IntersectionPointOfLineAndCircle(arc_center, radius, LineSP, LineEP);
+                else if ((Math.Pow(b, 2) - 4 * a * cons) > 0)//intersecting points are two 
                 {
                     point3d = new double[3];
                     point3d[0] = (-b + Math.Sqrt(Math.Pow(b, 2) - 4 * a * cons)) / (2 * a);
@@ -4912,6 +4927,14 @@ namespace TerrainLib
             // segment. The discriminant is compared with zero exactly, so a near-tangent line
             // gives two close points rather than one.
             List<double[]> IntersetPoints = new List<double[]>();
+            // A vertical line x = k has no slope: it meets the circle at y = cy ± √(r² − (k − cx)²).
+            if (LineEP[0] == LineSP[0])
+            {
+                double h = radius * radius - Math.Pow(LineSP[0] - Centre[0], 2);
+                foreach (double sign in h > 0 ? new[] { 1.0, -1.0 } : h == 0 ? new[] { 1.0 } : new double[0])
+                    IntersetPoints.Add(new double[] { LineSP[0], Centre[1] + sign * Math.Sqrt(h), Centre.Length == 3 ? Centre[2] : 0 });
+                return IntersetPoints;
+            }
             double m = (LineEP[1] - LineSP[1]) / (LineEP[0] - LineSP[0]);
             double c = LineSP[1] - m * LineSP[0];
             double a = 1 + m * m;
