@@ -293,9 +293,15 @@ namespace GARDENIA.Tests
         public void OpeningsAreCutWhereDoorsMeetWallsAndFloorsTracedRoundTheirTexts()
         {
             Open("bim-rooms.dxf");
+            // A copy of the first door, 5 lower, by a copy of its wall left open: no opening there.
+            var wall = (AcadLWPolyline)((AcadLWPolyline)On<Polyline>("Walls").First().AcadObject).Copy();
+            var door = (AcadBlockReference)((AcadBlockReference)On<BlockReference>("DOOR").First().AcadObject).Copy();
+            wall.Closed = false;
+            wall.Move(new double[] { 0, 5, 0 }, new double[3]);
+            door.Move(new double[] { 0, 5, 0 }, new double[3]);
 
             Type("BIM", "CLAYER", "Walls",
-                "OPENINGS_FROM_BLOCKs_Manual", "Yes", "101", "OK", "106", "OK");
+                "OPENINGS_FROM_BLOCKs_Manual", "Yes", "101", "OK", "106 " + door.Handle, "OK");
             Assert.Equal(new[] { "1,10.2 1,10 1.9,10 1.9,10.2" }, On<Polyline>("Openings").Select(Corners));
 
             Type("OPENINGS_FROM_BLOCKs_Auto", "Yes",
@@ -354,13 +360,17 @@ namespace GARDENIA.Tests
             Assert.Equal(new[] { header, "12\t2.000\t0.000\t5.600\t3.000\t150\t20\t0.888\t99.435\t12_5.600_2.000_0.000\t" }, Lines("AEC_Rebar_.txt"));
 
             Open("bim-rebar.dxf");
+            // The first bar ends in a hook, a half circle of diameter 0.3.
+            ((AcadLWPolyline)On<Polyline>("Rebar").First().AcadObject).SetBulge(2, 1);
             said = Type("BIM", "CLAYER", "Rebar", "RebarOverRange_Multiple", "Yes", "101", "OK");
 
             // The bar with neither range nor label is left without bars and marked magenta.
             Assert.Contains("does not contain both Dimension AND Text Objects", said);
             Assert.Equal(6, On<Polyline>("Rebar").Last().ColorIndex);
+            // The pieces that the bars were exploded into for the test, the hook too, are gone.
+            Assert.Empty(On<Arc>("Rebar"));
             Assert.Equal(new[] { 20, 10 }, On<BlockReference>("Rebar").GroupBy(b => b.Name).Select(g => g.Count()));
-            Assert.Equal(new[] { header, "12\t2.000\t0.000\t5.600\t3.000\t150\t20\t0.888\t99.435\t12_5.600_2.000_0.000\t", "16\t3.000\t5.000\t5.000\t2.000\t200\t10\t1.578\t78.917\t16_5.000_3.000_5.000\t" }, Lines("AEC_Rebar_Raft_bars.txt"));
+            Assert.Equal(new[] { header, "12\t2.000\t0.000\t5.771\t3.000\t150\t20\t0.888\t102.476\t12_5.771_2.000_0.000\t", "16\t3.000\t5.000\t5.000\t2.000\t200\t10\t1.578\t78.917\t16_5.000_3.000_5.000\t" }, Lines("AEC_Rebar_Raft_bars.txt"));
         }
 
         [Fact]

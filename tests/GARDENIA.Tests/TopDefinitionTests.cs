@@ -145,15 +145,24 @@ namespace GARDENIA.Tests
         public void TDStretchesFromPlanJoinsTheTouchingPiecesOfTheCurrentLayer()
         {
             var db = Open("TopDefStretches.dxf");
+            // The polyline from (20,10) to (20,20) is a half circle round (20,15), bulging east.
+            Host.AllEntities(db).OfType<Polyline>().First().SetBulgeAt(0, 1);
             Type(Handle(db, "Frame"));
 
             Run("TDStretchesFromPlan");
 
-            // Line, arc (in chords about 10 long) and polyline join end to end; the far line stays alone.
+            // Line, arc (in chords about 10 long) and polyline (in stations 1 apart along its arc)
+            // join end to end; the far line stays alone.
             var joined = Host.AllEntities(db).OfType<Polyline>().Where(p => p.ColorIndex == 2).ToList();
             Assert.Equal(2, joined.Count);
-            Assert.Equal(new[] { 0, 0, 10, 0, 10, 0, Math.Round(10 + 10 * Math.Sin(1), 9), Math.Round(10 - 10 * Math.Cos(1), 9), 20, 10, 20, 10, 20, 20 },
-                joined[0].ListPoints().SelectMany(p => new[] { Math.Round(p.X, 9), Math.Round(p.Y, 9) }));
+            var points = joined[0].ListPoints();
+            Assert.Equal(new[] { 0, 0, 10, 0, 10, 0, Math.Round(10 + 10 * Math.Sin(1), 9), Math.Round(10 - 10 * Math.Cos(1), 9), 20, 10 },
+                points.Take(5).SelectMany(p => new[] { Math.Round(p.X, 9), Math.Round(p.Y, 9) }));
+            var half = points.Skip(5).ToList();
+            Assert.Equal(17, half.Count);
+            Assert.Equal(new Point3d(20, 20, 0), half.Last());
+            Assert.All(half, p => Assert.Equal(5, p.DistanceTo(new Point3d(20, 15, 0)), 6));
+            Assert.Equal(25, half.Max(p => p.X), 1);
             Assert.Equal(new[] { new Point3d(30, 0, 0), new Point3d(40, 0, 0) }, joined[1].ListPoints());
         }
     }

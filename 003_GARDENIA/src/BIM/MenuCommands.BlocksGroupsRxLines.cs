@@ -125,9 +125,8 @@ namespace GARDENIA.BIM
 			BoundaryCheck();
           
 			string OneLine =  Microsoft.VisualBasic.Interaction.InputBox("How many trails do you wish to make to explode nested blocks?","","2",-1,-1);
-			// If the input is not a number, TryParse leaves 0. The pass counter is raised before
-			// the check, so it never equals 0, and the loop then runs until no INSERT is left.
-			// With the default "2", at most two passes run.
+			// If the input is not a number, TryParse leaves 0, and one pass runs: the pass counter
+			// is raised before the check. With the default "2", at most two passes run.
 			int.TryParse(OneLine,out TrailsCounter);
 			// Setting BLOCKEDITLOCK to 0 keeps blocks open to editing so they can be exploded.
 			ThisDrawing.SendCommand("_BLOCKEDITLOCK\r0\r");
@@ -150,7 +149,7 @@ namespace GARDENIA.BIM
 					}
 					
 					iCounterPass++;
-					if (iCounterPass==TrailsCounter) {break ;}
+					if (iCounterPass>=TrailsCounter) {break ;}
 				} while (ssetObj.Count != 0)  ;
 				
 				// A non-zero count here means the pass limit was reached with block references

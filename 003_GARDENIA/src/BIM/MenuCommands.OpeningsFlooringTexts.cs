@@ -232,6 +232,8 @@ namespace GARDENIA.BIM
                 // The fence is the block's bounding box, so only polylines on the active layer
                 // that touch the door footprint are tested.
                 FilterFence((double[])BotPoint, (double[])TopPoint, ref sset1, ThisDrawing.ActiveLayer.Name, "LWPolyline"); // Filter all polylines in the block boundaries
+                // No crossing until a closed polyline of this block's fence is found to cross it.
+                intPoints = new double[0];
                 foreach (AutoCAD.AcadLWPolyline ply in sset1)
                 {
                     openLine = ply;

@@ -339,10 +339,11 @@ namespace GARDENIA.BIM
                     {
                         // Exploding the polyline creates separate temporary line entities so each
                         // segment can be tested on its own. They are deleted in the next loop
-                        // whether or not a match was found.
+                        // whether or not a match was found. An arc segment is no line and is
+                        // passed over.
                         Explosion = PLRebar.Explode();
 
-                        foreach (AcadLine obj2 in ((Array)Explosion))
+                        foreach (AcadLine obj2 in ((Array)Explosion).OfType<AcadLine>())
                         {
                             Linei = obj2;
                             AcadLine LineDummy = Linei;
@@ -367,11 +368,9 @@ namespace GARDENIA.BIM
 
                         // The exploded segments are removed before deciding on the dimension, so
                         // they never remain in the drawing after this check.
-                        foreach (AcadLine obj2 in ((Array)Explosion))
+                        foreach (AcadEntity obj2 in ((Array)Explosion))
                         {
-                            Linei = obj2;
-                            AcadLine LineDummy = Linei;
-                            LineDummy.Delete();
+                            obj2.Delete();
                         }//foreach loop to delete lines
 
 
@@ -551,6 +550,8 @@ namespace GARDENIA.BIM
                         PLBulges.Add(bulgeValue);
                     }
                     PLSegmentsCoords = TerrainLib.MathFunctions.PolylineSegmentation(1, 0, PLBulges, TerrainLib.MathFunctions.PointsMode.NodesInterval, PlanCoordList.ToArray());
+                    // The piece runs through the stations, 1 apart, so that its arcs are followed.
+                    PlanCoordList = (List<double>)PLSegmentsCoords[0];
                 }
                 else if (acadEntity.ObjectName == "AcDbLine")
                 {
