@@ -115,15 +115,14 @@ namespace CS
                         // nearest the centreline and moves outward. The right side below uses
                         // ascending order for the same reason.
                         dataView.RowFilter = "Ch_ID='" + drChn.Chainage + "' and Offset<0 and Type='1' ";
-                        // If GetLines fails, the catch keeps the previous chainage's array. The
-                        // left side may then be computed from the earlier ground line instead of
-                        // stopping.
+                        // If GetLines fails, the side's array is cleared, so that the chainage is
+                        // skipped instead of taking the previous chainage's ground line.
                         try { lwpl1_Coords2D = GetLines(dataView, drChn.Chainage, 'L'); }
-                        catch { }
+                        catch { lwpl1_Coords2D = null; }
                         dataView.Sort = "Offset asc";
                         dataView.RowFilter = "Ch_ID='" + drChn.Chainage + "' and Offset>0 and Type='1'";
                         try { lwpl2_Coords2D = GetLines(dataView, drChn.Chainage, 'R'); }
-                        catch { }
+                        catch { lwpl2_Coords2D = null; }
                         dataView.RowFilter = "Ch_ID='" + drChn.Chainage + "' and  Type='2'";
                         CSData.CoordsRow crsSectionRow = null;
                         foreach (DataRowView drvItem in dataView)
